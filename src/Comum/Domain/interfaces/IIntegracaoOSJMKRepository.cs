@@ -1,0 +1,7 @@
+namespace Domain.interfaces
+{
+    public interface IIntegracaoOSJMKRepository
+    {
+        void AtualizaSituacao(string nomeDoLinkedServer, int numeroDaOS, string situacao);
+    }
+}

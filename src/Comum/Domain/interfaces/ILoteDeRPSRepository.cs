@@ -1,0 +1,11 @@
+using Domain.Servicos;
+
+namespace Domain.interfaces
+{
+    public interface ILoteDeRPSRepository
+    {
+        LoteDeRPSBO ConsultaLote(int idLote);
+        void SalvaLote(LoteDeRPSBO lote);
+        int ConsultaUltimoId();
+    }
+}

@@ -1,0 +1,10 @@
+using Domain.ContabilidadeGerencial;
+
+namespace Domain.interfaces
+{
+    public interface IOrcamentoRepository
+    {
+        void SalvaOrcamento(OrcamentoBO orcamento);
+        void ExcluiOrcamento(int idOrcamento);
+    }
+}

@@ -1,0 +1,19 @@
+namespace Domain.Compras
+{
+    using System;
+    using System.Xml.Serialization;
+
+    using Infra;
+
+    [Serializable]
+    public class RequisicaoDeCompraReprovada
+    {
+        public int IdRequisicao { get; set; }
+
+        public int IdAvaliador { get; set; }
+
+        public string NomeDoAvaliador { get; set; }
+
+        public string Comentarios { get; set; }
+    }
+}

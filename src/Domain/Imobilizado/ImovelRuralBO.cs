@@ -1,0 +1,766 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+
+namespace Domain.Imobilizado
+{
+    public class ImovelRuralBO : BasicBO
+    {
+        private Int32 idMunicipio;
+
+
+        private Nullable<Int32> idInscricaoEstadual;
+
+
+        private Domain.Financeiro.MunicipioBO municipio;
+
+
+        private Domain.Vendas.InscricaoEstadualBO inscricaoEstadual;
+
+
+        private String cwc;
+
+
+        private String cwd;
+
+
+        private String cwe;
+
+
+        private Boolean cwf;
+
+
+        private Boolean cwg;
+
+
+        private String cwh;
+
+
+        private String cwi;
+
+
+        private String cwj;
+
+
+        private String cwk;
+
+
+        private String cwl;
+
+
+        private String cwm;
+
+        public String Matricula
+        {
+            get
+            {
+                return cwc;
+            }
+            set
+            {
+                ImovelRuralBO _this = this;
+                if (String.Equals(cwc, value, StringComparison.Ordinal))
+                    return;
+                cwc = value;
+                _this.OnPropertyChanged(ImovelRuralBOChangesProperty.Matricula);
+            }
+        }
+
+        public String Nirf
+        {
+            get
+            {
+                return cwd;
+            }
+            set
+            {
+                ImovelRuralBO _this = this;
+                if (String.Equals(cwd, value, StringComparison.Ordinal))
+                    return;
+                cwd = value;
+                _this.OnPropertyChanged(ImovelRuralBOChangesProperty.Nirf);
+            }
+        }
+
+        public String Caepf
+        {
+            get
+            {
+                return cwe;
+            }
+            set
+            {
+                ImovelRuralBO _this = this;
+                if (String.Equals(cwe, value, StringComparison.Ordinal))
+                    return;
+                cwe = value;
+                _this.OnPropertyChanged(ImovelRuralBOChangesProperty.Caepf);
+            }
+        }
+
+        public Nullable<Int32> IdInscricaoEstadual
+        {
+            get
+            {
+                return idInscricaoEstadual;
+            }
+            set
+            {
+                ImovelRuralBO _this = this;
+                if (Nullable.Equals(idInscricaoEstadual, value))
+                    return;
+                idInscricaoEstadual = value;
+                _this.OnPropertyChanged(ImovelRuralBOChangesProperty.InscricaoEstadual);
+                _this.OnPropertyChanged(ImovelRuralBOChangesProperty.IdInscricaoEstadual);
+                inscricaoEstadual = (Domain.Vendas.InscricaoEstadualBO)null;
+            }
+        }
+
+        public Boolean IsImovelPrincipalDaInscricao
+        {
+            get
+            {
+                return cwf;
+            }
+            set
+            {
+                ImovelRuralBO _this = this;
+                if (cwf == value)
+                    return;
+                cwf = value;
+                _this.OnPropertyChanged(ImovelRuralBOChangesProperty.IsImovelPrincipalDaInscricao);
+            }
+        }
+
+        public Boolean IsHabilitadoParaLancamentos
+        {
+            get
+            {
+                return cwg;
+            }
+            set
+            {
+                ImovelRuralBO _this = this;
+                if (cwg == value)
+                    return;
+                cwg = value;
+                _this.OnPropertyChanged(ImovelRuralBOChangesProperty.IsHabilitadoParaLancamentos);
+            }
+        }
+
+        public String Nome
+        {
+            get
+            {
+                return cwh;
+            }
+            set
+            {
+                ImovelRuralBO _this = this;
+                if (String.Equals(cwh, value, StringComparison.Ordinal))
+                    return;
+                cwh = value;
+                _this.OnPropertyChanged(ImovelRuralBOChangesProperty.Nome);
+            }
+        }
+
+        public String Endereco
+        {
+            get
+            {
+                return cwi;
+            }
+            set
+            {
+                ImovelRuralBO _this = this;
+                if (String.Equals(cwi, value, StringComparison.Ordinal))
+                    return;
+                cwi = value;
+                _this.OnPropertyChanged(ImovelRuralBOChangesProperty.Endereco);
+            }
+        }
+
+        public String Numero
+        {
+            get
+            {
+                return cwj;
+            }
+            set
+            {
+                ImovelRuralBO _this = this;
+                if (String.Equals(cwj, value, StringComparison.Ordinal))
+                    return;
+                cwj = value;
+                _this.OnPropertyChanged(ImovelRuralBOChangesProperty.Numero);
+            }
+        }
+
+        public String Complemento
+        {
+            get
+            {
+                return cwk;
+            }
+            set
+            {
+                ImovelRuralBO _this = this;
+                if (String.Equals(cwk, value, StringComparison.Ordinal))
+                    return;
+                cwk = value;
+                _this.OnPropertyChanged(ImovelRuralBOChangesProperty.Complemento);
+            }
+        }
+
+        public String Bairro
+        {
+            get
+            {
+                return cwl;
+            }
+            set
+            {
+                ImovelRuralBO _this = this;
+                if (String.Equals(cwl, value, StringComparison.Ordinal))
+                    return;
+                cwl = value;
+                _this.OnPropertyChanged(ImovelRuralBOChangesProperty.Bairro);
+            }
+        }
+
+        public Int32 IdMunicipio
+        {
+            get
+            {
+                return idMunicipio;
+            }
+            set
+            {
+                ImovelRuralBO _this = this;
+                if (idMunicipio == value)
+                    return;
+                idMunicipio = value;
+                _this.OnPropertyChanged(ImovelRuralBOChangesProperty.Municipio);
+                _this.OnPropertyChanged(ImovelRuralBOChangesProperty.IdMunicipio);
+                municipio = (Domain.Financeiro.MunicipioBO)null;
+            }
+        }
+
+        public String Cep
+        {
+            get
+            {
+                return cwm;
+            }
+            set
+            {
+                ImovelRuralBO _this = this;
+                if (String.Equals(cwm, value, StringComparison.Ordinal))
+                    return;
+                cwm = value;
+                _this.OnPropertyChanged(ImovelRuralBOChangesProperty.Cep);
+            }
+        }
+
+        public Domain.Financeiro.MunicipioBO Municipio
+        {
+            get
+            {
+                if (municipio != null)
+                    return municipio;
+                municipio = this.repositorio.Municipios.ConsultaMunicipio(this.idMunicipio);
+                if (municipio == null)
+                    throw new Exception(String.Format("Município {0} não encontrado!", (object)this.idMunicipio));
+                municipio.Repositorio = municipio.Repositorio ?? this.repositorio;
+                return municipio;
+            }
+        }
+
+        public Domain.Vendas.InscricaoEstadualBO InscricaoEstadual
+        {
+            get
+            {
+                if (inscricaoEstadual != (Domain.Vendas.InscricaoEstadualBO)null)
+                    return inscricaoEstadual;
+                if (!this.idInscricaoEstadual.HasValue)
+                    return (Domain.Vendas.InscricaoEstadualBO)null;
+                inscricaoEstadual = this.repositorio.InscricoesEstaduais.Consulta(this.idInscricaoEstadual.Value);
+                if (inscricaoEstadual == (Domain.Vendas.InscricaoEstadualBO)null)
+                    throw new Exception(String.Format("Inscrição estadual {0} não encontrada!", (object)idInscricaoEstadual));
+                inscricaoEstadual.Repositorio = this.repositorio;
+                return inscricaoEstadual;
+            }
+        }
+
+        public List<Contraparte> Contrapartes { get; } = new List<Contraparte>();
+        public List<Exploracao> Exploracoes { get; } = new List<Exploracao>();
+
+        public void AdicionaContraparte(Contraparte contraparte)
+        {
+            contraparte.IdImovel = Id;
+            contraparte.Repositorio = Repositorio;
+            this.PropertyChanged += contraparte.ImovelChanged;
+            Contrapartes.Add(contraparte);
+        }
+        public void AdicionaExploracao(Exploracao exploracao)
+        {
+            exploracao.IdImovel = Id;
+            exploracao.Repositorio = Repositorio;
+            this.PropertyChanged += exploracao.ImovelChanged;
+            Exploracoes.Add(exploracao);
+        }
+
+        public void AdicionaContrapartes(IEnumerable<Contraparte> contrapartes)
+        {
+            foreach (Contraparte contraparte in contrapartes)
+                AdicionaContraparte(contraparte);
+        }
+
+        public void AdicionaExploracoes(IEnumerable<Exploracao> exploracoes)
+        {
+            foreach (Exploracao exploracao in exploracoes)
+                AdicionaExploracao(exploracao);
+        }
+
+        public void RemoveContraparte(Contraparte contraparte)
+        {
+            this.PropertyChanged -= contraparte.ImovelChanged;
+            Contrapartes.Remove(contraparte);
+        }
+        public void RemoveExploracao(Exploracao exploracao)
+        {
+            this.PropertyChanged -= exploracao.ImovelChanged;
+            Exploracoes.Remove(exploracao);
+        }
+
+        public void RemoveContrapartes(IEnumerable<Contraparte> contrapartes)
+        {
+            if (contrapartes == null)
+                return;
+            foreach (Contraparte contraparte in contrapartes)
+                RemoveContraparte(contraparte);
+        }
+
+        public void RemoveExploracoes(IEnumerable<Exploracao> exploracoes)
+        {
+            if (exploracoes == null)
+                return;
+            foreach (Exploracao exploracao in exploracoes)
+                RemoveExploracao(exploracao);
+        }
+
+        public void Atualiza(DataTransfer.DTO.ImovelRuralDTO imovelDTO)
+        {
+            Bairro = imovelDTO.Bairro;
+            Caepf = imovelDTO.Caepf;
+            Cep = imovelDTO.Cep;
+            Complemento = imovelDTO.Complemento;
+            Endereco = imovelDTO.Endereco;
+            IdMunicipio = imovelDTO.IdMunicipio;
+            IdInscricaoEstadual = imovelDTO.IdInscricaoEstadual;
+            IsHabilitadoParaLancamentos = imovelDTO.IsHabilitadoParaLancamentos;
+            IsImovelPrincipalDaInscricao = imovelDTO.IsImovelPrincipalDaInscricao;
+            Nirf = imovelDTO.Nirf;
+            Matricula = imovelDTO.Matricula;
+            Nome = imovelDTO.Nome;
+            Numero = imovelDTO.Numero;
+            TimeStamp = imovelDTO.TimeStamp;
+
+            Dictionary<Int32, ImovelRuralBO.Contraparte> contrapartes = Contrapartes == null ? new Dictionary<int, Contraparte>()
+                : Contrapartes.ToDictionary(p => p.Id);
+            RemoveContrapartes(Contrapartes.ToList());
+            
+            foreach (DataTransfer.DTO.ImovelRuralDTO.Contraparte item in imovelDTO.Contrapartes)
+            {
+                Domain.Imobilizado.ImovelRuralBO.Contraparte key = item.Id > 0 && contrapartes.ContainsKey(item.Id)
+                    ? contrapartes[item.Id] : new Domain.Imobilizado.ImovelRuralBO.Contraparte();
+
+                key.Cnpj = item.Cnpj;
+                key.CodigoDoTipo = item.CodigoDoTipo;
+                key.Cpf = item.Cpf;
+                key.IdEmpresa = item.IdEmpresa;
+                key.IdImovel = item.IdImovel;
+                key.Natureza = item.Natureza;
+                key.Nome = item.Nome;
+                key.PercentagemDeParticipacao = item.PercentagemDeParticipacao;
+                AdicionaContraparte(key);
+            }
+
+            var exploracoes = Exploracoes == null ? new Dictionary<int, Exploracao>()
+                : Exploracoes.ToDictionary(p => p.Id);
+            RemoveExploracoes(Exploracoes.ToList());
+
+            foreach (DataTransfer.DTO.ImovelRuralDTO.Exploracao item in imovelDTO.Exploracoes)
+            {
+                Domain.Imobilizado.ImovelRuralBO.Exploracao key = item.Id > 0 && exploracoes.ContainsKey(item.Id)
+                    ? exploracoes[item.Id] : new Domain.Imobilizado.ImovelRuralBO.Exploracao();
+                key.CodigoDoTipoDeExploracao = item.CodigoDoTipoDeExploracao;
+                key.DataFinal = item.DataFinal;
+                key.DataInicial = item.DataInicial;
+                key.IdEmpresa = item.IdEmpresa;
+                key.IdImovel = item.IdImovel;
+                key.PercentagemDeParticipacao = item.PercentagemDeParticipacao;
+                AdicionaExploracao(key);
+            }
+        }
+        
+        public class Contraparte : BasicBO
+        {
+            private Nullable<Int32> idEmpresa;
+
+
+            private Domain.ContabilidadeGerencial.EmpresaBO empresa;
+
+
+            private Int32 cwn;
+
+
+            private Int32 cwo;
+
+
+            private String cwp;
+
+
+            private String cwq;
+
+
+            private String cwr;
+
+
+            private String cws;
+
+
+            private Decimal cwt;
+
+            public Int32 IdImovel
+            {
+                get
+                {
+                    return cwn;
+                }
+                set
+                {
+                    Contraparte _this = this;
+                    if (cwn == value)
+                        return;
+                    cwn = value;
+                    _this.OnPropertyChanged(ImovelRuralBOChangesProperty.IdImovel);
+                }
+            }
+
+            public Int32 CodigoDoTipo
+            {
+                get
+                {
+                    return cwo;
+                }
+                set
+                {
+                    Contraparte _this = this;
+                    if (cwo == value)
+                        return;
+                    cwo = value;
+                    _this.OnPropertyChanged(ImovelRuralBOChangesProperty.CodigoDoTipo);
+                }
+            }
+
+            public Nullable<Int32> IdEmpresa
+            {
+                get
+                {
+                    return idEmpresa;
+                }
+                set
+                {
+                    Contraparte _this = this;
+                    if (Nullable.Equals(idEmpresa, value))
+                        return;
+                    idEmpresa = value;
+                    _this.OnPropertyChanged(ImovelRuralBOChangesProperty.Empresa);
+                    _this.OnPropertyChanged(ImovelRuralBOChangesProperty.IdEmpresa);
+                    empresa = (Domain.ContabilidadeGerencial.EmpresaBO)null;
+                }
+            }
+
+            public String Nome
+            {
+                get
+                {
+                    return cwp;
+                }
+                set
+                {
+                    Contraparte _this = this;
+                    if (String.Equals(cwp, value, StringComparison.Ordinal))
+                        return;
+                    cwp = value;
+                    _this.OnPropertyChanged(ImovelRuralBOChangesProperty.Nome);
+                }
+            }
+
+            public String Natureza
+            {
+                get
+                {
+                    return cwq;
+                }
+                set
+                {
+                    Contraparte _this = this;
+                    if (String.Equals(cwq, value, StringComparison.Ordinal))
+                        return;
+                    cwq = value;
+                    _this.OnPropertyChanged(ImovelRuralBOChangesProperty.Natureza);
+                }
+            }
+
+            public String Cnpj
+            {
+                get
+                {
+                    return cwr;
+                }
+                set
+                {
+                    Contraparte _this = this;
+                    if (String.Equals(cwr, value, StringComparison.Ordinal))
+                        return;
+                    cwr = value;
+                    _this.OnPropertyChanged(ImovelRuralBOChangesProperty.Cnpj);
+                }
+            }
+
+            public String Cpf
+            {
+                get
+                {
+                    return cws;
+                }
+                set
+                {
+                    Contraparte _this = this;
+                    if (String.Equals(cws, value, StringComparison.Ordinal))
+                        return;
+                    cws = value;
+                    _this.OnPropertyChanged(ImovelRuralBOChangesProperty.Cpf);
+                }
+            }
+
+            public Decimal PercentagemDeParticipacao
+            {
+                get
+                {
+                    return cwt;
+                }
+                set
+                {
+                    Contraparte _this = this;
+                    if (Decimal.Equals(cwt, value))
+                        return;
+                    cwt = value;
+                    _this.OnPropertyChanged(ImovelRuralBOChangesProperty.PercentagemDeParticipacao);
+                }
+            }
+
+            public void ImovelChanged(object sender, PropertyChangedEventArgs e)
+            {
+                switch (e.PropertyName)
+                {
+                    case "Id":
+                        IdImovel = ((ImovelRuralBO)sender).Id;
+                        break;
+                    case "Repositorio":
+                        this.repositorio = ((BasicBO)sender).Repositorio;
+                        break;
+                }
+            }
+
+            public Domain.ContabilidadeGerencial.EmpresaBO Empresa
+            {
+                get
+                {
+                    if (empresa != null)
+                        return empresa;
+                    if (!this.idEmpresa.HasValue)
+                        return (Domain.ContabilidadeGerencial.EmpresaBO)null;
+                    empresa = this.repositorio.Empresas.ConsultaEmpresa(idEmpresa.Value);
+                    if (empresa.Repositorio == null)
+                        empresa.Repositorio = this.repositorio;
+                    return empresa;
+                }
+            }
+
+
+        }
+
+        public class Exploracao : BasicBO
+        {
+            private Int32 idEmpresa;
+
+
+            private Domain.ContabilidadeGerencial.EmpresaBO empresa;
+
+
+            private Int32 cwu;
+
+
+            private DateTime cwv;
+
+
+            private Nullable<DateTime> cww;
+
+
+            private Int32 cwx;
+
+
+            private Decimal cwy;
+
+            public Int32 IdImovel
+            {
+                get
+                {
+                    return cwu;
+                }
+                set
+                {
+                    Exploracao _this = this;
+                    if (cwu == value)
+                        return;
+                    cwu = value;
+                    _this.OnPropertyChanged(ImovelRuralBOChangesProperty.IdImovel);
+                }
+            }
+
+            public Int32 IdEmpresa
+            {
+                get
+                {
+                    return idEmpresa;
+                }
+                set
+                {
+                    Exploracao _this = this;
+                    if (idEmpresa == value)
+                        return;
+                    idEmpresa = value;
+                    _this.OnPropertyChanged(ImovelRuralBOChangesProperty.Empresa);
+                    _this.OnPropertyChanged(ImovelRuralBOChangesProperty.IdEmpresa);
+                    empresa = (Domain.ContabilidadeGerencial.EmpresaBO)null;
+                }
+            }
+
+            public DateTime DataInicial
+            {
+                get
+                {
+                    return cwv;
+                }
+                set
+                {
+                    Exploracao _this = this;
+                    if (DateTime.Equals(cwv, value))
+                        return;
+                    cwv = value;
+                    _this.OnPropertyChanged(ImovelRuralBOChangesProperty.DataInicial);
+                }
+            }
+
+            public Nullable<DateTime> DataFinal
+            {
+                get
+                {
+                    return cww;
+                }
+                set
+                {
+                    Exploracao _this = this;
+                    if (Nullable.Equals(cww, value))
+                        return;
+                    cww = value;
+                    _this.OnPropertyChanged(ImovelRuralBOChangesProperty.DataFinal);
+                }
+            }
+
+            public Int32 CodigoDoTipoDeExploracao
+            {
+                get
+                {
+                    return cwx;
+                }
+                set
+                {
+                    Exploracao _this = this;
+                    if (cwx == value)
+                        return;
+                    cwx = value;
+                    _this.OnPropertyChanged(ImovelRuralBOChangesProperty.IsCondominio);
+                    _this.OnPropertyChanged(ImovelRuralBOChangesProperty.IsParceria);
+                    _this.OnPropertyChanged(ImovelRuralBOChangesProperty.CodigoDoTipoDeExploracao);
+                }
+            }
+            public Decimal PercentagemDeParticipacao
+            {
+                get
+                {
+                    return cwy;
+                }
+                set
+                {
+                    Exploracao _this = this;
+                    if (Decimal.Equals(cwy, value))
+                        return;
+                    cwy = value;
+                    _this.OnPropertyChanged(ImovelRuralBOChangesProperty.PercentagemDeParticipacao);
+                }
+            }
+
+            public Boolean IsCondominio
+            {
+                get
+                {
+                    return CodigoDoTipoDeExploracao == (Int32)Constants.VO.TipoDeExploracaoDeImovelRuralVO.Condominio.Codigo;
+                }
+            }
+
+            public Boolean IsParceria
+            {
+                get
+                {
+                    return CodigoDoTipoDeExploracao == (Int32)Constants.VO.TipoDeExploracaoDeImovelRuralVO.Parceria.Codigo;
+                }
+            }
+            public Domain.ContabilidadeGerencial.EmpresaBO Empresa
+            {
+                get
+                {
+                    if (empresa != null)
+                        return empresa;
+                    if (repositorio == null)
+                        throw new Exception("Repositorio não disponível!");
+                    empresa = repositorio.Empresas.ConsultaEmpresa(idEmpresa);
+                    if (empresa == null)
+                        throw new Exception("Empresa não encontrada!");
+                    empresa.Repositorio = empresa.Repositorio ?? repositorio;
+                    return empresa;
+                }
+            }
+
+            public void ImovelChanged(object sender, PropertyChangedEventArgs e)
+            {
+                switch (e.PropertyName)
+                {
+                    case "Id":
+                        IdImovel = ((ImovelRuralBO)sender).Id;
+                        break;
+                    case "Repositorio":
+                        repositorio = ((BasicBO)sender).Repositorio;
+                        break;
+                }
+            }
+        }
+
+
+
+    }
+}

@@ -1,0 +1,1003 @@
+using Domain.Administracao;
+using Domain.ContabilidadeGerencial;
+using Domain.Estoques;
+using Domain.Financeiro;
+using Domain.Graos;
+using Domain.Servicos;
+using Constants.VO;
+using DataTransfer.DTO;
+using Infra.TypeExtension;
+using System;
+using System.ComponentModel;
+using System.Collections.Generic;
+using System.Data.SqlTypes;
+using System.Linq;
+using System.Text;
+using Domain.Vendas;
+
+namespace Domain.Vendas
+{
+	public class FaturaBO : BasicBO, IEqualityComparer<FaturaBO>
+	{
+        public int? IdAnoAgricola { get; set; }
+
+        public int IdEmpresa { get; set; }
+
+        public int? IdImovelRural { get; set; }
+
+        public int? IdUnidadeDeNegocio { get; set; }
+
+        private int idCliente;
+        public int IdCliente {
+            get
+            {
+                return this.idCliente;
+            }
+            set
+            {
+                this.idCliente = value;
+                this.cliente = (ClienteFornecedorBO)null;
+            }
+        }
+
+        private int? idFaturaPadrao;
+        public int? IdFaturaPadrao {
+            get
+            {
+                return this.idFaturaPadrao;
+            }
+            set
+            {
+                this.idFaturaPadrao = value;
+                this.faturaPadrao = (FaturaPadraoBO)null;
+            }
+        }
+
+        public DateTime DataDeEmissao { get; set; }
+
+        public decimal ValorTotalBruto { get; set; }
+
+        public decimal ValorLiquidoDosItens { get; set; }
+
+        public decimal ValorTotalLiquido { get; set; }
+
+        public decimal ValorDescontoComercial { get; set; }
+
+        public decimal ValorDescontoCalculado { get; set; }
+
+        public decimal BaseDeCalculoDosDescontos { get; set; }
+
+        public string Observacoes { get; set; }
+
+        public string TipoDeFatura { get; set; }
+
+        public decimal ValorDoFrete { get; set; }
+
+        public decimal ValorDevolucoes { get; set; }
+
+        public List<int> IdsNotasFiscais
+        {
+            get
+            {
+                return this.Itens.Where<FaturaBO.Item>((Func<FaturaBO.Item, bool>) (i => i.TipoDeOrigem == "NF DE SAÍDA")).Select<FaturaBO.Item, int>((Func<FaturaBO.Item, int>) (i => i.IdOrigem)).Distinct<int>().ToList<int>();
+            }
+        }
+
+        public List<int> IdsRomaneios
+        {
+            get
+            {
+                return this.Itens.Where<FaturaBO.Item>((Func<FaturaBO.Item, bool>) (i => i.TipoDeOrigem == "CARGA DE GRÃOS")).Select<FaturaBO.Item, int>((Func<FaturaBO.Item, int>) (i => i.IdOrigem)).Distinct<int>().ToList<int>();
+            }
+        }
+
+        public bool ContemNotasDeDebito()
+        {
+            if (this.Itens == null)
+                return false;
+            foreach (FaturaBO.Item itens in this.Itens)
+            {
+                if (itens.TipoDeOrigem == "NOTA DE DÉBITO")
+                    return true;
+            }
+            return false;
+        }
+
+        public bool ContemRecibosDeServicos()
+        {
+            if (this.Itens == null)
+                return false;
+            foreach (FaturaBO.Item itens in this.Itens)
+            {
+                if (itens.TipoDeOrigem == "RECIBO DE SERVIÇOS")
+                    return true;
+            }
+            return false;
+        }
+
+        public bool IsContemNotasFiscais => this.IdsNotasFiscais.Any<int>();
+
+        public bool IsContemRomaneios => this.IdsRomaneios.Any<int>();
+
+        public List<int> IdsNotasDeDebito()
+        {
+            return this.Itens == null ? new List<int>() : this.Itens.Where<FaturaBO.Item>((Func<FaturaBO.Item, bool>) (i => i.TipoDeOrigem == "NOTA DE DÉBITO")).Select<FaturaBO.Item, int>((Func<FaturaBO.Item, int>) (i => i.IdOrigem)).ToList<int>();
+        }
+
+        public string DescricaoDosProdutos
+        {
+            get
+            {
+                string geraDescricaoUsandoOsItensDeEstoque()
+                {
+                    List<NotaFiscalDeSaidaBO.Item> itensDasNotasFiscaisDeSaida = this.ItensDasNotasFiscaisDeSaida;
+                    if (itensDasNotasFiscaisDeSaida == null || !itensDasNotasFiscaisDeSaida.Any<NotaFiscalDeSaidaBO.Item>())
+                        return (string) null;
+                    List<string> stringList = new List<string>();
+                    foreach (IGrouping<int?, NotaFiscalDeSaidaBO.Item> igrouping in itensDasNotasFiscaisDeSaida.Where<NotaFiscalDeSaidaBO.Item>((Func<NotaFiscalDeSaidaBO.Item, bool>) (i => i.IdItem.HasValue)).ToLookup<NotaFiscalDeSaidaBO.Item, int?>((Func<NotaFiscalDeSaidaBO.Item, int?>) (i => i.IdItem)))
+                    {
+                        decimal sum = igrouping.Sum<NotaFiscalDeSaidaBO.Item>((Func<NotaFiscalDeSaidaBO.Item, Decimal>) (p => p.Quantidade));
+                        string abreviatura = igrouping.First<NotaFiscalDeSaidaBO.Item>().UnidadeDeMedida.Abreviatura;
+                        string nome = igrouping.First<NotaFiscalDeSaidaBO.Item>().ItemDeEstoque.Nome;
+                        stringList.Add(string.Format("{0:#,###.####} {1} DE {2}", (object)sum, (object)abreviatura, (object)nome).ToUpper());
+                    }
+                    return MyString.FromList(stringList, ", ").Truncate(150);
+                }
+
+                string geraDescricaoUsandoAsDiscriminacoesDosProdutos()
+                {
+                    List<NotaFiscalDeSaidaBO.Item> itensDasNotasFiscaisDeSaida = this.ItensDasNotasFiscaisDeSaida;
+                    if (itensDasNotasFiscaisDeSaida == null || !itensDasNotasFiscaisDeSaida.Any<NotaFiscalDeSaidaBO.Item>())
+                        return (string) null;
+                    Dictionary<string, FaturaBO.Produto> dictionary = new Dictionary<string, FaturaBO.Produto>();
+                    foreach (NotaFiscalDeSaidaBO.Item obj in itensDasNotasFiscaisDeSaida)
+                    {
+                        FaturaBO.Produto produto;
+                        string key = obj.Especificacoes.Trim().ToUpper();
+                        if (dictionary.ContainsKey(key))
+                        {
+                            produto = dictionary[key];
+                        }
+                        else
+                        {
+                            produto = new FaturaBO.Produto()
+                            {
+                                Discriminacao = key,
+                                Unidade = obj.UnidadeDeMedida.Abreviatura.ToUpper()
+                            };
+                            dictionary.Add(key, produto);
+                        }
+                        produto.Quantidade += obj.Quantidade;
+                    }
+                    List<string> stringList = new List<string>();
+                    foreach (FaturaBO.Produto produto in (IEnumerable<FaturaBO.Produto>) dictionary.Values)
+                        stringList.Add(string.Format("{0:#,###.####} {1} DE {2}", (object)produto.Quantidade, (object)produto.Unidade, (object)produto.Discriminacao));
+                    string str = MyString.FromList(stringList, ", ");
+                    return str.Length > 150 ? (string) null : str;
+                }
+
+                if (!string.IsNullOrWhiteSpace(this.Observacoes))
+                    return this.Observacoes;
+                return geraDescricaoUsandoAsDiscriminacoesDosProdutos() ?? geraDescricaoUsandoOsItensDeEstoque();
+            }
+        }
+
+        public decimal ValorTotalDasDuplicatas
+        {
+            get
+            {
+                try
+                {
+                    return this.Duplicatas.Select<FaturaBO.Duplicata, Decimal>((Func<FaturaBO.Duplicata, Decimal>) (d => d.ValorPrincipal)).Sum();
+                }
+                catch
+                {
+                    return 0M;
+                }
+            }
+        }
+
+        public List<int> IdsContasAReceber => this.Duplicatas.Where<FaturaBO.Duplicata>((Func<FaturaBO.Duplicata, bool>) (d => d.IdContaAReceber > 0)).Select<FaturaBO.Duplicata, int>((Func<FaturaBO.Duplicata, int>) (d => d.IdContaAReceber)).ToList<int>();
+
+        private List<NotaDeDebitoBO> notasDeDebito;
+        public List<NotaDeDebitoBO> NotasDeDebito
+        {
+            get
+            {
+                if (this.notasDeDebito != null)
+                    return this.notasDeDebito;
+                if (!this.ContemNotasDeDebito())
+                    return new List<NotaDeDebitoBO>();
+                List<int> list = this.Itens.Where<FaturaBO.Item>((Func<FaturaBO.Item, bool>) (i => i.TipoDeOrigem == "NOTA DE DÉBITO")).Select<FaturaBO.Item, int>((Func<FaturaBO.Item, int>) (i => i.IdOrigem)).ToList<int>();
+                this.notasDeDebito = this.repositorio.NotasDeDebito.ListaNotas(list);
+                return this.notasDeDebito;
+            }
+        }
+
+        private List<NotaFiscalDeSaidaBO> notasFiscaisDeSaida;
+        public List<NotaFiscalDeSaidaBO> NotasFiscaisDeSaida {
+            get
+            {
+                if (this.notasFiscaisDeSaida != null)
+                    return this.notasFiscaisDeSaida;
+                if (!this.IdsNotasFiscais.Any<int>())
+                    return (List<NotaFiscalDeSaidaBO>)null;
+                this.notasFiscaisDeSaida = this.repositorio.NotasFiscaisDeSaida.Lista((IEnumerable<int>)this.IdsNotasFiscais);
+                if (this.notasFiscaisDeSaida.Count != this.IdsNotasFiscais.Count)
+                    throw new Exception("Uma ou mais notas fiscais de saída não foram encontradas!");
+                this.repositorio.Associa(this.notasFiscaisDeSaida);
+                return this.notasFiscaisDeSaida;
+            }
+        }
+
+        public List<NotaFiscalDeSaidaBO.Item> ItensDasNotasFiscaisDeSaida
+        {
+            get
+            {
+                if (this.NotasFiscaisDeSaida == null || !this.NotasFiscaisDeSaida.Any<NotaFiscalDeSaidaBO>())
+                    return (List<NotaFiscalDeSaidaBO.Item>)null;
+                List<NotaFiscalDeSaidaBO.Item> itemList = new List<NotaFiscalDeSaidaBO.Item>();
+                foreach (NotaFiscalDeSaidaBO fiscalDeSaidaBo in this.NotasFiscaisDeSaida)
+                    itemList.AddRange((IEnumerable<NotaFiscalDeSaidaBO.Item>)fiscalDeSaidaBo.Itens);
+                return itemList;
+            }
+        }
+
+        private List<ConfirmacaoDeEntregaBO> confirmacoesDeEntrega;
+        public List<ConfirmacaoDeEntregaBO> ConfirmacoesDeEntrega {
+            get
+            {
+                if (this.confirmacoesDeEntrega != null)
+                    return this.confirmacoesDeEntrega;
+                this.confirmacoesDeEntrega = this.repositorio.ConfirmacoesDeEntrega.ListaConfirmacoesDasNotas(this.IdsNotasFiscais);
+                this.repositorio.Associa(this.confirmacoesDeEntrega);
+                return this.confirmacoesDeEntrega;
+            }
+        }
+
+        private ClienteFornecedorBO cliente;
+        public ClienteFornecedorBO Cliente
+        {
+            get
+            {
+                if (this.cliente != null)
+                    return this.cliente;
+                this.cliente = this.repositorio.ClientesFornecedores.Consulta(this.idCliente);
+                if (this.cliente == null)
+                    throw new Exception(string.Format("Cliente {0} não encontrado!", (object)this.idCliente));
+                this.cliente.Repositorio = this.cliente.Repositorio ?? this.repositorio;
+                return this.cliente;
+            }
+        }
+
+        private FaturaPadraoBO faturaPadrao;
+        public FaturaPadraoBO FaturaPadrao
+        {
+            get
+            {
+                if (this.faturaPadrao != null)
+                    return this.faturaPadrao;
+                if (!this.idFaturaPadrao.HasValue)
+                    return (FaturaPadraoBO)null;
+                this.faturaPadrao = this.repositorio.FaturasPadrao.Consulta(this.idFaturaPadrao.Value);
+                if (this.faturaPadrao == null)
+                    throw new Exception(string.Format("Fatura padrão {0} não encontrada!", (object)this.idFaturaPadrao.Value));
+                this.faturaPadrao.Repositorio = this.repositorio;
+                return this.faturaPadrao;
+            }
+        }
+
+        private LancamentoContabilBO lancamentoContabil;
+        public LancamentoContabilBO LancamentoContabil
+        {
+            get
+            {
+                if (this.lancamentoContabil != null)
+                    return this.lancamentoContabil;
+                this.lancamentoContabil = this.repositorio.LancamentosContabeis.Consulta("Fatura", this.Id);
+                if (this.lancamentoContabil == null)
+                    return (LancamentoContabilBO)null;
+                this.lancamentoContabil.Repositorio = this.lancamentoContabil.Repositorio ?? this.repositorio;
+                return this.lancamentoContabil;
+            }
+        }
+
+        public List<FaturaBO.Item> Itens { get; } = new List<FaturaBO.Item>();
+
+        public List<FaturaBO.Desconto> Descontos { get; } = new List<FaturaBO.Desconto>();
+
+        public List<FaturaBO.Duplicata> Duplicatas { get; } = new List<FaturaBO.Duplicata>();
+
+        public void Atualiza(FaturaDTO faturaDTO, UsuarioDTO usuario)
+        {
+            Domain.interfaces.IAnoAgricolaRepository anosAgricolas1 = this.repositorio.AnosAgricolas;
+            int? idAnoAgricola = faturaDTO.IdAnoAgricola;
+            int valueOrDefault = idAnoAgricola.GetValueOrDefault();
+            AnoAgricolaBO anoAgricolaBo = anosAgricolas1.ConsultaAno(valueOrDefault) ?? this.repositorio.AnosAgricolas.ConsultaOuCriaAno(faturaDTO.DataDeEmissao);
+            if (anoAgricolaBo.Id == 0)
+            {
+                this.repositorio.AnosAgricolas.SalvaAno(anoAgricolaBo);
+                this.repositorio.SubmitChanges();
+                this.repositorio.AnosAgricolas.LimpaCache();
+            }
+            anoAgricolaBo.Repositorio = anoAgricolaBo.Repositorio ?? this.repositorio;
+            this.BaseDeCalculoDosDescontos = faturaDTO.BaseDeCalculoDosDescontos;
+            this.DataDeEmissao = faturaDTO.DataDeEmissao;
+            this.Id = faturaDTO.Id;
+            this.IdAnoAgricola = new int?(anoAgricolaBo.Id);
+            this.IdCliente = faturaDTO.IdCliente;
+            this.IdEmpresa = faturaDTO.IdEmpresa;
+            this.IdFaturaPadrao = faturaDTO.IdFaturaPadrao;
+            this.IdImovelRural = faturaDTO.IdImovelRural;
+            this.IdUnidadeDeNegocio = faturaDTO.IdUnidadeDeNegocio;
+            this.Observacoes = faturaDTO.Observacoes;
+            this.TimeStamp = faturaDTO.TimeStamp;
+            this.TipoDeFatura = faturaDTO.TipoDeFatura;
+            this.ValorDescontoCalculado = faturaDTO.ValorDescontoCalculado;
+            this.ValorDescontoComercial = faturaDTO.ValorDescontoComercial;
+            this.ValorDevolucoes = faturaDTO.ValorDevolucoes;
+            this.ValorDoFrete = faturaDTO.ValorDoFrete;
+            this.ValorLiquidoDosItens = faturaDTO.ValorLiquidoDosItens;
+            this.ValorTotalBruto = faturaDTO.ValorTotalBruto;
+            this.ValorTotalLiquido = faturaDTO.ValorTotalLiquido;
+            Dictionary<int, FaturaBO.Item> faturaItens = this.Itens.ToDictionary<FaturaBO.Item, int>((Func<FaturaBO.Item, int>)(i => i.Id));
+            this.Itens.Clear();
+            foreach (FaturaDTO.Item obj1 in faturaDTO.Itens)
+            {
+                FaturaDTO.Item item = obj1;
+                FaturaBO.Item obj2 = faturaItens.ContainsKey(item.Id) ? faturaItens[item.Id] : new FaturaBO.Item();
+                obj2.Especificacao = item.Especificacao;
+                obj2.Id = item.Id;
+                obj2.IdContrato = item.IdContrato;
+                obj2.IdFatura = item.IdFatura;
+                obj2.IdOrigem = item.IdOrigem;
+                obj2.PrecoUnitario = item.PrecoUnitario;
+                obj2.Quantidade = item.Quantidade;
+                obj2.TipoDeOrigem = item.TipoDeOrigem;
+                obj2.UnidadeDeMedida = item.UnidadeDeMedida;
+                obj2.ValorAcrescimosEDescontos = item.ValorAcrescimosEDescontos;
+                obj2.ValorDaBaseDeCalculoDasRetencoes = item.ValorDaBaseDeCalculoDasRetencoes;
+                obj2.ValorBruto = item.ValorBruto;
+                obj2.ValorLiquido = item.ValorLiquido;
+                this.AdicionaItem(obj2);
+            }
+            Dictionary<int, FaturaBO.Desconto> dictionary1 = this.Descontos.ToDictionary<FaturaBO.Desconto, int>((Func<FaturaBO.Desconto, int>)(d => d.Id));
+            this.Descontos.Clear();
+            foreach (FaturaDTO.Desconto desconto1 in faturaDTO.Descontos)
+            {
+                FaturaDTO.Desconto desconto = desconto1;
+                FaturaBO.Desconto o = dictionary1.ContainsKey(desconto.Id) ? dictionary1[desconto.Id] : new FaturaBO.Desconto();
+                o.Id = desconto.Id;
+                o.IdContaContabil = desconto.IdContaContabil;
+                o.IdFatura = desconto.IdFatura;
+                o.NomeDoDesconto = desconto.NomeDoDesconto;
+                o.Percentagem = desconto.Percentagem;
+                o.Valor = desconto.Valor;
+                this.AdicionaDesconto(o);
+            }
+            if (faturaDTO.AlteracaoDeDuplicatas == null)
+            {
+                Dictionary<int, FaturaBO.Duplicata> dictionary2 = this.Duplicatas.ToDictionary<FaturaBO.Duplicata, int>((Func<FaturaBO.Duplicata, int>) (d => d.IdContaAReceber));
+                this.Duplicatas.Clear();
+                foreach (FaturaDTO.Duplicata duplicata1 in faturaDTO.Duplicatas)
+                {
+                    FaturaDTO.Duplicata duplicata = duplicata1;
+                    FaturaBO.Duplicata duplicata2 = dictionary2.ContainsKey(duplicata.IdContaAReceber) ? dictionary2[duplicata.IdContaAReceber] : new FaturaBO.Duplicata();
+                    duplicata2.DataVencimento = duplicata.DataVencimento.Date;
+                    duplicata2.IdContaAReceber = duplicata.IdContaAReceber;
+                    duplicata2.IdFatura = duplicata.IdFatura;
+                    duplicata2.IdPrevisao = duplicata.IdPrevisao;
+                    duplicata2.IdUnidadeDeNegocio = duplicata.IdUnidadeDeNegocio;
+                    duplicata2.NFEntrada = duplicata.NFEntrada;
+                    duplicata2.NumeroDocumento = duplicata.NumeroDocumento;
+                    duplicata2.NumeroParcela = duplicata.NumeroParcela;
+                    duplicata2.ValorPrincipal = duplicata.Valor;
+                    duplicata2.ValorRecebido = duplicata.ValorRecebido;
+                    duplicata2.Observacoes = this.DescricaoDosProdutos;
+                    this.PropertyChanged += new PropertyChangedEventHandler(duplicata2.FaturaChanged);
+                    this.Duplicatas.Add(duplicata2);
+                }
+                if (this.IsContemNotasFiscais)
+                {
+                    List<NotaFiscalDeSaidaBO> fiscalDeSaidaBoList = this.repositorio.NotasFiscaisDeSaida.Lista((IEnumerable<int>)this.IdsNotasFiscais);
+                    if (fiscalDeSaidaBoList != null && fiscalDeSaidaBoList.Any<NotaFiscalDeSaidaBO>((Func<NotaFiscalDeSaidaBO, bool>)(n => n.TipoDeNotaFiscal == TipoDeNotaFiscalVO.Entrada.Id)))
+                        throw new Exception("Operação não permitida para notas fiscais de entrada!");
+                    int? nullable;
+                    int? idUnidadeDeNegocio;
+                    UnidadeDeNegocioBO unidadeDeNegocioBo;
+                    if (!this.IdUnidadeDeNegocio.HasValue)
+                    {
+                        NotaFiscalDeSaidaBO.Item obj = fiscalDeSaidaBoList != null && fiscalDeSaidaBoList.Any<NotaFiscalDeSaidaBO>() ? fiscalDeSaidaBoList.First<NotaFiscalDeSaidaBO>().Itens.First<NotaFiscalDeSaidaBO.Item>() : (NotaFiscalDeSaidaBO.Item)null;
+                        nullable = obj != null ? obj.CodificacaoDoCredito?.IdUnidadeDeNegocio : new int?();
+                    }
+                    else
+                        nullable = this.IdUnidadeDeNegocio;
+                    int? unidadeDeNegocio = nullable;
+                    if (!unidadeDeNegocio.HasValue)
+                    {
+                        idUnidadeDeNegocio = new int?();
+                        unidadeDeNegocioBo = (UnidadeDeNegocioBO)null;
+                    }
+                    else
+                    {
+                        idUnidadeDeNegocio = unidadeDeNegocio;
+                        unidadeDeNegocioBo = this.repositorio.UnidadesDeNegocio.ConsultaUnidade(idUnidadeDeNegocio.Value);
+                    }
+                    this.vinculaDuplicatasAUnidadeDeNegocio(unidadeDeNegocioBo);
+                    this.vinculaDuplicatasANFsDeSaida((IEnumerable<NotaFiscalDeSaidaBO>)fiscalDeSaidaBoList);
+                    List<ConfirmacaoDeEntregaBO> notasDasNotas = this.IdsNotasFiscais.Any<int>() ? this.repositorio.ConfirmacoesDeEntrega.ListaConfirmacoesDasNotas(this.IdsNotasFiscais) : (List<ConfirmacaoDeEntregaBO>) null;
+                    this.vinculaDuplicatasANFsDeEntrada((IEnumerable<ConfirmacaoDeEntregaBO>)notasDasNotas);
+                }
+                if (this.IsContemRomaneios)
+                {
+                    List<RomaneioBO> romaneios = this.repositorio.Romaneios.Lista(this.IdsRomaneios);
+                    int? nullable;
+                    UnidadeDeNegocioBO unidadeDeNegocioBo;
+                    if (!this.IdUnidadeDeNegocio.HasValue)
+                    {
+                        unidadeDeNegocioBo = (UnidadeDeNegocioBO) null;
+                    }
+                    else
+                    {
+                        Domain.interfaces.IUnidadeDeNegocioRepository unidadesDeNegocio = this.repositorio.UnidadesDeNegocio;
+                        nullable = this.IdUnidadeDeNegocio;
+                        int id = nullable.Value;
+                        unidadeDeNegocioBo = unidadesDeNegocio.ConsultaUnidade(id);
+                    }
+                    this.vinculaDuplicatasAUnidadeDeNegocio(unidadeDeNegocioBo);
+                    this.vinculaDuplicatasANFsDeSaida((IEnumerable<RomaneioBO>)romaneios);
+                    this.vinculaDuplicatasANFsDeEntrada((IEnumerable<RomaneioBO>)romaneios);
+                }
+            }
+            if (this.IsContemNotasFiscais && this.Duplicatas.Any<FaturaBO.Duplicata>())
+            {
+                if (this.NotasFiscaisDeSaida.Any<NotaFiscalDeSaidaBO>((Func<NotaFiscalDeSaidaBO, bool>)(n => n.IdPedido.HasValue)))
+                {
+                    List<NotaFiscalDeSaidaBO> list = this.NotasFiscaisDeSaida.Where<NotaFiscalDeSaidaBO>((Func<NotaFiscalDeSaidaBO, bool>)(n => n.IdPedido.HasValue)).ToList<NotaFiscalDeSaidaBO>();
+                    decimal num1 = list.Sum<NotaFiscalDeSaidaBO>((Func<NotaFiscalDeSaidaBO, Decimal>)(n => n.Pedido.ValorTotal));
+                    decimal num2 = list.Sum<NotaFiscalDeSaidaBO>((Func<NotaFiscalDeSaidaBO, Decimal>)(n => n.ValorLiquido));
+                    decimal num3 = num1 - num2;
+                    decimal num4 = num3 > 0M ? num3 : 0M;
+                    decimal num5 = num3 < 0M ? -num3 : 0M;
+                    List<RecebimentoDeTituloBO> titulosDosTitulos = this.IdsContasAReceber.Any<int>() ? this.repositorio.RecebimentosDeTitulos.ListaRecebimentosDosTitulos(this.IdsContasAReceber) : new List<RecebimentoDeTituloBO>();
+                    decimal num6 = titulosDosTitulos.Any<RecebimentoDeTituloBO>() ? titulosDosTitulos.Sum<RecebimentoDeTituloBO>((Func<RecebimentoDeTituloBO, Decimal>)(r => r.ValorDeOutrosAcrescimos)) : 0M;
+                    decimal num7 = titulosDosTitulos.Any<RecebimentoDeTituloBO>() ? titulosDosTitulos.Sum<RecebimentoDeTituloBO>((Func<RecebimentoDeTituloBO, Decimal>)(r => r.ValorDosDescontos)) : 0M;
+                    decimal num8 = num4 - num6;
+                    decimal num9 = num5 - num7;
+                    if (num4 > 0M || num5 > 0M)
+                    {
+                        foreach (FaturaBO.Duplicata duplicata in this.Duplicatas)
+                        {
+                            decimal num10 = duplicata.ValorPrincipal / this.ValorTotalDasDuplicatas;
+                            duplicata.ValorDosAcrescimosAReceber = decimal.Round(num8 * num10, 2);
+                            duplicata.ValorDosDescontosAAplicar = decimal.Round(num9 * num10, 2);
+                        }
+                        decimal num11 = num8 - this.Duplicatas.Sum<FaturaBO.Duplicata>((Func<FaturaBO.Duplicata, Decimal>) (d => d.ValorDosAcrescimosAReceber));
+                        decimal num12 = num9 - this.Duplicatas.Sum<FaturaBO.Duplicata>((Func<FaturaBO.Duplicata, Decimal>) (d => d.ValorDosDescontosAAplicar));
+                        this.Duplicatas.Last<FaturaBO.Duplicata>().ValorDosAcrescimosAReceber += num11;
+                        this.Duplicatas.Last<FaturaBO.Duplicata>().ValorDosDescontosAAplicar += num12;
+                    }
+                }
+            }
+            if (!(this.TipoDeFatura == "Vendas"))
+                return;
+            PermissaoPorFuncionalidadeBO porFuncionalidadeBo = this.repositorio.PermissoesPorFuncionalidade.ConsultaPermissao(usuario.IdPerfil, 879);
+            foreach (FaturaBO.Item itens in this.Itens.Where<FaturaBO.Item>((Func<FaturaBO.Item, bool>) (i => i.IdContrato.HasValue)))
+            {
+                if (itens.ContratoDeVenda.Tipo == Constants.Constants.TipoDeContratoDeVendaDeGraos.PrecoFixo && Decimal.Round(itens.PrecoPorKg, 4) != Decimal.Round(itens.ContratoDeVenda.PrecoPorKg, 4) && porFuncionalidadeBo == null)
+                    throw new Exception("O preço unitário informado difere do preço que consta no contrato!");
+            }
+        }
+
+        public void AtualizaDuplicatas(AlteracaoDeDuplicatasDTO alteracao)
+        {
+            Dictionary<int, FaturaBO.Duplicata> dictionary = this.Duplicatas.ToDictionary<FaturaBO.Duplicata, int>((Func<FaturaBO.Duplicata, int>) (d => d.IdContaAReceber));
+            this.Duplicatas.Clear();
+            foreach (AlteracaoDeDuplicatasDTO.DuplicataDTO duplicata1 in alteracao.DuplicatasPropostas)
+            {
+                AlteracaoDeDuplicatasDTO.DuplicataDTO duplicata = duplicata1;
+                FaturaBO.Duplicata duplicata2 = dictionary.ContainsKey(duplicata.Id) ? dictionary[duplicata.Id] : new FaturaBO.Duplicata();
+                DateTime dateTime = duplicata.DataVencimento;
+                duplicata2.DataVencimento = dateTime.Date;
+                duplicata2.IdContaAReceber = duplicata.Id;
+                duplicata2.IdFatura = this.Id;
+                duplicata2.NumeroParcela = duplicata.NumeroParcela;
+                duplicata2.ValorPrincipal = duplicata.Valor;
+                duplicata2.Observacoes = this.DescricaoDosProdutos;
+                this.PropertyChanged += new PropertyChangedEventHandler(duplicata2.FaturaChanged);
+                this.Duplicatas.Add(duplicata2);
+            }
+            if (this.IsContemNotasFiscais)
+            {
+                List<NotaFiscalDeSaidaBO> fiscalDeSaidaBoList = this.repositorio.NotasFiscaisDeSaida.Lista((IEnumerable<int>)this.IdsNotasFiscais);
+                if (fiscalDeSaidaBoList != null && fiscalDeSaidaBoList.Any<NotaFiscalDeSaidaBO>((Func<NotaFiscalDeSaidaBO, bool>)(n => n.TipoDeNotaFiscal == TipoDeNotaFiscalVO.Entrada.Id)))
+                    throw new Exception("Operação não permitida para notas fiscais de entrada!");
+                int? nullable;
+                int? idUnidadeDeNegocio;
+                UnidadeDeNegocioBO unidadeDeNegocioBo;
+                if (!this.IdUnidadeDeNegocio.HasValue)
+                {
+                    NotaFiscalDeSaidaBO.Item obj = fiscalDeSaidaBoList != null && fiscalDeSaidaBoList.Any<NotaFiscalDeSaidaBO>() ? fiscalDeSaidaBoList.First<NotaFiscalDeSaidaBO>().Itens.First<NotaFiscalDeSaidaBO.Item>() : (NotaFiscalDeSaidaBO.Item)null;
+                    nullable = obj != null ? obj.CodificacaoDoCredito?.IdUnidadeDeNegocio : new int?();
+                }
+                else
+                    nullable = this.IdUnidadeDeNegocio;
+                int? unidadeDeNegocio1 = nullable;
+                if (!unidadeDeNegocio1.HasValue)
+                {
+                    idUnidadeDeNegocio = new int?();
+                    unidadeDeNegocioBo = (UnidadeDeNegocioBO)null;
+                }
+                else
+                {
+                    idUnidadeDeNegocio = unidadeDeNegocio1;
+                    unidadeDeNegocioBo = this.repositorio.UnidadesDeNegocio.ConsultaUnidade(idUnidadeDeNegocio.Value);
+                }
+                this.vinculaDuplicatasAUnidadeDeNegocio(unidadeDeNegocioBo);
+                this.vinculaDuplicatasANFsDeSaida((IEnumerable<NotaFiscalDeSaidaBO>)fiscalDeSaidaBoList);
+                List<ConfirmacaoDeEntregaBO> notasDasNotas = this.IdsNotasFiscais.Any<int>() ? this.repositorio.ConfirmacoesDeEntrega.ListaConfirmacoesDasNotas(this.IdsNotasFiscais) : (List<ConfirmacaoDeEntregaBO>) null;
+                this.vinculaDuplicatasANFsDeEntrada((IEnumerable<ConfirmacaoDeEntregaBO>)notasDasNotas);
+            }
+            if (this.IsContemRomaneios)
+            {
+                List<RomaneioBO> romaneios = this.repositorio.Romaneios.Lista(this.IdsRomaneios);
+                int? nullable1;
+                UnidadeDeNegocioBO unidadeDeNegocioBo1;
+                if (!this.IdUnidadeDeNegocio.HasValue)
+                {
+                    unidadeDeNegocioBo1 = (UnidadeDeNegocioBO) null;
+                }
+                else
+                {
+                    Domain.interfaces.IUnidadeDeNegocioRepository unidadesDeNegocio = this.repositorio.UnidadesDeNegocio;
+                    nullable1 = this.IdUnidadeDeNegocio;
+                    int id = nullable1.Value;
+                    unidadeDeNegocioBo1 = unidadesDeNegocio.ConsultaUnidade(id);
+                }
+                this.vinculaDuplicatasAUnidadeDeNegocio(unidadeDeNegocioBo1);
+                this.vinculaDuplicatasANFsDeSaida((IEnumerable<RomaneioBO>)romaneios);
+                this.vinculaDuplicatasANFsDeEntrada((IEnumerable<RomaneioBO>)romaneios);
+            }
+        }
+
+        public LancamentoContabilBO ContabilizaFaturaDeNotasFiscaisDeSaida()
+        {
+            if (this.NotasFiscaisDeSaida == null || !this.NotasFiscaisDeSaida.Any<NotaFiscalDeSaidaBO>())
+                throw new Exception("Notas fiscais de saída não encontradas!");
+            if (this.NotasFiscaisDeSaida.Count > this.Itens.Count)
+                throw new Exception("A fatura deve conter apenas notas fiscais de saída!");
+            Dictionary<int, NotaFiscalDeSaidaBO> dictionary = this.NotasFiscaisDeSaida.ToDictionary<NotaFiscalDeSaidaBO, int>((Func<NotaFiscalDeSaidaBO, int>)(n => n.Id));
+            LancamentoContabilBO lancamentoContabilBo1 = new LancamentoContabilBO()
+            {
+                DataReferencia = new DateTime?(this.DataDeEmissao),
+                Historico = montaHistorico()
+            };
+            int? nullable1 = this.IdAnoAgricola;
+            lancamentoContabilBo1.IdAnoAgricola = nullable1.Value;
+            lancamentoContabilBo1.IdEmpresa = this.IdEmpresa;
+            lancamentoContabilBo1.IdOrigem = this.Id;
+            lancamentoContabilBo1.NumeroDocumento = string.Format("Fatura {0}", (object)this.Id);
+            lancamentoContabilBo1.Origem = "Fatura";
+            lancamentoContabilBo1.Repositorio = this.repositorio;
+            lancamentoContabilBo1.Valor = new Decimal?(this.ValorTotalBruto + this.ValorDoFrete);
+            LancamentoContabilBO lancamentoContabilBo2 = lancamentoContabilBo1;
+            foreach (FaturaBO.Item itens in this.Itens)
+            {
+                if (!dictionary.ContainsKey(itens.IdOrigem))
+                    throw new Exception(itens.Especificacao + " não encontrada");
+                NotaFiscalDeSaidaBO fiscalDeSaidaBo = dictionary[itens.IdOrigem];
+                foreach (NotaFiscalDeSaidaBO.Item obj1 in fiscalDeSaidaBo.Itens)
+                {
+                    NotaFiscalDeSaidaBO.Item item = obj1;
+                    if ((item.CodificacaoDoCredito?.IdContaContabil ?? 0) == 0)
+                        throw new Exception("Conta de receita não informada para a nota " + fiscalDeSaidaBo.NumeroNotaFiscal + ".\nVerifique o campo \"Conta de Crédito\" no(s) item(ns) da nota.\nCaso indisponível, acesse a \"Natureza de Operação\", edite-a e marque \"Deve ser Contabilizada");
+                    int? nullable3 = item.CodificacaoDoCredito?.IdUnidadeDeNegocio;
+                    if (!nullable3.HasValue)
+                        throw new Exception("Unidade de negócio não informada para a nota " + fiscalDeSaidaBo.NumeroNotaFiscal + ". ");
+                    decimal num2 = item.ValorLiquido / fiscalDeSaidaBo.ValorLiquido;
+                    LancamentoContabilBO.Partida partida1 = new LancamentoContabilBO.Partida()
+                    {
+                        IdContaContabil = item.CodificacaoDoCredito.IdContaContabil,
+                        IdImovelRural = item.IdImovelRural,
+                        IdUnidadeDeNegocios = item.CodificacaoDoCredito.IdUnidadeDeNegocio,
+                        ValorCredito = new Decimal?(Decimal.Round(itens.ValorLiquido * num2, 2))
+                    };
+                    lancamentoContabilBo2.AdicionaPartida(partida1);
+                }
+            }
+            if (this.ValorDoFrete != 0M)
+            {
+                nullable1 = this.FaturaPadrao.IdContaReceitaFrete;
+                if (!nullable1.HasValue)
+                    throw new Exception("Conta para crédito da receita com frete não informada na fatura-padrão!");
+                LancamentoContabilBO.Partida partidaFrete = new LancamentoContabilBO.Partida();
+                nullable1 = this.FaturaPadrao.IdContaReceitaFrete;
+                partidaFrete.IdContaContabil = nullable1.Value;
+                partidaFrete.IdImovelRural = lancamentoContabilBo2.Partidas.First<LancamentoContabilBO.Partida>().IdImovelRural;
+                nullable1 = this.FaturaPadrao.IdUnidadeDeNegocioFrete;
+                partidaFrete.IdUnidadeDeNegocios = nullable1.HasValue ? nullable1 : lancamentoContabilBo2.Partidas.First<LancamentoContabilBO.Partida>().IdUnidadeDeNegocios;
+                partidaFrete.ValorCredito = new Decimal?(this.ValorDoFrete);
+                lancamentoContabilBo2.AdicionaPartida(partidaFrete);
+            }
+            nullable1 = this.Cliente.IdContaCliente;
+            if (!nullable1.HasValue)
+                throw new Exception("Cliente sem vínculo com conta contábil!");
+            LancamentoContabilBO.Partida partida4 = new LancamentoContabilBO.Partida();
+            nullable1 = this.cliente.IdContaCliente;
+            partida4.IdContaContabil = nullable1.Value;
+            partida4.IdClienteFornecedor = new int?(this.IdCliente);
+            partida4.ValorDebito = new Decimal?(this.ValorTotalLiquido);
+            lancamentoContabilBo2.AdicionaPartida(partida4);
+            List<LancamentoContabilBO.Partida> partidaList = lancamentoContabilBo2.Creditos.Where<LancamentoContabilBO.Partida>((Func<LancamentoContabilBO.Partida, bool>) (p =>
+            {
+                if (this.ValorDoFrete == 0M)
+                    return true;
+                return p.IdContaContabil != this.FaturaPadrao.IdContaReceitaFrete;
+            })).ToList<LancamentoContabilBO.Partida>();
+            if (this.ValorDescontoComercial != 0M)
+            {
+                List<LancamentoContabilBO.Partida> arrastados = new List<LancamentoContabilBO.Partida>();
+                foreach (LancamentoContabilBO.Partida obj2 in partidaList)
+                {
+                    LancamentoContabilBO.Partida partidaDesconto = new LancamentoContabilBO.Partida()
+                    {
+                        IdContaContabil = this.FaturaPadrao.IdContaDescontoComercial,
+                        IdImovelRural = obj2.IdImovelRural,
+                        IdUnidadeDeNegocios = obj2.IdUnidadeDeNegocios
+                    };
+                    partidaDesconto.ValorDebito = new Decimal?(Decimal.Round(this.ValorDescontoComercial * (obj2.ValorCredito.Value / lancamentoContabilBo2.Valor.Value), 2));
+                    lancamentoContabilBo2.AdicionaPartida(partidaDesconto);
+                    arrastados.Add(partidaDesconto);
+                }
+                lancamentoContabilBo2.AjustaDebitos((IEnumerable<LancamentoContabilBO.Partida>) arrastados, this.ValorDescontoComercial);
+            }
+            if (this.ValorDevolucoes != 0M)
+            {
+                ContaContabilBO contaParametrizada = this.repositorio.ContasContabeis.ConsultaContaParametrizada("CONTA_CONTABIL_CREDITO_DEVOLUCOES_DE_VENDAS");
+                if (contaParametrizada == null)
+                    throw new Exception("Conta contábil de crédito das devoluções de vendas não parametrizada!");
+                LancamentoContabilBO.Partida partida = new LancamentoContabilBO.Partida()
+                {
+                    IdClienteFornecedor = new int?(this.idCliente),
+                    IdLancamento = lancamentoContabilBo2.Id,
+                    IdContaContabil = contaParametrizada.Id,
+                    ValorDebito = new Decimal?(this.ValorDevolucoes)
+                };
+                lancamentoContabilBo2.AdicionaPartida(partida);
+            }
+            foreach (FaturaBO.Desconto desconto in this.Descontos)
+            {
+                List<LancamentoContabilBO.Partida> arrastados = new List<LancamentoContabilBO.Partida>();
+                foreach (LancamentoContabilBO.Partida obj in partidaList)
+                {
+                    LancamentoContabilBO.Partida partidaDesconto = new LancamentoContabilBO.Partida()
+                    {
+                        IdContaContabil = desconto.IdContaContabil,
+                        IdImovelRural = obj.IdImovelRural,
+                        IdUnidadeDeNegocios = obj.IdUnidadeDeNegocios
+                    };
+                    partidaDesconto.ValorDebito = new Decimal?(Decimal.Round(desconto.Valor * (obj.ValorCredito.Value / lancamentoContabilBo2.Valor.Value), 2));
+                    Decimal? valorDebito = partidaDesconto.ValorDebito;
+                    if (!(valorDebito.GetValueOrDefault() == 0M & valorDebito.HasValue))
+                    {
+                        lancamentoContabilBo2.AdicionaPartida(partidaDesconto);
+                        arrastados.Add(partidaDesconto);
+                    }
+                }
+                lancamentoContabilBo2.AjustaDebitos((IEnumerable<LancamentoContabilBO.Partida>) arrastados, desconto.Valor);
+            }
+            lancamentoContabilBo2.AjustaDebitos(lancamentoContabilBo2.Valor.Value);
+            lancamentoContabilBo2.AjustaCreditos(lancamentoContabilBo2.Valor.Value);
+            lancamentoContabilBo2.ConsolidaPartidas();
+            lancamentoContabilBo2.Valida();
+            return lancamentoContabilBo2;
+            string montaHistorico() => (this.repositorio.ParametrosDeSistema.ValorDeParametro("HISTORICO_FATURAS_DE_NOTAS_FISCAIS_DE_SAIDA") ?? "VENDAS A [NomeDoCliente] [Observacoes]").Replace("[NumeroDaFatura]", this.Id.ToString("#,##0")).Replace("[NomeDoCliente]", this.Cliente.Nome).Replace("[Observacoes]", this.Observacoes ?? string.Empty).Truncate(150);
+        }
+
+        public void AdicionaItem(FaturaBO.Item item)
+        {
+            this.Itens.Add(item);
+            item.IdFatura = this.Id;
+            item.Repositorio = this.repositorio;
+            this.PropertyChanged += new PropertyChangedEventHandler(item.FaturaChanged);
+        }
+
+        public void AdicionaItens(IEnumerable<FaturaBO.Item> itens)
+        {
+            foreach (FaturaBO.Item local in itens)
+                this.AdicionaItem(local);
+        }
+
+        public void AdicionaDesconto(FaturaBO.Desconto desconto)
+        {
+            this.Descontos.Add(desconto);
+            desconto.IdFatura = this.Id;
+            desconto.Repositorio = this.repositorio;
+            this.PropertyChanged += new PropertyChangedEventHandler(desconto.FaturaChanged);
+        }
+
+        public void AdicionaDescontos(IEnumerable<FaturaBO.Desconto> descontos)
+        {
+            foreach (FaturaBO.Desconto desconto in descontos)
+                this.AdicionaDesconto(desconto);
+        }
+
+        public void AdicionaDuplicata(FaturaBO.Duplicata duplicata)
+        {
+            this.Duplicatas.Add(duplicata);
+            duplicata.IdFatura = this.Id;
+            duplicata.Repositorio = this.repositorio;
+            this.PropertyChanged += new PropertyChangedEventHandler(duplicata.FaturaChanged);
+        }
+
+        public void AdicionaDuplicatas(IEnumerable<FaturaBO.Duplicata> duplicatas)
+        {
+            foreach (FaturaBO.Duplicata duplicata in duplicatas)
+                this.AdicionaDuplicata(duplicata);
+        }
+
+        private void vinculaDuplicatasAUnidadeDeNegocio(UnidadeDeNegocioBO unidadeDeNegocio)
+        {
+            foreach (FaturaBO.Duplicata duplicata in this.Duplicatas)
+                duplicata.IdUnidadeDeNegocio = unidadeDeNegocio?.IdUnidadeMae;
+        }
+
+        private void vinculaDuplicatasANFsDeSaida(IEnumerable<NotaFiscalDeSaidaBO> notasFiscaisDeSaida)
+        {
+            if (notasFiscaisDeSaida == null || !notasFiscaisDeSaida.Any<NotaFiscalDeSaidaBO>())
+                return;
+            List<string> list = notasFiscaisDeSaida.Where<NotaFiscalDeSaidaBO>((Func<NotaFiscalDeSaidaBO, bool>) (n => !string.IsNullOrEmpty(n.NumeroNotaFiscal))).Select<NotaFiscalDeSaidaBO, string>((Func<NotaFiscalDeSaidaBO, string>) (n => n.NumeroNotaFiscal)).Distinct<string>().ToList<string>();
+            if (!list.Any<string>())
+                return;
+            string str = "NF " + MyString.FromList(list, ",");
+            string numeroDocumento = str.Truncate(50);
+            foreach (FaturaBO.Duplicata duplicata in this.Duplicatas)
+                duplicata.NumeroDocumento = numeroDocumento;
+        }
+
+        private void vinculaDuplicatasANFsDeSaida(IEnumerable<RomaneioBO> romaneios)
+        {
+            if (romaneios == null || !romaneios.Any<RomaneioBO>())
+                return;
+            List<string> list = romaneios.Where<RomaneioBO>((Func<RomaneioBO, bool>) (r => !string.IsNullOrEmpty(r.NumeroNotaFiscalOrigem))).Select<RomaneioBO, string>((Func<RomaneioBO, string>) (r => r.NumeroNotaFiscalOrigem)).Distinct<string>().ToList<string>();
+            if (!list.Any<string>())
+                return;
+            string str = "NF " + MyString.FromList(list, ",");
+            string numeroDocumento = str.Truncate(50);
+            foreach (FaturaBO.Duplicata duplicata in this.Duplicatas)
+                duplicata.NumeroDocumento = numeroDocumento;
+        }
+
+        private void vinculaDuplicatasANFsDeEntrada(
+          IEnumerable<ConfirmacaoDeEntregaBO> confirmacoesDeEntrega)
+        {
+            if (confirmacoesDeEntrega == null || !confirmacoesDeEntrega.Any<ConfirmacaoDeEntregaBO>())
+                return;
+            List<string> list = confirmacoesDeEntrega.Where<ConfirmacaoDeEntregaBO>((Func<ConfirmacaoDeEntregaBO, bool>) (c => !string.IsNullOrEmpty(c.NumeroNFEntrada))).Select<ConfirmacaoDeEntregaBO, string>((Func<ConfirmacaoDeEntregaBO, string>) (c => c.NumeroNFEntrada)).Distinct<string>().ToList<string>();
+            if (!list.Any<string>())
+                return;
+            string str = MyString.FromList(list, ",");
+            string nfEntrada = str.Truncate(20);
+            foreach (FaturaBO.Duplicata duplicata in this.Duplicatas)
+                duplicata.NFEntrada = nfEntrada;
+        }
+
+        private void vinculaDuplicatasANFsDeEntrada(IEnumerable<RomaneioBO> romaneios)
+        {
+            if (romaneios == null || !romaneios.Any<RomaneioBO>())
+                return;
+            List<string> list = romaneios.Where<RomaneioBO>((Func<RomaneioBO, bool>) (r => !string.IsNullOrEmpty(r.NumeroNotaFiscalDestino))).Select<RomaneioBO, string>((Func<RomaneioBO, string>) (r => r.NumeroNotaFiscalDestino)).Distinct<string>().ToList<string>();
+            if (!list.Any<string>())
+                return;
+            string str = MyString.FromList(list, ",");
+            string nfEntrada = str.Truncate(20);
+            foreach (FaturaBO.Duplicata duplicata in this.Duplicatas)
+                duplicata.NFEntrada = nfEntrada;
+        }
+
+        public bool Equals(FaturaBO fatura1, FaturaBO fatura2) => fatura1.Id == fatura2.Id;
+
+        public int GetHashCode(FaturaBO fatura) => fatura.Id;
+
+        public class Item : BasicBO
+        {
+            private int? idContrato;
+            private ContratoDeVendaDeGraosBO contratoDeVenda;
+            private string unidadeDeMedida;
+            private UnidadeDeMedidaBO unidade;
+
+            public int IdFatura { get; set; }
+
+            public string TipoDeOrigem { get; set; }
+
+            public int IdOrigem { get; set; }
+
+            public int? IdContrato
+            {
+                get
+                {
+                    return this.idContrato;
+                }
+                set
+                {
+                    this.idContrato = value;
+                    this.contratoDeVenda = (ContratoDeVendaDeGraosBO)null;
+                }
+            }
+
+            public string Especificacao { get; set; }
+
+            public decimal Quantidade { get; set; }
+
+            public string UnidadeDeMedida
+            {
+                get
+                {
+                    return this.unidadeDeMedida;
+                }
+                set
+                {
+                    this.unidadeDeMedida = value;
+                    this.unidade = (UnidadeDeMedidaBO)null;
+                }
+            }
+
+            public decimal PrecoUnitario { get; set; }
+
+            public decimal ValorAcrescimosEDescontos { get; set; }
+
+            public decimal ValorBruto { get; set; }
+
+            public decimal ValorLiquido { get; set; }
+
+            public decimal ValorDaBaseDeCalculoDasRetencoes { get; set; }
+
+            public decimal PrecoPorKg
+            {
+                get
+                {
+                    if (this.Unidade == null)
+                        return this.PrecoUnitario;
+                    decimal? fatorDeConversaoParaKg = this.Unidade.FatorDeConversaoParaKg;
+                    if (!fatorDeConversaoParaKg.HasValue || fatorDeConversaoParaKg.Value == 0M)
+                        return this.PrecoUnitario;
+                    return this.PrecoUnitario / fatorDeConversaoParaKg.Value;
+                }
+            }
+
+            public UnidadeDeMedidaBO Unidade
+            {
+                get
+                {
+                    if (this.unidade != null)
+                        return this.unidade;
+                    this.unidade = this.repositorio.UnidadesDeMedida.ConsultaUnidade(this.unidadeDeMedida);
+                    if (this.unidade != null)
+                        this.unidade.Repositorio = this.repositorio;
+                    return this.unidade;
+                }
+            }
+
+            public ContratoDeVendaDeGraosBO ContratoDeVenda
+            {
+                get
+                {
+                    int? idContrato = this.idContrato;
+                    if (!idContrato.HasValue)
+                        return (ContratoDeVendaDeGraosBO)null;
+                    if (this.contratoDeVenda != null)
+                        return this.contratoDeVenda;
+                    this.contratoDeVenda = this.repositorio.ContratosDeVendaDeGraos.Consulta(this.idContrato.Value);
+                    if (this.contratoDeVenda == null)
+                        throw new Exception("Contrato de venda não encontrado!");
+                    this.contratoDeVenda.Repositorio = this.repositorio;
+                    return this.contratoDeVenda;
+                }
+            }
+
+            public void FaturaChanged(object sender, PropertyChangedEventArgs e)
+            {
+                string propertyName = e.PropertyName;
+                if (!(propertyName == "Id"))
+                {
+                    if (!(propertyName == "Repositorio"))
+                        return;
+                    this.Repositorio = (sender as FaturaBO).Repositorio;
+                }
+                else
+                    this.IdFatura = (sender as FaturaBO).Id;
+            }
+        }
+
+        public class Desconto : BasicBO
+        {
+            public int IdFatura { get; set; }
+
+            public int IdContaContabil { get; set; }
+
+            public string NomeDoDesconto { get; set; }
+
+            public decimal Percentagem { get; set; }
+
+            public decimal Valor { get; set; }
+
+            public void FaturaChanged(object sender, PropertyChangedEventArgs e)
+            {
+                string propertyName = e.PropertyName;
+                if (!(propertyName == "Id"))
+                {
+                    if (!(propertyName == "Repositorio"))
+                        return;
+                    this.Repositorio = (sender as FaturaBO).Repositorio;
+                }
+                else
+                    this.IdFatura = (sender as FaturaBO).Id;
+            }
+        }
+
+        public class Duplicata : BasicBO
+        {
+            public int IdFatura { get; set; }
+
+            public int IdContaAReceber { get; set; }
+
+            public string NumeroParcela { get; set; }
+
+            public string NumeroDocumento { get; set; }
+
+            public string NFEntrada { get; set; }
+
+            public System.DateTime DataVencimento { get; set; }
+
+            public decimal ValorPrincipal { get; set; }
+
+            public decimal ValorDosAcrescimosAReceber { get; set; }
+
+            public decimal ValorDosDescontosAAplicar { get; set; }
+
+            public decimal ValorRecebido { get; set; }
+
+            public int? IdUnidadeDeNegocio { get; set; }
+
+            public string Observacoes { get; set; }
+
+            public int? IdPrevisao { get; set; }
+
+            public void Valida()
+            {
+                StringBuilder stringBuilder = new StringBuilder();
+                if (this.DataVencimento <= SqlDateTime.MinValue.Value || this.DataVencimento >= SqlDateTime.MaxValue.Value)
+                    stringBuilder.AppendLine("Vencimento incorreto!");
+                if (this.ValorPrincipal <= 0M)
+                    stringBuilder.AppendLine("Valor incorreto!");
+                if (stringBuilder.Length > 0)
+                    throw new Exception(stringBuilder.ToString());
+            }
+
+            public void FaturaChanged(object sender, PropertyChangedEventArgs e)
+            {
+                string propertyName = e.PropertyName;
+                if (!(propertyName == "Id"))
+                {
+                    if (!(propertyName == "Repositorio"))
+                        return;
+                    this.Repositorio = (sender as FaturaBO).Repositorio;
+                }
+                else
+                {
+                    this.IdFatura = (sender as FaturaBO).Id;
+                    this.NumeroDocumento = string.Format("Fatura {0}", (object)this.IdFatura);
+                }
+            }
+        }
+
+        private class Produto
+        {
+            public decimal Quantidade { get; set; }
+
+            public string Unidade { get; set; }
+
+            public string Discriminacao { get; set; }
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using Domain.Racoes;
+
+namespace Domain.interfaces
+{
+    public interface IPedidoDeRacaoRepository
+    {
+        void CriaPoolDePedidosDoPlano(int idPlano);
+        PedidoDeRacaoBO ConsultaPedido(int idPedido);
+        PedidoDeRacaoBO ConsultaPedidoUsandoItem(int idItemDePedido);
+        void SalvaPedido(PedidoDeRacaoBO pedido);
+    }
+}

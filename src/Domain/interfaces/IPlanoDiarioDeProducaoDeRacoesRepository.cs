@@ -1,0 +1,14 @@
+using System;
+
+using Domain.Racoes;
+
+namespace Domain.interfaces
+{
+    public interface IPlanoDiarioDeProducaoDeRacoesRepository
+    {
+        PlanoDiarioDeProducaoDeRacoesBO ConsultaPlano(int idPlano);
+        PlanoDiarioDeProducaoDeRacoesBO ConsultaPlano(DateTime dataDeProducao);
+        void SalvaPlano(PlanoDiarioDeProducaoDeRacoesBO plano);
+        void ExcluiPlano(int idPlano);
+    }
+}

@@ -1,0 +1,10 @@
+namespace Domain.interfaces
+{
+    using Domain.Estoques;
+
+    public interface IBalancaRepository
+    {
+        void SalvaBalanca(BalancaBO balanca);
+        BalancaBO ConsultaBalanca(int idBalanca);
+    }
+}

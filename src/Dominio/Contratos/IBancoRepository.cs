@@ -1,0 +1,10 @@
+namespace Domain.interfaces
+{
+    using Domain.Financeiro;
+
+    public interface IBancoRepository
+    {
+        void CriaPool();
+        BancoBO Consulta(int idBanco);
+    }
+}

@@ -1,0 +1,10 @@
+namespace Domain.interfaces
+{
+    using Domain.ContabilidadeGerencial;
+
+    public interface IBudgetRepository
+    {
+        void SalvaBudget(BudgetBO budget);
+        void ExcluiBudget(int idBudget);
+    }
+}

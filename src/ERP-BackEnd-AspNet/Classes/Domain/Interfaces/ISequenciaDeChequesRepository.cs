@@ -1,0 +1,13 @@
+using Domain.Financeiro;
+
+namespace Domain.interfaces
+{
+    public interface ISequenciaDeChequesRepository
+    {
+        int MenorNumeroDeChequeDaConta(int idContaCorrente);
+
+        int MaiorNumeroDeChequeDaConta(int idContaCorrente);
+
+        void Salva(SequenciaDeChequesBO sequencia);
+    }
+}

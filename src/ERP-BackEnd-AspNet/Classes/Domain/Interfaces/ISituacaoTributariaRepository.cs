@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+using Domain.Vendas;
+
+
+namespace Domain.interfaces
+{
+    public interface ISituacaoTributariaRepository
+    {
+        List<SituacaoTributariaBO> ListaCodigosDeSituacaoTributaria();
+
+        SituacaoTributariaBO ConsultaCodigoDeSituacaoTributaria(int idCodigo);
+    }
+}

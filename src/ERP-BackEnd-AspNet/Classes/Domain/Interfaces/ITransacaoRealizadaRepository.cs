@@ -1,0 +1,20 @@
+using System.Collections.Generic;
+using Domain.Administracao;
+
+namespace Domain.interfaces
+{
+    public interface ITransacaoRealizadaRepository
+    {
+        TransacaoRealizadaBO Consulta(string tela, string transacao, int idOrigem);
+
+        TransacaoRealizadaBO ConsultaUltimaTransacao(string tela, string transacao);
+
+        List<TransacaoRealizadaBO> Lista(string tela, IEnumerable<int> idsOrigens);
+
+        List<TransacaoRealizadaBO> ListaTransacoes(string tela, int idOrigem);
+
+        int ConsultaIdDaUltimaTransacao();
+
+        void SalvaTransacoes(IEnumerable<TransacaoRealizadaBO> transacoes);
+    }
+}

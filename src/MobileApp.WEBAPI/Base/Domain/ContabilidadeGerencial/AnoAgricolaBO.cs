@@ -1,0 +1,348 @@
+namespace Domain.ContabilidadeGerencial
+{
+	using System;
+	using System.Collections.Generic;
+	using System.Linq;
+	using System.Text;
+	using DataTransfer.DTO;
+
+	public class AnoAgricolaBO : BasicBO
+	{
+		private int anoInicial;
+		private int anoFinal;
+		private bool ativo;
+		private string anoFormatado;
+		private DateTime dataInicial;
+		private DateTime dataFinal;
+
+		public int AnoInicial
+		{
+			get
+			{
+				return this.anoInicial;
+			}
+			set
+			{
+				AnoAgricolaBO anoAgricolaBO = this;
+
+				if (this.anoInicial != value)
+				{
+					this.anoInicial = value;
+					anoAgricolaBO.ln(jr.AnoInicial);
+				}
+
+			}
+		}
+
+		public int AnoFinal
+		{
+			get
+			{
+				return this.anoFinal;
+			}
+			set
+			{
+				AnoAgricolaBO anoAgricolaBO = this;
+
+				if (this.anoFinal != value)
+				{
+					this.anoFinal = value;
+					anoAgricolaBO.ln(jr.AnoFinal);
+				}
+
+			}
+		}
+
+		public bool Ativo
+		{
+			get
+			{
+				return this.ativo;
+			}
+			set
+			{
+				AnoAgricolaBO anoAgricolaBO = this;
+
+				if (this.ativo != value)
+				{
+					this.ativo = value;
+					anoAgricolaBO.ln(jr.Ativo);
+				}
+
+			}
+		}
+
+		public string AnoFormatado
+		{
+			get
+			{
+				return this.anoFormatado;
+			}
+			set
+			{
+				AnoAgricolaBO anoAgricolaBO = this;
+
+				if (!string.Equals(this.anoFormatado, value, StringComparison.Ordinal))
+				{
+					this.anoFormatado = value;
+					anoAgricolaBO.ln(jr.AnoFormatado);
+				}
+
+			}
+		}
+
+		public DateTime DataInicial
+		{
+			get
+			{
+				return this.dataInicial;
+			}
+			set
+			{
+				AnoAgricolaBO anoAgricolaBO = this;
+
+				if (!DateTime.Equals(this.dataInicial, value))
+				{
+					this.dataInicial = value;
+					anoAgricolaBO.ln(jr.DataInicial);
+				}
+
+			}
+		}
+
+		public DateTime DataFinal
+		{
+			get
+			{
+				return this.dataFinal;
+			}
+			set
+			{
+				AnoAgricolaBO anoAgricolaBO = this;
+
+				if (!DateTime.Equals(this.dataFinal, value))
+				{
+					this.dataFinal = value;
+					anoAgricolaBO.ln(jr.DataFinal);
+				}
+
+			}
+		}
+
+		private int MesInicial
+		{
+			get
+			{
+				return repositorio.ParametrosDeSistema.ValorDeParametroAsInt("MES_INICIAL_DO_ANO_AGRICOLA");
+			}
+		}
+
+		public void Atualiza(AnoAgricolaDTO anoAgricolaDTO)
+		{
+			this.AnoInicial = anoAgricolaDTO.AnoInicial;
+			this.AnoFinal = anoAgricolaDTO.AnoFinal;
+			this.AnoFormatado = anoAgricolaDTO.AnoFormatado;
+			this.Ativo = anoAgricolaDTO.Ativo;
+			this.TimeStamp = anoAgricolaDTO.TimeStamp;
+
+			if (this.AnoInicial > 1900)
+			{
+				this.DataInicial = new DateTime(this.AnoInicial, this.MesInicial, 1);
+				DateTime dataInicial = this.DataInicial;
+				dataInicial = dataInicial.AddYears(1);
+				this.DataFinal = dataInicial.AddDays(-1);
+			}
+
+		}
+
+		public void AlteraMesInicial(int mesInicial)
+		{
+			if (mesInicial < 1 || mesInicial > 12)
+			{
+				throw new Exception("Mês incorreto!");
+			}
+
+			if (this.AnoInicial > 1900)
+			{
+				this.DataInicial = new DateTime(this.AnoInicial, mesInicial, 1);
+				DateTime dataInicial = this.DataInicial;
+				dataInicial = dataInicial.AddYears(1);
+				this.DataFinal = dataInicial.AddDays(-1);
+			}
+		}
+
+		public void Valida()
+		{
+			StringBuilder stringBuilder = new StringBuilder();
+			string str = repositorio.ParametrosDeSistema.ValorDeParametro("FORMATO_ANO");
+
+			if (this.AnoInicial == 0)
+			{
+				stringBuilder.AppendLine("Ano não informado!");
+			}
+
+			if (this.AnoInicial < 1000 || this.AnoInicial > 9999)
+			{
+				stringBuilder.AppendLine("O ano deve possuir 4 dígitos!");
+			}
+
+			if (string.Equals(str, "aaaa/aaaa", StringComparison.Ordinal) && this.AnoFinal == 0)
+			{
+				stringBuilder.AppendLine("Ano final não informado!");
+			}
+
+			if (string.Equals(str, "aaaa/aaaa", StringComparison.Ordinal) && (this.AnoFinal < 1000 || this.AnoFinal > 9999))
+			{
+				stringBuilder.AppendLine("O ano final deve possuir 4 dígitos!");
+			}
+
+			if (stringBuilder.Length > 0)
+			{
+				throw new Exception(stringBuilder.ToString());
+			}
+		}
+
+		public LancamentoContabilDTO GeraLancamentoDeEncerramento(int idEmpresa, List<MovimentoContabilDTO> movimentos)
+		{
+			var contaDeLucrosEPrejuizos = repositorio.ContasContabeis.ConsultaContaParametrizada("CONTA_CONTABIL_LUCROS");
+			
+			if (contaDeLucrosEPrejuizos == null)
+			{
+				throw new Exception("Conta de lucros e prejuízos não definida!");
+			}
+
+			contaDeLucrosEPrejuizos.Repositorio = repositorio;
+			LancamentoContabilDTO lancamentoContabilDTO = new LancamentoContabilDTO()
+			{
+				DataReferencia = new DateTime?(this.DataFinal),
+				Historico = "ENCERRAMENTO DO EXERCÍCIO " + this.AnoFormatado,
+				IdAnoAgricola = this.Id,
+				IdEmpresa = idEmpresa,
+				IdOrigem = idEmpresa,
+				Origem = "EncerramentoDeExercicio",
+				IsTransferenciaDeSaldo = true
+			};
+
+			foreach (var movimento in movimentos)
+			{
+				ContaContabilBO contaContabilBO = repositorio.ContasContabeis.ConsultaConta(movimento.IdConta);
+
+				if (contaContabilBO == null)
+				{
+					throw new Exception(string.Format("Conta contábil {0} não encontrada!", movimento.IdConta));
+				}
+
+				contaContabilBO.Repositorio = contaContabilBO.Repositorio ?? repositorio;
+
+				if (contaContabilBO.Natureza == "CREDORA")
+				{
+					decimal valorCredito = movimento.ValorCredito - movimento.ValorDebito;
+
+					if (valorCredito != new Decimal(0))
+					{
+						var partida = new LancamentoContabilDTO.Partida()
+						{
+							IdContaContabil = movimento.IdConta,
+							CodigoReduzidoDaContaContabil = new int?(movimento.CodigoReduzidoDaConta),
+							NomeDaContaContabil = string.Format("{0} - {1}", movimento.CodigoReduzidoDaConta, movimento.NomeDaConta),
+							ValorDebito = valorCredito > new Decimal(0) ? new Decimal?(valorCredito) : new Decimal?(),
+							ValorCredito = valorCredito < new Decimal(0) ? new Decimal?(-valorCredito) : new Decimal?()
+						};
+						
+						lancamentoContabilDTO.Partidas.Add(partida);
+					}
+				}
+				else
+				{
+					decimal valorDebito1 = movimento.ValorDebito - movimento.ValorCredito;
+
+					if (valorDebito1 != new Decimal(0))
+					{
+						var partida = new LancamentoContabilDTO.Partida()
+						{
+							IdContaContabil = movimento.IdConta,
+							CodigoReduzidoDaContaContabil = new int?(movimento.CodigoReduzidoDaConta),
+							NomeDaContaContabil = string.Format("{0} - {1}", movimento.CodigoReduzidoDaConta, movimento.NomeDaConta),
+							ValorDebito = valorDebito1 < new Decimal(0) ? new Decimal?(-valorDebito1) : new Decimal?(),
+							ValorCredito = valorDebito1 > new Decimal(0) ? new Decimal?(valorDebito1) : new Decimal?()
+						};
+						
+						lancamentoContabilDTO.Partidas.Add(partida);
+					}
+				}
+			}
+
+			Decimal? nullable1 = ((IEnumerable<LancamentoContabilDTO.Partida>)lancamentoContabilDTO.Debitos).Sum<LancamentoContabilDTO.Partida>((Func<LancamentoContabilDTO.Partida, Decimal?>)(c => c.ValorDebito));
+			Decimal? nullable2 = ((IEnumerable<LancamentoContabilDTO.Partida>)lancamentoContabilDTO.Creditos).Sum<LancamentoContabilDTO.Partida>((Func<LancamentoContabilDTO.Partida, Decimal?>)(c => c.ValorCredito));
+			LancamentoContabilDTO lancamentoContabilDTO1 = lancamentoContabilDTO;
+			Decimal? nullable3 = nullable1;
+			Decimal? nullable4 = nullable2;
+			Decimal? nullable5 = nullable3.GetValueOrDefault() > nullable4.GetValueOrDefault() & nullable3.HasValue & nullable4.HasValue ? nullable1 : nullable2;
+			lancamentoContabilDTO1.Valor = nullable5;
+			nullable4 = nullable1;
+			nullable3 = nullable2;
+
+			if (nullable4.GetValueOrDefault() < nullable3.GetValueOrDefault() & nullable4.HasValue & nullable3.HasValue)
+			{
+				var partida = new LancamentoContabilDTO.Partida()
+				{
+					IdContaContabil = contaDeLucrosEPrejuizos.Id,
+					CodigoReduzidoDaContaContabil = new int?(contaDeLucrosEPrejuizos.CodigoReduzido),
+					NomeDaContaContabil = string.Format("{0} - {1}", contaDeLucrosEPrejuizos.CodigoReduzido, contaDeLucrosEPrejuizos.Nome)
+				};
+
+				nullable3 = nullable2;
+				nullable4 = nullable1;
+				Decimal? nullable6;
+
+				if (!(nullable3.HasValue & nullable4.HasValue))
+				{
+					nullable6 = new Decimal?();
+				}
+				else
+				{
+					nullable6 = new Decimal?(nullable3.GetValueOrDefault() - nullable4.GetValueOrDefault());
+				}
+
+				partida.ValorDebito = nullable6;
+				
+				lancamentoContabilDTO.Partidas.Add(partida);
+			}
+			else
+			{
+				nullable4 = nullable1;
+				nullable3 = nullable2;
+
+				if (nullable4.GetValueOrDefault() > nullable3.GetValueOrDefault() & nullable4.HasValue & nullable3.HasValue)
+				{
+					var partida = new LancamentoContabilDTO.Partida()
+					{
+						IdContaContabil = contaDeLucrosEPrejuizos.Id,
+						CodigoReduzidoDaContaContabil = new int?(contaDeLucrosEPrejuizos.CodigoReduzido),
+						NomeDaContaContabil = string.Format("{0} - {1}", contaDeLucrosEPrejuizos.CodigoReduzido, contaDeLucrosEPrejuizos.Nome)
+					};
+
+					nullable3 = nullable1;
+					nullable4 = nullable2;
+
+					Decimal? nullable6;
+
+					if (!(nullable3.HasValue & nullable4.HasValue))
+					{
+						nullable6 = new Decimal?();
+					}
+					else
+					{
+						nullable6 = new Decimal?(nullable3.GetValueOrDefault() - nullable4.GetValueOrDefault());
+					}
+
+					partida.ValorCredito = nullable6;
+					
+					lancamentoContabilDTO.Partidas.Add(partida);
+				}
+			}
+
+			return lancamentoContabilDTO;
+		}
+	}
+}

@@ -1,0 +1,239 @@
+namespace Domain.ContabilidadeGerencial
+{
+	using DataTransfer.DTO;
+	using System;
+	using System.Collections.Generic;
+	using System.Linq;
+
+	public class ApropriacaoDoBudgetBO : BasicBO
+	{
+		private string origem;
+		private int idOrigem;
+		private string descricao;
+		private decimal valor;
+
+		public string Origem
+		{
+			get
+			{
+				return this.origem;
+			}
+			set
+			{
+				ApropriacaoDoBudgetBO apropriacaoDoBudgetBO = this;
+
+				if (!string.Equals(this.origem, value, StringComparison.Ordinal))
+				{
+					this.origem = value;
+					apropriacaoDoBudgetBO.ln(jr.Origem);
+				}
+
+			}
+		}
+
+		public int IdOrigem
+		{
+			get
+			{
+				return this.idOrigem;
+			}
+			set
+			{
+				ApropriacaoDoBudgetBO apropriacaoDoBudgetBO = this;
+
+				if (this.idOrigem != value)
+				{
+					this.idOrigem = value;
+					apropriacaoDoBudgetBO.ln(jr.IdOrigem);
+				}
+
+			}
+		}
+
+		public string Descricao
+		{
+			get
+			{
+				return this.descricao;
+			}
+			set
+			{
+				ApropriacaoDoBudgetBO apropriacaoDoBudgetBO = this;
+
+				if (!string.Equals(this.descricao, value, StringComparison.Ordinal))
+				{
+					this.descricao = value;
+					apropriacaoDoBudgetBO.ln(jr.Descricao);
+				}
+
+			}
+		}
+
+		public decimal Valor
+		{
+			get
+			{
+				return this.valor;
+			}
+			set
+			{
+				ApropriacaoDoBudgetBO apropriacaoDoBudgetBO = this;
+
+				if (!decimal.Equals(this.valor, value))
+				{
+					this.valor = value;
+					apropriacaoDoBudgetBO.ln(jr.Valor);
+				}
+
+			}
+		}
+
+		public List<Item> Itens
+		{
+			get;
+		}
+
+		public ApropriacaoDoBudgetBO()
+		{
+			this.Itens = new List<Item>();
+		}
+
+		public void IncluiItem(Item item)
+		{
+			this.Itens.Add(item);
+			this.PropertyChanged += new System.ComponentModel.PropertyChangedEventHandler(item.ApropriacaoChanged);
+		}
+
+		public void IncluiItens(IEnumerable<Item> itens)
+		{
+			foreach (var item in itens)
+			{
+				this.IncluiItem(item);
+			}
+		}
+
+		public void Atualiza(ApropriacaoDoBudgetDTO apropriacaoDTO)
+		{
+			this.Descricao = apropriacaoDTO.Descricao;
+			this.IdOrigem = apropriacaoDTO.IdOrigem;
+			this.Origem = apropriacaoDTO.Origem;
+			this.Valor = apropriacaoDTO.Valor;
+			var dictionary = this.Itens.ToDictionary<Item, int>((Func<Item, int>)(i => i.IdApropriacao));
+			this.Itens.Clear();
+
+			foreach (ApropriacaoDoBudgetDTO.Item dtoItens in apropriacaoDTO.Itens)
+			{
+				Item item = dictionary.ContainsKey(dtoItens.IdApropriacao) ? dictionary[dtoItens.IdApropriacao] : new Item();
+				item.Valor = dtoItens.Valor;
+				item.IdApropriacao = dtoItens.IdApropriacao;
+				item.Id = dtoItens.IdApropriacao;
+				item.IdConta = dtoItens.IdConta;
+				item.Percentagem = dtoItens.Percentagem;
+				this.IncluiItem(item);
+			}
+
+		}
+
+		public class Item : BasicBO
+		{
+			private int idApropriacao;
+			private int idConta;
+			private decimal percentagem;
+			private decimal valor;
+
+			public int IdApropriacao
+			{
+				get
+				{
+					return this.idApropriacao;
+				}
+				set
+				{
+					Item item = this;
+
+					if (this.idApropriacao != value)
+					{
+						this.idApropriacao = value;
+						item.ln(jr.IdApropriacao);
+					}
+
+				}
+			}
+
+			public int IdConta
+			{
+				get
+				{
+					return this.idConta;
+				}
+				set
+				{
+					Item item = this;
+
+					if (this.idConta != value)
+					{
+						this.idConta = value;
+						item.ln(jr.IdConta);
+					}
+
+				}
+			}
+
+			public decimal Percentagem
+			{
+				get
+				{
+					return this.percentagem;
+				}
+				set
+				{
+					Item item = this;
+
+					if (!decimal.Equals(this.percentagem, value))
+					{
+						this.percentagem = value;
+						item.ln(jr.Percentagem);
+					}
+
+				}
+			}
+
+			public decimal Valor
+			{
+				get
+				{
+					return this.valor;
+				}
+				set
+				{
+					Item item = this;
+
+					if (!decimal.Equals(this.valor, value))
+					{
+						this.valor = value;
+						item.ln(jr.Valor);
+					}
+
+				}
+			}
+
+			public void ApropriacaoChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+			{
+				string propertyName = e.PropertyName;
+				if (!(propertyName == "Id"))
+				{
+					if (!(propertyName == "Repositorio"))
+					{
+						return;
+					}
+				}
+				else
+				{
+					this.IdApropriacao = (sender as ApropriacaoDoBudgetBO).Id;
+					return;
+				}
+				this.Repositorio = (sender as ApropriacaoDoBudgetBO).Repositorio;
+			}
+		}
+	}
+}

@@ -1,0 +1,94 @@
+using DataTransfer.DTO;
+using Domain.Administracao;
+using Domain.Billing;
+using Domain.Constants;
+using Infra.Constants;
+
+using DC = DAL.Constants;
+using PS = Infra.Constants.ParametrosDeSistema;
+
+namespace Domain.ContabilidadeGerencial
+{
+    public class ContaDoBudgetBO : BasicBO
+    {
+        #region propriedades
+
+        private string nome;
+        public string Nome
+        {
+            get { return nome; }
+            set
+            {
+                if (nome == value) return;
+                nome = value;
+
+                PropertyChanged(DC.ContaDoBudget.Nome);
+            }
+        }
+
+        private int? idContaMae;
+        public int? IdContaMae
+        {
+            get { return idContaMae; }
+            set
+            {
+                if (idContaMae == value) return;
+                idContaMae = value;
+
+                PropertyChanged(DC.ContaDoBudget.IdContaMae);
+            }
+        }
+
+        private int grau;
+        public int Grau
+        {
+            get { return grau; }
+            set
+            {
+                if (grau == value) return;
+                grau = value;
+
+                PropertyChanged(DC.ContaDoBudget.Grau);
+            }
+        }
+
+        private int ordem;
+
+        public int Ordem
+        {
+            get { return ordem; }
+            set
+            {
+                if (ordem == value) return;
+                ordem = value;
+
+                PropertyChanged(DC.ContaDoBudget.Ordem);
+            }
+        }
+
+        private string natureza;
+        public string Natureza
+        {
+            get { return natureza; }
+            set
+            {
+                if (natureza == value) return;
+                natureza = value;
+
+                PropertyChanged(DC.ContaDoBudget.Natureza);
+            }
+        }
+
+        #endregion
+
+        public void Atualiza(ContaDoBudgetDTO contaDTO)
+        {
+            this.TimeStamp = contaDTO.TimeStamp;
+            this.Nome = contaDTO.Nome;
+            this.IdContaMae = contaDTO.IdContaMae;
+            this.Grau = contaDTO.Grau;
+            this.Ordem = contaDTO.Ordem;
+            this.Natureza = contaDTO.Natureza;
+        }
+    }
+}

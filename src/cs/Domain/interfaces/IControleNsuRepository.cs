@@ -1,0 +1,11 @@
+using Domain.Compras;
+
+namespace Domain.interfaces
+{
+  public interface IControleNsuRepository
+  {
+    ControleNsuBO ConsultaControleNsu(string cnpjCpfDestinatario);
+
+    void SalvaControleNsu(ControleNsuBO controle);
+  }
+}

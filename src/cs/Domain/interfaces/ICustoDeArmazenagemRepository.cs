@@ -1,0 +1,16 @@
+using System.Collections.Generic;
+using Domain.Graos;
+
+namespace Domain.interfaces
+{
+  public interface ICustoDeArmazenagemRepository
+  {
+    List<CustoDeArmazenagemBO> ListaCustos(IEnumerable<int> idsCustos);
+
+    List<CustoDeArmazenagemBO> ListaCustos(int idLocalDeArmazenagem, int idItemDeEstoque);
+
+    void SalvaCustos(IEnumerable<CustoDeArmazenagemBO> custos);
+
+    void ExcluiCustos(IEnumerable<int> idsCustos);
+  }
+}

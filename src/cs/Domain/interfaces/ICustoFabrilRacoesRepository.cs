@@ -1,0 +1,14 @@
+using System.Collections.Generic;
+using Domain.Racoes;
+
+namespace Domain.interfaces
+{
+  public interface ICustoFabrilRacoesRepository
+  {
+    List<CustoFabrilRacoesBO> ListaCustosFabris();
+
+    List<CustoFabrilRacoesBO> ListaCustosFabrisDaGranjaEAno(int idGranja, int ano);
+
+    void SalvaCustosFabris(int idGranja, int ano, IEnumerable<CustoFabrilRacoesBO> custosFabris);
+  }
+}

@@ -1,0 +1,12 @@
+using System.Collections.Generic;
+using Domain.PlanejamentoAgricola;
+
+namespace Domain.interfaces
+{
+  public interface ICustoVariavelDeLavouraRepository
+  {
+    List<CustoVariavelDeLavouraBO> ListaCustos(int idContaContabil, int idVersao);
+
+    void SalvaCustos(int idContaContabil, int idVersao, IEnumerable<CustoVariavelDeLavouraBO> custosVariaveis);
+  }
+}

@@ -1,0 +1,11 @@
+using Domain.Integracao;
+
+namespace Domain.interfaces
+{
+  public interface IExportacaoDeDadosRepository
+  {
+    void SalvaExportacao(ExportacaoDeDadosBO exportacao);
+
+    void ExcluiExportacao(int idExportacao);
+  }
+}

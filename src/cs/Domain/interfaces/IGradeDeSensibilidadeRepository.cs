@@ -1,0 +1,14 @@
+using Domain.Racoes;
+using Domain.Kernel;
+
+namespace Domain.interfaces
+{
+  public interface IGradeDeSensibilidadeRepository
+  {
+    GradeDeSensibilidadeBO ConsultaGrade(int idGrade);
+
+    GradeDeSensibilidadeBO ConsultaUltimaGrade();
+
+    void SalvaGrade(GradeDeSensibilidadeBO grade);
+  }
+}

@@ -1,0 +1,443 @@
+using System;
+using System.Linq;
+using Domain.ContabilidadeGerencial;
+using Domain.IRPF;
+using Domain.Imobilizado;
+using DataTransfer.DTO;
+
+namespace Domain.Vendas
+{
+    public class InscricaoEstadualBO : BasicBO
+    {
+        private int? idEndereco;
+        private int? idContabista;
+
+        private EnderecoDeEmpresaBO endereco;
+        private ContabilistaBO contabilista;
+        private ImovelRuralBO imovelPrincipal;
+
+        public string Numero
+        {
+            get => numero;
+
+            set
+            {
+                if (string.Equals(numero, value))
+                    return;
+
+                numero = value;
+                _ = PropertyChanged(InscricaoEstadualProps.Numero);
+            }
+        }
+        private string numero;
+
+        public int IdEmpresa
+        {
+            get => idEmpresa;
+
+            set
+            {
+                if (idEmpresa == value)
+                    return;
+
+                idEmpresa = value;
+                _ = PropertyChanged(InscricaoEstadualProps.IdEmpresa);
+            }
+        }
+        private int idEmpresa;
+
+        public string Nome
+        {
+            get => nome;
+
+            set
+            {
+                if (string.Equals(nome, value))
+                    return;
+
+                nome = value;
+                _ = PropertyChanged(InscricaoEstadualProps.Nome);
+            }
+        }
+        private string nome;
+
+        public bool Ativa
+        {
+            get => ativa;
+
+            set
+            {
+                if (ativa == value)
+                    return;
+
+                ativa = value;
+                _ = PropertyChanged(InscricaoEstadualProps.Ativa);
+            }
+        }
+        private bool ativa;
+
+        public int? IdEndereco
+        {
+            get => idEndereco;
+
+            set
+            {
+                if (idEndereco == value)
+                    return;
+
+                idEndereco = value;
+                _ = PropertyChanged(InscricaoEstadualProps.Endereco);
+                _ = PropertyChanged(InscricaoEstadualProps.IdEndereco);
+                endereco = null;
+            }
+        }
+
+        public string SerieNF
+        {
+            get => serieNF;
+
+            set
+            {
+                if (string.Equals(serieNF, value))
+                    return;
+
+                serieNF = value;
+                _ = PropertyChanged(InscricaoEstadualProps.SerieNF);
+            }
+        }
+        private string serieNF;
+
+        public bool IsNumeracaoAutomatica
+        {
+            get => isNumeracaoAutomatica;
+
+            set
+            {
+                if (isNumeracaoAutomatica == value)
+                    return;
+
+                isNumeracaoAutomatica = value;
+                _ = PropertyChanged(InscricaoEstadualProps.IsNumeracaoAutomatica);
+            }
+        }
+        private bool isNumeracaoAutomatica;
+
+        public bool IsEmissaoDeNFeHabilitada
+        {
+            get => isEmissaoDeNFeHabilitada;
+
+            set
+            {
+                if (isEmissaoDeNFeHabilitada == value)
+                    return;
+
+                isEmissaoDeNFeHabilitada = value;
+                _ = PropertyChanged(InscricaoEstadualProps.IsEmissaoDeNFeHabilitada);
+            }
+        }
+        private bool isEmissaoDeNFeHabilitada;
+
+        public string AmbienteNFe
+        {
+            get => ambienteNFe;
+
+            set
+            {
+                if (string.Equals(ambienteNFe, value))
+                    return;
+
+                ambienteNFe = value;
+                _ = PropertyChanged(InscricaoEstadualProps.AmbienteNFe);
+            }
+        }
+        private string ambienteNFe;
+        public string ModoNFe
+        {
+            get => modoNFe;
+
+            set
+            {
+                if (string.Equals(modoNFe, value))
+                    return;
+
+                modoNFe = value;
+                _ = PropertyChanged(InscricaoEstadualProps.ModoNFe);
+            }
+        }
+        private string modoNFe;
+        public string ModoDeProcessamentoNFe
+        {
+            get => modoDeProcessamentoNFe;
+
+            set
+            {
+                if (string.Equals(modoDeProcessamentoNFe, value))
+                    return;
+
+                modoDeProcessamentoNFe = value;
+                _ = PropertyChanged(InscricaoEstadualProps.ModoDeProcessamentoNFe);
+            }
+        }
+        private string modoDeProcessamentoNFe;
+
+        public DateTime? DataEHoraContingencia
+        {
+            get => dataEHoraContingencia;
+
+            set
+            {
+                if (dataEHoraContingencia == value)
+                    return;
+
+                dataEHoraContingencia = value;
+                _ = PropertyChanged(InscricaoEstadualProps.DataEHoraContingencia);
+            }
+        }
+        private DateTime? dataEHoraContingencia;
+
+        public string PerfilEFD
+        {
+            get => perfilEFD;
+
+            set
+            {
+                if (string.Equals(perfilEFD, value))
+                    return;
+
+                perfilEFD = value;
+                _ = PropertyChanged(InscricaoEstadualProps.PerfilEFD);
+            }
+        }
+        private string perfilEFD;
+
+        public int? IdContabilista
+        {
+            get => idContabista;
+
+            set
+            {
+                if (IdContabilista == value)
+                    return;
+
+                idContabista = value;
+                contabilista = null;
+                _ = PropertyChanged(InscricaoEstadualProps.IdContabilista);
+            }
+        }
+
+        public bool PossuiDireitoCreditoIcms
+        {
+            get => possuiDireitoCreditoIcms;
+
+            set
+            {
+                if (possuiDireitoCreditoIcms == value)
+                    return;
+
+                possuiDireitoCreditoIcms = value;
+                _ = PropertyChanged(InscricaoEstadualProps.PossuiDireitoCreditoIcms);
+            }
+        }
+        private bool possuiDireitoCreditoIcms;
+
+        public int? IndicadorAtividadeSped
+        {
+            get => indicadorAtividadeSped;
+
+            set
+            {
+                if (indicadorAtividadeSped == value)
+                    return;
+
+                indicadorAtividadeSped = value;
+                _ = PropertyChanged(InscricaoEstadualProps.IndicadorAtividadeSped);
+            }
+        }
+        private int? indicadorAtividadeSped;
+
+        public string SerieMDFe
+        {
+            get => serieMDFe;
+
+            set
+            {
+                if (string.Equals(serieMDFe, value))
+                    return;
+
+                serieMDFe = value;
+                _ = PropertyChanged(InscricaoEstadualProps.SerieMDFe);
+            }
+        }
+        private string serieMDFe;
+
+        public bool IsNumeracaoAutomaticaMDFe
+        {
+            get => isNumeracaoAutomaticaMDFe;
+
+            set
+            {
+                if (isNumeracaoAutomaticaMDFe == value)
+                    return;
+
+                isNumeracaoAutomaticaMDFe = value;
+                _ = PropertyChanged(InscricaoEstadualProps.IsNumeracaoAutomaticaMDFe);
+            }
+        }
+        private bool isNumeracaoAutomaticaMDFe;
+        public string AmbienteMDFe
+        {
+            get => ambienteMDFe;
+
+            set
+            {
+                if (string.Equals(ambienteMDFe, value))
+                    return;
+
+                ambienteMDFe = value;
+                _ = PropertyChanged(InscricaoEstadualProps.AmbienteMDFe);
+            }
+        }
+        private string ambienteMDFe;
+
+        public string SerieCTe
+        {
+            get => serieCTe;
+
+            set
+            {
+                if (string.Equals(serieCTe, value))
+                    return;
+
+                serieCTe = value;
+                _ = PropertyChanged(InscricaoEstadualProps.SerieCTe);
+            }
+        }
+        private string serieCTe;
+
+        public bool IsNumeracaoAutomaticaCTe
+        {
+            get => isNumeracaoAutomaticaCTe;
+
+            set
+            {
+                if (isNumeracaoAutomaticaCTe == value)
+                    return;
+
+                isNumeracaoAutomaticaCTe = value;
+                _ = PropertyChanged(InscricaoEstadualProps.IsNumeracaoAutomaticaCTe);
+            }
+        }
+        private bool isNumeracaoAutomaticaCTe;
+        public string AmbienteCTe
+        {
+            get => ambienteCTe;
+
+            set
+            {
+                if (string.Equals(ambienteCTe, value))
+                    return;
+
+                ambienteCTe = value;
+                _ = PropertyChanged(InscricaoEstadualProps.AmbienteCTe);
+            }
+        }
+        private string ambienteCTe;
+
+        public string ModoCTe
+        {
+            get => modoCTe;
+
+            set
+            {
+                if (string.Equals(modoCTe, value))
+                    return;
+
+                modoCTe = value;
+                _ = PropertyChanged(InscricaoEstadualProps.ModoCTe);
+            }
+        }
+        private string modoCTe;
+
+        public EnderecoDeEmpresaBO Endereco
+        {
+            get
+            {
+                if (endereco != null)
+                    return endereco;
+
+                if (idEndereco == null)
+                    return null;
+
+                endereco = repositorio.EnderecosDeEmpresas.ConsultaEndereco(idEndereco.Value);
+                if (endereco == null)
+                    return null;
+
+                endereco.Repositorio = repositorio;
+                return endereco;
+            }
+        }
+
+        public ContabilistaBO Contabilista
+        {
+            get
+            {
+                if (contabilista != null)
+                    return contabilista;
+
+                if (idContabista == null)
+                    return null;
+
+                contabilista = repositorio.Contabilistas.ConsultaContabilista(idContabista.Value);
+                if (contabilista == null)
+                    throw new Exception($"Contabilista {idContabista} não cadastrado!");
+
+                contabilista.Repositorio = repositorio;
+                return contabilista;
+            }
+        }
+
+        public ImovelRuralBO ImovelPrincipal
+        {
+            get
+            {
+                if (imovelPrincipal != null)
+                    return imovelPrincipal;
+
+                imovelPrincipal = repositorio.ImoveisRurais.ListaImoveisDaInscricao(Id).FirstOrDefault(i => i.IsImovelPrincipalDaInscricao);
+
+                if (imovelPrincipal != null)
+                    imovelPrincipal.Repositorio = repositorio;
+
+                return imovelPrincipal;
+            }
+        }
+
+        public void Atualiza(InscricaoEstadualDTO inscricaoDTO)
+        {
+            Ativa = inscricaoDTO.Ativa;
+            IdContabilista = inscricaoDTO.IdContabilista;
+            IdEmpresa = inscricaoDTO.IdEmpresa;
+            IdEndereco = inscricaoDTO.Endereco?.Id;
+            IndicadorAtividadeSped = inscricaoDTO.IndicadorAtividadeSped;
+            IsNumeracaoAutomatica = inscricaoDTO.IsNumeracaoAutomatica;
+            Nome = inscricaoDTO.Nome;
+            Numero = inscricaoDTO.Numero;
+            SerieNF = inscricaoDTO.SerieNF;
+            TimeStamp = inscricaoDTO.TimeStamp;
+            IsEmissaoDeNFeHabilitada = inscricaoDTO.IsEmissaoDeNFeHabilitada;
+            AmbienteNFe = inscricaoDTO.AmbienteNFe;
+            ModoNFe = inscricaoDTO.ModoNFe;
+            ModoDeProcessamentoNFe = inscricaoDTO.ModoDeProcessamentoNFe;
+            DataEHoraContingencia = IsEmissaoDeNFeHabilitada && ModoNFe == "Contingência" ? DataEHoraContingencia ?? DateTime.Now : (DateTime?)null;
+            PerfilEFD = inscricaoDTO.PerfilEFD;
+            PossuiDireitoCreditoIcms = inscricaoDTO.PossuiDireitoCreditoIcms;
+            SerieMDFe = inscricaoDTO.SerieMDFe;
+            IsNumeracaoAutomaticaMDFe = inscricaoDTO.IsNumeracaoAutomaticaMDFe;
+            AmbienteMDFe = inscricaoDTO.AmbienteMDFe;
+            SerieCTe = inscricaoDTO.SerieCTe;
+            IsNumeracaoAutomaticaCTe = inscricaoDTO.IsNumeracaoAutomaticaCTe;
+            AmbienteCTe = inscricaoDTO.AmbienteCTe;
+            ModoCTe = inscricaoDTO.ModoCTe;
+        }
+    }
+}
