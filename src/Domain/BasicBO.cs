@@ -9,7 +9,7 @@ using Newtonsoft.Json;
 namespace Domain
 {
     [JsonObject(MemberSerialization.OptIn)]
-    public abstract class BasicBO : INotifyPropertyChanged
+    public abstract partial class BasicBO : INotifyPropertyChanged
     {
         protected IRepositorio repositorio;
         private Guid uid;

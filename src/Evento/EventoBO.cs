@@ -1,12 +1,9 @@
 using System;
 using Domain.selectable;
-using Domain.helper;
 using Newtonsoft.Json;
 using DataTransfer.DTO.annotation;
-using Domain.Evento.enums.Evento;
 using Domain.interfaces;
 using DataTransfer.DTO;
-using Domain.helper.Evento;
 
 namespace Domain.Evento {
 	/// <summary>

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using DataTransfer.DTO;
-using Domain.Adaptacao;
 using Domain.ContabilidadeGerencial;
 using Domain.Estoques;
 using Domain.Evento;

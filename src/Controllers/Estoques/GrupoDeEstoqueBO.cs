@@ -29,7 +29,7 @@ namespace Domain.Estoques
                     return;
                 }
                 this.nome = value;
-                this.PropertyHasChanged(GrupoDeEstoqueDTO.Nome);
+                this.PropertyHasChanged(nameof(Nome));
             }
         }
 
@@ -46,7 +46,7 @@ namespace Domain.Estoques
                     return;
                 }
                 this.classe = value;
-                this.PropertyHasChanged(GrupoDeEstoqueDTO.Classe);
+                this.PropertyHasChanged(nameof(Classe));
             }
         }
 
@@ -63,7 +63,7 @@ namespace Domain.Estoques
                     return;
                 }
                 this.ativo = value;
-                this.PropertyHasChanged(GrupoDeEstoqueDTO.Ativo);
+                this.PropertyHasChanged(nameof(Ativo));
             }
         }
 
@@ -80,7 +80,7 @@ namespace Domain.Estoques
                     return;
                 }
                 this.idContaOrcamento = value;
-                this.PropertyHasChanged(GrupoDeEstoqueDTO.IdContaOrcamento);
+                this.PropertyHasChanged(nameof(IdContaOrcamento));
             }
         }
 
@@ -97,7 +97,7 @@ namespace Domain.Estoques
                     return;
                 }
                 this.idContaContabil = value;
-                this.PropertyHasChanged(GrupoDeEstoqueDTO.IdContaContabil);
+                this.PropertyHasChanged(nameof(IdContaContabil));
             }
         }
 
@@ -114,7 +114,7 @@ namespace Domain.Estoques
                     return;
                 }
                 this.idCustoDespesa = value;
-                this.PropertyHasChanged(GrupoDeEstoqueDTO.IdCustoDespesa);
+                this.PropertyHasChanged(nameof(IdCustoDespesa));
             }
         }
 
@@ -131,8 +131,8 @@ namespace Domain.Estoques
                     return;
                 }
                 this.idContaMercadoriasAReceber = value;
-                this.PropertyHasChanged(GrupoDeEstoqueDTO.ContaDeMercadoriasAReceber);
-                this.PropertyHasChanged(GrupoDeEstoqueDTO.IdContaMercadoriasAReceber);
+                this.PropertyHasChanged(nameof(ContaDeMercadoriasAReceber));
+                this.PropertyHasChanged(nameof(IdContaMercadoriasAReceber));
                 this.contaDeMercadoriasAReceber = null;
             }
         }

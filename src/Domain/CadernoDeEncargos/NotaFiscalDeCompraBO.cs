@@ -1,14 +1,10 @@
 using System;
 using System.Collections.Generic;
-using Toolkit;
 using DataTransfer;
 using DataTransfer.DTO;
 using Infra;
-using Infra.NFE;
 using Domain.Imobilizado;
-using Domain.DominiosBasicos;
 using Domain.ContabilidadeGerencial;
-using Domain.Fiscal;
 using Domain.Estoques;
 
 namespace Domain.Compras

@@ -1,7 +1,6 @@
 using Domain.Estoques;
 using Domain.Financeiro;
 using DataTransfer.DTO;
-using Infra.Helpers;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -20,6 +20,8 @@ namespace Domain.Compras
     {
         public partial class Item : BasicBO, IEqualityComparer<Item>
         {
+            private string gvo, gvp, gwc;
+            private decimal gvq, gvr, gvs, gvt, gvu, gvv, gvw, gvx, gvy, gvz, gwa, gwb;
             public string CstPis
             {
                 get => gvo;
@@ -202,24 +204,24 @@ namespace Domain.Compras
 
             public NotaFiscalDeCompraBO NotaFiscal
             {
-                get => gwd;
+                get => notaFiscal;
                 internal set
                 {
-                    if (object.Equals(gwd, value))
+                    if (object.Equals(notaFiscal, value))
                         return;
-                    gwd = value;
+                    notaFiscal = value;
                     OnPropertyChanged(nameof(NotaFiscal));
                 }
             }
 
             public ClassificacaoContabilDTO ClassificacaoContabil
             {
-                get => gwe;
+                get => classificacaoContabil;
                 set
                 {
-                    if (object.Equals(gwe, value))
+                    if (object.Equals(classificacaoContabil, value))
                         return;
-                    gwe = value;
+                    classificacaoContabil = value;
                     OnPropertyChanged(nameof(ClassificacaoContabil));
                 }
             }

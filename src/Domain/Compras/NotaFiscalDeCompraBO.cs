@@ -3,15 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System.ComponentModel;
 using Constants.VO;
-using Domain.Compras.Extensions;
 using Domain.Estoques;
-using Domain.FiscalEContabil.Spedfiscal;
 using Constants.Enums;
-using Domain.Spedfiscal;
 using Domain.Vendas;
 using Domain.Financeiro;
-using Domain.Spedfiscal.Enums;
-using Domain.Clientes;
 using Infra.TypeExtension;
 
 namespace Domain.Compras

@@ -1,6 +1,5 @@
 using System;
 
-using Anotacoes;
 
 using Constants.VO;
 

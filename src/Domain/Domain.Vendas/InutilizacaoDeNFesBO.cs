@@ -4,7 +4,6 @@ namespace Domain.Vendas
     using System.Runtime.Serialization;
     using System.Xml.Serialization;
     using DataTransfer.DTO;
-    using Domain.Helper;
 
     public class InutilizacaoDeNFesBO : BasicBO
     {

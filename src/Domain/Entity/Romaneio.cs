@@ -5,7 +5,7 @@ namespace Domain.entity
     using System.ComponentModel;
     using System.Linq;
     using DataTransfer.DTO;
-    using DataTransfer.DTO.LancamentoContabilDTO;
+    using static DataTransfer.DTO.LancamentoContabilDTO;
     using Domain.interfaces;
     using Domain.service;
     using global::Infra.TypeExtension;

@@ -3,7 +3,7 @@ namespace Domain.IRPF
     using System;
     using DataTransfer.DTO;
 
-    public class ContabilistaBO : Basic.BasicBO
+    public class ContabilistaBO : BasicBO
     {
         private string nome;
 

@@ -6,7 +6,7 @@ namespace Domain.Obrigacoes
     using System.Linq;
     using Constants;
 
-    public class ObrigacaoBO : Basic.BasicBO
+    public class ObrigacaoBO : BasicBO
     {
         private string nome;
 
@@ -553,7 +553,7 @@ namespace Domain.Obrigacoes
                 PropertyChanged -= clienteVinculado.ObrigacaoChanged;
             ClientesVinculados.Clear();
         }
-        public class ClienteVinculado : Domain.Basic.BasicBO
+        public class ClienteVinculado : BasicBO
         {
             private int idObrigacao;
 

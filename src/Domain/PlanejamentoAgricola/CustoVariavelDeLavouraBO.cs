@@ -1,5 +1,5 @@
 using System;
-using DataTransfer.DTO.CustosVariaveisDTO;
+using static DataTransfer.DTO.CustosVariaveisDTO;
 using Infra;
 
 namespace Domain.PlanejamentoAgricola

@@ -1,6 +1,6 @@
 using System;
 using DataTransfer.DTO;
-using DataTransfer.DTO.EditaLavouraDTO;
+using static DataTransfer.DTO.EditaLavouraDTO;
 using Domain.ContabilidadeGerencial;
 using Domain.ControleAgricola;
 

@@ -1,7 +1,6 @@
 using DataTransfer.DTO;
 using Domain.ContabilidadeGerencial;
 using Domain.Estoques;
-using Infra.Data;
 using Infra.TypeExtension;
 using System;
 using System.Collections.Generic;

@@ -2,8 +2,6 @@ using Constants;
 using DataTransfer.DTO;
 using Domain.Administracao;
 using Domain.interfaces;
-using Domain.Suprimentos;
-using Domain.ValueObjects;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

@@ -2,7 +2,6 @@ using DataTransfer.DTO;
 using Domain.ContabilidadeGerencial;
 using Domain.entity;
 using Domain.Vendas;
-using Domain.ContabilidadeGerencial.ContaAReceberGerencial;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

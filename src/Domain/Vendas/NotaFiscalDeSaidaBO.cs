@@ -1,13 +1,11 @@
 using Constants.VO;
 using Domain.PlanejamentoAgricola;
-using Infra.Extensions;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using CO = Constants;
-using DTOEmpresa = DataTransfer.DTO.ProprietarioDTO;
 
 namespace Domain.Vendas {
 

@@ -1,6 +1,5 @@
 using DataTransfer;
 using DataTransfer.DTO;
-using Domain.bancarias;
 using Domain.entity;
 using Domain.interfaces;
 using System;

@@ -3,7 +3,6 @@ using System;
 using DataTransfer.DTO;
 using Domain.Financeiro;
 using Domain.interfaces;
-using Infra.constants;
 
 namespace Domain.ContabilidadeGerencial
 {

@@ -1,7 +1,6 @@
 using System;
 
 using DataTransfer.DTO;
-using Infra.constants;
 
 namespace Domain.ContabilidadeGerencial
 {

@@ -4,7 +4,6 @@ using Infra.TypeExtension;
 using DataTransfer.DTO;
 using System.Linq.Expressions;
 using Constants.Calc;
-using Domain.Linq.Expressions;
 
 namespace Domain.PlanejamentoAgricola
 {

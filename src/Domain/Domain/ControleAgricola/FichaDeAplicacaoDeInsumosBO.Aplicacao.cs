@@ -3,7 +3,6 @@ namespace Domain.ControleAgricola
     using System;
     using System.ComponentModel;
     using Domain.Estoques;
-    using Domain.Interfaces.Repositories;
     using Domain.PlanejamentoAgricola;
 
     public partial class FichaDeAplicacaoDeInsumosBO

@@ -1,7 +1,6 @@
 namespace Domain.ControleAgricola
 {
     using Domain.ContabilidadeGerencial;
-    using Domain.Enums;
     using Domain.Estoques;
     using Domain.Evento;
     using Domain.PlanejamentoAgricola;

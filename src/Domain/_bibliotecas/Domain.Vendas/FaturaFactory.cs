@@ -6,7 +6,6 @@ using DataTransfer.DTO;
 using Domain.Estoques;
 using Domain.interfaces;
 using Domain.Servicos;
-using Domain.Sistema;
 
 namespace Domain.Vendas
 {

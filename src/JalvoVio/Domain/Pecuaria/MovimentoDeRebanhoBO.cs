@@ -1,11 +1,5 @@
 using Constants.VO;
 using DataTransfer.DTO;
-using Domain.Database;
-using Domain.Database.objetos;
-using Domain.Database.objetos.Logs;
-using Domain.Pecuaria.valueObjects;
-using Infra.Extensoes;
-using Infra.Extensoes.enums;
 
 using System;
 using System.Collections.Generic;

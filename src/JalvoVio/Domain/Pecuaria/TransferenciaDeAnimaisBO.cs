@@ -1,8 +1,3 @@
-using Domain.Database;
-using Domain.Database.objetos;
-using Domain.Database.objetos.Logs;
-using Domain.Pecuaria.valueObjects;
-using Infra.Extensoes.enums;
 
 using System;
 

@@ -6,7 +6,6 @@ namespace Domain.Servicos
 	using System.Text;
 	using global::Infra.Service;
 	using global::Infra.Type;
-	using global::Domain.Factories;
 	using global::Domain.Financeiro;
 	using global::Domain.Vendas;
 	using global::Domain.Administracao;

@@ -1,13 +1,9 @@
 using Constants.VO;
 using DataTransfer.DTO;
 using Domain.Administracao;
-using Domain.Compras.Interface;
-using Domain.Comum;
 using Domain.ContabilidadeGerencial;
-using Domain.ContabilidadeGerencial.Interface;
 using Domain.Estoques;
 using Domain.Financeiro;
-using Domain.Financeiro.Interface;
 using Domain.Vendas;
 using Infra.TypeExtension;
 using Newtonsoft.Json;

@@ -4,8 +4,6 @@ using DataTransfer.DTO;
 using Domain.ContabilidadeGerencial;
 using Domain.IRPF;
 using Domain.Vendas;
-using Domain.Vendas.ContasReceber;
-using Domain.Vendas.Faturamento;
 using Domain.interfaces;
 using Infra;
 using Infra.TypeExtension;

@@ -1,5 +1,4 @@
 using DataTransfer.DTO;
-using Domain.Financeiro.FolhasDePagamento.Imports;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

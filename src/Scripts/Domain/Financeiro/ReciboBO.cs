@@ -1,6 +1,5 @@
 using DataTransfer.DTO;
 using Domain.ContabilidadeGerencial;
-using Domain.Estoque;
 using Domain.interfaces;
 using System;
 

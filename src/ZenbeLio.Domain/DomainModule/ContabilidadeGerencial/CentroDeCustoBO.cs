@@ -2,8 +2,6 @@ using DataTransfer.Constants;
 using DataTransfer.Enums;
 using Domain.Pecuaria;
 using Infra;
-using Infra.Constants;
-using Infra.Enums;
 using System;
 
 namespace Domain.ContabilidadeGerencial

@@ -1,11 +1,7 @@
 using DataTransfer.DTO;
 using Domain.Administracao;
-using Domain.Billing;
-using Domain.Constants;
-using Infra.Constants;
 
 using DC = DAL.Constants;
-using PS = Infra.Constants.ParametrosDeSistema;
 
 namespace Domain.ContabilidadeGerencial
 {

@@ -2,11 +2,9 @@ using DataTransfer.DTO;
 using Domain.Administracao;
 using Domain.interfaces;
 using Domain.service;
-using Infra.Constants;
 using System;
 using System.Linq;
 
-using PS = Infra.Constants.ParametrosDeSistema;
 
 namespace Domain.ContabilidadeGerencial
 {

@@ -1,4 +1,3 @@
-using Domain.SPEDFiscal;
 using DataTransfer.DTO;
 using System.Collections.Generic;
 

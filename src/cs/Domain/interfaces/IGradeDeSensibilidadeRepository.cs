@@ -1,5 +1,4 @@
 using Domain.Racoes;
-using Domain.Kernel;
 
 namespace Domain.interfaces
 {

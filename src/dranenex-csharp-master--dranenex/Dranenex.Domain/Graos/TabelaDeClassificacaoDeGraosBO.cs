@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Domain.Nuntec;
-using Domain.Interceptors;
 using Domain.interfaces;
 using System.ComponentModel;
 using DataTransfer.DTO;

@@ -6,7 +6,6 @@ using System.ComponentModel;
 using System.Data.SqlTypes;
 using Domain;
 using Domain.Administracao;
-using Domain.Patrimonio;
 using Domain.Estoques;
 using Domain.ContabilidadeGerencial;
 using Domain.entity;

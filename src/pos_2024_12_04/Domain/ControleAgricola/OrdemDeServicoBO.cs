@@ -8,6 +8,7 @@ using Domain.Imobilizado;
 using Domain.PlanejamentoAgricola;
 using Infra;
 using Infra.TypeExtension;
+using TypeExtension = Infra.TypeExtension;
 using MobileDataTransfer.Events;
 using System;
 using System.Collections.Generic;

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data.Linq.Mapping;
 using DataTransfer.DTO;
-using Infra.contract;
-using Infra.infraEnum;
 using Constants.Validacao;
 
 namespace Domain.entity

@@ -9,9 +9,7 @@ using Domain.Vendas;
 using Domain.ContabilidadeGerencial;
 using Domain.Estoques;
 using Domain.Servicos;
-using Repositorios;
 using VO = Constants.VO;
-using MobileDataTransfer;
 using static Domain.Compras.EntregaDeCompraBO;
 
 namespace Domain.Compras

@@ -1,7 +1,6 @@
 namespace Domain.Financeiro
 {
 	using System;
-	using Infra.Repository;
 	using System.Data.Linq;
 	using Domain;
 	using System.Data.Linq.Mapping;

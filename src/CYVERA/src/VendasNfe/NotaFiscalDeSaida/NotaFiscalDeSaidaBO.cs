@@ -3,7 +3,6 @@ using System.Xml.Serialization;
 using System.Data.Linq.Mapping;
 using Infra;
 using System.Data.Linq;
-using Domain.ContaReceber;
 using Domain.ContabilidadeGerencial;
 
 namespace Domain.Vendas

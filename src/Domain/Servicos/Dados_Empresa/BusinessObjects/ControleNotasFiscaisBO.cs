@@ -2,8 +2,6 @@ using System;
 using System.Data.Linq.Mapping;
 using System.Runtime.Serialization;
 using Constants.Servicos.Controle_Notas_Fiscais;
-using PRISATRO.Library.BasicObjects;
-using PRISATRO.Library.Classes;
 
 namespace Domain.Servicos
 {

@@ -2,10 +2,7 @@ using System;
 using System.Data.Linq.Mapping;
 using System.Runtime.Serialization;
 using Constants.Servicos.Servico_ISS;
-using Infra.CodigosDeRetorno;
 
-using PRISATRO.Library.BasicObjects;
-using PRISATRO.Library.Classes;
 
 
 namespace Domain.Servicos

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Domain.Administracao;
-using Domain.Comercial;
 using Domain.Compras;
 using Domain.ContabilidadeGerencial;
 using Domain.Estoques;
@@ -11,7 +10,6 @@ using Domain.Integracao;
 using Domain.Pecuaria;
 using Domain.PlanejamentoAgricola;
 using Domain.Racoes;
-using Domain.RH;
 using Domain.Servicos;
 using Domain.Vendas;
 using DataTransfer.DTO;
@@ -233,6 +231,6 @@ namespace Domain.interfaces
         ICustoEstimadoDeProdutoAgricolaRepository CustosEstimadosDeProdutosAgricolas { get; }
         IIbsCbsRepository IbsCbs { get; }
         void SubmitChanges();
-        void Associa(IEnumerable<BasicBO> bos);
+        void Associa<T>(IEnumerable<T> bos) where T : BasicBO;
     }
 }

@@ -3,7 +3,6 @@ using DataTransfer.DTO;
 using Domain.ContabilidadeGerencial;
 using Domain.Estoques;
 using Domain.Financeiro;
-using Domain.Fiscal;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -6,7 +6,6 @@ using System.Runtime.Serialization;
 using DataTransfer.DTO;
 using DataTransfer.Interfaces;
 using Domain.entity;
-using Infra.Constants;
 using Infra.Type;
 using Infra.TypeExtension;
 using JetBrains.Annotations;

@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using Domain.ContabilidadeGerencial;
+using static Domain.ContabilidadeGerencial.LancamentoContabilBO;
 
 namespace Domain.Graos
 {

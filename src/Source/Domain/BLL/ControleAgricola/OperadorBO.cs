@@ -1,5 +1,4 @@
 using System;
-using MobileDataTransfer.Movel.moduloFazendas;
 using DataTransfer.DTO;
 
 namespace Domain.ControleAgricola

@@ -1,5 +1,4 @@
-using DataTransfer.DTO.IbsCbsIsDTO;
-using DataWork.Infrastructure;
+using static DataTransfer.DTO.IbsCbsIsDTO;
 using System;
 using System.ComponentModel;
 

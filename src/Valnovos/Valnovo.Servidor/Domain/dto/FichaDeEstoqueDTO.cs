@@ -2,7 +2,6 @@ namespace Domain.dto {
     using Domain.entity;
     using System.Collections.Generic;
     using System.ComponentModel;
-    using Infra.Extension;
     using System;
     using System.Linq;
     using Infra.TypeExtension;

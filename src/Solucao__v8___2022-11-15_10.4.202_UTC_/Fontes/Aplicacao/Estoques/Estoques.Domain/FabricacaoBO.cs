@@ -5,6 +5,7 @@ using System.Linq;
 using DataTransfer;
 using DataTransfer.DTO;
 using Domain.ContabilidadeGerencial;
+using Infra;
 
 namespace Domain.Estoques
 {

@@ -1,5 +1,4 @@
 using Constants.Financeiro;
-using Infra.Bibliotecas;
 using Infra.Constantes;
 using System;
 

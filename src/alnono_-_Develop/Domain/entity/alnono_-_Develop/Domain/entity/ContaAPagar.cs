@@ -1,5 +1,4 @@
 using DataTransfer.DTO;
-using Infra.Data;
 using Infra.TypeExtension;
 using System;
 using System.Collections.Generic;

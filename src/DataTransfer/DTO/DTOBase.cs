@@ -1,0 +1,9 @@
+using System.Runtime.Serialization;
+
+namespace DataTransfer.DTO
+{
+	[DataContract]
+	public abstract class DTOBase
+	{
+	}
+}

@@ -1,0 +1,9 @@
+namespace DataTransfer.DTO
+{
+	public class DocumentosVinculadosDTO
+	{
+		public class Item
+		{
+		}
+	}
+}

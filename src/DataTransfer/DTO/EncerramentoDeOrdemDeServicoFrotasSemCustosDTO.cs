@@ -1,0 +1,8 @@
+namespace DataTransfer.DTO
+{
+	public class EncerramentoDeOrdemDeServicoFrotasSemCustosDTO
+	{
+		public byte[] ConteudoDoArquivoDeAutorizacao { get; set; }
+		public string ExtensaoDoArquivoDeAutorizacao { get; set; }
+	}
+}

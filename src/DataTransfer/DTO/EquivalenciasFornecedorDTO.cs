@@ -1,0 +1,13 @@
+namespace DataTransfer.DTO
+{
+	public class EquivalenciasFornecedorDTO
+	{
+		public class Item
+		{
+			public string Classe { get; set; }
+			public int IdEquivalente { get; set; }
+			public int IdFornecedor { get; set; }
+			public string Valor { get; set; }
+		}
+	}
+}

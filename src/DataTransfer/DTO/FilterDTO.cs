@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace DataTransfer.DTO
+{
+	public abstract class FilterDTO
+	{
+		public abstract Dictionary<string, string> Descriptions();
+	}
+}

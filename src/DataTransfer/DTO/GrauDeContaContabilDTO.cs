@@ -1,0 +1,8 @@
+namespace DataTransfer.DTO
+{
+	public class GrauDeContaContabilDTO
+	{
+		public int? Digitos { get; set; }
+		public int Grau { get; set; }
+	}
+}

@@ -1,0 +1,33 @@
+using System;
+using System.Collections.Generic;
+
+namespace DataTransfer.DTO
+{
+	public class LancamentoIRPFDTO
+	{
+		public DateTime DataReferencia { get; set; }
+		public string Historico { get; set; }
+		public int Id { get; set; }
+		public int IdEmpresa { get; set; }
+		public int? IdOrigem { get; set; }
+		public bool IsEncerramentoDeExercicio { get; set; }
+		public string NumeroDocumento { get; set; }
+		public List<Partida> Partidas { get; set; }
+		public byte[] TimeStamp { get; set; }
+		public decimal Valor { get; set; }
+
+		public class Partida
+		{
+			public string Historico { get; set; }
+			public int Id { get; set; }
+			public int? IdClienteFornecedor { get; set; }
+			public int IdContaIRPF { get; set; }
+			public int? IdImovelRural { get; set; }
+			public int IdLancamento { get; set; }
+			public int IdLancamentoProvisao { get; set; }
+			public int IdPartidaProvisao { get; set; }
+			public decimal? ValorCredito { get; set; }
+			public decimal? ValorDebito { get; set; }
+		}
+	}
+}

@@ -1,0 +1,36 @@
+using System.Collections.Generic;
+using System;
+
+namespace DataTransfer.DTO
+{
+	public class NotaDeDebitoDTO
+	{
+		public DateTime DataDeEmissao { get; set; }
+		public DateTime? DataDeReferenciaFinal { get; set; }
+		public DateTime? DataDeReferenciaInicial { get; set; }
+		public int Id { get; set; }
+		public int? IdCentroDeCusto { get; set; }
+		public int IdCliente { get; set; }
+		public int IdContaCredito { get; set; }
+		public int IdEmpresa { get; set; }
+		public int? IdUnidadeDeNegocio { get; set; }
+		public object /*TODO List<Item>*/ Itens { get; set; }
+		public string NomeDoContato { get; set; }
+		public string Observacoes { get; set; }
+		public byte[] TimeStamp { get; set; }
+		public decimal ValorDoDesconto { get; set; }
+
+		public class Item
+		{
+			public DateTime DataDoDocumento { get; set; }
+			public string Descricao { get; set; }
+			public int Id { get; set; }
+			public int? IdFornecedor { get; set; }
+			public int IdOrigem { get; set; }
+			public string NomeDoFornecedor { get; set; }
+			public string NumeroDoDocumento { get; set; }
+			public string Origem { get; set; }
+			public decimal Valor { get; set; }
+		}
+	}
+}

@@ -1,0 +1,21 @@
+using System;
+
+namespace DataTransfer.DTO
+{
+	public class OrdemDeProducaoPackingDTO
+	{
+		public DateTime DataDeLancamento { get; set; }
+		public int Id { get; set; }
+		public int? IdCliente { get; set; }
+		public int? IdFichaTecnica1 { get; set; }
+		public int? IdFichaTecnica2 { get; set; }
+		public int? IdFichaTecnica3 { get; set; }
+		public int? IdImportador { get; set; }
+		public int? IdLavouraDeOrigem { get; set; }
+		public int? IdPackingHouse { get; set; }
+		public int? IdProduto { get; set; }
+		public string NomeImportador { get; set; }
+		public object /*TODO */ NotasFiscaisDeSaida { get; set; }
+		public byte[] TimeStamp { get; set; }
+	}
+}

@@ -1,0 +1,11 @@
+
+namespace DataTransfer.DTO
+{
+	public class ParametrosDeIntegracaoFrotasDTO
+	{
+
+		public class Origem
+		{
+		}
+	}
+}

@@ -1,0 +1,15 @@
+using System;
+
+namespace DataTransfer.DTO
+{
+	public class ParametrosDeIntegracaoNuntecDTO
+	{
+		public object /*TODO ContabilidadeGerencial.CentroDeCustoBO*/ CentroDeCustosConsumo { get; set; }
+		public object /*TODO ContabilidadeGerencial.ContaContabilBO*/ ContaContabilConsumo { get; set; }
+		public DateTime? DataEHoraDoUltimoAbastecimento { get; set; }
+		public string EnderecoDoServidor { get; set; }
+		public bool IsIntegracaoAtiva { get; set; }
+		public string NomeDoUsuario { get; set; }
+		public string Senha { get; set; }
+	}
+}

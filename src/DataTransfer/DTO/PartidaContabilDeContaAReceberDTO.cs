@@ -1,0 +1,9 @@
+
+namespace DataTransfer.DTO
+{
+	public class PartidaContabilDeContaAReceberDTO
+	{
+		public object /*TODO */ IdContaAReceber { get; set; }
+		public bool IsDebito { get; set; }
+	}
+}

@@ -1,0 +1,8 @@
+
+namespace DataTransfer.DTO
+{
+	public class ProtocoloDeCompraSemOrdemDTO
+	{
+		public int? IdNota { get; set; }
+	}
+}

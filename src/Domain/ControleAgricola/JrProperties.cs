@@ -1,0 +1,87 @@
+namespace Domain.ControleAgricola
+{
+    /// <summary>Nomes das propriedades notificadas pelos setters.</summary>
+    public static class JrProperties
+    {
+        public const string AnoAgricola = "AnoAgricola";
+        public const string Area = "Area";
+        public const string AreaRealizada = "AreaRealizada";
+        public const string AreaTotal = "AreaTotal";
+        public const string Balanco = "Balanco";
+        public const string CadastroDoOperador = "CadastroDoOperador";
+        public const string CapacidadeDoTanque = "CapacidadeDoTanque";
+        public const string Combustivel = "Combustivel";
+        public const string Cultura = "Cultura";
+        public const string DataCancelamento = "DataCancelamento";
+        public const string DataDeEmissao = "DataDeEmissao";
+        public const string DataEHoraInicio = "DataEHoraInicio";
+        public const string DataEHoraTermino = "DataEHoraTermino";
+        public const string DataExecucaoFinal = "DataExecucaoFinal";
+        public const string DataExecucaoInicial = "DataExecucaoInicial";
+        public const string DataLiquidacao = "DataLiquidacao";
+        public const string Dose = "Dose";
+        public const string DosePorTanque = "DosePorTanque";
+        public const string HorasTrabalhadas = "HorasTrabalhadas";
+        public const string HorimetroFinal = "HorimetroFinal";
+        public const string HorimetroInicial = "HorimetroInicial";
+        public const string IdAnoAgricola = "IdAnoAgricola";
+        public const string IdAutorizacaoDePagamento = "IdAutorizacaoDePagamento";
+        public const string IdCombustivel = "IdCombustivel";
+        public const string IdCoordenadorDeCampo = "IdCoordenadorDeCampo";
+        public const string IdCultura = "IdCultura";
+        public const string IdFaseDaCultura = "IdFaseDaCultura";
+        public const string IdFazenda = "IdFazenda";
+        public const string IdImplemento1 = "IdImplemento1";
+        public const string IdImplemento2 = "IdImplemento2";
+        public const string IdItemDeEstoque = "IdItemDeEstoque";
+        public const string IdItemDeImobilizado = "IdItemDeImobilizado";
+        public const string IdLavoura = "IdLavoura";
+        public const string IdLocalDeAbastecimento = "IdLocalDeAbastecimento";
+        public const string IdMaquina = "IdMaquina";
+        public const string IdOperacaoAgricola = "IdOperacaoAgricola";
+        public const string IdOperador = "IdOperador";
+        public const string IdOrdemDeCompra = "IdOrdemDeCompra";
+        public const string IdOrdemDeServico = "IdOrdemDeServico";
+        public const string IdRequisicaoDeMaterial = "IdRequisicaoDeMaterial";
+        public const string IdResponsavelTecnico = "IdResponsavelTecnico";
+        public const string IdUsuario = "IdUsuario";
+        public const string ItemDeEstoque = "ItemDeEstoque";
+        public const string Lavoura = "Lavoura";
+        public const string MaquinaDoApontamento = "MaquinaDoApontamento";
+        public const string MarchaDoTrator = "MarchaDoTrator";
+        public const string Medicao = "Medicao";
+        public const string MotivoCancelamento = "MotivoCancelamento";
+        public const string NomeDoAlvoBiologico = "NomeDoAlvoBiologico";
+        public const string Numero = "Numero";
+        public const string NumeroDeAprovacoes = "NumeroDeAprovacoes";
+        public const string NumeroDeTanques = "NumeroDeTanques";
+        public const string Observacao = "Observacao";
+        public const string Observacoes = "Observacoes";
+        public const string Operacao = "Operacao";
+        public const string OrdemDeCompra = "OrdemDeCompra";
+        public const string PercentagemRealizada = "PercentagemRealizada";
+        public const string PrecoUnitario = "PrecoUnitario";
+        public const string PressaoNoPulverizador = "PressaoNoPulverizador";
+        public const string QuantidadeDeAgua = "QuantidadeDeAgua";
+        public const string QuantidadeDeCombustivel = "QuantidadeDeCombustivel";
+        public const string QuantidadeDeLavouras = "QuantidadeDeLavouras";
+        public const string QuantidadeDevolvida = "QuantidadeDevolvida";
+        public const string QuantidadeRetirada = "QuantidadeRetirada";
+        public const string QuantidadeTotal = "QuantidadeTotal";
+        public const string RotacaoDoMotor = "RotacaoDoMotor";
+        public const string Safra = "Safra";
+        public const string SaldoARetirar = "SaldoARetirar";
+        public const string Sequencia = "Sequencia";
+        public const string Situacao = "Situacao";
+        public const string Temperatura = "Temperatura";
+        public const string TipoDeBico = "TipoDeBico";
+        public const string UmidadeRelativa = "UmidadeRelativa";
+        public const string UnidadeDePressao = "UnidadeDePressao";
+        public const string ValorDevolvido = "ValorDevolvido";
+        public const string ValorPorHa = "ValorPorHa";
+        public const string ValorRetirado = "ValorRetirado";
+        public const string ValorTotal = "ValorTotal";
+        public const string Vazao = "Vazao";
+        public const string VelocidadeDoVento = "VelocidadeDoVento";
+    }
+}

@@ -1,0 +1,79 @@
+namespace Domain.Financeiro
+{
+    /// <summary>Nomes das propriedades notificadas pelos setters.</summary>
+    public static class JrDominio
+    {
+        public const string Ativo = "Ativo";
+        public const string Bairro = "Bairro";
+        public const string Banco = "Banco";
+        public const string Cep = "Cep";
+        public const string Chave = "Chave";
+        public const string Cnpj = "Cnpj";
+        public const string CnpjCpf = "CnpjCpf";
+        public const string Codigo = "Codigo";
+        public const string CodigoAgencia = "CodigoAgencia";
+        public const string CodigoAgenciaSemDigitoVerificador = "CodigoAgenciaSemDigitoVerificador";
+        public const string CodigoIsoDoPais = "CodigoIsoDoPais";
+        public const string Complemento = "Complemento";
+        public const string Cpf = "Cpf";
+        public const string CpfCnpjFormatado = "CpfCnpjFormatado";
+        public const string DadosPix = "DadosPix";
+        public const string DataDaUltimaRevisao = "DataDaUltimaRevisao";
+        public const string DiasProtesto = "DiasProtesto";
+        public const string DigitoVerificadorDaAgencia = "DigitoVerificadorDaAgencia";
+        public const string DigitoVerificadorDaAgenciaConta = "DigitoVerificadorDaAgenciaConta";
+        public const string DigitoVerificadorDaConta = "DigitoVerificadorDaConta";
+        public const string Email = "Email";
+        public const string EmailNFe = "EmailNFe";
+        public const string EmailNotificacaoPagamentos = "EmailNotificacaoPagamentos";
+        public const string Fax = "Fax";
+        public const string FormaDeCobranca = "FormaDeCobranca";
+        public const string FormaDeLancamentoDosRebates = "FormaDeLancamentoDosRebates";
+        public const string IdBanco = "IdBanco";
+        public const string IdCategoria = "IdCategoria";
+        public const string IdClienteFornecedor = "IdClienteFornecedor";
+        public const string IdContaCliente = "IdContaCliente";
+        public const string IdContaDeReceita = "IdContaDeReceita";
+        public const string IdContaFornecedor = "IdContaFornecedor";
+        public const string IdContaFuncionario = "IdContaFuncionario";
+        public const string IdModeloNFServicos = "IdModeloNFServicos";
+        public const string IdMunicipio = "IdMunicipio";
+        public const string IdUnidadeDeNegocio = "IdUnidadeDeNegocio";
+        public const string InscricaoEstadual = "InscricaoEstadual";
+        public const string InscricaoEstadualSemFormatacao = "InscricaoEstadualSemFormatacao";
+        public const string InscricaoMunicipal = "InscricaoMunicipal";
+        public const string InscricaoSuframa = "InscricaoSuframa";
+        public const string IsCliente = "IsCliente";
+        public const string IsEnvioAutomaticoNFSe = "IsEnvioAutomaticoNFSe";
+        public const string IsFornecedor = "IsFornecedor";
+        public const string IsFuncionario = "IsFuncionario";
+        public const string IsPessoaFisica = "IsPessoaFisica";
+        public const string IsPessoaJuridica = "IsPessoaJuridica";
+        public const string IsProtestar = "IsProtestar";
+        public const string Juridica = "Juridica";
+        public const string Logradouro = "Logradouro";
+        public const string MensagemDeAlteracaoDaChavePix = "MensagemDeAlteracaoDaChavePix";
+        public const string MensagemDeAlteracaoDaDataDaUltimaRevisao = "MensagemDeAlteracaoDaDataDaUltimaRevisao";
+        public const string MensagensDeAlteracao = "MensagensDeAlteracao";
+        public const string Municipio = "Municipio";
+        public const string Nome = "Nome";
+        public const string NomeDoFavorecido = "NomeDoFavorecido";
+        public const string NomeFantasia = "NomeFantasia";
+        public const string Numero = "Numero";
+        public const string NumeroContaSemDigitoVerificador = "NumeroContaSemDigitoVerificador";
+        public const string Operacao = "Operacao";
+        public const string PercentagemDeRebateMateriais = "PercentagemDeRebateMateriais";
+        public const string PercentagemDeRebateServicos = "PercentagemDeRebateServicos";
+        public const string RaizDoCnpj = "RaizDoCnpj";
+        public const string Repositorio = "Repositorio";
+        public const string Rg = "Rg";
+        public const string TaxaDeAdministracao = "TaxaDeAdministracao";
+        public const string Telefone = "Telefone";
+        public const string Telefone1 = "Telefone1";
+        public const string Telefone2 = "Telefone2";
+        public const string TipoDeChave = "TipoDeChave";
+        public const string TipoDeConta = "TipoDeConta";
+        public const string UnidadeDeNegocio = "UnidadeDeNegocio";
+        public const string Variacao = "Variacao";
+    }
+}

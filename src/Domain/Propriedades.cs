@@ -1,0 +1,85 @@
+namespace Domain
+{
+    /// <summary>Nomes das propriedades notificadas pelos setters.</summary>
+    public static class Propriedades
+    {
+        public const string Abrangencia = "Abrangencia";
+        public const string AnoAgricola = "AnoAgricola";
+        public const string Ativo = "Ativo";
+        public const string Capacidade = "Capacidade";
+        public const string Categoria = "Categoria";
+        public const string Codigo = "Codigo";
+        public const string Codigo2 = "Codigo2";
+        public const string Codigo3 = "Codigo3";
+        public const string CodigoAntigo = "CodigoAntigo";
+        public const string Data = "Data";
+        public const string DataDeEmbarque = "DataDeEmbarque";
+        public const string DataDeEmissao = "DataDeEmissao";
+        public const string DataDeEntrega = "DataDeEntrega";
+        public const string DataFinal = "DataFinal";
+        public const string DataInicial = "DataInicial";
+        public const string Granja = "Granja";
+        public const string IdAnoAgricola = "IdAnoAgricola";
+        public const string IdBatelada = "IdBatelada";
+        public const string IdBudget = "IdBudget";
+        public const string IdConta = "IdConta";
+        public const string IdEmpresa = "IdEmpresa";
+        public const string IdFabricacao = "IdFabricacao";
+        public const string IdGranja = "IdGranja";
+        public const string IdItemDeEstoque = "IdItemDeEstoque";
+        public const string IdItemDePedido = "IdItemDePedido";
+        public const string IdLocalDeArmazenagem = "IdLocalDeArmazenagem";
+        public const string IdLocalDeArmazenagemDoProduto = "IdLocalDeArmazenagemDoProduto";
+        public const string IdLote = "IdLote";
+        public const string IdLoteDeProduto = "IdLoteDeProduto";
+        public const string IdOrcamento = "IdOrcamento";
+        public const string IdOrdem = "IdOrdem";
+        public const string IdPesagem = "IdPesagem";
+        public const string IdProduto = "IdProduto";
+        public const string IdRaca = "IdRaca";
+        public const string IdUnidadeDeMedidaDaCapacidade = "IdUnidadeDeMedidaDaCapacidade";
+        public const string IdUnidadeDeNegocio = "IdUnidadeDeNegocio";
+        public const string IdUsuarioDeEmbarque = "IdUsuarioDeEmbarque";
+        public const string IdUsuarioDeEmissao = "IdUsuarioDeEmissao";
+        public const string IdUsuarioDeEntrega = "IdUsuarioDeEntrega";
+        public const string IdsCentrosDeCustos = "IdsCentrosDeCustos";
+        public const string IdsEmpresas = "IdsEmpresas";
+        public const string IdsUnidadesDeNegocio = "IdsUnidadesDeNegocio";
+        public const string ItemDeEstoque = "ItemDeEstoque";
+        public const string LocalDeArmazenagem = "LocalDeArmazenagem";
+        public const string LocalDeArmazenagemDoProduto = "LocalDeArmazenagemDoProduto";
+        public const string Lote = "Lote";
+        public const string LoteDeProduto = "LoteDeProduto";
+        public const string Movimentos = "Movimentos";
+        public const string Nome = "Nome";
+        public const string NomeDoMotorista = "NomeDoMotorista";
+        public const string Numero = "Numero";
+        public const string NumeroDaCaixa = "NumeroDaCaixa";
+        public const string NumeroDoLacre = "NumeroDoLacre";
+        public const string NumeroProducao = "NumeroProducao";
+        public const string PlacaDoVeiculo = "PlacaDoVeiculo";
+        public const string Procedencia = "Procedencia";
+        public const string Produto = "Produto";
+        public const string Quantidade = "Quantidade";
+        public const string QuantidadeDeProduto = "QuantidadeDeProduto";
+        public const string Raca = "Raca";
+        public const string Rendimento = "Rendimento";
+        public const string Titulo = "Titulo";
+        public const string Valor01 = "Valor01";
+        public const string Valor02 = "Valor02";
+        public const string Valor03 = "Valor03";
+        public const string Valor04 = "Valor04";
+        public const string Valor05 = "Valor05";
+        public const string Valor06 = "Valor06";
+        public const string Valor07 = "Valor07";
+        public const string Valor08 = "Valor08";
+        public const string Valor09 = "Valor09";
+        public const string Valor10 = "Valor10";
+        public const string Valor11 = "Valor11";
+        public const string Valor12 = "Valor12";
+        public const string ValorInicial = "ValorInicial";
+        public const string ValorTotal = "ValorTotal";
+        public const string Verbas = "Verbas";
+        public const string Versao = "Versao";
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Domain.interfaces
+{
+    public interface IMovimentoDeEstoque
+    {
+        DateTime DataEHora { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace Infra.Domain.entity
+{
+    public abstract class BasicEntity : global::Domain.entity.BasicEntity
+    {
+    }
+}
