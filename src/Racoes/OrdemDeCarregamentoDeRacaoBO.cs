@@ -259,7 +259,7 @@ namespace Domain.Racoes
             foreach (var itemEntregue in ItensEntregues)
             {
                 var saldoAtual = repositorio.SaldosDeEstoque.ConsultaSaldoAtual(localDeArmazenagem.Id, itemEntregue.IdItemDeEstoque);
-                var saldoNoDiaDaEntrega = repositorio.SaldosDeEstoque.ConsultaSaldo(localDeArmazenagem.Id, itemEntregue.IdItemDeEstoque, data: this.DataDeEntrega.Value);
+                var saldoNoDiaDaEntrega = repositorio.SaldosDeEstoque.ConsultaSaldo(localDeArmazenagem.Id, itemEntregue.IdItemDeEstoque, null, this.DataDeEntrega.Value);
                 var ent = new MovimentoDeEstoqueBO
                 {
                     IdItem = itemEntregue.IdItemDeEstoque,

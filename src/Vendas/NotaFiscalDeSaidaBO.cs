@@ -133,7 +133,7 @@ namespace Domain.Vendas
 
             var debito = new LancamentoContabilBO.Partida
             {
-                IdContaContabil = ihw(),
+                IdContaContabil = obtemIdContaDeDebitoDaOperacao(),
                 IdClienteFornecedor = this.IdCliente,
                 ValorDebito = ValorLiquido + ValorIcms10 - ValorTotalDasRetencoes,
             };

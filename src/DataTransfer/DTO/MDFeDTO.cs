@@ -1,5 +1,5 @@
-using System.Collections.Generic;
 using System;
+using System.Collections.Generic;
 
 namespace DataTransfer.DTO
 {
@@ -7,7 +7,7 @@ namespace DataTransfer.DTO
 	{
 		public string Ambiente { get; set; }
 		public string ArquivoXml { get; set; }
-		public List<CTeDTO> CTes { get; set; }
+		public List<CTe> CTes { get; set; }
 		public string ChaveDeAcesso { get; set; }
 		public string Ciot { get; set; }
 		public string CnpjContratante { get; set; }
@@ -15,7 +15,7 @@ namespace DataTransfer.DTO
 		public string CodigoAgendamentoPorto { get; set; }
 		public string CodigoDaUFDoEmitente { get; set; }
 		public string CodigoDoManifesto { get; set; }
-		public List<CondutorDTO> Condutores { get; set; }
+		public List<Condutor> Condutores { get; set; }
 		public string CpfContratante { get; set; }
 		public string CpfResponsavelCiot { get; set; }
 		public DateTime DataDeEmissao { get; set; }
@@ -24,14 +24,14 @@ namespace DataTransfer.DTO
 		public int IdInscricaoEstadual { get; set; }
 		public string InfoAdicionaisFisco { get; set; }
 		public string InfoComplementaresContribuinte { get; set; }
-		public ProdutoPredominanteDTO InfoProdutoPredominante { get; set; }
-		public SeguroDTO InfoSeguro { get; set; }
+		public ProdutoPredominante InfoProdutoPredominante { get; set; }
+		public Seguro InfoSeguro { get; set; }
 		public bool IsTransportadorTerceirizado { get; set; }
 		public int Modal { get; set; }
 		public int ModeloDoManifesto { get; set; }
 		public MunicipioDTO MunicipioDeDestino { get; set; }
 		public MunicipioDTO MunicipioDeOrigem { get; set; }
-		public List<NotaFiscalDTO> NotasFiscais { get; set; }
+		public List<NotaFiscal> NotasFiscais { get; set; }
 		public string NumeroDoManifesto { get; set; }
 		public string NumeroProtocoloAutorizacao { get; set; }
 		public string NumeroReciboSefaz { get; set; }
@@ -43,91 +43,91 @@ namespace DataTransfer.DTO
 		public int TipoDeEmissao { get; set; }
 		public int TipoDoEmitente { get; set; }
 		public int TipoDoTransportador { get; set; }
-		public List<VeiculoDTO> Veiculos { get; set; }
+		public List<Veiculo> Veiculos { get; set; }
 		public string VersaoDoProcessoDeEmissao { get; set; }
 		public string VersaoModal { get; set; }
 
-		public class CTeDTO
+		public class CTe
 		{
-			public object /*TODO */ IdMDFe { get; set; }
-			public object /*TODO */ IdCTe { get; set; }
+			public int? IdMDFe { get; set; }
+			public int IdCTe { get; set; }
 		}
 
-		public class CondutorDTO
+		public class Condutor
 		{
-			public object /*TODO */ IdMDFe { get; set; }
-			public object /*TODO */ Id { get; set; }
-			public object /*TODO */ IdCondutor { get; set; }
+			public int IdMDFe { get; set; }
+			public int Id { get; set; }
+			public int IdCondutor { get; set; }
 		}
 
-		public class NotaFiscalDTO
+		public class NotaFiscal
 		{
 			public MunicipioDTO MunicipioDeDescarga { get; set; }
-			public List<UnidadeDeTransporteDTO> UnidadesDeTransporte { get; set; }
-			public object /*TODO */ ChaveDeAcesso { get; set; }
-			public object /*TODO */ DescricaoProdutoPredominante { get; set; }
-			public object /*TODO */ GtinProdutoPredominante { get; set; }
-			public object /*TODO */ Id { get; set; }
-			public object /*TODO */ IdMDFe { get; set; }
-			public object /*TODO */ NcmProdutoPredominante { get; set; }
-			public object /*TODO */ DataDeEmissao { get; set; }
-			public object /*TODO */ IdNotaFiscalDeEntrada { get; set; }
-			public object /*TODO */ IdNotaFiscalDeSaida { get; set; }
-			public object /*TODO */ NumeroNotaFiscal { get; set; }
-			public object /*TODO */ Quantidade { get; set; }
-			public object /*TODO */ QuantidadeProdutoPredominante { get; set; }
-			public object /*TODO */ SerieNotaFiscal { get; set; }
-			public object /*TODO */ Valor { get; set; }
+			public List<UnidadeDeTransporte> UnidadesDeTransporte { get; set; }
+			public string ChaveDeAcesso { get; set; }
+			public string DescricaoProdutoPredominante { get; set; }
+			public string GtinProdutoPredominante { get; set; }
+			public int Id { get; set; }
+			public int IdMDFe { get; set; }
+			public string NcmProdutoPredominante { get; set; }
+			public DateTime DataDeEmissao { get; set; }
+			public int? IdNotaFiscalDeEntrada { get; set; }
+			public int? IdNotaFiscalDeSaida { get; set; }
+			public string NumeroNotaFiscal { get; set; }
+			public decimal Quantidade { get; set; }
+			public decimal QuantidadeProdutoPredominante { get; set; }
+			public string SerieNotaFiscal { get; set; }
+			public decimal Valor { get; set; }
 
-			public class UnidadeDeTransporteDTO
+			public class UnidadeDeTransporte
 			{
-				public object /*TODO */ Id { get; set; }
-				public object /*TODO */ IdMdfe { get; set; }
-				public object /*TODO */ IdNotaFiscal { get; set; }
-				public object /*TODO */ IdentificacaoDaUnidade { get; set; }
-				public object /*TODO */ QuantidadeRateada { get; set; }
-				public object /*TODO */ TipoDeUnidade { get; set; }
+				public int Id { get; set; }
+				public int IdMdfe { get; set; }
+				public int IdNotaFiscal { get; set; }
+				public string IdentificacaoDaUnidade { get; set; }
+				public decimal QuantidadeRateada { get; set; }
+				public int TipoDeUnidade { get; set; }
 			}
 		}
 
-		public class ProdutoPredominanteDTO
+		public class ProdutoPredominante
 		{
-			public object /*TODO */ CepCarregamento { get; set; }
-			public object /*TODO */ CepDescarregamento { get; set; }
-			public object /*TODO */ Descricao { get; set; }
-			public object /*TODO */ Gtin { get; set; }
-			public object /*TODO */ Ncm { get; set; }
-			public object /*TODO */ TipoDeCarga { get; set; }
+			public string CepCarregamento { get; set; }
+			public string CepDescarregamento { get; set; }
+			public string Descricao { get; set; }
+			public string Gtin { get; set; }
+			public string Ncm { get; set; }
+			public int TipoDeCarga { get; set; }
 		}
 
-		public class SeguroDTO
+		public class Seguro
 		{
-			public ResponsavelSeguroDTO InfoResponsavel { get; set; }
-			public SeguradoraDTO InfoSeguradora { get; set; }
-			public object /*TODO */ Averbacoes { get; set; }
-			public object /*TODO */ NumeroDaApolice { get; set; }
+			public ResponsavelSeguro InfoResponsavel { get; set; }
+			public Seguradora InfoSeguradora { get; set; }
+			public string Averbacoes { get; set; }
+			public string NumeroDaApolice { get; set; }
 
-			public class ResponsavelSeguroDTO
+			public class ResponsavelSeguro
 			{
-				public object /*TODO */ Cnpj { get; set; }
-				public object /*TODO */ Cpf { get; set; }
-				public object /*TODO */ TipoDeResponsavel { get; set; }
+				public string Cnpj { get; set; }
+				public string Cpf { get; set; }
+				public int TipoDeResponsavel { get; set; }
 			}
 
-			public class SeguradoraDTO
+			public class Seguradora
 			{
-				public object /*TODO */ Cnpj { get; set; }
-				public object /*TODO */ IdSeguradora { get; set; }
-				public object /*TODO */ Nome { get; set; }
+				public string Cnpj { get; set; }
+				public int? IdSeguradora { get; set; }
+				public string Nome { get; set; }
 			}
 		}
 
-		public class VeiculoDTO
+		public class Veiculo
 		{
-			public object /*TODO */ IdMDFe { get; set; }
-			public object /*TODO */ Id { get; set; }
-			public object /*TODO */ IdProprietario { get; set; }
-			public object /*TODO */ IdVeiculo { get; set; }
+			public int IdMDFe { get; set; }
+			public int Id { get; set; }
+			public int? IdProprietario { get; set; }
+			public int IdVeiculo { get; set; }
 		}
 	}
 }

@@ -1,7 +1,8 @@
-
 namespace DataTransfer.DTO
 {
 	public class ModeloDeDocumentoDTO
 	{
+		public int Id { get; set; }
+		public string Nome { get; set; }
 	}
 }

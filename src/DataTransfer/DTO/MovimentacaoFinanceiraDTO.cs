@@ -17,13 +17,13 @@ namespace DataTransfer.DTO
 		public int IdEmpresa { get; set; }
 		public int IdOperacao { get; set; }
 		public int? IdTransferencia { get; set; }
-		public object /*TODO LancamentoContabilBO*/ LancamentoContabil { get; set; }
+		public LancamentoContabilDTO LancamentoContabil { get; set; }
 		public string Natureza { get; set; }
 		public string NomeFavorecido { get; set; }
 		public string NumeroDoDocumento { get; set; }
 		public string NumeroDoDocumentoBancario { get; set; }
 		public string Origem { get; set; }
-		public object /*TODO */ Parcelamento { get; set; }
+		public ParcelamentoDTO Parcelamento { get; set; }
 		public string Situacao { get; set; }
 		public byte[] TimeStamp { get; set; }
 		public decimal Valor { get; set; }

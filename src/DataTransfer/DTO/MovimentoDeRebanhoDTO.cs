@@ -1,5 +1,5 @@
-using System.Collections.Generic;
 using System;
+using System.Collections.Generic;
 
 namespace DataTransfer.DTO
 {
@@ -10,11 +10,27 @@ namespace DataTransfer.DTO
 		public int? IdEmpresaGTA { get; set; }
 		public int IdLocal { get; set; }
 		public int IdTipoDeMovimento { get; set; }
-		public object /*TODO List<Item>*/ Itens { get; set; }
+		public List<Item> Itens { get; set; }
 		public string NumeroDaGTA { get; set; }
 		public string NumeroDocumento { get; set; }
 		public decimal PrecoUnitario { get; set; }
 		public byte[] TimeStamp { get; set; }
 		public string UnidadeDoPreco { get; set; }
+
+		public class Item
+		{
+			public AnimalDTO Animal { get; set; }
+			public int Id { get; set; }
+			public string FaixaEtaria { get; set; }
+			public int IdMovimento { get; set; }
+			public int Idade { get; set; }
+			public string Observacoes { get; set; }
+			public decimal Peso { get; set; }
+			public decimal? PesoCarcaca { get; set; }
+			public decimal? RendimentoCarcaca { get; set; }
+			public decimal Valor { get; set; }
+			public decimal? ValorFrete { get; set; }
+			public decimal? ValorComissao { get; set; }
+		}
 	}
 }

@@ -1,11 +1,10 @@
-
 namespace DataTransfer.DTO
 {
 	public class MunicipioDTO
 	{
 		public int Id { get; set; }
 		public string NomeESiglaDoEstado { get; set; }
-		public object /*TODO */ CodigoIbge { get; set; }
+		public string CodigoIbge { get; set; }
 		public string Nome { get; set; }
 	}
 }

@@ -1,5 +1,5 @@
-using System.Collections.Generic;
 using System;
+using System.Collections.Generic;
 
 namespace DataTransfer.DTO
 {
@@ -14,7 +14,7 @@ namespace DataTransfer.DTO
 		public int IdContaCredito { get; set; }
 		public int IdEmpresa { get; set; }
 		public int? IdUnidadeDeNegocio { get; set; }
-		public object /*TODO List<Item>*/ Itens { get; set; }
+		public List<Item> Itens { get; set; }
 		public string NomeDoContato { get; set; }
 		public string Observacoes { get; set; }
 		public byte[] TimeStamp { get; set; }
@@ -31,6 +31,8 @@ namespace DataTransfer.DTO
 			public string NumeroDoDocumento { get; set; }
 			public string Origem { get; set; }
 			public decimal Valor { get; set; }
+			public byte[] TimeStamp { get; set; }
+			public int IdNota { get; set; }
 		}
 	}
 }

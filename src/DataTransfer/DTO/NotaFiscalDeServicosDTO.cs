@@ -1,5 +1,5 @@
-using System.Collections.Generic;
 using System;
+using System.Collections.Generic;
 
 namespace DataTransfer.DTO
 {
@@ -9,23 +9,23 @@ namespace DataTransfer.DTO
 		public bool BaseDeCalculoPersonalizada { get; set; }
 		public string CepDoCliente { get; set; }
 		public string ChaveDeAcesso { get; set; }
-		public object /*TODO */ ClientePessoaJuridica { get; set; }
+		public bool ClientePessoaJuridica { get; set; }
 		public string CnpjCpfDoCliente { get; set; }
-		public object /*TODO */ CnpjDaEmpresa { get; set; }
-		public object /*TODO */ CnpjDoCliente { get; set; }
+		public string CnpjDaEmpresa { get; set; }
+		public string CnpjDoCliente { get; set; }
 		public string CodigoCnae { get; set; }
 		public string CodigoDeVerificacao { get; set; }
 		public string CodigoDoIbgeDoMunicipioDePrestacao { get; set; }
 		public string CodigoDoIbgeDoMunicipioDoCliente { get; set; }
-		public object /*TODO */ CodigoDoServicoISS { get; set; }
-		public object /*TODO */ CodigoMunicipalDoServico { get; set; }
+		public string CodigoDoServicoISS { get; set; }
+		public string CodigoMunicipalDoServico { get; set; }
 		public string ComplementoDoEnderecoDoCliente { get; set; }
-		public object /*TODO */ CpfDoCliente { get; set; }
+		public string CpfDoCliente { get; set; }
 		public DateTime DataDeEmissao { get; set; }
 		public DateTime? DataDeReferencia { get; set; }
 		public DateTime? DataDeVencimento { get; set; }
 		public DateTime? DataDoCancelamento { get; set; }
-		public object /*TODO */ DescricaoDoServicoISS { get; set; }
+		public string DescricaoDoServicoISS { get; set; }
 		public string DescricaoResumida { get; set; }
 		public string DiscriminacaoDosServicos { get; set; }
 		public string EmailDoCliente { get; set; }
@@ -47,7 +47,7 @@ namespace DataTransfer.DTO
 		public string ModoDeDescricaoDosServicos { get; set; }
 		public string MunicipioDoCliente { get; set; }
 		public int? NaturezaTributacaoMunicipal { get; set; }
-		public object /*TODO */ NomeDaEmpresa { get; set; }
+		public string NomeDaEmpresa { get; set; }
 		public string NomeDoCliente { get; set; }
 		public string NomeDoMunicipioDePrestacao { get; set; }
 		public string NomeFantasiaDoCliente { get; set; }
@@ -73,10 +73,10 @@ namespace DataTransfer.DTO
 			public decimal Aliquota { get; set; }
 			public decimal AliquotaFormacaoDePreco { get; set; }
 			public int IdImposto { get; set; }
-			public object /*TODO */ NomeDoImposto { get; set; }
+			public string NomeDoImposto { get; set; }
 			public decimal PercentagemRetencao { get; set; }
 			public string TipoDeNota { get; set; }
-			public object /*TODO */ ValorMinimoRetencao { get; set; }
+			public decimal ValorMinimoRetencao { get; set; }
 			public decimal BaseDeCalculoDaRetencao { get; set; }
 			public decimal BaseDeCalculoDoImposto { get; set; }
 			public int Id { get; set; }
@@ -105,9 +105,9 @@ namespace DataTransfer.DTO
 			public int IdContaContabil { get; set; }
 			public int? IdContrato { get; set; }
 			public int? IdUnidadeDeNegocio { get; set; }
-			public object /*TODO */ NomeDaContaContabil { get; set; }
-			public object /*TODO */ NomeDaUnidadeDeNegocio { get; set; }
-			public object /*TODO */ NumeroDoContrato { get; set; }
+			public string NomeDaContaContabil { get; set; }
+			public string NomeDaUnidadeDeNegocio { get; set; }
+			public string NumeroDoContrato { get; set; }
 			public decimal Valor { get; set; }
 			public int Id { get; set; }
 		}

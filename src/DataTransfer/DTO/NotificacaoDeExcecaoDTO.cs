@@ -1,10 +1,9 @@
-
 namespace DataTransfer.DTO
 {
 	public class NotificacaoDeExcecaoDTO
 	{
-		public object /*TODO */ Assunto { get; set; }
-		public object /*TODO */ Destinatarios { get; set; }
-		public object /*TODO */ Texto { get; set; }
+		public string Assunto { get; set; }
+		public string Destinatarios { get; set; }
+		public string Texto { get; set; }
 	}
 }

@@ -1,5 +1,5 @@
-using System.Collections.Generic;
 using System;
+using System.Collections.Generic;
 
 namespace DataTransfer.DTO
 {
@@ -15,7 +15,7 @@ namespace DataTransfer.DTO
 		public int Numero { get; set; }
 		public byte[] TimeStamp { get; set; }
 		public string Titulo { get; set; }
-		public object /*TODO List<Verba>*/ Verbas { get; set; }
+		public List<Verba> Verbas { get; set; }
 		public int Versao { get; set; }
 
 		public class Verba

@@ -1,5 +1,5 @@
-using System.Collections.Generic;
 using System;
+using System.Collections.Generic;
 
 namespace DataTransfer.DTO
 {
@@ -13,9 +13,20 @@ namespace DataTransfer.DTO
 		public int? IdUsuarioDeEmbarque { get; set; }
 		public int IdUsuarioDeEmissao { get; set; }
 		public int? IdUsuarioDeEntrega { get; set; }
-		public object /*TODO List<Item>*/ Itens { get; set; }
+		public List<Item> Itens { get; set; }
 		public string NomeDoMotorista { get; set; }
 		public string PlacaDoVeiculo { get; set; }
 		public byte[] TimeStamp { get; set; }
+
+		public class Item
+		{
+			public int Id { get; set; }
+			public int? IdBatelada { get; set; }
+			public int IdItemDePedido { get; set; }
+			public int IdOrdem { get; set; }
+			public decimal Quantidade { get; set; }
+			public int? NumeroDaCaixa { get; set; }
+			public string NumeroDoLacre { get; set; }
+		}
 	}
 }

@@ -1,5 +1,5 @@
-using System.Collections.Generic;
 using System;
+using System.Collections.Generic;
 
 namespace DataTransfer.DTO
 {
@@ -47,87 +47,87 @@ namespace DataTransfer.DTO
 
 		public class DadosDaEmpresa
 		{
-			public object /*TODO */ Id { get; set; }
-			public object /*TODO */ RazaoSocial { get; set; }
-			public object /*TODO */ IsPessoaJuridica { get; set; }
-			public object /*TODO */ CnpjCpf { get; set; }
+			public int Id { get; set; }
+			public string RazaoSocial { get; set; }
+			public bool IsPessoaJuridica { get; set; }
+			public string CnpjCpf { get; set; }
 		}
 
 		public class DadosDoFornecedor
 		{
-			public object /*TODO */ Id { get; set; }
-			public object /*TODO */ Cpf { get; set; }
-			public object /*TODO */ Bairro { get; set; }
-			public object /*TODO */ NomeDoMunicipio { get; set; }
-			public object /*TODO */ Logradouro { get; set; }
-			public object /*TODO */ Nome { get; set; }
-			public object /*TODO */ Telefone { get; set; }
-			public object /*TODO */ Cnpj { get; set; }
-			public object /*TODO */ Email { get; set; }
-			public object /*TODO */ Cep { get; set; }
-			public object /*TODO */ SiglaDoEstado { get; set; }
+			public int Id { get; set; }
+			public string Cpf { get; set; }
+			public string Bairro { get; set; }
+			public string NomeDoMunicipio { get; set; }
+			public string Logradouro { get; set; }
+			public string Nome { get; set; }
+			public string Telefone { get; set; }
+			public string Cnpj { get; set; }
+			public string Email { get; set; }
+			public string Cep { get; set; }
+			public string SiglaDoEstado { get; set; }
 		}
 
 		public class Endereco
 		{
-			public object /*TODO */ Bairro { get; set; }
-			public object /*TODO */ Cep { get; set; }
-			public object /*TODO */ Cidade { get; set; }
-			public object /*TODO */ Complemento { get; set; }
-			public object /*TODO */ Logradouro { get; set; }
-			public object /*TODO */ Estado { get; set; }
-			public object /*TODO */ Numero { get; set; }
+			public string Bairro { get; set; }
+			public string Cep { get; set; }
+			public string Cidade { get; set; }
+			public string Complemento { get; set; }
+			public string Logradouro { get; set; }
+			public string Estado { get; set; }
+			public string Numero { get; set; }
 		}
 
 		public class Item
 		{
 			public List<OrigemDeItem> Origens { get; set; }
-			public object /*TODO */ Id { get; set; }
-			public object /*TODO */ Aplicacao { get; set; }
-			public object /*TODO */ IdCultura { get; set; }
-			public object /*TODO */ Desconto { get; set; }
-			public object /*TODO */ Destino { get; set; }
-			public object /*TODO */ Especificacao { get; set; }
-			public object /*TODO */ IdItemDeEstoque { get; set; }
-			public object /*TODO */ IdItemDeImobilizado { get; set; }
-			public object /*TODO */ IdOperacaoAgricola { get; set; }
-			public object /*TODO */ IdOrdem { get; set; }
-			public object /*TODO */ IdUnidadeDeMedida { get; set; }
-			public object /*TODO */ NomeDoItem { get; set; }
-			public object /*TODO */ Observacoes { get; set; }
-			public object /*TODO */ PrecoUnitario { get; set; }
-			public object /*TODO */ Prioridade { get; set; }
-			public object /*TODO */ Quantidade { get; set; }
-			public object /*TODO */ Referencia { get; set; }
-			public object /*TODO */ ReferenciaAlternativa { get; set; }
-			public object /*TODO */ ValorBruto { get; set; }
-			public object /*TODO */ ValorDaCompra { get; set; }
-			public object /*TODO */ ValorNaoReembolsavel { get; set; }
-			public object /*TODO */ ValorRateioDesconto { get; set; }
-			public object /*TODO */ ValorUnitarioMedio { get; set; }
-			public object /*TODO */ CodigoDeFrota { get; set; }
-			public object /*TODO */ AbreviaturaDaUnidade { get; set; }
-			public object /*TODO */ DescricaoDeItemDeImobilizado { get; set; }
+			public int Id { get; set; }
+			public string Aplicacao { get; set; }
+			public int? IdCultura { get; set; }
+			public decimal Desconto { get; set; }
+			public string Destino { get; set; }
+			public string Especificacao { get; set; }
+			public int? IdItemDeEstoque { get; set; }
+			public int? IdItemDeImobilizado { get; set; }
+			public int? IdOperacaoAgricola { get; set; }
+			public int IdOrdem { get; set; }
+			public int IdUnidadeDeMedida { get; set; }
+			public string NomeDoItem { get; set; }
+			public string Observacoes { get; set; }
+			public decimal? PrecoUnitario { get; set; }
+			public string Prioridade { get; set; }
+			public decimal Quantidade { get; set; }
+			public string Referencia { get; set; }
+			public string ReferenciaAlternativa { get; set; }
+			public decimal ValorBruto { get; set; }
+			public decimal ValorDaCompra { get; set; }
+			public decimal ValorNaoReembolsavel { get; set; }
+			public decimal ValorRateioDesconto { get; set; }
+			public decimal ValorUnitarioMedio { get; set; }
+			public string CodigoDeFrota { get; set; }
+			public string AbreviaturaDaUnidade { get; set; }
+			public string DescricaoDeItemDeImobilizado { get; set; }
 		}
 
 		public class OrigemDeItem
 		{
-			public object /*TODO */ Id { get; set; }
-			public object /*TODO */ IdItemDeOrdem { get; set; }
-			public object /*TODO */ IdItemDeRequisicao { get; set; }
-			public object /*TODO */ Quantidade { get; set; }
-			public object /*TODO */ QuantidadeRequisitada { get; set; }
-			public object /*TODO */ IdRequisicao { get; set; }
+			public int Id { get; set; }
+			public int IdItemDeOrdem { get; set; }
+			public int IdItemDeRequisicao { get; set; }
+			public decimal Quantidade { get; set; }
+			public decimal QuantidadeRequisitada { get; set; }
+			public int IdRequisicao { get; set; }
 		}
 
 		public class Parcela
 		{
-			public object /*TODO */ IdParcela { get; set; }
-			public object /*TODO */ DataVencimento { get; set; }
-			public object /*TODO */ MesDeReferencia { get; set; }
-			public object /*TODO */ IdOrdemDeCompra { get; set; }
-			public object /*TODO */ NumeroParcela { get; set; }
-			public object /*TODO */ Valor { get; set; }
+			public int IdParcela { get; set; }
+			public DateTime DataVencimento { get; set; }
+			public DateTime? MesDeReferencia { get; set; }
+			public int IdOrdemDeCompra { get; set; }
+			public int NumeroParcela { get; set; }
+			public decimal Valor { get; set; }
 		}
 	}
 }

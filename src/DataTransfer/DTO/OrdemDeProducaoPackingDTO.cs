@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace DataTransfer.DTO
 {
@@ -15,7 +16,12 @@ namespace DataTransfer.DTO
 		public int? IdPackingHouse { get; set; }
 		public int? IdProduto { get; set; }
 		public string NomeImportador { get; set; }
-		public object /*TODO */ NotasFiscaisDeSaida { get; set; }
+		public List<NotaFiscalDeSaida> NotasFiscaisDeSaida { get; set; }
 		public byte[] TimeStamp { get; set; }
+
+		public class NotaFiscalDeSaida
+		{
+			public int IdNotaFiscalDeSaida { get; set; }
+		}
 	}
 }

@@ -1,5 +1,5 @@
-using System.Collections.Generic;
 using System;
+using System.Collections.Generic;
 
 namespace DataTransfer.DTO
 {
@@ -21,15 +21,15 @@ namespace DataTransfer.DTO
 		public int? IdOrdemDeCompra { get; set; }
 		public int? IdRequisicaoDeMaterial { get; set; }
 		public int? IdResponsavelTecnico { get; set; }
-		public object /*TODO List<OrdemDeServicoBO.InsumoBO>*/ Insumos { get; set; }
-		public object /*TODO List<OrdemDeServicoBO.LavouraAlvoBO>*/ Lavouras { get; set; }
-		public object /*TODO List<OrdemDeServicoBO.MaquinaBO>*/ Maquinas { get; set; }
+		public List<Insumo> Insumos { get; set; }
+		public List<Lavoura> Lavouras { get; set; }
+		public List<Maquina> Maquinas { get; set; }
 		public string MarchaDoTrator { get; set; }
 		public string MotivoCancelamento { get; set; }
 		public string Numero { get; set; }
 		public decimal NumeroDeTanques { get; set; }
 		public string Observacao { get; set; }
-		public object /*TODO List<OrdemDeServicoBO.OperadorBO>*/ Operadores { get; set; }
+		public List<Operador> Operadores { get; set; }
 		public int? PressaoNoPulverizador { get; set; }
 		public int? QuantidadeDeAgua { get; set; }
 		public int? RotacaoDoMotor { get; set; }
@@ -40,5 +40,46 @@ namespace DataTransfer.DTO
 		public string UnidadeDePressao { get; set; }
 		public decimal? ValorPorHa { get; set; }
 		public decimal Vazao { get; set; }
+
+		public class Insumo
+		{
+			public byte[] TimeStamp { get; set; }
+			public int Id { get; set; }
+			public decimal Dose { get; set; }
+			public decimal DosePorTanque { get; set; }
+			public int IdItemDeEstoque { get; set; }
+			public int IdOrdemDeServico { get; set; }
+			public string NomeDoAlvoBiologico { get; set; }
+			public decimal QuantidadeDevolvida { get; set; }
+			public decimal QuantidadeRetirada { get; set; }
+			public decimal QuantidadeTotal { get; set; }
+			public short Sequencia { get; set; }
+		}
+
+		public class Lavoura
+		{
+			public byte[] TimeStamp { get; set; }
+			public decimal Area { get; set; }
+			public int Id { get; set; }
+			public int IdLavoura { get; set; }
+			public int IdOrdemDeServico { get; set; }
+			public int Sequencia { get; set; }
+		}
+
+		public class Maquina
+		{
+			public byte[] TimeStamp { get; set; }
+			public int IdItemDeImobilizado { get; set; }
+			public int Id { get; set; }
+			public int IdOrdemDeServico { get; set; }
+		}
+
+		public class Operador
+		{
+			public byte[] TimeStamp { get; set; }
+			public int IdOperador { get; set; }
+			public int Id { get; set; }
+			public int IdOrdemDeServico { get; set; }
+		}
 	}
 }

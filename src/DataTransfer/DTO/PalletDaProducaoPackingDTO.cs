@@ -1,12 +1,12 @@
-using System.Collections.Generic;
 using System;
+using System.Collections.Generic;
 
 namespace DataTransfer.DTO
 {
 	public class PalletDaProducaoPackingDTO
 	{
 		public int Caixas { get; set; }
-		public object /*TODO List<CaixaPackingBO>*/ CaixasDetalhadas { get; set; }
+		public List<Caixa> CaixasDetalhadas { get; set; }
 		public DateTime? DataDaBipagem { get; set; }
 		public DateTime? DataDaConfirmacao { get; set; }
 		public DateTime? DataDaEmissaoDeNota { get; set; }
@@ -19,5 +19,11 @@ namespace DataTransfer.DTO
 		public int? IdUltimoEvento { get; set; }
 		public int NumeroDoPallet { get; set; }
 		public decimal Volume { get; set; }
+
+		public class Caixa
+		{
+			public int Id { get; set; }
+			public int IdEmbaladeira { get; set; }
+		}
 	}
 }

@@ -1,9 +1,7 @@
-
 namespace DataTransfer.DTO
 {
 	public class ParametrosDeIntegracaoFrotasDTO
 	{
-
 		public class Origem
 		{
 		}

@@ -4,8 +4,8 @@ namespace DataTransfer.DTO
 {
 	public class ParametrosDeIntegracaoNuntecDTO
 	{
-		public object /*TODO ContabilidadeGerencial.CentroDeCustoBO*/ CentroDeCustosConsumo { get; set; }
-		public object /*TODO ContabilidadeGerencial.ContaContabilBO*/ ContaContabilConsumo { get; set; }
+		public CentroDeCustoDTO CentroDeCustosConsumo { get; set; }
+		public ContaContabilDTO ContaContabilConsumo { get; set; }
 		public DateTime? DataEHoraDoUltimoAbastecimento { get; set; }
 		public string EnderecoDoServidor { get; set; }
 		public bool IsIntegracaoAtiva { get; set; }

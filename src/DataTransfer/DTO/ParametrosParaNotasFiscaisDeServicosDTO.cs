@@ -1,5 +1,5 @@
-using System.Collections.Generic;
 using System;
+using System.Collections.Generic;
 
 namespace DataTransfer.DTO
 {
@@ -7,16 +7,16 @@ namespace DataTransfer.DTO
 	{
 		public DateTime? DataDeVencimento { get; set; }
 		public List<FaturavelDTO> Faturaveis { get; set; }
-		public object /*TODO */ IdCfop { get; set; }
+		public int? IdCfop { get; set; }
 		public int IdContaDeReceita { get; set; }
 		public int IdEmpresa { get; set; }
-		public object /*TODO */ IdModeloDeDocumento { get; set; }
-		public object /*TODO */ IdMunicipioDePrestacao { get; set; }
-		public object /*TODO */ IdServicoISS { get; set; }
+		public int? IdModeloDeDocumento { get; set; }
+		public int? IdMunicipioDePrestacao { get; set; }
+		public int? IdServicoISS { get; set; }
 		public int? IdUnidadeDeNegocio { get; set; }
 		public IEnumerable<int> IdsFaturaveis { get; set; }
 		public string ModoDeDescricaoDosServicos { get; set; }
-		public object /*TODO */ NaturezaTributacaoMunicipal { get; set; }
+		public int? NaturezaTributacaoMunicipal { get; set; }
 		public PreferenciasDTO Preferencias { get; set; }
 
 		public class PreferenciasDTO

@@ -1,11 +1,19 @@
+using System;
 using System.Collections.Generic;
 
 namespace DataTransfer.DTO
 {
 	public class ParcelamentoDTO
 	{
-		public object /*TODO */ NumeroDeParcelas { get; set; }
-		public object /*TODO List<Pagamento>*/ Parcelas { get; set; }
-		public object /*TODO */ ValorTotal { get; set; }
+		public int NumeroDeParcelas { get; set; }
+		public List<Parcela> Parcelas { get; set; }
+		public decimal ValorTotal { get; set; }
+
+		public class Parcela
+		{
+			public int Numero { get; set; }
+			public decimal Valor { get; set; }
+			public DateTime Vencimento { get; set; }
+		}
 	}
 }

@@ -1,9 +1,13 @@
-
 namespace DataTransfer.DTO
 {
 	public class PartidaContabilDeContaAReceberDTO
 	{
-		public object /*TODO */ IdContaAReceber { get; set; }
+		public int IdContaAReceber { get; set; }
 		public bool IsDebito { get; set; }
+		public int? IdCentroDeCusto { get; set; }
+		public int? IdClienteFornecedor { get; set; }
+		public int IdContaContabil { get; set; }
+		public int? IdUnidadeDeNegocio { get; set; }
+		public decimal Valor { get; set; }
 	}
 }

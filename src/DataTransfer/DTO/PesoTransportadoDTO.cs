@@ -1,14 +1,12 @@
-
 namespace DataTransfer.DTO
 {
 	public class PesoTransportadoDTO
 	{
-
 		public class Peso
 		{
-			public object /*TODO */ PesoBruto { get; set; }
-			public object /*TODO */ PesoLiquido { get; set; }
-			public object /*TODO */ Tara { get; set; }
+			public int PesoBruto { get; set; }
+			public int PesoLiquido { get; set; }
+			public int Tara { get; set; }
 		}
 	}
 }

@@ -1,10 +1,9 @@
-
 namespace DataTransfer.DTO
 {
 	public class PreferenciaDeUsuarioDTO
 	{
-		public object /*TODO */ IdUsuario { get; set; }
-		public object /*TODO */ NomeDaVariavel { get; set; }
-		public object /*TODO */ ValorDaVariavel { get; set; }
+		public int IdUsuario { get; set; }
+		public string NomeDaVariavel { get; set; }
+		public string ValorDaVariavel { get; set; }
 	}
 }

@@ -1,4 +1,3 @@
-
 namespace DataTransfer.DTO
 {
 	public class ProtocoloDeCompraSemOrdemDTO

@@ -1,4 +1,3 @@
-
 namespace DataTransfer.DTO
 {
 	public class ProvisaoContabilDeContaAPagarDTO
@@ -7,5 +6,6 @@ namespace DataTransfer.DTO
 		public int IdContaContabil { get; set; }
 		public int? IdUnidadeDeNegocio { get; set; }
 		public decimal Valor { get; set; }
+		public int IdLancamento { get; set; }
 	}
 }

@@ -273,7 +273,7 @@ namespace Domain.Compras
                 NomeDaMoeda = moeda.Nome,
                 Parcelas = new List<OrdemDeCompraDTO.Parcela>(),
                 SimboloDaMoeda = moeda.Simbolo,
-                Situacao = OrdemDeCompraBO.situacao.Pendente,
+                Situacao = (int)Constants.Enumeration.SituacaoDeOrdemDeCompra.AguardandoAprovacao,
                 TipoDeOrdem = "Compra",
             };
 

@@ -123,7 +123,7 @@ namespace Domain.Compras
                 .Truncate(150);
         }
 
-        List<LancamentoContabilBO.Partida> PartidasDosItensClassificados()
+        List<LancamentoContabilBO.Partida> ContabilizaOrigem()
         {
             var partidasDebito = new List<LancamentoContabilBO.Partida>();
             foreach (var i in ItensClassificadosPeloUsuario)
@@ -175,7 +175,7 @@ namespace Domain.Compras
             return partidasDebito;
         }
 
-        List<LancamentoContabilBO.Partida> PartidasDosItensAEstocar()
+        List<LancamentoContabilBO.Partida> ContabilizaEstoques()
         {
             var debitos = new List<LancamentoContabilBO.Partida>();
             foreach (var i in ItensAEstocar)

@@ -18,7 +18,7 @@ namespace Domain.Compras
 {
     public partial class NotaFiscalDeCompraBO : BasicBO
     {
-		private List<Partida> ObtemDebitos(SalvaMensagemContabilNaContabilidadeGerencialDTO mensagem)
+		private List<Partida> ContabilizaFatAntecipado()
 		{
 			List<Partida> debitos = new List<Partida>();
 
@@ -58,7 +58,7 @@ namespace Domain.Compras
 			return debitos;
 		}
 
-		private Partida ObtemCreditoDoCustoDasDespesasAReembolsar(SalvaMensagemContabilNaContabilidadeGerencialDTO mensagem)
+		private Partida ContabilizaDespesasReembolsaveis()
 		{
 			ContaContabilBO conta = base.repositorio.ContasContabeis.ConsultaContaParametrizada("CONTA_CONTABIL_DESPESAS_A_REEMBOLSAR");
 
@@ -75,7 +75,7 @@ namespace Domain.Compras
 			};
 		}
 
-		private Partida ObtemDebitoDasDespesas(SalvaMensagemContabilNaContabilidadeGerencialDTO mensagem)
+		private Partida ContabilizaCompraGestaoDeFrotas()
         {
             if (!RegraDeContabilizacaoDORNEVO.IdContaDebito.HasValue)
             {
@@ -95,7 +95,7 @@ namespace Domain.Compras
             return debito;
 		}
 
-		private Partida ObtemDebitoDasDespesasComCentralDeFatura(SalvaMensagemContabilNaContabilidadeGerencialDTO mensagem)
+		private Partida ContabilizaDespesasReembolsaveisGestaoDeFrotas()
 		{
 			if (!RegraDeContabilizacaoDORNEVO.IdContaDebito.HasValue)
 			{
@@ -115,7 +115,7 @@ namespace Domain.Compras
             return debito;
         }
 
-		private Partida ObtemDebitoDasDespesasSemReembolso(SalvaMensagemContabilNaContabilidadeGerencialDTO mensagem)
+		private Partida ContabilizaDespesasNaoReembolsaveisGestaoDeFrotas()
 		{
 			if (!RegraDeContabilizacaoDORNEVO.IdContaDebitoValorNaoReembolsavel.HasValue)
 			{
@@ -143,7 +143,7 @@ namespace Domain.Compras
             return debito;
         }
 
-		private List<Partida> IncorporacaoCreditoDeICMSARecuperar(SalvaMensagemContabilNaContabilidadeGerencialDTO mensagem)
+		private List<Partida> ContabilizaICMSARecuperar()
 		{
 			List<Partida> debitos = new List<Partida>();
 
@@ -169,7 +169,7 @@ namespace Domain.Compras
 			return debitos;
 		}
 
-		private List<Partida> IncorporacaoCreditoDeIPIARecuperar(SalvaMensagemContabilNaContabilidadeGerencialDTO mensagem)
+		private List<Partida> ContabilizaIPIARecuperar()
 		{
 			List<Partida> debitos = new List<Partida>();
 
@@ -195,7 +195,7 @@ namespace Domain.Compras
 			return debitos;
 		}
 
-		private List<Partida> ObtemCreditosDasDevolucoesDeVenda(SalvaMensagemContabilNaContabilidadeGerencialDTO mensagem)
+		private List<Partida> ContabilizaDevolucaoDeVenda()
 		{
 			List<Partida> debitos = new List<Partida>();
 
@@ -262,7 +262,7 @@ namespace Domain.Compras
 			return debitos;
 		}
 
-		private Partida IncorporacaoCreditoDeComprasComCupomFiscal(SalvaMensagemContabilNaContabilidadeGerencialDTO mensagem)
+		private Partida ContabilizaAcobertamentoDeCf()
 		{
 			ContaContabilBO conta = base.repositorio.ContasContabeis.ConsultaContaParametrizada("CONTA_CONTABIL_COMPRAS_COM_CF");
 
@@ -281,7 +281,7 @@ namespace Domain.Compras
             return credito;
 		}
 
-		private Partida ObtemCreditoDosFornecedores(SalvaMensagemContabilNaContabilidadeGerencialDTO mensagem)
+		private Partida ContabilizaFornecedor()
 		{
 			if (!Fornecedor.IdContaFornecedor.HasValue)
 			{
@@ -298,7 +298,7 @@ namespace Domain.Compras
 			return credito;
 		}
 
-        private Partida ObtemIncorporcaoDeCreditoDeFornecedor(SalvaMensagemContabilNaContabilidadeGerencialDTO mensagem)
+        private Partida ContabilizaFornecedorGestaoDeFrotas()
         {
             Partida credito = new Partida
             {
@@ -310,7 +310,7 @@ namespace Domain.Compras
             return credito;
         }
 
-        private Partida ObtemCreditoDoFornecimentoAntecipado(SalvaMensagemContabilNaContabilidadeGerencialDTO mensagem)
+        private Partida ContabilizaCompraJaFaturada()
 		{
 			ContaContabilBO conta = base.repositorio.ContasContabeis.ConsultaContaParametrizada("CONTA_CONTABIL_FATURAMENTO_ANTECIPADO");
 
@@ -329,7 +329,7 @@ namespace Domain.Compras
 			return credito;
 		}
 
-		private List<Partida> ObtemCreditoDeBonificacoes(SalvaMensagemContabilNaContabilidadeGerencialDTO mensagem)
+		private List<Partida> ContabilizaBonificacao()
 		{
 			List<Partida> partidas = new List<Partida>();
 
@@ -359,7 +359,7 @@ namespace Domain.Compras
 			return partidas;
 		}
 
-		private Partida ObtemCreditoDosFornecedoresPorRebates(SalvaMensagemContabilNaContabilidadeGerencialDTO mensagem)
+		private Partida ContabilizaCompraComCFEPosteriorEmissaoDeNF()
 		{
 			ContaContabilBO conta = base.repositorio.ContasContabeis.ConsultaContaParametrizada("CONTA_CONTABIL_COMPRAS_COM_CF");
 
@@ -378,7 +378,7 @@ namespace Domain.Compras
 			return credito;
 		}
 
-		private List<Partida> ObtemCreditoDeDescontos(SalvaMensagemContabilNaContabilidadeGerencialDTO mensagem)
+		private List<Partida> ContabilizaDescontos()
 		{
 			List<Partida> partidas = new List<Partida>();
 
@@ -408,7 +408,7 @@ namespace Domain.Compras
 			return partidas;
 		}
 
-        private Partida ObtemCreditoDeDescontosNoFornecedor(SalvaMensagemContabilNaContabilidadeGerencialDTO mensagem)
+        private Partida ContabilizaRebates()
         {
 			return new Partida
 			{
@@ -418,7 +418,7 @@ namespace Domain.Compras
             };
         }
 
-        private List<Partida> ObtemCreditoDasRetencoes(SalvaMensagemContabilNaContabilidadeGerencialDTO mensagem)
+        private List<Partida> ContabilizaRetencoes()
 		{
 			List<Partida> partidas = new List<Partida>();
 			var parametrosDasRetencoesDeImpostos = base.repositorio.ParametrosDeSistema.ConsultaParametrosDasRetencoesDeImpostos();
@@ -441,13 +441,13 @@ namespace Domain.Compras
 			return partidas;
 		}
 
-		private List<Partida> ObtemDescontosDasRetencoes(SalvaMensagemContabilNaContabilidadeGerencialDTO mensagem)
+		private List<Partida> ContabilizaRetencoesDespesasReembolsaveisGestaoDeFrotas(LancamentoContabilBO lancamento)
 		{
 			List<Partida> partidas = new List<Partida>();
 
-			var contaDebito = mensagem.lancamento.Debitos.First().IdContaContabil;
-			var centroDeCustos = mensagem.lancamento.Debitos.First().IdCentroDeCustos;
-			var unidadeDeNegocios = mensagem.lancamento.Debitos.First().IdUnidadeDeNegocios;
+			var contaDebito = lancamento.Debitos.First().IdContaContabil;
+			var centroDeCustos = lancamento.Debitos.First().IdCentroDeCustos;
+			var unidadeDeNegocios = lancamento.Debitos.First().IdUnidadeDeNegocios;
 
 			foreach (var item in this.Retencoes.Itens)
 			{
@@ -471,7 +471,7 @@ namespace Domain.Compras
 			return partidas;
 		}
 
-		private Partida IncorporacaoCreditoDeComprasComDevolucaoDeVendas(SalvaMensagemContabilNaContabilidadeGerencialDTO mensagem)
+		private Partida ContabilizaDevolucao()
 		{
 			ContaContabilBO conta = base.repositorio.ContasContabeis.ConsultaContaParametrizada("CONTA_CONTABIL_CREDITO_DEVOLUCOES_DE_VENDAS");
 

@@ -19,12 +19,12 @@ namespace Domain.Vendas {
             /// Id da NF.
             /// Sendo PK e FK, somente IdNota terá setter, o setter de Nota delega a atribuição desse campo.
             /// </summary>
-            public int IdNota { get { return this.ior; } set { if (this.ior == value) return; this.ior = value; RaisePropertyChanged(Constants.Campos.Vendas.NotaFiscalDeSaidaLavoraDeOrigemProps.IdNota); } }
+            public int IdNota { get { return this.idOrigem; } set { if (this.idOrigem == value) return; this.idOrigem = value; RaisePropertyChanged(Constants.Campos.Vendas.NotaFiscalDeSaidaLavoraDeOrigemProps.IdNota); } }
             /// <summary>
             /// Id do item de NF.
             /// Sendo PK e FK, somente IdItemDeNota terá setter, o setter de Item delega a atribuição desse campo.
             /// </summary>
-            public int IdItemDeNota { get { return this.ios; } set { if (this.ios == value) return; this.ios = value; RaisePropertyChanged(Constants.Campos.Vendas.NotaFiscalDeSaidaLavoraDeOrigemProps.IdItemDeNota); } }
+            public int IdItemDeNota { get { return this.idItemDeNota; } set { if (this.idItemDeNota == value) return; this.idItemDeNota = value; RaisePropertyChanged(Constants.Campos.Vendas.NotaFiscalDeSaidaLavoraDeOrigemProps.IdItemDeNota); } }
             /// <summary>
             /// Id da lavoura
             /// </summary>
@@ -32,11 +32,11 @@ namespace Domain.Vendas {
             /// <summary>
             /// Quantidade referente ao item e atribuído a tal Lavoura
             /// </summary>
-            public decimal Quantidade { get { return iot; } set { if (iot == value) return; this.iot = value; RaisePropertyChanged(Constants.Campos.Vendas.NotaFiscalDeSaidaLavoraDeOrigemProps.Quantidade); } }
+            public decimal Quantidade { get { return quantidade; } set { if (quantidade == value) return; this.quantidade = value; RaisePropertyChanged(Constants.Campos.Vendas.NotaFiscalDeSaidaLavoraDeOrigemProps.Quantidade); } }
             /// <summary>
             /// Percentual deste registro em relação ao todo.
             /// </summary>
-            public decimal Percentagem { get { return iou; } set { if (iou == value) return; this.iou = value; RaisePropertyChanged(Constants.Campos.Vendas.NotaFiscalDeSaidaLavoraDeOrigemProps.Percentagem); } }
+            public decimal Percentagem { get { return percentagem; } set { if (percentagem == value) return; this.percentagem = value; RaisePropertyChanged(Constants.Campos.Vendas.NotaFiscalDeSaidaLavoraDeOrigemProps.Percentagem); } }
             /// <summary>
             /// Lavoura
             /// Referência para a Lavoura de origem

@@ -66,7 +66,7 @@ namespace Domain.type
                 {
                     return decimal.Zero;
                 }
-                return decimal.Round(Codigo.Substring(9, 10).ToInt() / 100M, 2);
+                return decimal.Round(Codigo.Substring(9, 10).ToLong() / 100M, 2);
             }
         }
 

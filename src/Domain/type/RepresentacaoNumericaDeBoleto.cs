@@ -52,7 +52,7 @@ namespace Domain.type
             {
                 if (!string.IsNullOrEmpty(Representacao))
                 {
-                    return Representacao.Substring(5, 4).ToInt();
+                    return Representacao.Substring(33, 4).ToInt();
                 }
                 return 0;
             }
@@ -66,19 +66,19 @@ namespace Domain.type
                 {
                     return decimal.Zero;
                 }
-                return decimal.Round(Representacao.Substring(9, 10).ToInt() / 100M, 2);
+                return decimal.Round(Representacao.Substring(37, 10).ToLong() / 100M, 2);
             }
         }
 
-        public int CampoLivre
+        public string CampoLivre
         {
             get
             {
                 if (!string.IsNullOrEmpty(Representacao))
                 {
-                    return Representacao.Substring(19, 25).ToInt();
+                    return Representacao.Substring(4, 5) + Representacao.Substring(10, 10) + Representacao.Substring(21, 10);
                 }
-                return 0;
+                return null;
             }
         }
 
@@ -141,7 +141,7 @@ namespace Domain.type
             string bancoEmoeda = codigoDeBarras.CodigoDoBancoFavorecido.ToString("000") + codigoDeBarras.CodigoDaMoeda.ToString("0");
 
             string fator = codigoDeBarras.FatorDeVencimento.ToString("0000");
-            string valor = codigoDeBarras.Valor.ToString("00000000.00").Replace(",", "");
+            string valor = codigoDeBarras.Valor.ToString("00000000.00", System.Globalization.CultureInfo.InvariantCulture).Replace(".", "");
 
             string campo1_semDv = bancoEmoeda + codigoDeBarras.CampoLivre.Substring(0, 5);
             string campo2_semDv = codigoDeBarras.CampoLivre.Substring(5, 10);

@@ -18,7 +18,7 @@ namespace Domain.Financeiro
             {
                 if (this.idContaCorrente == value) return;
                 this.idContaCorrente = value;
-                PropertyChanged("IdContaCorrente");
+                notify("IdContaCorrente");
             }
         }
 
@@ -34,7 +34,7 @@ namespace Domain.Financeiro
             {
                 if (DateTime.Equals(this.data, value)) return;
                 this.data = value;
-                PropertyChanged("Data");
+                notify("Data");
             }
         }
 
@@ -50,7 +50,7 @@ namespace Domain.Financeiro
             {
                 if (Nullable<int>.Equals(this.idClienteFornecedor, value)) return;
                 this.idClienteFornecedor = value;
-                PropertyChanged("IdClienteFornecedor");
+                notify("IdClienteFornecedor");
             }
         }
 
@@ -66,7 +66,7 @@ namespace Domain.Financeiro
             {
                 if (string.Equals(this.nomeDoFavorecido, value, StringComparison.Ordinal)) return;
                 this.nomeDoFavorecido = value;
-                PropertyChanged("NomeDoFavorecido");
+                notify("NomeDoFavorecido");
             }
         }
 
@@ -82,7 +82,7 @@ namespace Domain.Financeiro
             {
                 if (decimal.Equals(this.valor, value)) return;
                 this.valor = value;
-                PropertyChanged("Valor");
+                notify("Valor");
             }
         }
         public void Atualiza(ChequeAEmitirDTO chequeAEmitirDTO)

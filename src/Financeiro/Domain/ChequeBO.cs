@@ -22,7 +22,7 @@ namespace Domain.Financeiro
             {
                 if (this.id == value) return;
                 this.id = value;
-                PropertyChanged("Id");
+                notify("Id");
             }
         }
         byte[] timeStamp;
@@ -37,7 +37,7 @@ namespace Domain.Financeiro
             {
                 if (object.Equals(this.timeStamp, value)) return;
                 this.timeStamp = value;
-                PropertyChanged("TimeStamp");
+                notify("TimeStamp");
             }
         }
         int idSequencia;
@@ -52,7 +52,7 @@ namespace Domain.Financeiro
             {
                 if (this.idSequencia == value) return;
                 this.idSequencia = value;
-                PropertyChanged("IdSequencia");
+                notify("IdSequencia");
             }
         }
 
@@ -68,7 +68,7 @@ namespace Domain.Financeiro
             {
                 if (this.idContaCorrente == value) return;
                 this.idContaCorrente = value;
-                PropertyChanged("IdContaCorrente");
+                notify("IdContaCorrente");
             }
         }
 
@@ -84,7 +84,7 @@ namespace Domain.Financeiro
             {
                 if (this.numero == value) return;
                 this.numero = value;
-                PropertyChanged("Numero");
+                notify("Numero");
             }
         }
 
@@ -100,7 +100,7 @@ namespace Domain.Financeiro
             {
                 if (string.Equals(this.situacao, value, StringComparison.Ordinal)) return;
                 this.situacao = value;
-                PropertyChanged("Situacao");
+                notify("Situacao");
             }
         }
 
@@ -115,7 +115,7 @@ namespace Domain.Financeiro
             {
                 if (Nullable<int>.Equals(this.idClienteFornecedor, value)) return;
                 this.idClienteFornecedor = value;
-                PropertyChanged("IdClienteFornecedor");
+                notify("IdClienteFornecedor");
             }
         }
 
@@ -131,7 +131,7 @@ namespace Domain.Financeiro
             {
                 if (string.Equals(this.nomeDoFavorecido, value, StringComparison.Ordinal)) return;
                 this.nomeDoFavorecido = value;
-                PropertyChanged("NomeDoFavorecido");
+                notify("NomeDoFavorecido");
             }
         }
 
@@ -147,7 +147,7 @@ namespace Domain.Financeiro
             {
                 if (Nullable.Equals(this.dataDeEmissao, value)) return;
                 this.dataDeEmissao = value;
-                PropertyChanged("DataDeEmissao");
+                notify("DataDeEmissao");
             }
         }
 
@@ -163,7 +163,7 @@ namespace Domain.Financeiro
             {
                 if (Nullable.Equals(this.valor, value)) return;
                 this.valor = value;
-                PropertyChanged("Valor");
+                notify("Valor");
             }
         }
         public void Emite(ChequeAEmitirDTO chequeAEmitir, DateTime dataDeEmissao)

@@ -20,7 +20,7 @@ namespace Domain.Financeiro
                 if (this.ativo == value)
                     return;
                 this.ativo = value;
-                this.PropertyChanged("Ativo");
+                this.notify("Ativo");
             }
         }
         DateTime data;
@@ -35,7 +35,7 @@ namespace Domain.Financeiro
                 if (DateTime.Equals(this.data, value))
                     return;
                 this.data = value;
-                this.PropertyChanged("Data");
+                this.notify("Data");
             }
         }
         int idCedente;
@@ -50,7 +50,7 @@ namespace Domain.Financeiro
                 if (this.idCedente == value)
                     return;
                 this.idCedente = value;
-                this.PropertyChanged("IdCedente");
+                this.notify("IdCedente");
             }
         }
         int idFavorecido;
@@ -65,7 +65,7 @@ namespace Domain.Financeiro
                 if (this.idFavorecido == value)
                     return;
                 this.idFavorecido = value;
-                this.PropertyChanged("IdFavorecido");
+                this.notify("IdFavorecido");
             }
         }
         int idContaContabilCedente;
@@ -80,7 +80,7 @@ namespace Domain.Financeiro
                 if (this.idContaContabilCedente == value)
                     return;
                 this.idContaContabilCedente = value;
-                this.PropertyChanged("IdContaContabilCedente");
+                this.notify("IdContaContabilCedente");
             }
         }
         int idContaContabilFavorecido;
@@ -95,7 +95,7 @@ namespace Domain.Financeiro
                 if (this.idContaContabilFavorecido == value)
                     return;
                 this.idContaContabilFavorecido = value;
-                this.PropertyChanged("IdContaContabilFavorecido");
+                this.notify("IdContaContabilFavorecido");
             }
         }
         bool permitePagamentos;
@@ -110,7 +110,7 @@ namespace Domain.Financeiro
                 if (this.permitePagamentos == value)
                     return;
                 this.permitePagamentos = value;
-                this.PropertyChanged("PermitePagamentos");
+                this.notify("PermitePagamentos");
             }
         }
         int? idContaCorrentePagamentos;
@@ -125,7 +125,7 @@ namespace Domain.Financeiro
                 if (Nullable<int>.Equals(this.idContaCorrentePagamentos, value))
                     return;
                 this.idContaCorrentePagamentos = value;
-                this.PropertyChanged("IdContaCorrentePagamentos");
+                this.notify("IdContaCorrentePagamentos");
             }
         }
     }

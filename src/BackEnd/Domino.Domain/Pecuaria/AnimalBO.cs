@@ -230,7 +230,7 @@ namespace Domain.Pecuaria
             if (movimento.IsEntrada && movimentos.Itens.Where(m => m.IsSaida && m.Data >= movimento.Data && m.IdMovimento > idMovimento).Any())
                 throw new Exception("Operação não permitida devido à existência de movimentos de saída subsequentes!");
 
-            repositorio.MovimentosDeAnimais.Exclui(Id, idMovimento);
+            repositorio.MovimentosDeAnimais.Exclui(idMovimento, Id);
             movimentos.Itens.Remove(movimento);
         }
 

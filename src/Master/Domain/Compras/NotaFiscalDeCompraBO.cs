@@ -287,7 +287,7 @@ namespace Domain.Compras
             // Partidas das retenções de IRRF
             if (Retencoes.Itens.Any() && TipoDeEntrada == TipoDeEntradaVO.DespesasReembolsaveisGestaoDeFrotas)
             {
-                lancamento.AdicionaPartidas(this.ContabilizaRetencoesDespesasReembolsaveisGestaoDeFrotas());
+                lancamento.AdicionaPartidas(this.ContabilizaRetencoesDespesasReembolsaveisGestaoDeFrotas(lancamento));
             }
 
             // Validando a contabilização.

@@ -894,7 +894,7 @@ namespace Domain.Financeiro
 
         var creditoAutomatico = lancamentoContabil.Creditos.FirstOrDefault(c => c.ValorCredito == Valor);
 
-        var partidaIRPF = new LancamentoIRPFBO.Partida
+        var partidaIRPFCredito = new LancamentoIRPFBO.Partida
         {
           IdContaIRPF = creditoAutomatico.ContaContabil.IdContaIRPF.Value,
           IdImovelRural = creditoAutomatico.IdImovelRural ?? idImovelRural,
@@ -903,7 +903,7 @@ namespace Domain.Financeiro
           ValorCredito = creditoAutomatico.ValorCredito
         };
 
-        lancamento.AdicionaPartida(partidaIRPF);
+        lancamento.AdicionaPartida(partidaIRPFCredito);
 
         lancamento.AjustaCreditos(lancamento.Valor);
         lancamento.AjustaDebitos(lancamento.Valor);

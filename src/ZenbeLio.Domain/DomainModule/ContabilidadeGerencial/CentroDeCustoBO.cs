@@ -19,8 +19,8 @@ namespace Domain.ContabilidadeGerencial
                 if (idUnidade == value) return;
                 idUnidade = value;
                  
-                PropertyChanged(DAL.Constants.CentroDeCusto.UnidadeDeNegocio);
-                PropertyChanged(DAL.Constants.CentroDeCusto.IdUnidade);
+                notify(DAL.Constants.CentroDeCusto.UnidadeDeNegocio);
+                notify(DAL.Constants.CentroDeCusto.IdUnidade);
                 unidadeDeNegocio = null;
 
             }
@@ -57,7 +57,7 @@ namespace Domain.ContabilidadeGerencial
                 if (nome == value) return;
                 nome = value;
 
-                PropertyChanged(DAL.Constants.CentroDeCusto.Nome);
+                notify(DAL.Constants.CentroDeCusto.Nome);
             }
         }
 
@@ -70,7 +70,7 @@ namespace Domain.ContabilidadeGerencial
                 if (ativo == value) return;
                 ativo = value;
 
-                PropertyChanged(DAL.Constants.CentroDeCusto.Ativo);
+                notify(DAL.Constants.CentroDeCusto.Ativo);
             }
         }
 
@@ -83,7 +83,7 @@ namespace Domain.ContabilidadeGerencial
                 if (tipo == value) return;
                 tipo = value;
 
-                PropertyChanged(DAL.Constants.CentroDeCusto.Tipo);
+                notify(DAL.Constants.CentroDeCusto.Tipo);
             }
         }
 
@@ -96,7 +96,7 @@ namespace Domain.ContabilidadeGerencial
                 if (idUnidadeDeMedida == value) return;
                 idUnidadeDeMedida = value;
 
-                PropertyChanged(DAL.Constants.CentroDeCusto.IdUnidadeDeMedida);
+                notify(DAL.Constants.CentroDeCusto.IdUnidadeDeMedida);
             }
         }
 
@@ -109,7 +109,7 @@ namespace Domain.ContabilidadeGerencial
                 if (capacidade == value) return;
                 capacidade = value;
 
-                PropertyChanged(DAL.Constants.CentroDeCusto.Capacidade);
+                notify(DAL.Constants.CentroDeCusto.Capacidade);
             }
         }
 
@@ -122,7 +122,7 @@ namespace Domain.ContabilidadeGerencial
                 if (idItemDeEstoque == value) return;
                 idItemDeEstoque = value;
 
-                PropertyChanged(DAL.Constants.CentroDeCusto.IdItemDeEstoque);
+                notify(DAL.Constants.CentroDeCusto.IdItemDeEstoque);
             }
         }
 
@@ -135,7 +135,7 @@ namespace Domain.ContabilidadeGerencial
                 if (quantidadeProduzida == value) return;
                 quantidadeProduzida = value;
 
-                PropertyChanged(DAL.Constants.CentroDeCusto.QuantidadeProduzida);
+                notify(DAL.Constants.CentroDeCusto.QuantidadeProduzida);
             }
         }
 
@@ -148,7 +148,7 @@ namespace Domain.ContabilidadeGerencial
                 if (periodo == value) return;
                 periodo = value;
 
-                PropertyChanged(DAL.Constants.CentroDeCusto.Periodo);
+                notify(DAL.Constants.CentroDeCusto.Periodo);
             }
         }
 
@@ -161,7 +161,7 @@ namespace Domain.ContabilidadeGerencial
                 if (origem == value) return;
                 origem = value;
 
-                PropertyChanged(DAL.Constants.CentroDeCusto.Origem);
+                notify(DAL.Constants.CentroDeCusto.Origem);
             }
         }
 
@@ -174,7 +174,7 @@ namespace Domain.ContabilidadeGerencial
                 if (idOrigem == value) return;
                 idOrigem = value;
 
-                PropertyChanged(DAL.Constants.CentroDeCusto.IdOrigem);
+                notify(DAL.Constants.CentroDeCusto.IdOrigem);
             }
         }
 
@@ -187,7 +187,7 @@ namespace Domain.ContabilidadeGerencial
                 if (idEmpresa == value) return;
                 idEmpresa = value;
 
-                PropertyChanged(DAL.Constants.CentroDeCusto.IdEmpresa);
+                notify(DAL.Constants.CentroDeCusto.IdEmpresa);
             }
         }
 

@@ -18,7 +18,7 @@ namespace Domain.ContabilidadeGerencial
                 if (nome == value) return;
                 nome = value;
 
-                PropertyChanged(DC.ContaDoBudget.Nome);
+                notify(DC.ContaDoBudget.Nome);
             }
         }
 
@@ -31,7 +31,7 @@ namespace Domain.ContabilidadeGerencial
                 if (idContaMae == value) return;
                 idContaMae = value;
 
-                PropertyChanged(DC.ContaDoBudget.IdContaMae);
+                notify(DC.ContaDoBudget.IdContaMae);
             }
         }
 
@@ -44,7 +44,7 @@ namespace Domain.ContabilidadeGerencial
                 if (grau == value) return;
                 grau = value;
 
-                PropertyChanged(DC.ContaDoBudget.Grau);
+                notify(DC.ContaDoBudget.Grau);
             }
         }
 
@@ -58,7 +58,7 @@ namespace Domain.ContabilidadeGerencial
                 if (ordem == value) return;
                 ordem = value;
 
-                PropertyChanged(DC.ContaDoBudget.Ordem);
+                notify(DC.ContaDoBudget.Ordem);
             }
         }
 
@@ -71,7 +71,7 @@ namespace Domain.ContabilidadeGerencial
                 if (natureza == value) return;
                 natureza = value;
 
-                PropertyChanged(DC.ContaDoBudget.Natureza);
+                notify(DC.ContaDoBudget.Natureza);
             }
         }
 

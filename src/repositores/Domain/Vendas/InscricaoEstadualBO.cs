@@ -26,7 +26,7 @@ namespace Domain.Vendas
                     return;
 
                 numero = value;
-                _ = PropertyChanged(InscricaoEstadualProps.Numero);
+                notify(InscricaoEstadualProps.Numero);
             }
         }
         private string numero;
@@ -41,7 +41,7 @@ namespace Domain.Vendas
                     return;
 
                 idEmpresa = value;
-                _ = PropertyChanged(InscricaoEstadualProps.IdEmpresa);
+                notify(InscricaoEstadualProps.IdEmpresa);
             }
         }
         private int idEmpresa;
@@ -56,7 +56,7 @@ namespace Domain.Vendas
                     return;
 
                 nome = value;
-                _ = PropertyChanged(InscricaoEstadualProps.Nome);
+                notify(InscricaoEstadualProps.Nome);
             }
         }
         private string nome;
@@ -71,7 +71,7 @@ namespace Domain.Vendas
                     return;
 
                 ativa = value;
-                _ = PropertyChanged(InscricaoEstadualProps.Ativa);
+                notify(InscricaoEstadualProps.Ativa);
             }
         }
         private bool ativa;
@@ -86,8 +86,8 @@ namespace Domain.Vendas
                     return;
 
                 idEndereco = value;
-                _ = PropertyChanged(InscricaoEstadualProps.Endereco);
-                _ = PropertyChanged(InscricaoEstadualProps.IdEndereco);
+                notify(InscricaoEstadualProps.Endereco);
+                notify(InscricaoEstadualProps.IdEndereco);
                 endereco = null;
             }
         }
@@ -102,7 +102,7 @@ namespace Domain.Vendas
                     return;
 
                 serieNF = value;
-                _ = PropertyChanged(InscricaoEstadualProps.SerieNF);
+                notify(InscricaoEstadualProps.SerieNF);
             }
         }
         private string serieNF;
@@ -117,7 +117,7 @@ namespace Domain.Vendas
                     return;
 
                 isNumeracaoAutomatica = value;
-                _ = PropertyChanged(InscricaoEstadualProps.IsNumeracaoAutomatica);
+                notify(InscricaoEstadualProps.IsNumeracaoAutomatica);
             }
         }
         private bool isNumeracaoAutomatica;
@@ -132,7 +132,7 @@ namespace Domain.Vendas
                     return;
 
                 isEmissaoDeNFeHabilitada = value;
-                _ = PropertyChanged(InscricaoEstadualProps.IsEmissaoDeNFeHabilitada);
+                notify(InscricaoEstadualProps.IsEmissaoDeNFeHabilitada);
             }
         }
         private bool isEmissaoDeNFeHabilitada;
@@ -147,7 +147,7 @@ namespace Domain.Vendas
                     return;
 
                 ambienteNFe = value;
-                _ = PropertyChanged(InscricaoEstadualProps.AmbienteNFe);
+                notify(InscricaoEstadualProps.AmbienteNFe);
             }
         }
         private string ambienteNFe;
@@ -161,7 +161,7 @@ namespace Domain.Vendas
                     return;
 
                 modoNFe = value;
-                _ = PropertyChanged(InscricaoEstadualProps.ModoNFe);
+                notify(InscricaoEstadualProps.ModoNFe);
             }
         }
         private string modoNFe;
@@ -175,7 +175,7 @@ namespace Domain.Vendas
                     return;
 
                 modoDeProcessamentoNFe = value;
-                _ = PropertyChanged(InscricaoEstadualProps.ModoDeProcessamentoNFe);
+                notify(InscricaoEstadualProps.ModoDeProcessamentoNFe);
             }
         }
         private string modoDeProcessamentoNFe;
@@ -190,7 +190,7 @@ namespace Domain.Vendas
                     return;
 
                 dataEHoraContingencia = value;
-                _ = PropertyChanged(InscricaoEstadualProps.DataEHoraContingencia);
+                notify(InscricaoEstadualProps.DataEHoraContingencia);
             }
         }
         private DateTime? dataEHoraContingencia;
@@ -205,7 +205,7 @@ namespace Domain.Vendas
                     return;
 
                 perfilEFD = value;
-                _ = PropertyChanged(InscricaoEstadualProps.PerfilEFD);
+                notify(InscricaoEstadualProps.PerfilEFD);
             }
         }
         private string perfilEFD;
@@ -221,7 +221,7 @@ namespace Domain.Vendas
 
                 idContabista = value;
                 contabilista = null;
-                _ = PropertyChanged(InscricaoEstadualProps.IdContabilista);
+                notify(InscricaoEstadualProps.IdContabilista);
             }
         }
 
@@ -235,7 +235,7 @@ namespace Domain.Vendas
                     return;
 
                 possuiDireitoCreditoIcms = value;
-                _ = PropertyChanged(InscricaoEstadualProps.PossuiDireitoCreditoIcms);
+                notify(InscricaoEstadualProps.PossuiDireitoCreditoIcms);
             }
         }
         private bool possuiDireitoCreditoIcms;
@@ -250,7 +250,7 @@ namespace Domain.Vendas
                     return;
 
                 indicadorAtividadeSped = value;
-                _ = PropertyChanged(InscricaoEstadualProps.IndicadorAtividadeSped);
+                notify(InscricaoEstadualProps.IndicadorAtividadeSped);
             }
         }
         private int? indicadorAtividadeSped;
@@ -265,7 +265,7 @@ namespace Domain.Vendas
                     return;
 
                 serieMDFe = value;
-                _ = PropertyChanged(InscricaoEstadualProps.SerieMDFe);
+                notify(InscricaoEstadualProps.SerieMDFe);
             }
         }
         private string serieMDFe;
@@ -280,7 +280,7 @@ namespace Domain.Vendas
                     return;
 
                 isNumeracaoAutomaticaMDFe = value;
-                _ = PropertyChanged(InscricaoEstadualProps.IsNumeracaoAutomaticaMDFe);
+                notify(InscricaoEstadualProps.IsNumeracaoAutomaticaMDFe);
             }
         }
         private bool isNumeracaoAutomaticaMDFe;
@@ -294,7 +294,7 @@ namespace Domain.Vendas
                     return;
 
                 ambienteMDFe = value;
-                _ = PropertyChanged(InscricaoEstadualProps.AmbienteMDFe);
+                notify(InscricaoEstadualProps.AmbienteMDFe);
             }
         }
         private string ambienteMDFe;
@@ -309,7 +309,7 @@ namespace Domain.Vendas
                     return;
 
                 serieCTe = value;
-                _ = PropertyChanged(InscricaoEstadualProps.SerieCTe);
+                notify(InscricaoEstadualProps.SerieCTe);
             }
         }
         private string serieCTe;
@@ -324,7 +324,7 @@ namespace Domain.Vendas
                     return;
 
                 isNumeracaoAutomaticaCTe = value;
-                _ = PropertyChanged(InscricaoEstadualProps.IsNumeracaoAutomaticaCTe);
+                notify(InscricaoEstadualProps.IsNumeracaoAutomaticaCTe);
             }
         }
         private bool isNumeracaoAutomaticaCTe;
@@ -338,7 +338,7 @@ namespace Domain.Vendas
                     return;
 
                 ambienteCTe = value;
-                _ = PropertyChanged(InscricaoEstadualProps.AmbienteCTe);
+                notify(InscricaoEstadualProps.AmbienteCTe);
             }
         }
         private string ambienteCTe;
@@ -353,7 +353,7 @@ namespace Domain.Vendas
                     return;
 
                 modoCTe = value;
-                _ = PropertyChanged(InscricaoEstadualProps.ModoCTe);
+                notify(InscricaoEstadualProps.ModoCTe);
             }
         }
         private string modoCTe;

@@ -7,7 +7,7 @@ namespace Domain.interfaces
 {
     public interface ISaldoDeEstoqueRepository
     {
-        SaldoDeEstoqueBO ConsultaSaldoAtual(int idLocal, int idItem, int? idLote);
+        SaldoDeEstoqueBO ConsultaSaldoAtual(int idLocal, int idItem, int? idLote = null);
         SaldoDeEstoqueBO ConsultaSaldo(int idLocal, int idItem, int? idLote, DateTime dataReferencia);
         List<SaldoDeEstoqueDTO> ListaSaldosAtuaisDoLocal(int idLocal, IEnumerable<int> idsItens);
         Dictionary<SaldoDeEstoqueDTO.ChaveLocalItem, SaldoDeEstoqueDTO> ListaSaldosAtuais(IEnumerable<int> idsLocais, IEnumerable<int> idsItens);

@@ -1,0 +1,10 @@
+namespace DataTransfer.DTO
+{
+	public class AutorizacaoDeLancamentoForaDoPrazoDTO
+	{
+		public int IdUsuario { get; set; }
+		public string Motivo { get; set; }
+		public BasicPeriodoDTO PeriodoDeReferencia { get; set; }
+		public BasicPeriodoDTO PeriodoDeVigencia { get; set; }
+	}
+}

@@ -1,0 +1,14 @@
+using System;
+
+namespace DataTransfer.DTO
+{
+	public class ChequeAEmitirDTO
+	{
+		public DateTime Data { get; set; }
+		public int? IdClienteFornecedor { get; set; }
+		public int IdContaCorrente { get; set; }
+		public string NomeDoFavorecido { get; set; }
+		public byte[] TimeStamp { get; set; }
+		public decimal Valor { get; set; }
+	}
+}

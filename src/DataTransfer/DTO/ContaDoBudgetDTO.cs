@@ -1,0 +1,12 @@
+namespace DataTransfer.DTO
+{
+	public class ContaDoBudgetDTO
+	{
+		public int Grau { get; set; }
+		public int? IdContaMae { get; set; }
+		public string Natureza { get; set; }
+		public string Nome { get; set; }
+		public int Ordem { get; set; }
+		public byte[] TimeStamp { get; set; }
+	}
+}

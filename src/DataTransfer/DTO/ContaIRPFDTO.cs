@@ -1,0 +1,17 @@
+namespace DataTransfer.DTO
+{
+	public class ContaIRPFDTO
+	{
+		public bool Ativa { get; set; }
+		public string Classificacao { get; set; }
+		public string ClassificacaoDestino { get; set; }
+		public int CodigoReduzido { get; set; }
+		public int Grau { get; set; }
+		public string GrupoDoDRE { get; set; }
+		public int? IdContaMae { get; set; }
+		public string Natureza { get; set; }
+		public string Nome { get; set; }
+		public int SequenciaClassificacao { get; set; }
+		public byte[] TimeStamp { get; set; }
+	}
+}

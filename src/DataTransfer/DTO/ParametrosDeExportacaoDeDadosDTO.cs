@@ -1,0 +1,8 @@
+namespace DataTransfer.DTO
+{
+	public class ParametrosDeExportacaoDeDadosDTO
+	{
+		public int IdUnidadeDeNegocio { get; set; }
+		public BasicPeriodoDTO Periodo { get; set; }
+	}
+}
