@@ -9,7 +9,7 @@ namespace Constants
         /// <summary>Bancos com suporte à geração de arquivos de pagamentos (CNAB 240).</summary>
         public static class Bancos
         {
-            public static readonly BancoVO BancoDoBrasil = new BancoVO("001", 84, 43);
+            public static readonly BancoVO BancoDoBrasil = new BancoVO("001", 84, 42);
             public static readonly BancoVO Bradesco = new BancoVO("237", 89, 45);
             public static readonly BancoVO Itau = new BancoVO("341", 80, 30);
 
@@ -34,6 +34,7 @@ namespace Constants
         public static class FormasDeLancamentoDeRebates
         {
             public const string Desconto = "Desconto";
+            public const string Faturamento = "Faturamento";
         }
 
         public static class FormasDeRemuneracaoDeServicos

@@ -37,7 +37,7 @@ namespace Domain.Estoques
                     return;
                 }
                 this.dataReferencia = value;
-                this.PropertyHasChanged(TransferenciaDeEstoqueDTO.DataReferencia);
+                this.PropertyHasChanged(nameof(TransferenciaDeEstoqueDTO.DataReferencia));
             }
         }
 
@@ -54,8 +54,8 @@ namespace Domain.Estoques
                     return;
                 }
                 this.idLocalDeOrigem = value;
-                this.PropertyHasChanged(TransferenciaDeEstoqueDTO.LocalDeOrigem);
-                this.PropertyHasChanged(TransferenciaDeEstoqueDTO.IdLocalDeOrigem);
+                this.PropertyHasChanged(nameof(TransferenciaDeEstoqueDTO.LocalDeOrigem));
+                this.PropertyHasChanged(nameof(TransferenciaDeEstoqueDTO.IdLocalDeOrigem));
                 this.localDeOrigem = null;
             }
         }
@@ -73,8 +73,8 @@ namespace Domain.Estoques
                     return;
                 }
                 this.idLocalDeDestino = value;
-                this.PropertyHasChanged(TransferenciaDeEstoqueDTO.LocalDeDestino);
-                this.PropertyHasChanged(TransferenciaDeEstoqueDTO.IdLocalDeDestino);
+                this.PropertyHasChanged(nameof(TransferenciaDeEstoqueDTO.LocalDeDestino));
+                this.PropertyHasChanged(nameof(TransferenciaDeEstoqueDTO.IdLocalDeDestino));
                 this.localDeDestino = null;
             }
         }
@@ -92,8 +92,8 @@ namespace Domain.Estoques
                     return;
                 }
                 this.idItemDeEstoque = value;
-                this.PropertyHasChanged(TransferenciaDeEstoqueDTO.ItemDeEstoque);
-                this.PropertyHasChanged(TransferenciaDeEstoqueDTO.IdItemDeEstoque);
+                this.PropertyHasChanged(nameof(TransferenciaDeEstoqueDTO.ItemDeEstoque));
+                this.PropertyHasChanged(nameof(TransferenciaDeEstoqueDTO.IdItemDeEstoque));
                 this.itemDeEstoque = null;
             }
         }
@@ -111,8 +111,8 @@ namespace Domain.Estoques
                     return;
                 }
                 this.idLote = value;
-                this.PropertyHasChanged(TransferenciaDeEstoqueDTO.Lote);
-                this.PropertyHasChanged(TransferenciaDeEstoqueDTO.IdLote);
+                this.PropertyHasChanged(nameof(TransferenciaDeEstoqueDTO.Lote));
+                this.PropertyHasChanged(nameof(TransferenciaDeEstoqueDTO.IdLote));
                 this.lote = null;
             }
         }
@@ -130,7 +130,7 @@ namespace Domain.Estoques
                     return;
                 }
                 this.quantidade = value;
-                this.PropertyHasChanged(TransferenciaDeEstoqueDTO.Quantidade);
+                this.PropertyHasChanged(nameof(TransferenciaDeEstoqueDTO.Quantidade));
             }
         }
 
@@ -147,7 +147,7 @@ namespace Domain.Estoques
                     return;
                 }
                 this.numeroDocumento = value;
-                this.PropertyHasChanged(TransferenciaDeEstoqueDTO.NumeroDocumento);
+                this.PropertyHasChanged(nameof(TransferenciaDeEstoqueDTO.NumeroDocumento));
             }
         }
 

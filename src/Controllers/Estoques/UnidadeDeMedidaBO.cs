@@ -25,7 +25,7 @@ namespace Domain.Estoques
                     return;
                 }
                 this.isAtiva = value;
-                this.PropertyHasChanged(UnidadeDeMedidaDTO.IsAtiva);
+                this.PropertyHasChanged(nameof(UnidadeDeMedidaDTO.IsAtiva));
             }
         }
 
@@ -42,7 +42,7 @@ namespace Domain.Estoques
                     return;
                 }
                 this.abreviatura = value;
-                this.PropertyHasChanged(UnidadeDeMedidaDTO.Abreviatura);
+                this.PropertyHasChanged(nameof(UnidadeDeMedidaDTO.Abreviatura));
             }
         }
 
@@ -59,7 +59,7 @@ namespace Domain.Estoques
                     return;
                 }
                 this.abreviaturaNF = value;
-                this.PropertyHasChanged(UnidadeDeMedidaDTO.AbreviaturaNF);
+                this.PropertyHasChanged(nameof(UnidadeDeMedidaDTO.AbreviaturaNF));
             }
         }
 
@@ -76,7 +76,7 @@ namespace Domain.Estoques
                     return;
                 }
                 this.idUnidadeBasica = value;
-                this.PropertyHasChanged(UnidadeDeMedidaDTO.IdUnidadeBasica);
+                this.PropertyHasChanged(nameof(UnidadeDeMedidaDTO.IdUnidadeBasica));
             }
         }
 
@@ -93,7 +93,7 @@ namespace Domain.Estoques
                     return;
                 }
                 this.multiplo = value;
-                this.PropertyHasChanged(UnidadeDeMedidaDTO.Multiplo);
+                this.PropertyHasChanged(nameof(UnidadeDeMedidaDTO.Multiplo));
             }
         }
 
@@ -110,7 +110,7 @@ namespace Domain.Estoques
                     return;
                 }
                 this.fatorDeConversaoParaKg = value;
-                this.PropertyHasChanged(UnidadeDeMedidaDTO.FatorDeConversaoParaKg);
+                this.PropertyHasChanged(nameof(UnidadeDeMedidaDTO.FatorDeConversaoParaKg));
             }
         }
 

@@ -5,6 +5,6 @@ namespace DataTransfer.DTO
 	public class AutorizacaoDePagamentoDeServicosDTO
 	{
 		public DateTime? Data { get; set; }
-		public int? Id { get; set; }
+		public int Id { get; set; }
 	}
 }

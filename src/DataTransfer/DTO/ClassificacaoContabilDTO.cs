@@ -6,7 +6,7 @@ namespace DataTransfer.DTO
 	public class ClassificacaoContabilDTO
 	{
 		public List<Item> Itens { get; set; }
-		public decimal? ValorTotal { get; set; }
+		public decimal ValorTotal { get; set; }
 
 		public ClassificacaoContabilDTO Clona()
 		{
@@ -32,7 +32,7 @@ namespace DataTransfer.DTO
 			public int? IdContaContabil { get; set; }
 			public int? IdImovelRural { get; set; }
 			public int? IdUnidadeDeNegocio { get; set; }
-			public decimal? Valor { get; set; }
+			public decimal Valor { get; set; }
 		}
 	}
 }

@@ -8,7 +8,7 @@ namespace DataTransfer.DTO
 			public int IdContaAPagar { get; set; }
 			public string NomeDoFornecedor { get; set; }
 			public string NumeroDocumento { get; set; }
-			public decimal? ValorBaixaProvisaoJuros { get; set; }
+			public decimal ValorBaixaProvisaoJuros { get; set; }
 			public decimal ValorDaMulta { get; set; }
 			public decimal ValorDaVariacaoCambial { get; set; }
 			public decimal ValorDeOutrosAcrescimos { get; set; }

@@ -48,10 +48,10 @@ namespace DataTransfer.DTO
 			public int IdItemDeConfirmacaoDeEntrega { get; set; }
 			public int IdVariavel { get; set; }
 			public bool IsDescontoFixado { get; set; }
-			public int Leitura { get; set; }
-			public int PercentagemDesconto { get; set; }
+			public decimal? Leitura { get; set; }
+			public decimal? PercentagemDesconto { get; set; }
 			public int QuantidadeBase { get; set; }
-			public int QuantidadeDesconto { get; set; }
+			public int? QuantidadeDesconto { get; set; }
 		}
 
 		public class PesagemDeEntradaDTO

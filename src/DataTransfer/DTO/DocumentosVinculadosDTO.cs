@@ -4,6 +4,8 @@ namespace DataTransfer.DTO
 	{
 		public class Item
 		{
+			public string Descricao { get; set; }
+			public int Id { get; set; }
 		}
 	}
 }

@@ -2,6 +2,6 @@ namespace DataTransfer.DTO
 {
 	public class EncerramentoDeOrdemDeServicoDTO
 	{
-		public decimal? Medicao { get; set; }
+		public MedicaoDeServicoDTO Medicao { get; set; }
 	}
 }

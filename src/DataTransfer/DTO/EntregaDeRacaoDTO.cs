@@ -4,6 +4,6 @@ namespace DataTransfer.DTO
 {
 	public class EntregaDeRacaoDTO
 	{
-		public DateTime? DataDeEntrega { get; set; }
+		public DateTime DataDeEntrega { get; set; }
 	}
 }

@@ -4,6 +4,8 @@ namespace DataTransfer.DTO
 	{
 		public class Evento
 		{
+			public int Id { get; set; }
+			public string Nome { get; set; }
 		}
 	}
 }

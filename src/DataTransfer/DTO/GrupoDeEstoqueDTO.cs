@@ -4,6 +4,7 @@ namespace DataTransfer.DTO
 	{
 		public bool Ativo { get; set; }
 		public string Classe { get; set; }
+		public int Id { get; set; }
 		public int IdContaContabil { get; set; }
 		public int? IdContaMercadoriasAReceber { get; set; }
 		public int? IdContaOrcamento { get; set; }

@@ -4,6 +4,8 @@ namespace DataTransfer.DTO
 	{
 		public class Conta
 		{
+			public int Id { get; set; }
+			public string Nome { get; set; }
 		}
 	}
 }

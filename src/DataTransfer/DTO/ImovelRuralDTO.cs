@@ -12,6 +12,7 @@ namespace DataTransfer.DTO
 		public List<Contraparte> Contrapartes { get; set; }
 		public string Endereco { get; set; }
 		public List<Exploracao> Exploracoes { get; set; }
+		public int Id { get; set; }
 		public int? IdInscricaoEstadual { get; set; }
 		public int IdMunicipio { get; set; }
 		public bool IsHabilitadoParaLancamentos { get; set; }

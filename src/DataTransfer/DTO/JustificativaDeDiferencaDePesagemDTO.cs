@@ -9,6 +9,6 @@ namespace DataTransfer.DTO
 		public decimal PesoJustificadoEntrada { get; set; }
 		public decimal PesoJustificadoSaida { get; set; }
 		public string Texto { get; set; }
-		public string Usuario { get; set; }
+		public UsuarioDTO Usuario { get; set; }
 	}
 }

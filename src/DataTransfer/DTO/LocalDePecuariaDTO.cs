@@ -4,6 +4,7 @@ namespace DataTransfer.DTO
 	{
 		public bool Ativo { get; set; }
 		public int Capacidade { get; set; }
+		public int Id { get; set; }
 		public int IdEmpresa { get; set; }
 		public int IdItemDeEstoque { get; set; }
 		public int IdUnidadeDeMedidaDaCapacidade { get; set; }

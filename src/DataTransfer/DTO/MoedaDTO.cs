@@ -2,6 +2,7 @@ namespace DataTransfer.DTO
 {
 	public class MoedaDTO
 	{
+		public int Id { get; set; }
 		public string Nome { get; set; }
 		public string Simbolo { get; set; }
 		public byte[] TimeStamp { get; set; }

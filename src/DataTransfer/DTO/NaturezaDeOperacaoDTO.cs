@@ -33,10 +33,39 @@ namespace DataTransfer.DTO
 		public string ModalidadeBcIcms { get; set; }
 		public string ModalidadeBcIcmsSt { get; set; }
 		public string Nome { get; set; }
-		public object /*TODO */ ParametrosIbsCbs { get; set; }
+		public List<ParametroIbsCbs> ParametrosIbsCbs { get; set; }
 		public decimal? PercReducaoBcIcms { get; set; }
-		public object /*TODO List<RegraDeContabilizacaoBO>*/ RegrasDeContabilizacao { get; set; }
-		public object /*TODO List<RetencaoBO>*/ Retencoes { get; set; }
+		public List<RegraDeContabilizacao> RegrasDeContabilizacao { get; set; }
+		public List<Retencao> Retencoes { get; set; }
 		public byte[] TimeStamp { get; set; }
+
+		public class ParametroIbsCbs
+		{
+			public GrupoDeEstoqueDTO GrupoDeEstoque { get; set; }
+			public ItemDeEstoqueDTO Produto { get; set; }
+			public SituacaoTributariaDTO SituacaoTributaria { get; set; }
+			public ClasseTributariaDTO ClasseTributaria { get; set; }
+			public int Id { get; set; }
+		}
+
+		public class RegraDeContabilizacao
+		{
+			public GrupoDeEstoqueDTO GrupoDeEstoque { get; set; }
+			public ItemDeEstoqueDTO Produto { get; set; }
+			public ContaContabilDTO ContaDebitoDoValorDaOperacao { get; set; }
+			public ContaContabilDTO ContaCreditoDoValorDaOperacao { get; set; }
+			public ContaContabilDTO ContaDebitoMovEstoque { get; set; }
+			public ContaContabilDTO ContaCreditoMovEstoque { get; set; }
+			public int Id { get; set; }
+		}
+
+		public class Retencao
+		{
+			public ContaContabilDTO ContaDebito { get; set; }
+			public int Id { get; set; }
+			public string Nome { get; set; }
+			public int IdNaturezaDeOperacao { get; set; }
+			public decimal Percentagem { get; set; }
+		}
 	}
 }

@@ -17,6 +17,7 @@ namespace DataTransfer.DTO
 		public Endereco EnderecoDeFaturamento { get; set; }
 		public string FormaDePagamento { get; set; }
 		public DadosDoFornecedor Fornecedor { get; set; }
+		public int Id { get; set; }
 		public int? IdAnoAgricola { get; set; }
 		public int? IdCliente { get; set; }
 		public int? IdCultura { get; set; }

@@ -1,5 +1,5 @@
-using System.Collections.Generic;
 using System;
+using System.Collections.Generic;
 
 namespace DataTransfer.DTO
 {
@@ -7,6 +7,16 @@ namespace DataTransfer.DTO
 	{
 		public DateTime DataDeProducao { get; set; }
 		public int IdWorkflow { get; set; }
-		public object /*TODO List<ItemBO>*/ Itens { get; set; }
+		public List<Item> Itens { get; set; }
+
+		public class Item
+		{
+			public ItemDeEstoqueDTO ItemDeEstoque { get; set; }
+			public int Id { get; set; }
+			public int? IdItemDePedido { get; set; }
+			public int IdPlano { get; set; }
+			public decimal QuantidadeAProduzir { get; set; }
+			public int Sequencia { get; set; }
+		}
 	}
 }

@@ -78,6 +78,7 @@ namespace DataTransfer.DTO
 				public string NomeDaCidade { get; set; }
 				public int Cep { get; set; }
 				public string SiglaDoEstado { get; set; }
+				public string Ocorrencias { get; set; }
 			}
 
 			public class RodapeDeLote
@@ -87,6 +88,7 @@ namespace DataTransfer.DTO
 				public int TipoDeRegistro { get; set; }
 				public int QuantidadeDeRegistros { get; set; }
 				public decimal ValorDosPagamentos { get; set; }
+				public string Ocorrencias { get; set; }
 			}
 		}
 
@@ -123,8 +125,13 @@ namespace DataTransfer.DTO
 				public string TipoDeMoeda { get; set; }
 				public decimal QuantidadeDeMoeda { get; set; }
 				public decimal ValorDoPagamento { get; set; }
+				public string NossoNumero { get; set; }
+				public DateTime DataEfetiva { get; set; }
+				public decimal ValorEfetivo { get; set; }
 				public int CodigoDaFinalidade { get; set; }
+				public int NumeroDoDocumentoNoRetorno { get; set; }
 				public int AvisoAoFavorecido { get; set; }
+				public string Ocorrencias { get; set; }
 			}
 
 			public class DepositoSegmentoB
@@ -235,6 +242,8 @@ namespace DataTransfer.DTO
 				public string TipoDeInscricaoDoBeneficiarioFinal { get; set; }
 				public string InscricaoDoBeneficiarioFinal { get; set; }
 				public string NomeDoBeneficiarioFinal { get; set; }
+				public string NossoNumero { get; set; }
+				public string Ocorrencias { get; set; }
 			}
 		}
 	}

@@ -1,7 +1,4 @@
-using DataTransfer.Constants;
 using DataTransfer.DTO;
-using DataTransfer.Exceptions;
-using DataTransfer.Messaging.Compras;
 using Domain.ContabilidadeGerencial;
 using Domain.Estoques;
 using Domain.Financeiro;

@@ -4,7 +4,6 @@ using System.Linq;
 using System.ComponentModel;
 using Constants.VO;
 using Domain.Estoques;
-using Constants.Enums;
 using Domain.Vendas;
 using Domain.Financeiro;
 using Infra.TypeExtension;

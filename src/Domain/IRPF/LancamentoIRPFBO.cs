@@ -1,4 +1,3 @@
-using Constants.Enums;
 using DataTransfer.DTO;
 using Domain.ContabilidadeGerencial;
 using Domain.Imobilizado;

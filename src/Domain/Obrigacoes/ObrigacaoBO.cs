@@ -4,7 +4,6 @@ namespace Domain.Obrigacoes
     using System.Collections.Generic;
     using System.ComponentModel;
     using System.Linq;
-    using Constants;
 
     public class ObrigacaoBO : BasicBO
     {

@@ -12,7 +12,7 @@ namespace Infra.TypeExtension
 		}
 
 		/// <summary>Os textos separados por <paramref name="separador"/>; o mesmo que <see cref="FromList"/>.</summary>
-		public static string ToSeparatedString(this IEnumerable<string> lista, string separador)
+		public static string ToSeparatedString(this IEnumerable<string> lista, string separador = ", ")
 		{
 			return FromList(lista, separador);
 		}

@@ -21,6 +21,9 @@ namespace Infra.TypeExtension
 			return texto.Substring(0, Math.Max(0, tamanhoMaximo));
 		}
 
+		/// <summary>O mesmo que <see cref="Truncate"/>.</summary>
+		public static string LimitLength(this string texto, int tamanhoMaximo) => Truncate(texto, tamanhoMaximo);
+
 		/// <summary>Os <paramref name="quantidade"/> primeiros caracteres (o texto todo se for menor).</summary>
 		public static string Left(this string texto, int quantidade)
 		{

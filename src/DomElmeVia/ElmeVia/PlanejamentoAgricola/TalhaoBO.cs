@@ -3,7 +3,6 @@ using System.Linq;
 using Infra.TypeExtension;
 using DataTransfer.DTO;
 using System.Linq.Expressions;
-using Constants.Calc;
 
 namespace Domain.PlanejamentoAgricola
 {

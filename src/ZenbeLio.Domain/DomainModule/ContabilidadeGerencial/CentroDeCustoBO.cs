@@ -1,5 +1,3 @@
-using DataTransfer.Constants;
-using DataTransfer.Enums;
 using Domain.Pecuaria;
 using Infra;
 using System;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data.Linq.Mapping;
 using DataTransfer.DTO;
-using Constants.Validacao;
 
 namespace Domain.entity
 {

@@ -2,7 +2,6 @@ using DataTransfer.DTO;
 using Domain.ContabilidadeGerencial;
 using Domain.Vendas;
 using Infra;
-using Infra.Repository.Constants;
 using Infra.TypeExtension;
 using System;
 using System.Linq;

@@ -1,7 +1,6 @@
 using System;
 using System.Data.Linq.Mapping;
 using System.Runtime.Serialization;
-using Constants.Servicos.Controle_Notas_Fiscais;
 
 namespace Domain.Servicos
 {

@@ -1,5 +1,3 @@
-using Constants.Financeiro;
-using Infra.Constantes;
 using System;
 
 namespace Domain.Financeiro

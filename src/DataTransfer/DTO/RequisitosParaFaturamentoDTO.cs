@@ -1,0 +1,11 @@
+namespace DataTransfer.DTO
+{
+	public class RequisitosParaFaturamentoDTO
+	{
+		public int IdCliente { get; set; }
+		public bool AutorizacaoDeServico { get; set; }
+		public bool NotaFiscalEmPdf { get; set; }
+		public bool NotaFiscalEmXml { get; set; }
+		public bool RequisicaoDeServicoExterno { get; set; }
+	}
+}

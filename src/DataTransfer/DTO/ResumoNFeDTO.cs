@@ -1,0 +1,27 @@
+using System;
+
+namespace DataTransfer.DTO
+{
+	public class ResumoNFeDTO
+	{
+		public string ChaveDeAcesso { get; set; }
+		public string Nsu { get; set; }
+		public string TipoDeSchema { get; set; }
+		public string TipoDeEvento { get; set; }
+		public string Cnpj { get; set; }
+		public string Cpf { get; set; }
+		public string CnpjCpfDestinatario { get; set; }
+		public string RazaoSocial { get; set; }
+		public string InscricaoEstadual { get; set; }
+		public DateTime DataDeEmissao { get; set; }
+		public DateTime DataDoRecebimento { get; set; }
+		public int TipoDeOperacao { get; set; }
+		public decimal Valor { get; set; }
+		public string DigestValue { get; set; }
+		public string NumeroDoProtocolo { get; set; }
+		public int SituacaoNFe { get; set; }
+		public int CodigoManifestacao { get; set; }
+		public string ArquivoXml { get; set; }
+		public byte[] TimeStamp { get; set; }
+	}
+}

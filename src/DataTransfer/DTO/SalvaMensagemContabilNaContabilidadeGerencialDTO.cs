@@ -1,0 +1,9 @@
+using Domain.ContabilidadeGerencial;
+
+namespace DataTransfer.DTO
+{
+	public class SalvaMensagemContabilNaContabilidadeGerencialDTO
+	{
+		public LancamentoContabilBO lancamento { get; set; }
+	}
+}

@@ -1,0 +1,12 @@
+using System;
+
+namespace DataTransfer.DTO
+{
+	public class SequenciaDeChequesDTO
+	{
+		public int IdContaCorrente { get; set; }
+		public DateTime DataDeRegistro { get; set; }
+		public int NumeroInicial { get; set; }
+		public int NumeroFinal { get; set; }
+	}
+}

@@ -1,0 +1,7 @@
+namespace DataTransfer.DTO
+{
+	public class SumarioDeProducaoPorMesDTO
+	{
+		public decimal Quantidade { get; set; }
+	}
+}

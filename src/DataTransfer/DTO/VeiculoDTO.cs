@@ -1,0 +1,18 @@
+namespace DataTransfer.DTO
+{
+	public class VeiculoDTO
+	{
+		public string Placa { get; set; }
+		public string Renavam { get; set; }
+		public int Tara { get; set; }
+		public int? CapacidadeKg { get; set; }
+		public int? CapacidadeM3 { get; set; }
+		public string TipoDeRodado { get; set; }
+		public string TipoDeCarroceria { get; set; }
+		public int IdUnidadeDaFederacao { get; set; }
+		public int? IdProprietario { get; set; }
+		public bool IsVeiculoDeTracao { get; set; }
+		public bool IsAtivo { get; set; }
+		public byte[] TimeStamp { get; set; }
+	}
+}

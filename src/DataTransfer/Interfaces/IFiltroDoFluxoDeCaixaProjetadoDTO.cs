@@ -1,0 +1,6 @@
+namespace DataTransfer.Interfaces
+{
+	public interface IFiltroDoFluxoDeCaixaProjetadoDTO
+	{
+	}
+}

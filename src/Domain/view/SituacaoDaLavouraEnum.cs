@@ -1,0 +1,8 @@
+namespace Domain.view
+{
+    public enum SituacaoDaLavouraEnum
+    {
+        Inativa = 0,
+        Ativa = 1
+    }
+}

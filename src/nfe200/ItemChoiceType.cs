@@ -1,0 +1,14 @@
+using System;
+using System.Xml.Serialization;
+
+namespace nfe200
+{
+    /// <summary>Elemento que o campo Item de emit e de dest contém: CNPJ ou CPF.</summary>
+    [Serializable]
+    [XmlType(Namespace = "http://www.portalfiscal.inf.br/nfe", IncludeInSchema = false)]
+    public enum ItemChoiceType
+    {
+        CNPJ,
+        CPF
+    }
+}

@@ -1,0 +1,14 @@
+using System;
+using System.Xml.Serialization;
+
+namespace nfe200
+{
+    /// <summary>Cobrança da NF-e (grupo cobr).</summary>
+    [Serializable]
+    [XmlType(Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TNFeInfNFeCobr
+    {
+        [XmlElement("dup")]
+        public TNFeInfNFeCobrDup[] dup { get; set; }
+    }
+}
