@@ -177,14 +177,14 @@ namespace Domain.Vendas
 
                     if (item.ValorIcmsSt != 0)
                     {
-                        lancamento.AdicionaPartida(geraDebitoDeImposto(listaImpostos, "ICMS", item.ValorIcms, item.CodificacaoDoCredito.IdUnidadeDeNegocio.Value));
-                        lancamento.AdicionaPartida(geraProvisaoDeImposto(listaImpostos, "ICMS", item.ValorIcms));
+                        lancamento.AdicionaPartida(geraDebitoDeImposto(listaImpostos, "ICMS", item.ValorIcmsSt, item.CodificacaoDoCredito.IdUnidadeDeNegocio.Value));
+                        lancamento.AdicionaPartida(geraProvisaoDeImposto(listaImpostos, "ICMS", item.ValorIcmsSt));
                     }
 
                     if (item.ValorIcmsUfDestino != 0)
                     {
-                        lancamento.AdicionaPartida(geraDebitoDeImposto(listaImpostos, "ICMS", item.ValorIcms, item.CodificacaoDoCredito.IdUnidadeDeNegocio.Value));
-                        lancamento.AdicionaPartida(geraProvisaoDeImposto(listaImpostos, "ICMS", item.ValorIcms));
+                        lancamento.AdicionaPartida(geraDebitoDeImposto(listaImpostos, "ICMS", item.ValorIcmsUfDestino, item.CodificacaoDoCredito.IdUnidadeDeNegocio.Value));
+                        lancamento.AdicionaPartida(geraProvisaoDeImposto(listaImpostos, "ICMS", item.ValorIcmsUfDestino));
                     }
 
                     if (item.ValorIpi != 0)

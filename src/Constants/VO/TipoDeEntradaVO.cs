@@ -7,22 +7,20 @@ namespace Constants.VO
     /// <summary>Tipos de entrada de nota fiscal de fornecedor (NotaFiscalDeCompra.IdTipoDeEntrada).</summary>
     public sealed class TipoDeEntradaVO
     {
-        private const string Adquirido = "ADQUIRIDO DE ";
-
-        public static readonly TipoDeEntradaVO Compra = new TipoDeEntradaVO(1, true, false, Adquirido);
-        public static readonly TipoDeEntradaVO FaturamentoAntecipado = new TipoDeEntradaVO(2, true, false, Adquirido);
-        public static readonly TipoDeEntradaVO RecebimentoDeCompraJaFaturada = new TipoDeEntradaVO(3, true, false, Adquirido);
-        public static readonly TipoDeEntradaVO DespesasReembolsaveis = new TipoDeEntradaVO(4, false, true, Adquirido);
-        public static readonly TipoDeEntradaVO AcobertamentoDeCF = new TipoDeEntradaVO(5, true, true, Adquirido);
-        public static readonly TipoDeEntradaVO CompraComCFePosteriorEmissaoDeNF = new TipoDeEntradaVO(6, true, false, Adquirido);
-        public static readonly TipoDeEntradaVO Bonificacao = new TipoDeEntradaVO(7, false, false, "BONIFICAÇÃO RECEBIDA DE ");
-        public static readonly TipoDeEntradaVO DevolucaoDeVenda = new TipoDeEntradaVO(8, false, true, "DEVOLUÇÃO DE VENDA DE ");
-        public static readonly TipoDeEntradaVO RemessaOuTransferencia = new TipoDeEntradaVO(9, false, false, "RECEBIDO DE ");
-        public static readonly TipoDeEntradaVO OutrasEntradas = new TipoDeEntradaVO(10, false, false, Adquirido);
-        public static readonly TipoDeEntradaVO ServicosRecorrentes = new TipoDeEntradaVO(11, true, false, Adquirido);
-        public static readonly TipoDeEntradaVO CompraGestaoDeFrotas = new TipoDeEntradaVO(12, true, true, Adquirido);
-        public static readonly TipoDeEntradaVO DespesasReembolsaveisGestaoDeFrotas = new TipoDeEntradaVO(13, true, true, Adquirido);
-        public static readonly TipoDeEntradaVO DespesasNaoReembolsaveisGestaoDeFrotas = new TipoDeEntradaVO(14, true, true, Adquirido);
+        public static readonly TipoDeEntradaVO Compra = new TipoDeEntradaVO(1, true, false);
+        public static readonly TipoDeEntradaVO FaturamentoAntecipado = new TipoDeEntradaVO(2, true, false);
+        public static readonly TipoDeEntradaVO RecebimentoDeCompraJaFaturada = new TipoDeEntradaVO(3, true, false);
+        public static readonly TipoDeEntradaVO DespesasReembolsaveis = new TipoDeEntradaVO(4, false, true);
+        public static readonly TipoDeEntradaVO AcobertamentoDeCF = new TipoDeEntradaVO(5, true, true);
+        public static readonly TipoDeEntradaVO CompraComCFePosteriorEmissaoDeNF = new TipoDeEntradaVO(6, true, false);
+        public static readonly TipoDeEntradaVO Bonificacao = new TipoDeEntradaVO(7, false, false);
+        public static readonly TipoDeEntradaVO DevolucaoDeVenda = new TipoDeEntradaVO(8, false, true);
+        public static readonly TipoDeEntradaVO RemessaOuTransferencia = new TipoDeEntradaVO(9, false, false);
+        public static readonly TipoDeEntradaVO OutrasEntradas = new TipoDeEntradaVO(10, false, false);
+        public static readonly TipoDeEntradaVO ServicosRecorrentes = new TipoDeEntradaVO(11, true, false);
+        public static readonly TipoDeEntradaVO CompraGestaoDeFrotas = new TipoDeEntradaVO(12, true, true);
+        public static readonly TipoDeEntradaVO DespesasReembolsaveisGestaoDeFrotas = new TipoDeEntradaVO(13, true, true);
+        public static readonly TipoDeEntradaVO DespesasNaoReembolsaveisGestaoDeFrotas = new TipoDeEntradaVO(14, true, true);
 
         private static readonly List<TipoDeEntradaVO> todos = new List<TipoDeEntradaVO>
         {
@@ -30,8 +28,6 @@ namespace Constants.VO
             CompraComCFePosteriorEmissaoDeNF, Bonificacao, DevolucaoDeVenda, RemessaOuTransferencia, OutrasEntradas,
             ServicosRecorrentes, CompraGestaoDeFrotas, DespesasReembolsaveisGestaoDeFrotas, DespesasNaoReembolsaveisGestaoDeFrotas
         };
-
-        private readonly string prefixoDoHistorico;
 
         public int Id { get; }
 
@@ -41,12 +37,11 @@ namespace Constants.VO
         /// <summary>Verdadeiro se o débito da nota deste tipo é gerado pelo próprio tipo (e não pela classificação dos itens feita pelo usuário).</summary>
         public bool IsDebitoAutomatico { get; }
 
-        private TipoDeEntradaVO(int id, bool isCompativelComOrdemDeCompra, bool isDebitoAutomatico, string prefixoDoHistorico)
+        private TipoDeEntradaVO(int id, bool isCompativelComOrdemDeCompra, bool isDebitoAutomatico)
         {
             Id = id;
             IsCompativelComOrdemDeCompra = isCompativelComOrdemDeCompra;
             IsDebitoAutomatico = isDebitoAutomatico;
-            this.prefixoDoHistorico = prefixoDoHistorico;
         }
 
         public static TipoDeEntradaVO Tipo(int id)
@@ -54,11 +49,10 @@ namespace Constants.VO
             return todos.FirstOrDefault(t => t.Id == id);
         }
 
-        /// <summary>Histórico do lançamento contábil da nota: "ADQUIRIDO DE FORNECEDOR, NF 1.234" (até 100 caracteres).</summary>
+        /// <summary>Histórico do lançamento contábil da nota (parâmetro HISTORICO_NOTAS_FISCAIS_DE_ENTRADA).</summary>
         public string RetornaHistoricoContabil(NotaFiscalDeCompraBO nota)
         {
-            var historico = string.Concat(prefixoDoHistorico, nota.Fornecedor?.Nome?.ToUpper(), ", NF ", nota.NumeroNotaFiscal.ToString("#,##0"));
-            return historico.Length > 100 ? historico.Substring(0, 100) : historico;
+            return nota.HistoricoDoLancamento();
         }
     }
 }

@@ -113,7 +113,7 @@ namespace Domain.Compras
             }
         }
 
-        string HistoricoDoLancamento()
+        internal string HistoricoDoLancamento()
         {
             var historico = repositorio.ParametrosDeSistema.ValorDeParametro("HISTORICO_NOTAS_FISCAIS_DE_ENTRADA")
                 ?? "NF [NumeroNF]";
@@ -135,7 +135,7 @@ namespace Domain.Compras
                 historicoItem = historicoItem.Trim().ToUpper().Replace("\n", " ");
                 historicoItem = historicoItem.Truncate(100);
                 var valorIcms = i.ValorIcms == 0 || !IsConsiderarIcmsARecuperar || !i.GeraCreditoIcms ? 0 : i.ValorIcms;
-                var valorIpi = i.ValorIcms == 0 || !IsConsiderarIpiARecuperar || !i.GeraCreditoIpi ? 0 : i.ValorIpi;
+                var valorIpi = i.ValorIpi == 0 || !IsConsiderarIpiARecuperar || !i.GeraCreditoIpi ? 0 : i.ValorIpi;
                 var debitos = new List<LancamentoContabilBO.Partida>();
                 foreach (var parcela in i.ClassificacaoContabil.Itens)
                 {
@@ -190,7 +190,7 @@ namespace Domain.Compras
                 var historicoItem = textoQtde + " " + abrUnidade2 + " DE " + i.Especificacoes;
                 historicoItem = historicoItem.Trim().ToUpper().Replace("\n", " ");
                 var valorIcms = i.ValorIcms == 0 || !IsConsiderarIcmsARecuperar || !i.GeraCreditoIcms ? 0 : i.ValorIcms;
-                var valorIpi = i.ValorIcms == 0 || !IsConsiderarIpiARecuperar || !i.GeraCreditoIcms ? 0 : i.ValorIpi;
+                var valorIpi = i.ValorIpi == 0 || !IsConsiderarIpiARecuperar || !i.GeraCreditoIpi ? 0 : i.ValorIpi;
                 var idImovel = i.ClassificacaoContabil?.Itens?.FirstOrDefault()?.IdImovelRural;
                 var d = new LancamentoContabilBO.Partida
                 {

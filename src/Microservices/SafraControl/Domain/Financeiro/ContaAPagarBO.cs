@@ -702,8 +702,8 @@ namespace Domain.Financeiro
         public LancamentoContabilBO ContabilizaProvisaoDeJuros(int idContaDebito)
         {
             var lancamento = Repositorio.LancamentosContabeis.Consulta("ProvisaoDeJuros", Id) ?? new LancamentoContabilBO();
-            lancamento.Debitos.Clear();
-            lancamento.Creditos.Clear();
+            lancamento.RemovePartidas(lancamento.Debitos);
+            lancamento.RemovePartidas(lancamento.Creditos);
             lancamento.Origem = "ProvisaoDeJuros";
             lancamento.IdOrigem = Id;
             lancamento.DataReferencia = DataEmissao.Value;
@@ -740,8 +740,8 @@ namespace Domain.Financeiro
         {
             var lancamento = Repositorio.LancamentosContabeis.Consulta("ProvisaoDeJuros", Id) ?? new LancamentoContabilBO();
             var creditosExistentes = lancamento.Debitos.ToList();
-            lancamento.Debitos.Clear();
-            lancamento.Creditos.Clear();
+            lancamento.RemovePartidas(lancamento.Debitos);
+            lancamento.RemovePartidas(lancamento.Creditos);
             lancamento.Origem = "ProvisaoDeJuros";
             lancamento.IdOrigem = Id;
             lancamento.DataReferencia = DataEmissao.Value;
@@ -755,7 +755,7 @@ namespace Domain.Financeiro
             {
                 var item = classificacaoDoDebito.Itens[i];
                 var rateio = item.Valor / classificacaoDoDebito.ValorTotal;
-                var debitoExistente = creditosExistentes.Count > i ? lancamento.Debitos[i] : new LancamentoContabilBO.Partida();
+                var debitoExistente = creditosExistentes.Count > i ? creditosExistentes[i] : new LancamentoContabilBO.Partida();
                 debitoExistente.IdContaContabil = item.IdContaContabil.Value;
                 debitoExistente.IdCentroDeCustos = item.IdCentroDeCustos;
                 debitoExistente.IdUnidadeDeNegocios = item.IdUnidadeDeNegocio;
