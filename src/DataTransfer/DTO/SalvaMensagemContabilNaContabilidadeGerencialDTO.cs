@@ -1,9 +1,0 @@
-using Domain.ContabilidadeGerencial;
-
-namespace DataTransfer.DTO
-{
-	public class SalvaMensagemContabilNaContabilidadeGerencialDTO
-	{
-		public LancamentoContabilBO lancamento { get; set; }
-	}
-}
