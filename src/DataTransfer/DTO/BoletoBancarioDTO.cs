@@ -42,7 +42,7 @@ namespace DataTransfer.DTO
 		public string SiglaDoEstadoDoSacado { get; set; }
 		public string TipoDeDocumento { get; set; }
 		public decimal Valor { get; set; }
-		public int ValorAbatimento { get; set; }
+		public decimal ValorAbatimento { get; set; }
 		public decimal ValorDesconto { get; set; }
 		public decimal ValorFinal { get; set; }
 		public decimal ValorJuros { get; set; }
