@@ -14,10 +14,11 @@ namespace Infra.TypeExtension
 	{
 		private static readonly CultureInfo PtBr = CultureInfo.GetCultureInfo("pt-BR");
 
-		/// <summary>Corta o texto em no máximo <paramref name="tamanhoMaximo"/> caracteres (null continua null).</summary>
+		/// <summary>Corta o texto em no máximo <paramref name="tamanhoMaximo"/> caracteres (null vira vazio: os serializadores CNAB encadeiam PadRight).</summary>
 		public static string Truncate(this string texto, int tamanhoMaximo)
 		{
-			if (texto == null || texto.Length <= tamanhoMaximo) return texto;
+			if (texto == null) return string.Empty;
+			if (texto.Length <= tamanhoMaximo) return texto;
 			return texto.Substring(0, Math.Max(0, tamanhoMaximo));
 		}
 

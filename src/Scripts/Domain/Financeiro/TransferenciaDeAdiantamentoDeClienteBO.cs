@@ -235,7 +235,7 @@ namespace Domain.Financeiro
 
             LancamentoContabilBO.Partida credido = new LancamentoContabilBO.Partida()
             {
-                IdClienteFornecedor = this.IdClienteDeOrigem,
+                IdClienteFornecedor = this.IdClienteDeDestino,
                 IdContaContabil = ContaDeAdiantamentos.Id,
                 ValorCredito = this.Valor
             };
