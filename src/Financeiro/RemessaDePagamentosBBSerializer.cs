@@ -275,7 +275,7 @@ namespace Domain.Financeiro
                 l += t.InscricaoDoFavorecido.PadLeft(15,'0');
                 l += t.NomeDoFavorecido.Truncate(40).PadRight(40);
                 l += t.TipoDeInscricaoDoBeneficiarioFinal;
-                l += (t.TipoDeInscricaoDoBeneficiarioFinal ?? string.Empty).PadLeft(15, '0');
+                l += (t.InscricaoDoBeneficiarioFinal ?? string.Empty).PadLeft(15, '0');
                 l += t.NomeDoBeneficiarioFinal.Truncate(40).PadRight(40);
                 l += new string(' ', 53); //NS
     

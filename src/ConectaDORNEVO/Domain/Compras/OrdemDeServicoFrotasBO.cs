@@ -606,6 +606,7 @@ namespace Domain.Compras
                 var nfe200 = nfe as TNFeInfNFe;
                 builder.CarregaValorLiquidoDaNota(nfe200);
                 builder.CarregaDadosGerais(nfe200);
+                builder.CarregaItemPecas();
             }
             else if (typeOfNfe == typeof(nfe310.TNFeInfNFe))
             {
@@ -782,7 +783,7 @@ namespace Domain.Compras
                 Situacao = "Aguardando encaminhamento",
                 ValorMateriais = ValorDasPecas - descontoContratualPecas,
                 ValorServicos = ValorDosServicos - descontoContratualServicos,
-                ValorTotal = ValorDasPecas + ValorDosServicos,
+                ValorTotal = ValorDasPecas + ValorDosServicos - descontoContratualPecas - descontoContratualServicos,
             };
         }
 

@@ -415,7 +415,7 @@ namespace Domain.Financeiro
                     linha += tituloEmCobranca.InscricaoDoFavorecido.PadLeft(15, '0');
                     linha += tituloEmCobranca.NomeDoFavorecido.Truncate(40).PadRight(40);
                     linha += tituloEmCobranca.TipoDeInscricaoDoBeneficiarioFinal;
-                    linha += (tituloEmCobranca.TipoDeInscricaoDoBeneficiarioFinal ?? string.Empty).PadLeft(15, '0');
+                    linha += (tituloEmCobranca.InscricaoDoBeneficiarioFinal ?? string.Empty).PadLeft(15, '0');
                     linha += tituloEmCobranca.NomeDoBeneficiarioFinal.Truncate(40).PadRight(40);
                     linha += new string(' ', 53);
                     
