@@ -15,7 +15,7 @@ namespace DataTransfer.DTO
 			public int IdCultura { get; set; }
 			public int IdEmpresa { get; set; }
 			public int IdFazenda { get; set; }
-			public int? IdLavoura { get; set; }
+			public int IdLavoura { get; set; }
 			public int IdTalhao { get; set; }
 			public int? IdVariedade { get; set; }
 			public int Ordem { get; set; }

@@ -537,7 +537,7 @@ namespace Domain.Servicos
 					OnPropertyChanged(SPs.ContratoDeServicos.IdContaDeReceita);
 				}
 			}
-			private List<Parcela> parcelas;
+			private List<Parcela> parcelas = new List<Parcela>();
 			/// <summary>
 			/// Parcelas deste item
 			/// </summary>

@@ -1,0 +1,31 @@
+using System.Collections.Generic;
+using System.Linq;
+using DataTransfer.DTO;
+using Domain.Graos;
+using Xunit;
+
+namespace Domain.Tests.C2
+{
+	public class ClassificacaoDeProdutoBOTests
+	{
+		[Fact]
+		public void C2_22_classificacao_reaproveita_linhas_pelo_id()
+		{
+			var classificacao = new ClassificacaoDeProdutoBO();
+			var existente = new ClassificacaoDeProdutoBO.Item { Id = 8, IdVariavel = 1 };
+			classificacao.AdicionaItens(new[] { existente, new ClassificacaoDeProdutoBO.Item { Id = 9 } });
+			classificacao.Atualiza(new ClassificacaoDeProdutoDTO
+			{
+				Id = 3, IdCultura = 2, Tipo = "Entrada", QuantidadeBase = 30000,
+				Itens = new List<ClassificacaoDeProdutoDTO.Item>
+				{
+					new ClassificacaoDeProdutoDTO.Item { Id = 8, IdVariavel = 5, Leitura = 14.5m, PercentagemDesconto = 1.5m, QuantidadeDesconto = 450 },
+					new ClassificacaoDeProdutoDTO.Item { IdVariavel = 6, Leitura = 2 }
+				}
+			});
+			Assert.Same(existente, classificacao.Itens[0]);
+			Assert.Equal(new[] { (8, 5, 14.5m, 3), (0, 6, 2m, 3) }, classificacao.Itens.Select(i => (i.Id, i.IdVariavel, i.Leitura, i.IdClassificacao)));
+			Assert.Equal((450, 1.5m, 2, "Entrada"), (existente.QuantidadeDesconto, existente.PercentagemDesconto, classificacao.IdCultura, classificacao.Tipo));
+		}
+	}
+}
