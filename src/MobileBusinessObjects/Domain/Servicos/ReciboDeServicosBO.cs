@@ -288,7 +288,7 @@ namespace Domain.Servicos
 		{
 			foreach (var i in itens)
 			{
-				Itens.Add(i);
+				AdicionaItem(i);
 			}
 		}
 
@@ -397,7 +397,7 @@ namespace Domain.Servicos
 				Historico = $"SERVIÇOS PRESTADOS A {Cliente.Nome}",
 				IdAnoAgricola = AnoAgricola.Id,
 				Repositorio = repositorio,
-				Valor = ValorTotalLiquido
+				Valor = ValorTotalBruto
 			};
 			var partida = new LancamentoContabilBO.Partida
 			{
