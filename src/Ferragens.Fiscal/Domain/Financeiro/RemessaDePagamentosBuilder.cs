@@ -132,10 +132,10 @@ namespace Domain.Financeiro
                                     remessa.LotesDeTitulos.Count +
                                     (remessa.LoteDePixComChave != null ? 1 : 0) +
                                     (remessa.LoteDePixSemChave != null ? 1 : 0),
-                QuantidadeDeRegistros = (remessa.LoteDeDepositosProprioBanco == null ? 0 : remessa.LoteDeDepositosProprioBanco.Rodape.QuantidadeDeRegistros) + 2 +
-                                        (remessa.LoteDeTed == null ? 0 : remessa.LoteDeTed.Rodape.QuantidadeDeRegistros) + 2 +
+                QuantidadeDeRegistros = (remessa.LoteDeDepositosProprioBanco == null ? 0 : remessa.LoteDeDepositosProprioBanco.Rodape.QuantidadeDeRegistros) +
+                                        (remessa.LoteDeTed == null ? 0 : remessa.LoteDeTed.Rodape.QuantidadeDeRegistros) +
                                         remessa.LotesDeTitulos.Sum(l => l.Rodape.QuantidadeDeRegistros) +
-                                        (remessa.LoteDePixComChave == null ? 0 : remessa.LoteDePixComChave.Rodape.QuantidadeDeRegistros) + 2 +
+                                        (remessa.LoteDePixComChave == null ? 0 : remessa.LoteDePixComChave.Rodape.QuantidadeDeRegistros) +
                                         (remessa.LoteDePixSemChave == null ? 0 : remessa.LoteDePixSemChave.Rodape.QuantidadeDeRegistros) + 2,
                 QuantidadeDeContasParaConciliacao = 0
             };
@@ -268,7 +268,7 @@ namespace Domain.Financeiro
                 CodigoDoBanco = contaCorrente.Banco.Codigo.ToInt(),
                 CodigoDoLote = codigoDoLote,
                 TipoDeRegistro = 5,
-                QuantidadeDeRegistros = lote.Depositos.Count + 2,
+                QuantidadeDeRegistros = contaCorrente.Banco.Codigo == Constants.Constants.Bancos.Itau.Codigo ? lote.Depositos.Count + 2 : lote.Depositos.Count * 2 + 2,
                 ValorDosPagamentos = lote.Depositos.Sum(d => d.SegmentoA.ValorDoPagamento)
             };
 
