@@ -170,7 +170,7 @@ namespace Domain.Estoques
             {
                 if (this.Lote == null)
                     return string.Empty;
-                return "LOTE " + this.Lote.Numero;
+                return ", LOTE " + this.Lote.Numero;
             }
 
             SaldoDeEstoqueBO saldoDeEstoqueBo = this.repositorio.SaldosDeEstoque.ConsultaSaldo(this.IdLocalDeArmazenagem, this.IdItemDeEstoque, this.Lote?.Id, this.Data);
