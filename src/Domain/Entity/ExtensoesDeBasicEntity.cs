@@ -1,5 +1,6 @@
 using System;
 using System.Linq.Expressions;
+using Infra.Binder;
 
 namespace Domain.entity
 {
@@ -7,7 +8,7 @@ namespace Domain.entity
     {
         public static void PropertyListener<TEntidade, TValor>(this TEntidade entidade, Expression<Func<TEntidade, TValor>> propriedade) where TEntidade : BasicEntity
         {
-            entidade.PropertyListener(((MemberExpression)propriedade.Body).Member.Name);
+            entidade.PropertyListener(Ref<TEntidade>.GetMemberName(propriedade));
         }
     }
 }
