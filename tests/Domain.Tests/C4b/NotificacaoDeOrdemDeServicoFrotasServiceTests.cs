@@ -1,9 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
-using System.Net;
-using System.Net.Sockets;
-using System.Threading.Tasks;
 using DataTransfer.DTO;
 using Domain.Administracao;
 using Domain.Compras;
@@ -49,54 +45,22 @@ namespace Domain.Tests.C4b
 		[Fact]
 		public void C4_79_envia_notificacoes_por_smtp()
 		{
-			var servidor = new TcpListener(IPAddress.Loopback, 0);
-			servidor.Start();
-			var conversa = Task.Run(() => SmtpFalso(servidor));
+			var servidor = new SmtpFalso();
 			var repo = new Mock<IRepositorio>();
-			repo.Em(r => r.ContasDeEmails).Setup(c => c.ConsultaConta(5)).Returns(new ContaDeEmailBO { ServidorSMTP = "127.0.0.1", Porta = ((IPEndPoint)servidor.LocalEndpoint).Port, Usuario = "erp@x.com", Senha = "s" });
+			repo.Em(r => r.ContasDeEmails).Setup(c => c.ConsultaConta(5)).Returns(new ContaDeEmailBO { ServidorSMTP = "127.0.0.1", Porta = servidor.Porta, Usuario = "erp@x.com", Senha = "s" });
 
 			new NotificacaoDeOrdemDeServicoFrotasService(repo.Object).EnviaNotificacoes(new List<NotificacaoDeOrdemDeServicoJMKDTO> { new NotificacaoDeOrdemDeServicoJMKDTO { IdContaDeEmail = 5, NumeroDaOS = 77, Email = "a@x.com;b@x.com", Texto = "<body>oi</body>" } });
 
-			var dialogo = conversa.Result;
+			var dialogo = servidor.Dialogo;
 			Assert.Contains("RCPT TO:<a@x.com>", dialogo);
 			Assert.Contains("RCPT TO:<b@x.com>", dialogo);
 			Assert.Contains("Subject: Faturamento da Ordem de =?utf-8?b?U2VydmnDp28=?= 77", dialogo); // "Serviço"
 			Assert.Contains("<body>oi</body>", dialogo);
-			servidor.Stop();
+			servidor.Dispose();
 
 			var semConta = new Mock<IRepositorio>();
 			semConta.Em(r => r.ContasDeEmails);
 			Assert.Equal("Conta de e-mail para envio das notificações não encontrada!", Assert.Throws<Exception>(() => new NotificacaoDeOrdemDeServicoFrotasService(semConta.Object).EnviaNotificacoes(new List<NotificacaoDeOrdemDeServicoJMKDTO> { new NotificacaoDeOrdemDeServicoJMKDTO() })).Message);
-		}
-
-		/// <summary>Minimal SMTP server for one message; returns what the client sent.</summary>
-		static string SmtpFalso(TcpListener servidor)
-		{
-			using (var cliente = servidor.AcceptTcpClient())
-			using (var fluxo = cliente.GetStream())
-			{
-				var leitor = new StreamReader(fluxo);
-				var escritor = new StreamWriter(fluxo) { AutoFlush = true, NewLine = "\r\n" };
-				var dialogo = new System.Text.StringBuilder();
-				escritor.WriteLine("220 localhost");
-				string linha;
-				while ((linha = leitor.ReadLine()) != null)
-				{
-					dialogo.AppendLine(linha);
-					var comando = linha.ToUpperInvariant();
-					if (comando.StartsWith("EHLO")) escritor.Write("250-localhost\r\n250 AUTH PLAIN\r\n");
-					else if (comando.StartsWith("AUTH")) escritor.WriteLine("235 ok");
-					else if (comando == "DATA")
-					{
-						escritor.WriteLine("354 go");
-						while ((linha = leitor.ReadLine()) != null && linha != ".") dialogo.AppendLine(linha);
-						escritor.WriteLine("250 ok");
-					}
-					else if (comando.StartsWith("QUIT")) { escritor.WriteLine("221 bye"); break; }
-					else escritor.WriteLine("250 ok");
-				}
-				return dialogo.ToString();
-			}
 		}
 	}
 }
