@@ -37,7 +37,7 @@ namespace Domain.Estoques
                     return;
                 }
                 this.dataReferencia = value;
-                this.PropertyHasChanged(nameof(TransferenciaDeEstoqueDTO.DataReferencia));
+                this.PropertyHasChanged(nameof(DataReferencia));
             }
         }
 
@@ -54,8 +54,8 @@ namespace Domain.Estoques
                     return;
                 }
                 this.idLocalDeOrigem = value;
-                this.PropertyHasChanged(nameof(TransferenciaDeEstoqueDTO.LocalDeOrigem));
-                this.PropertyHasChanged(nameof(TransferenciaDeEstoqueDTO.IdLocalDeOrigem));
+                this.PropertyHasChanged(nameof(LocalDeOrigem));
+                this.PropertyHasChanged(nameof(IdLocalDeOrigem));
                 this.localDeOrigem = null;
             }
         }
@@ -73,8 +73,8 @@ namespace Domain.Estoques
                     return;
                 }
                 this.idLocalDeDestino = value;
-                this.PropertyHasChanged(nameof(TransferenciaDeEstoqueDTO.LocalDeDestino));
-                this.PropertyHasChanged(nameof(TransferenciaDeEstoqueDTO.IdLocalDeDestino));
+                this.PropertyHasChanged(nameof(LocalDeDestino));
+                this.PropertyHasChanged(nameof(IdLocalDeDestino));
                 this.localDeDestino = null;
             }
         }
@@ -92,8 +92,8 @@ namespace Domain.Estoques
                     return;
                 }
                 this.idItemDeEstoque = value;
-                this.PropertyHasChanged(nameof(TransferenciaDeEstoqueDTO.ItemDeEstoque));
-                this.PropertyHasChanged(nameof(TransferenciaDeEstoqueDTO.IdItemDeEstoque));
+                this.PropertyHasChanged(nameof(ItemDeEstoque));
+                this.PropertyHasChanged(nameof(IdItemDeEstoque));
                 this.itemDeEstoque = null;
             }
         }
@@ -111,8 +111,8 @@ namespace Domain.Estoques
                     return;
                 }
                 this.idLote = value;
-                this.PropertyHasChanged(nameof(TransferenciaDeEstoqueDTO.Lote));
-                this.PropertyHasChanged(nameof(TransferenciaDeEstoqueDTO.IdLote));
+                this.PropertyHasChanged(nameof(Lote));
+                this.PropertyHasChanged(nameof(IdLote));
                 this.lote = null;
             }
         }
@@ -130,7 +130,7 @@ namespace Domain.Estoques
                     return;
                 }
                 this.quantidade = value;
-                this.PropertyHasChanged(nameof(TransferenciaDeEstoqueDTO.Quantidade));
+                this.PropertyHasChanged(nameof(Quantidade));
             }
         }
 
@@ -147,7 +147,7 @@ namespace Domain.Estoques
                     return;
                 }
                 this.numeroDocumento = value;
-                this.PropertyHasChanged(nameof(TransferenciaDeEstoqueDTO.NumeroDocumento));
+                this.PropertyHasChanged(nameof(NumeroDocumento));
             }
         }
 

@@ -25,7 +25,7 @@ namespace Domain.Estoques
                     return;
                 }
                 this.isAtiva = value;
-                this.PropertyHasChanged(nameof(UnidadeDeMedidaDTO.IsAtiva));
+                this.PropertyHasChanged(nameof(IsAtiva));
             }
         }
 
@@ -42,7 +42,7 @@ namespace Domain.Estoques
                     return;
                 }
                 this.abreviatura = value;
-                this.PropertyHasChanged(nameof(UnidadeDeMedidaDTO.Abreviatura));
+                this.PropertyHasChanged(nameof(Abreviatura));
             }
         }
 
@@ -59,7 +59,7 @@ namespace Domain.Estoques
                     return;
                 }
                 this.abreviaturaNF = value;
-                this.PropertyHasChanged(nameof(UnidadeDeMedidaDTO.AbreviaturaNF));
+                this.PropertyHasChanged(nameof(AbreviaturaNF));
             }
         }
 
@@ -76,7 +76,7 @@ namespace Domain.Estoques
                     return;
                 }
                 this.idUnidadeBasica = value;
-                this.PropertyHasChanged(nameof(UnidadeDeMedidaDTO.IdUnidadeBasica));
+                this.PropertyHasChanged(nameof(IdUnidadeBasica));
             }
         }
 
@@ -93,7 +93,7 @@ namespace Domain.Estoques
                     return;
                 }
                 this.multiplo = value;
-                this.PropertyHasChanged(nameof(UnidadeDeMedidaDTO.Multiplo));
+                this.PropertyHasChanged(nameof(Multiplo));
             }
         }
 
@@ -110,7 +110,7 @@ namespace Domain.Estoques
                     return;
                 }
                 this.fatorDeConversaoParaKg = value;
-                this.PropertyHasChanged(nameof(UnidadeDeMedidaDTO.FatorDeConversaoParaKg));
+                this.PropertyHasChanged(nameof(FatorDeConversaoParaKg));
             }
         }
 

@@ -6,12 +6,8 @@ namespace DataTransfer.DTO
 	{
 		public DateTime DataReferencia { get; set; }
 		public int IdLocalDeOrigem { get; set; }
-		public LocalDeArmazenagemDTO LocalDeOrigem { get; set; }
 		public int IdLocalDeDestino { get; set; }
-		public LocalDeArmazenagemDTO LocalDeDestino { get; set; }
 		public int IdItemDeEstoque { get; set; }
-		public ItemDeEstoqueDTO ItemDeEstoque { get; set; }
-		public int? IdLote { get; set; }
 		public LoteDeEstoqueDTO Lote { get; set; }
 		public decimal Quantidade { get; set; }
 		public string NumeroDocumento { get; set; }
