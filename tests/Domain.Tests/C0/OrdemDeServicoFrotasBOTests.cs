@@ -117,9 +117,11 @@ namespace Domain.Tests.C0
 		[Fact]
 		public void C0_41_cria_faturaveis_da_os_e_do_rebate()
 		{
-			var os = Ordem(Fakes.Repo());
+			var repo = Fakes.Repo();
+			repo.Setup(r => r.OrdensDeCompras.Consulta("Ordem de Serviço DORNEVO", 70)).Returns(new OrdemDeCompraBO { IdEmpresa = 7 });
+			var os = Ordem(repo);
 			var f = os.CriaFaturavel(Origem());
-			Assert.Equal(new object[] { "OS 123 Medição 2 Orçamento 9", 900m, 500m, 1400m, 1, 8, 2, "Ordem de serviço" }, new object[] { f.Descricao, f.ValorMateriais, f.ValorServicos, f.ValorTotal, f.IdEmpresa, f.IdSacado, f.IdCliente, f.Origem });
+			Assert.Equal(new object[] { "OS 123 Medição 2 Orçamento 9", 900m, 500m, 1400m, 7, 8, 2, "Ordem de serviço" }, new object[] { f.Descricao, f.ValorMateriais, f.ValorServicos, f.ValorTotal, f.IdEmpresa, f.IdSacado, f.IdCliente, f.Origem });
 			var rebate = os.CriaFaturavelDeRebate(Origem(), 6);
 			Assert.Equal(new object[] { 100m, 25m, 125m, 6, 5, "Rebate" }, new object[] { rebate.ValorMateriais, rebate.ValorServicos, rebate.ValorTotal, rebate.IdEmpresa, rebate.IdSacado, rebate.Origem });
 		}

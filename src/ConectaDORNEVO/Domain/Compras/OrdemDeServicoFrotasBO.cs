@@ -769,7 +769,7 @@ namespace Domain.Compras
                         : new MyDate().AdicionaDiasUteis(DateTime.Today, origem.DiasVencimentoFaturas),
                 Descricao = $"OS {NumeroDaOS}{textoDeMedicao}{textoDeOrcamento}",
                 IdCliente = origem.IdCliente,
-                IdEmpresa = 1,
+                IdEmpresa = OrdemDeCompra.IdEmpresa,
                 IdOrigem = Id,
                 IdSacado = OrgaoDoEmpenho.Id,
                 NumeroDaDotacao = NumeroDaDotacao,
