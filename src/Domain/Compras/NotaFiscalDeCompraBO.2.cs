@@ -235,7 +235,7 @@ namespace Domain.Compras
                 catch (Exception ex)
                 {
                     foreach (string erro in ex.Message.Split(new char[] { '\n' }, StringSplitOptions.RemoveEmptyEntries))
-                        erros.Append(string.Format("Item {0}: {1}", i + 1, erro));
+                        erros.AppendLine(string.Format("Item {0}: {1}", i + 1, erro));
                 }
             }
 

@@ -89,9 +89,10 @@ namespace Domain.Tests.C1
 			nota.DataDeVencimento = new DateTime(2024, 3, 1);
 			nota.IdTipoDeEntrada = TipoDeEntradaVO.Bonificacao.Id;
 			var mensagem = Assert.Throws<Exception>(() => nota.Valida()).Message;
+			var linhas = mensagem.Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
 			foreach (var erro in new[] { "A data de entrada está no futuro!", "É necessário informar o número e série da nota fiscal!", "Item 1: Item de estoque não informado!",
 				"Item 1: Unidade de medida não informada!", "Item 1: Local de armazenagem não informado!", "O tipo de entrada informado não é compatível com ordens de compras!" })
-				Assert.Contains(erro, mensagem);
+				Assert.Contains(erro, linhas);
 			Assert.DoesNotContain("Vencimento inferior", mensagem);
 			Assert.DoesNotContain("Item 2", mensagem);
 
