@@ -68,6 +68,7 @@ namespace Domain.Racoes
         public void AdicionaIngredientePesado(IngredientePesadoBO ingredientePesado)
         {
             IngredientesPesados.Add(ingredientePesado);
+            ingredientePesado.IdPesagem = this.Id;
             ingredientePesado.Repositorio = this.repositorio;
             PropertyChanged += ingredientePesado.PesagemChanged;
         }

@@ -25,6 +25,10 @@ namespace Domain.Tests.C2
 			pesagem.Atualiza(new PesagemDeIngredientesParaRacaoDTO { TipoDePesagem = "Macro", Ingredientes = new List<PesagemDeIngredientesParaRacaoDTO.IngredientePesado>() });
 			Assert.False(pesagem.IsMicroPesagem);
 			Assert.Empty(pesagem.IngredientesPesados);
+			var salva = new PesagemDeIngredientesParaRacaoBO { Id = 3 };
+			var novo = new PesagemDeIngredientesParaRacaoBO.IngredientePesadoBO { IdIngrediente = 31 };
+			salva.AdicionaIngredientePesado(novo);
+			Assert.Equal(3, novo.IdPesagem);
 		}
 	}
 }
