@@ -331,6 +331,7 @@ namespace Domain.Servicos
 		public void AdicionaItem(Item item)
 		{
 			Itens.Add(item);
+			item.IdContrato = Id;
 			item.Repositorio = repositorio;
 			PropertyChanged += item.ContratoChanged;
 		}
@@ -566,12 +567,13 @@ namespace Domain.Servicos
 			public void AdicionaParcelas(IEnumerable<Parcela> parcelas)
 			{
 				foreach(var p in parcelas) {
-					Parcelas.Add(p);
+					AdicionaParcela(p);
 				}
 			}
 			public void AdicionaParcela(Parcela parcela)
 			{
 				Parcelas.Add(parcela);
+				parcela.IdItem = Id;
 			}
 			public void ContratoChanged(object sender, PropertyChangedEventArgs e)
 			{

@@ -31,6 +31,14 @@ namespace Domain.Tests.C2
 			Assert.False(contrato.IsContemParcelasFaturadas());
 			contrato.AdicionaItem(Item("Por hora", 1, "Faturado"));
 			Assert.True(contrato.IsContemParcelasFaturadas());
+
+			var salvo = new ContratoDeServicosBO { Id = 20 };
+			var item = new ContratoDeServicosBO.Item { Id = 7 };
+			ContratoDeServicosBO.Parcela parcela = new ContratoDeServicosBO.Parcela(), outra = new ContratoDeServicosBO.Parcela();
+			salvo.AdicionaItem(item);
+			item.AdicionaParcela(parcela);
+			item.AdicionaParcelas(new[] { outra });
+			Assert.Equal((20, 7, 7), (item.IdContrato, parcela.IdItem, outra.IdItem));
 		}
 
 		[Theory]
