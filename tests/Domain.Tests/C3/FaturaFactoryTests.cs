@@ -110,16 +110,17 @@ namespace Domain.Tests.C3
 		public void C3_10_volume_total_do_contrato_arredonda_ao_valor_do_contrato()
 		{
 			var repo = Repo();
+			repo.Com(r => r.UnidadesDeMedida).Setup(u => u.ConsultaUnidade(6)).Returns(new UnidadeDeMedidaBO { Abreviatura = "KG", FatorDeConversaoParaKg = 1m });
 			var contrato = Contrato();
-			contrato.VolumeNegociado = 7;
-			contrato.PrecoDeVenda = 10m;
+			contrato.VolumeNegociado = 3;
 			repo.Com(r => r.ContratosDeVendaDeGraos).Setup(c => c.Consulta(7)).Returns(contrato);
 
-			var fatura = new FaturaFactory(repo.Object).CriaFaturaDeNotasFiscaisDeSaida(new[] { Nota(repo, 3, 1m, 7m) }, 7);
+			var fatura = new FaturaFactory(repo.Object).CriaFaturaDeNotasFiscaisDeSaida(new[] { Nota(repo, 3, 1m, 1m), Nota(repo, 4, 1m, 1m), Nota(repo, 5, 1m, 1m) }, 7);
 
-			Assert.Equal(70m, fatura.Itens[0].ValorBruto);
-			Assert.Equal(1.17m, fatura.ValorTotalLiquido);
-			Assert.Equal(1.17m, Assert.Single(fatura.Duplicatas).Valor);
+			Assert.Equal(new[] { 1.67m, 1.67m, 1.66m }, fatura.Itens.Select(i => i.ValorBruto));
+			Assert.Equal((1.66m, 1.66m), (fatura.Itens[2].ValorLiquido, fatura.Itens[2].PrecoUnitario));
+			Assert.Equal((5m, 5m), (fatura.ValorTotalBruto, fatura.ValorTotalLiquido));
+			Assert.Equal(5m, Assert.Single(fatura.Duplicatas).Valor);
 		}
 
 		[Theory]

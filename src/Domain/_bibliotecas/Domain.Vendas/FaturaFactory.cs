@@ -254,6 +254,7 @@ namespace Domain.Vendas
                 fatura.BaseDeCalculoDosDescontos += diferenca;
                 var item = fatura.Itens.Last(i => i.Quantidade > 0);
                 item.ValorLiquido += diferenca;
+                item.ValorBruto += diferenca;
                 item.PrecoUnitario = decimal.Round(item.ValorBruto / item.Quantidade, 8);
             }
 
