@@ -239,13 +239,13 @@ namespace Domain.Obrigacoes
                     {
                         if (obrigacao.DiaUtil)
                         {
-                            if (obrigacao.Dia == 30)
+                            if (diaPadrao.Value == 30)
                             {
                                 return MyDate.UltimoDiaUtilDoMes(mes.Month, mes.Year);
                             }
                             else
                             {
-                                var validacao = new MyDate().DiaUtil(obrigacao.Dia, mes.Month, mes.Year);
+                                var validacao = new MyDate().DiaUtil(diaPadrao.Value, mes.Month, mes.Year);
                                 return validacao > MyDate.UltimoDiaUtilDoMes(mes.Month, mes.Year) ? MyDate.UltimoDiaUtilDoMes(mes.Month, mes.Year) : validacao;
                             }
                         }

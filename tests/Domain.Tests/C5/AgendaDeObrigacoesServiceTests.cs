@@ -78,5 +78,19 @@ namespace Domain.Tests.C5
 			Assert.DoesNotContain(diarias, d => d.DayOfWeek == DayOfWeek.Saturday || d.DayOfWeek == DayOfWeek.Sunday);
 			Assert.Equal("000001000008202404", abril.Chave);
 		}
+
+		[Fact]
+		public void C5_19_dia_util_pelo_dia_do_cliente()
+		{
+			var repo = Repo();
+			repo.Sub(r => r.Obrigacoes).Setup(o => o.ListaObrigacoesRecorrentesAtivas()).Returns(new List<ObrigacaoBO> { new ObrigacaoBO { Id = 3, Periodicidade = "Mensal", Dia = 5, DiaUtil = true, PrazoPorCliente = true } });
+			repo.Sub(r => r.AtribuicoesDeObrigacoes).Setup(a => a.Lista(It.IsAny<IEnumerable<int>>(), It.IsAny<IEnumerable<int>>())).Returns(new List<AtribuicaoDeObrigacaoBO> {
+				new AtribuicaoDeObrigacaoBO { IdObrigacao = 3, IdCliente = 20, IdUsuario = 5, Dia = 10, MesInicial = 7, AnoInicial = 2025 } });
+			repo.Sub(r => r.ObrigacoesAgendadas).Setup(a => a.Lista(D(2025, 7, 31))).Returns(new List<ObrigacaoAgendadaBO>());
+
+			var agenda = new AgendaDeObrigacoesService(repo.Object).CriaObrigacoesAgendadas(D(2025, 7, 1), D(2025, 7, 31), new List<int> { 20 });
+
+			Assert.Equal(D(2025, 7, 14), Assert.Single(agenda).DataAgendada);
+		}
 	}
 }
