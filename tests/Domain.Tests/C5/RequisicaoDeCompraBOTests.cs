@@ -36,6 +36,10 @@ namespace Domain.Tests.C5
 			Assert.Same(existente, requisicao.Itens[0]);
 			Assert.Equal(40, existente.IdContaDebito);
 			Assert.All(requisicao.Itens, i => Assert.Equal(12, i.IdRequisicaoDeCompra));
+
+			var semEmpresa = new RequisicaoDeCompraDTO { Data = Fakes.D(2024, 2, 1), Titulo = "Sem empresa", SituacaoDaRequisicao = "Aguardando aprovação", Itens = new List<RequisicaoDeCompraDTO.Item>() };
+			Assert.Equal("Empresa não informada!", Assert.Throws<Exception>(() => requisicao.Atualiza(semEmpresa)).Message.Trim());
+			Assert.Equal(1, requisicao.IdEmpresa);
 		}
 
 		[Fact]

@@ -257,6 +257,7 @@ namespace Domain.Compras
             if (requisicaoDTO.IdEmpresa == 0) { msg.AppendLine("Empresa não informada!"); }
             if (this.IsCancelada && !requisicaoDTO.IsCancelada) { msg.AppendLine("Alteração de situação não permitida!"); }
             if (this.IsReprovada && !requisicaoDTO.IsReprovada) { msg.AppendLine("Alteração de situação não permitida!"); }
+            if (msg.Length > 0) { throw new Exception(msg.ToString()); }
 
             this.ComentariosDoAvaliador = requisicaoDTO.ComentariosDoAvaliador;
             this.Data = requisicaoDTO.Data;
