@@ -13,7 +13,7 @@ namespace Domain.Tests.C5
 		[Fact]
 		public void C5_64_Atualiza_recria_as_etapas()
 		{
-			var workflow = new WorkflowDeProducaoDeRacoesBO { Id = 2 };
+			var workflow = new WorkflowDeProducaoDeRacoesBO { Id = 8 };
 			workflow.AdicionaEtapa(new WorkflowDeProducaoDeRacoesBO.EtapaBO { NumeroDaEtapa = 9 });
 
 			workflow.Atualiza(new WorkflowDeProducaoDeRacoesDTO { DataDeProducao = Fakes.D(2024, 7, 1), Etapas = new List<WorkflowDeProducaoDeRacoesDTO.Etapa> {
@@ -23,6 +23,7 @@ namespace Domain.Tests.C5
 			Assert.Equal(new[] { 1, 2 }, workflow.Etapas.Select(e => e.NumeroDaEtapa));
 			Assert.Equal((new DateTime(2024, 7, 1, 6, 0, 0), 5), (workflow.Etapas[0].DataEHoraRealizacao.Value, workflow.Etapas[0].IdUsuario.Value));
 			Assert.Null(workflow.Etapas[1].DataEHoraRealizacao);
+			Assert.All(workflow.Etapas, e => Assert.Equal(8, e.IdWorkflow));
 			workflow.Id = 3;
 			Assert.All(workflow.Etapas, e => Assert.Equal(3, e.IdWorkflow));
 		}

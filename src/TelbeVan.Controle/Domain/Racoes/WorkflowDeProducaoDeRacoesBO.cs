@@ -49,6 +49,7 @@ namespace Domain.Racoes
         public void AdicionaEtapa(EtapaBO etapa)
         {
             Etapas.Add(etapa);
+            etapa.IdWorkflow = Id;
             etapa.Repositorio = repositorio;
             PropertyChanged += etapa.WorkflowChanged;
         }
