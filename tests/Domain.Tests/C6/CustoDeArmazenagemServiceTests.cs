@@ -58,6 +58,11 @@ namespace Domain.Tests.C6
 
 			var retencao = new CustoDeArmazenagemService(repo.Object).CalculaCustos(Parametros("Física"), Romaneios);
 			Assert.Equal(new[] { 200, 0 }, retencao.Select(c => c.RetencaoRecepcao));
+			repo.Setup(r => r.MovimentosDeEstoque.QueryMovimentos).Returns(new[] { new MovimentoDeEstoqueBO { IdLocal = 1, IdItem = 5, DataReferencia = new DateTime(2024, 3, 5), Natureza = "ENTRADA", Quantidade = 99850m } }.AsQueryable());
+			var fracionada = Parametros("Monetária");
+			fracionada.TaxaDeArmazenagem = 2.5m;
+			var custo = new CustoDeArmazenagemService(repo.Object).CalculaCustos(fracionada, Romaneios).Last();
+			Assert.Equal((99850, 249.62m), (custo.BaseDeCalculo, custo.CustoArmazenagem));
 			repo.Setup(r => r.TabelasDeCustosDeRecepcao.Consulta(3)).Returns((TabelaDeCustosDeRecepcaoBO)null);
 			Assert.Equal("Tabela de custos de recepção não encontrada!", Assert.Throws<Exception>(() => new CustoDeArmazenagemService(repo.Object).CalculaCustos(Parametros("Física"), Romaneios)).Message);
 		}

@@ -103,7 +103,7 @@ namespace Domain.Graos
                         var estoqueAnterior         = i < 1 ? 0 : agrupamento.Custos[i - 1].Estoque;
                         var quebraTecnicaDaQuinzena = i < 1 ? 0 : agrupamento.Custos[i - 1].QuebraTecnica;
                         custo.Estoque = estoqueAnterior + custo.Entradas - custo.Saidas - quebraTecnicaDaQuinzena;
-                        var toneladas = custo.BaseDeCalculo / 1000;
+                        var toneladas = custo.BaseDeCalculo / 1000M;
                         custo.CustoArmazenagem = decimal.Round(toneladas * parametros.TaxaDeArmazenagem, 2);
                     }
             }
