@@ -7,7 +7,6 @@ namespace DataTransfer.DTO
 		public int AnoInicial { get; set; }
 		public bool Ativo { get; set; }
 		public int Id { get; set; }
-		public string Nome { get; set; }
 		public byte[] TimeStamp { get; set; }
 	}
 }

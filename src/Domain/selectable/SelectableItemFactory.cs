@@ -11,9 +11,11 @@ namespace Domain.selectable
     /// <summary>Cria o item de seleção de cada tipo de objeto: o id do objeto, o texto exibido e o próprio objeto.</summary>
     public class SelectableItemFactory
     {
+        private int posicaoDoNome; // posição do próximo nome na lista montada por esta fábrica
+
         public SelectableItem Cria(string nome)
         {
-            return new SelectableItem { Caption = nome, Objeto = nome };
+            return new SelectableItem { Id = posicaoDoNome++, Caption = nome, Objeto = nome };
         }
 
         public SelectableItem Cria(ItemDeEstoqueDTO dto)
@@ -88,7 +90,7 @@ namespace Domain.selectable
 
         public SelectableItem Cria(AnoAgricolaDTO dto)
         {
-            return new SelectableItem { Id = dto.Id, Caption = dto.Nome, Objeto = dto };
+            return new SelectableItem { Id = dto.Id, Caption = dto.AnoFormatado, Objeto = dto };
         }
 
         public SelectableItem Cria(CulturaDTO dto)

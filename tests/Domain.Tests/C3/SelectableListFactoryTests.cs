@@ -17,7 +17,7 @@ namespace Domain.Tests.C3
 			var empresa = new EmpresaDTO { Id = 1, Nome = "FAZENDA" };
 
 			var empresas = fabrica.Cria(new[] { empresa, new EmpresaDTO { Id = 2, Nome = "GRANJA" } });
-			var anos = fabrica.Cria(new[] { new AnoAgricolaDTO { Id = 5, Nome = "2023/2024" } });
+			var anos = fabrica.Cria(new[] { new AnoAgricolaDTO { Id = 5, AnoFormatado = "2023/2024" } });
 			var centros = fabrica.Cria(new[] { new CentroDeCusto { Id = 11, Nome = "LAVOURA" } });
 			var culturas = fabrica.Cria(new[] { new CulturaBO { Id = 3, Nome = "SOJA" } });
 			var fazendas = fabrica.Cria(new[] { new FazendaBO { Id = 4, Nome = "BOA VISTA" } });

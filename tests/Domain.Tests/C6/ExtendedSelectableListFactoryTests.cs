@@ -21,6 +21,9 @@ namespace Domain.Tests.C6
 			Assert.Equal(new[] { "Matriz", "Filial" }, empresas.Select(i => i.Caption));
 			Assert.Equal(new List<int> { 2 }, empresas.SelectedIds());
 			Assert.Empty(factory.Create(new[] { "A", "B" }, null).SelectedIds());
+			var graos = factory.Create(new[] { "SOJA", "MILHO", "TRIGO" }, new List<int> { 1 });
+			Assert.Equal(new[] { (0, false), (1, true), (2, false) }, graos.Select(i => (i.Id, i.Selected)));
+			Assert.Equal("2023/2024", factory.Create(new[] { new AnoAgricolaDTO { Id = 5, AnoFormatado = "2023/2024" } }, null)[0].Caption);
 
 			var veiculos = factory.Create(new[] { new ItemDeImobilizadoProxy { Id = 7, Descricao = "Trator", CodigoDeFrota = "T-01" }, new ItemDeImobilizadoProxy { Id = 8, Descricao = "Caminhão" } }, null);
 			Assert.Equal(new[] { "Trator (T-01)", "Caminhão" }, veiculos.Select(i => i.Caption));
