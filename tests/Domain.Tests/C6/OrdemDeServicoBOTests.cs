@@ -165,6 +165,10 @@ namespace Domain.Tests.C6
 			Assert.Equal("O insumo 51 não consta na ordem de serviço!", Assert.Throws<Exception>(() => os.BaixaEstoques(outro)).Message);
 
 			Assert.Equal("A quantidade retirada está acima do saldo da ordem!", Assert.Throws<Exception>(() => os.BaixaEstoque(new RetiradaDeInsumoIncluida { DataReferencia = Emissao, IdItemDeEstoque = 50, IdLocalDeArmazenagem = 20, Quantidade = 120m })).Message);
+			os.Insumos[0].QuantidadeTotal = 75m;
+			os.Insumos[0].QuantidadeRetirada = 70m;
+			Assert.Equal(12m, os.BaixaEstoques(Movimentacao(12m)).Single().Quantidade);
+			Assert.Equal(12m, os.BaixaEstoque(new RetiradaDeInsumoIncluida { DataReferencia = Emissao, IdItemDeEstoque = 50, IdLocalDeArmazenagem = 20, Quantidade = 12m }).Quantidade);
 		}
 
 		static MovimentoDeEstoqueBO Movimento(string natureza, decimal quantidade, decimal valor, int id = 0)

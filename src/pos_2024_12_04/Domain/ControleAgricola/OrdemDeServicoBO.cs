@@ -1097,7 +1097,7 @@ namespace Domain.ControleAgricola
             OrdemDeServicoBO.InsumoBO insumoDaOrdem = this.Insumos.FirstOrDefault<OrdemDeServicoBO.InsumoBO>((Func<OrdemDeServicoBO.InsumoBO, bool>)(i => i.IdItemDeEstoque == retirada.IdItemDeEstoque));
             if (insumoDaOrdem == null)
                 throw new Exception(string.Format("O insumo {0} não consta na ordem de serviço!", (object)retirada.IdItemDeEstoque));
-            if (retirada.Quantidade > insumoDaOrdem.SaldoARetirar + retirada.Quantidade * percentagem)
+            if (retirada.Quantidade > insumoDaOrdem.SaldoARetirar + insumoDaOrdem.QuantidadeTotal * percentagem)
                 throw new Exception("A quantidade retirada está acima do saldo da ordem!");
             SaldoDeEstoqueBO saldoDeEstoqueBo = this.repositorio.SaldosDeEstoque.ConsultaSaldoAtual(retirada.IdLocalDeArmazenagem, retirada.IdItemDeEstoque, (int?)null);
             return new MovimentoDeEstoqueBO()
