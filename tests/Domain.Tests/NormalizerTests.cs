@@ -73,5 +73,19 @@ namespace Domain.Tests
 			Assert.Equal(new[] { "1.1.1|Caixa|Agro|Sede|Milho|NF", "2.1.1|Fornecedores|Agro|||Manual" },
 				log.Itens.Select(i => string.Join("|", i.Classificacao, i.NomeDaConta, i.NomeDaEmpresa, i.NomeDoCentroDeCusto, i.NomeDaUnidadeDeNegocio, i.Origem)));
 		}
+
+		[Fact]
+		public void C3_62_log_contabil_ida_e_volta_repoe_classificacao_e_nome_de_cada_conta()
+		{
+			var log = new LogContabilDTO { Itens = new[] { "3.1.1 JUROS", "2.1.1 FORNECEDORES", "4.1.1 JUROS" }
+				.Select(c => new LogContabilDTO.Item { Classificacao = c.Split(' ')[0], NomeDaConta = c.Split(' ')[1] }).ToList() };
+
+			log.Normalize();
+			foreach (var item in log.Itens)
+				item.Classificacao = item.NomeDaConta = null;
+			log.Denormalize();
+
+			Assert.Equal(new[] { "3.1.1 JUROS", "2.1.1 FORNECEDORES", "4.1.1 JUROS" }, log.Itens.Select(i => i.Classificacao + " " + i.NomeDaConta));
+		}
 	}
 }

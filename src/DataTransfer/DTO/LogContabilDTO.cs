@@ -21,6 +21,7 @@ namespace DataTransfer.DTO
 			public int IdEmpresa { get; set; }
 			public int? IdUnidadeDeNegocio { get; set; }
 			public string NomeDaConta { get; set; }
+			public int? NomeDaContaKey { get; set; }
 			public string NomeDaEmpresa { get; set; }
 			public string NomeDaUnidadeDeNegocio { get; set; }
 			public string NomeDoCentroDeCusto { get; set; }

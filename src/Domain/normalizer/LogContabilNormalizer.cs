@@ -9,7 +9,7 @@ namespace Domain.normalizer
         {
             var normalizer = new Normalizer<LogContabilDTO.Item>(log.Itens);
             log.Classificacoes = normalizer.Normalize("Classificacao", "IdContaContabil");
-            log.NomesDeContas = normalizer.Normalize("NomeDaConta", "IdContaContabil");
+            log.NomesDeContas = normalizer.Normalize("NomeDaConta", "NomeDaContaKey");
             log.Empresas = normalizer.Normalize("NomeDaEmpresa", "IdEmpresa");
             log.CentrosDeCustos = normalizer.Normalize("NomeDoCentroDeCusto", "IdCentroDeCusto");
             log.UnidadesDeNegocios = normalizer.Normalize("NomeDaUnidadeDeNegocio", "IdUnidadeDeNegocio");
@@ -20,7 +20,7 @@ namespace Domain.normalizer
         {
             var normalizer = new Normalizer<LogContabilDTO.Item>(log.Itens);
             normalizer.Denormalize(log.Classificacoes, "Classificacao", "IdContaContabil");
-            normalizer.Denormalize(log.NomesDeContas, "NomeDaConta", "IdContaContabil");
+            normalizer.Denormalize(log.NomesDeContas, "NomeDaConta", "NomeDaContaKey");
             normalizer.Denormalize(log.Empresas, "NomeDaEmpresa", "IdEmpresa");
             normalizer.Denormalize(log.CentrosDeCustos, "NomeDoCentroDeCusto", "IdCentroDeCusto");
             normalizer.Denormalize(log.UnidadesDeNegocios, "NomeDaUnidadeDeNegocio", "IdUnidadeDeNegocio");
