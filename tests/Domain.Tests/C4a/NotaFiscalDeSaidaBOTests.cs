@@ -238,22 +238,23 @@ namespace Domain.Tests.C4a
 		{
 			var repo = Repo();
 			repo.Setup(r => r.ParametrosDeSistema.ValorDeParametroAsBool("CONTABILIZAR_IMPOSTOS_NF_SAIDA")).Returns(true);
-			repo.Setup(r => r.Impostos.ListaImpostos(1)).Returns(new List<ImpostoBO> { new ImpostoBO { Nome = "ICMS", IdContaContabilDebito = 20 } });
+			repo.Setup(r => r.Impostos.ListaImpostos(1)).Returns(new List<ImpostoBO> { new ImpostoBO { Nome = "ICMS", IdContaContabilDebito = 20, IdContaContabilCredito = 21 } });
+			foreach (var id in new[] { 21, 1301 })
+				repo.Setup(r => r.ContasContabeis.ConsultaConta(id)).Returns(Fakes.Conta(id));
 			var nota = Nota(repo);
-			nota.ValorLiquido = 880;
-			var a = Item(1, 5, 1, null, 600);
-			a.CodificacaoDoDebito = new CodificacaoContabilBO { IdContaContabil = 91, IdUnidadeDeNegocio = 8 };
-			a.ValorIcms = 72;
-			var b = Item(2, 5, 1, null, 400);
-			b.CodificacaoDoDebito = new CodificacaoContabilBO { IdContaContabil = 91, IdUnidadeDeNegocio = 8 };
-			b.ValorIcms = 48;
+			nota.ValorLiquido = 92000;
+			var a = Item(1, 5, 1, null, 90000);
+			a.CodificacaoDoDebito = new CodificacaoContabilBO { IdContaContabil = 1301, IdUnidadeDeNegocio = 8 };
+			a.ValorIcms = 10800;
+			var b = Item(2, 5, 1, null, 2000);
+			b.CodificacaoDoDebito = new CodificacaoContabilBO { IdContaContabil = 1301, IdUnidadeDeNegocio = 8 };
 			nota.AdicionaItens(new[] { a, b });
 
 			var lc = nota.ContabilizaEntradas();
 
-			Assert.Equal(new object[] { "Nota Fiscal de Saída", 1000m, 1000m }, new object[] { lc.Origem, lc.Valor, lc.Debitos.Single().ValorDebito });
-			Assert.Equal(new[] { 10, 20, 20 }, lc.Creditos.Select(c => c.IdContaContabil));
-			Assert.Equal(new decimal?[] { 880, 72, 48 }, lc.Creditos.Select(c => c.ValorCredito));
+			Assert.Equal(new object[] { "Nota Fiscal de Saída", 102800m }, new object[] { lc.Origem, lc.Valor });
+			Assert.Equal(new[] { "1301:92000", "21:10800" }, lc.Debitos.Select(d => d.IdContaContabil + ":" + d.ValorDebito));
+			Assert.Equal(new[] { "10:92000", "20:10800" }, lc.Creditos.Select(c => c.IdContaContabil + ":" + c.ValorCredito));
 			Assert.Equal(7, lc.Creditos[0].IdClienteFornecedor);
 
 			a.CodificacaoDoDebito = null;

@@ -71,30 +71,37 @@ namespace Domain.Vendas
                     if (item.ValorIcms != 0)
                     {
                         lancamento.AdicionaPartida(geraCreditoDeImposto(impostos, "ICMS", item.ValorIcms, item.CodificacaoDoDebito.IdUnidadeDeNegocio.Value ));
+                        lancamento.AdicionaPartida(geraEstornoDeProvisaoDeImposto(impostos, "ICMS", item.ValorIcms));
                     }
                     if (item.ValorIcmsSt != 0)
                     {
                         lancamento.AdicionaPartida(geraCreditoDeImposto(impostos, "ICMS", item.ValorIcmsSt, item.CodificacaoDoDebito.IdUnidadeDeNegocio.Value ));
+                        lancamento.AdicionaPartida(geraEstornoDeProvisaoDeImposto(impostos, "ICMS", item.ValorIcmsSt));
                     }
                     if (item.ValorIpi != 0)
                     {
                         lancamento.AdicionaPartida(geraCreditoDeImposto(impostos, "IPI", item.ValorIpi, item.CodificacaoDoDebito.IdUnidadeDeNegocio.Value));
+                        lancamento.AdicionaPartida(geraEstornoDeProvisaoDeImposto(impostos, "IPI", item.ValorIpi));
                     }
                     if (item.ValorPis != 0)
                     {
                         lancamento.AdicionaPartida(geraCreditoDeImposto(impostos, "PIS", item.ValorPis,item.CodificacaoDoDebito.IdUnidadeDeNegocio.Value));
+                        lancamento.AdicionaPartida(geraEstornoDeProvisaoDeImposto(impostos, "PIS", item.ValorPis));
                     }
                     if (item.ValorPisSt != 0)
                     {
                         lancamento.AdicionaPartida(geraCreditoDeImposto(impostos, "PIS ST", item.ValorPisSt, item.CodificacaoDoDebito.IdUnidadeDeNegocio.Value));
+                        lancamento.AdicionaPartida(geraEstornoDeProvisaoDeImposto(impostos, "PIS ST", item.ValorPisSt));
                     }
                     if (item.ValorCofins != 0)
                     {
                         lancamento.AdicionaPartida(geraCreditoDeImposto(impostos, "COFINS", item.ValorCofins, item.CodificacaoDoDebito.IdUnidadeDeNegocio.Value));
+                        lancamento.AdicionaPartida(geraEstornoDeProvisaoDeImposto(impostos, "COFINS", item.ValorCofins));
                     }
                     if (item.ValorCofinsSt != 0)
                     {
                         lancamento.AdicionaPartida(geraCreditoDeImposto(impostos, "COFINS ST", item.ValorCofinsSt, item.CodificacaoDoDebito.IdUnidadeDeNegocio.Value));
+                        lancamento.AdicionaPartida(geraEstornoDeProvisaoDeImposto(impostos, "COFINS ST", item.ValorCofinsSt));
                     }
                 }
             }
@@ -171,6 +178,15 @@ namespace Domain.Vendas
             };
 
             return partida;
+        }
+
+        private LancamentoContabilBO.Partida geraEstornoDeProvisaoDeImposto(IEnumerable<ImpostoBO> impostos, string nomeDoImposto, decimal valorDoImposto)
+        {
+            return new LancamentoContabilBO.Partida
+            {
+                IdContaContabil = geraProvisaoDeImposto(impostos, nomeDoImposto, valorDoImposto).IdContaContabil,
+                ValorDebito = valorDoImposto
+            };
         }
 
 
