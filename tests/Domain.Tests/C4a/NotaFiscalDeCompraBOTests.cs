@@ -165,5 +165,18 @@ namespace Domain.Tests.C4a
 			nota.RemoveNotasReferenciadas();
 			Assert.Equal("Notas fiscais de saída referenciadas não informadas!", Assert.Throws<Exception>(() => nota.ContabilizaDevolucaoParaEstoque(movimentos)).Message);
 		}
+
+		[Fact]
+		public void C4_25_estorno_do_cmv_arredonda_cada_unidade_de_negocio_a_centavos()
+		{
+			var repo = Repo();
+			var saida = new NotaFiscalDeSaidaBO();
+			saida.AdicionaItens(new[] { 70000m, 20000m }.Select((v, i) => new NotaFiscalDeSaidaBO.Item { IdItem = 1, ValorTotal = v, CodificacaoDoCredito = new CodificacaoContabilBO { IdUnidadeDeNegocio = 8 + i } }));
+			repo.Setup(r => r.NotasFiscaisDeSaida.Lista(It.IsAny<IEnumerable<int>>())).Returns(new List<NotaFiscalDeSaidaBO> { saida });
+
+			var lc = Nota(repo).ContabilizaDevolucaoParaEstoque(new[] { new MovimentoDeEstoqueBO { Repositorio = repo.Object, IdItem = 1, Valor = 9150 } });
+
+			Assert.Equal(new[] { "8:7116.67", "9:2033.33" }, lc.Creditos.Select(c => c.IdUnidadeDeNegocios + ":" + c.ValorCredito));
+		}
 	}
 }

@@ -408,7 +408,7 @@ namespace Domain.Compras
                         IdContaContabil = contaDeCMVParaCredito.Id,
                         IdUnidadeDeNegocios = total.IdUnidadeDeNegocio,
                         Repositorio = this.repositorio,
-                        ValorCredito = movimento.Valor * percentual
+                        ValorCredito = decimal.Round(movimento.Valor * percentual, 2)
                     };
 
                     lancamento.AdicionaPartida(partidaDeCredito);
