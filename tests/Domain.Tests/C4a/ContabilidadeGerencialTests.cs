@@ -111,6 +111,22 @@ namespace Domain.Tests.C4a
 		}
 
 		[Fact]
+		public void C4_39_reeditar_a_apropriacao_atualiza_os_itens_no_lugar()
+		{
+			var apropriacao = new ApropriacaoDoBudgetBO { Id = 8 };
+			Func<decimal, ApropriacaoDoBudgetDTO> dto = v => new ApropriacaoDoBudgetDTO { Valor = 10000, Itens = new List<ApropriacaoDoBudgetDTO.Item> {
+				new ApropriacaoDoBudgetDTO.Item { IdApropriacao = 8, IdConta = 4101, Valor = v }, new ApropriacaoDoBudgetDTO.Item { IdApropriacao = 8, IdConta = 4102, Valor = 10000 - v } } };
+
+			apropriacao.Atualiza(dto(6000));
+			Assert.Equal(new[] { "0:4101:6000", "0:4102:4000" }, apropriacao.Itens.Select(i => i.Id + ":" + i.IdConta + ":" + i.Valor));
+
+			apropriacao.Itens[0].Id = 21;
+			apropriacao.Itens[1].Id = 22;
+			apropriacao.Atualiza(dto(7000));
+			Assert.Equal(new[] { "21:4101:7000", "22:4102:3000" }, apropriacao.Itens.Select(i => i.Id + ":" + i.IdConta + ":" + i.Valor));
+		}
+
+		[Fact]
 		public void C4_40_autoriza_e_cancela_uma_vez_so()
 		{
 			var autorizacao = new AutorizacaoDeLancamentoForaDoPrazoBO { Id = 6 };

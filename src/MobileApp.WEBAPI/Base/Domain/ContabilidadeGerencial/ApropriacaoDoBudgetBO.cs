@@ -118,15 +118,14 @@ namespace Domain.ContabilidadeGerencial
 			this.IdOrigem = apropriacaoDTO.IdOrigem;
 			this.Origem = apropriacaoDTO.Origem;
 			this.Valor = apropriacaoDTO.Valor;
-			var dictionary = this.Itens.ToDictionary<Item, int>((Func<Item, int>)(i => i.IdApropriacao));
+			var dictionary = this.Itens.ToDictionary<Item, int>((Func<Item, int>)(i => i.IdConta));
 			this.Itens.Clear();
 
 			foreach (ApropriacaoDoBudgetDTO.Item dtoItens in apropriacaoDTO.Itens)
 			{
-				Item item = dictionary.ContainsKey(dtoItens.IdApropriacao) ? dictionary[dtoItens.IdApropriacao] : new Item();
+				Item item = dictionary.ContainsKey(dtoItens.IdConta) ? dictionary[dtoItens.IdConta] : new Item();
 				item.Valor = dtoItens.Valor;
 				item.IdApropriacao = dtoItens.IdApropriacao;
-				item.Id = dtoItens.IdApropriacao;
 				item.IdConta = dtoItens.IdConta;
 				item.Percentagem = dtoItens.Percentagem;
 				this.IncluiItem(item);
