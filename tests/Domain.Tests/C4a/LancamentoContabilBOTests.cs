@@ -176,13 +176,15 @@ namespace Domain.Tests.C4a
 			var lancamento = new LancamentoContabilBO();
 			var cliente = lancamento.Debite(1, 900);
 			var descontos = new[] { lancamento.Debite(2, 33.33m), lancamento.Debite(3, 33.33m), lancamento.Debite(4, 33.33m) };
-			var receitas = new[] { lancamento.Credite(5, 500), lancamento.Credite(6, 499.99m) };
+			lancamento.Debite(7, 100);
+			var receitas = new[] { lancamento.Credite(5, 600), lancamento.Credite(6, 399.99m) };
+			lancamento.Credite(8, 100);
 
 			lancamento.AjustaDebitos(descontos, 100);
 			lancamento.AjustaCreditos(receitas, 1000);
 
-			Assert.Equal(new decimal?[] { 900, 33.33m, 33.33m, 33.34m }, lancamento.Debitos.Select(d => d.ValorDebito));
-			Assert.Equal(new decimal?[] { 500, 500 }, lancamento.Creditos.Select(c => c.ValorCredito));
+			Assert.Equal(new decimal?[] { 900, 33.33m, 33.33m, 33.34m, 100 }, lancamento.Debitos.Select(d => d.ValorDebito));
+			Assert.Equal(new decimal?[] { 600, 400, 100 }, lancamento.Creditos.Select(c => c.ValorCredito));
 		}
 	}
 }

@@ -865,7 +865,7 @@ namespace Domain.ContabilidadeGerencial
             var diferenca = valorDeReferencia - totalDeCreditos;
             if (diferenca == decimal.Zero) return;
 
-            Creditos.Last().ValorCredito += diferenca;
+            creditos.Last().ValorCredito += diferenca;
         }
 
         public void AjustaDebitos(IEnumerable<Partida> debitos, decimal valorDeReferencia)
@@ -874,7 +874,7 @@ namespace Domain.ContabilidadeGerencial
             var diferenca = valorDeReferencia - totalDeDebitos;
             if (diferenca == decimal.Zero) return;
 
-            Debitos.Last().ValorDebito += diferenca;
+            debitos.Last().ValorDebito += diferenca;
         }
 
         public void ConsolidaPartidas()
