@@ -50,7 +50,7 @@ namespace Domain.Vendas
                     var credito = new LancamentoContabilBO.Partida
                     {
                         IdContaContabil = lavoura.Lavoura.Cultura.ContaCulturasEmFormacao.Id,
-                        ValorCredito = Math.Round(item.ValorLiquido * lavoura.Percentagem / 100, 2),
+                        ValorCredito = Math.Round(item.ValorLiquido * 0.5M * lavoura.Percentagem / 100, 2),
                     };
 
                     lancamento.AdicionaPartida(credito);
@@ -89,7 +89,7 @@ namespace Domain.Vendas
                     var debito = new LancamentoContabilBO.Partida
                     {
                         IdContaContabil = lavoura.Lavoura.Cultura.ContaCulturasEmFormacao.Id,
-                        ValorDebito = Math.Round(item.ValorLiquido * lavoura.Percentagem / 100, 2),
+                        ValorDebito = Math.Round(item.ValorLiquido * 0.5M * lavoura.Percentagem / 100, 2),
                     };
 
                     lancamento.AdicionaPartida(debito);

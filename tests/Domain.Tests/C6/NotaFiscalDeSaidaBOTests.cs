@@ -102,6 +102,21 @@ namespace Domain.Tests.C6
 		}
 
 		[Fact]
+		public void C6_03_embarque_direto_credita_cada_cultura_pela_sua_parte_da_metade()
+		{
+			var repo = Repo();
+			repo.Setup(r => r.Culturas.Consulta(3)).Returns(new CulturaBO { Id = 3, IdContaCulturasEmFormacao = 1301 });
+			repo.Setup(r => r.Culturas.Consulta(4)).Returns(new CulturaBO { Id = 4, IdContaCulturasEmFormacao = 1302 });
+			repo.Setup(r => r.Lavouras.Consulta(62)).Returns(new LavouraBO { Id = 62, IdCultura = 4, IdFazenda = 2 });
+			var item = ComLavouras(repo);
+			item.ValorLiquido = 10000m;
+			var nota = Nota(repo, item);
+
+			Assert.Equal(new[] { (600, (decimal?)5000m, (decimal?)null, (int?)7), (1301, null, 3000m, null), (1302, null, 2000m, null) }, Partidas(nota.ContabilizaEmbarqueDireto()));
+			Assert.Equal(new[] { (1301, (decimal?)3000m, (decimal?)null, (int?)null), (1302, 2000m, null, null), (600, null, 5000m, 7) }, Partidas(nota.ContabilizaDevolucaoDeEmbarqueDireto()));
+		}
+
+		[Fact]
 		public void C6_04_devolucao_de_compra_debita_pela_regra_da_natureza_e_credita_conta_do_item_ou_do_grupo()
 		{
 			var repo = Repo(new NaturezaDeOperacaoBO.RegraDeContabilizacaoBO { IdContaDebitoDoValorDaOperacao = 150 }, new NaturezaDeOperacaoBO.RegraDeContabilizacaoBO { IdGrupoDeEstoque = 8, IdContaDebitoMovEstoque = 151 });
