@@ -253,6 +253,13 @@ namespace Domain.Tests.C6
 
 			Assert.Equal(("SERVIÇOS DE PULVERIZAÇÃO - Soja SAFRA 2023/2024 24/25", new DateTime(2024, 3, 10), 5000m, 1), (lancamento.Historico, lancamento.DataReferencia.Value, lancamento.Valor.Value, lancamento.IdEmpresa));
 			Assert.Equal(new[] { (450, (int?)71, (int?)7, (decimal?)1500m, (decimal?)null), (450, 72, 7, 3500m, null), (460, 80, 9, null, 5000m) }, Partidas(lancamento));
+			repo.Setup(r => r.Lavouras.Consulta(63)).Returns(new LavouraBO { Id = 63, IdCentroDeCusto = 73, IdEmpresa = 1 });
+			repo.Setup(r => r.CentrosDeCustos.Consulta(73)).Returns(new CentroDeCustoBO { Id = 73, IdUnidade = 7 });
+			var tresLavouras = Dto(50);
+			tresLavouras.Lavouras = new[] { 61, 62, 63 }.Select(l => new OrdemDeServicoDTO.Lavoura { Id = l - 60, IdLavoura = l, Area = 50m }).ToList();
+			os.Atualiza(tresLavouras, 6);
+			compra.Medicoes[0].ValorTotal = 10000m;
+			Assert.Equal(new decimal?[] { 3333.33m, 3333.33m, 3333.34m, null }, os.ContabilizaPrestacaoDeServicosInterna().Partidas.Select(p => p.ValorDebito));
 			compra.Itens[0].IdCultura = 8;
 			Assert.Equal("A ordem de compra não contém a operação PULVERIZAÇÃO para a cultura de Soja!", Assert.Throws<Exception>(() => os.ContabilizaPrestacaoDeServicosInterna()).Message);
 			repo.Setup(r => r.ParametrosDeSistema.ValorDeParametroAsInt("CENTRO_DE_CUSTOS_CREDITO_SERVICOS_INTERNOS")).Returns(0);

@@ -1470,7 +1470,7 @@ namespace Domain.ControleAgricola
                     IdCentroDeCustos = new int?(lavoura.Lavoura.IdCentroDeCusto),
                     IdContaContabil = contaDebito.Id,
                     IdUnidadeDeNegocios = lavoura.Lavoura.CentroDeCusto.IdUnidade,
-                    ValorDebito = medicao.ValorTotal * participacao
+                    ValorDebito = Decimal.Round(medicao.ValorTotal * participacao, 2)
                 };
                 lancamento.AdicionaPartida(debito);
             }
