@@ -26,7 +26,13 @@ namespace Domain.Tests.C0
 			Assert.Equal(new[] { 1005m, 395m, 610m }, new[] { entity.Valor, entity.ValorRecebido, entity.SaldoAReceber });
 			var copia = new ContaAReceberBO();
 			copia.Atualiza(entity);
-			Assert.Equal(new[] { 1010m, 1000m, 1010m }, new[] { copia.Valor, copia.ValorPrincipalAReceber, copia.SaldoAReceber });
+			Assert.Equal(new[] { 1005m, 600m, 610m }, new[] { copia.Valor, copia.ValorPrincipalAReceber, copia.SaldoAReceber });
+
+			var parcial = new entity.ContaAReceber { ValorPrincipal = 10000m, ValorDaVariacaoCambial = 220m, ValorPrincipalRecebido = 4000m, ValorDaVariacaoCambialRecebida = 40m, DataDoUltimoRecebimento = new DateTime(2024, 2, 1) };
+			var recebida = new ContaAReceberBO();
+			recebida.Atualiza(parcial);
+			Assert.Equal(new[] { 6180m, 4000m, 40m, 4040m, 6180m }, new[] { parcial.SaldoAReceber, recebida.ValorPrincipalRecebido, recebida.ValorDaVariacaoCambialRecebida, recebida.ValorRecebido, recebida.SaldoAReceber });
+			Assert.Equal(new DateTime(2024, 2, 1), recebida.DataDoUltimoRecebimento);
 		}
 
 		[Fact]

@@ -286,6 +286,13 @@ namespace Domain.Financeiro
             ValorDosDescontosAAplicar = entity.ValorDosDescontosAAplicar;
             ValorDaVariacaoCambial = entity.ValorDaVariacaoCambial;
             ValorDasRetencoes = entity.ValorDasRetencoes;
+            ValorPrincipalRecebido = entity.ValorPrincipalRecebido;
+            ValorDosDescontosAplicados = entity.ValorDosDescontosAplicados;
+            ValorDaMultaRecebida = entity.ValorDaMultaRecebida;
+            ValorDosJurosRecebidos = entity.ValorDosJurosRecebidos;
+            ValorDeOutrosAcrescimosRecebidos = entity.ValorDeOutrosAcrescimosRecebidos;
+            ValorDaVariacaoCambialRecebida = entity.ValorDaVariacaoCambialRecebida;
+            DataDoUltimoRecebimento = entity.DataDoUltimoRecebimento;
         }
         public void AlteraDataDeVencimento(DateTime dataDeVencimento, decimal valorDaMulta, decimal valorDosJuros)
         {
