@@ -83,15 +83,19 @@ namespace Domain.Tests.C0
 		public void C0_12_altera_a_data_da_transferencia_dos_movimentos_e_lancamentos()
 		{
 			var repo = Fakes.Repo();
-			var saida = new MovimentacaoFinanceiraBO { Id = 11, LancamentoContabil = new LancamentoContabilBO() };
-			var entrada = new MovimentacaoFinanceiraBO { Id = 12, LancamentoContabil = new LancamentoContabilBO() };
+			var saida = new MovimentacaoFinanceiraBO { Id = 11 };
+			var entrada = new MovimentacaoFinanceiraBO { Id = 12 };
+			var lancamentoDeSaida = new LancamentoContabilBO();
+			var lancamentoDeEntrada = new LancamentoContabilBO();
 			repo.Setup(r => r.MovimentacoesFinanceiras.ConsultaOrigemDeTransferencia(5)).Returns(saida);
 			repo.Setup(r => r.MovimentacoesFinanceiras.ConsultaDestinoDeTransferencia(5)).Returns(entrada);
+			repo.Setup(r => r.LancamentosContabeis.Consulta("MovimentacaoFinanceira", 11)).Returns(lancamentoDeSaida);
+			repo.Setup(r => r.LancamentosContabeis.Consulta("MovimentacaoFinanceira", 12)).Returns(lancamentoDeEntrada);
 			var t = new TransferenciaEntreContasBO { Id = 5 }.Com(repo);
 
 			t.AlteraData(new DateTime(2024, 7, 1));
 
-			Assert.All(new object[] { t.Data, saida.Data, entrada.Data, saida.LancamentoContabil.DataReferencia, entrada.LancamentoContabil.DataReferencia }, d => Assert.Equal(new DateTime(2024, 7, 1), (DateTime)d));
+			Assert.All(new object[] { t.Data, saida.Data, entrada.Data, lancamentoDeSaida.DataReferencia, lancamentoDeEntrada.DataReferencia }, d => Assert.Equal(new DateTime(2024, 7, 1), (DateTime)d));
 			repo.Verify(r => r.TransferenciasEntreContas.SalvaTransferencia(t));
 			repo.Verify(r => r.MovimentacoesFinanceiras.SalvaMovimentacao(saida));
 			repo.Verify(r => r.MovimentacoesFinanceiras.SalvaMovimentacao(entrada));

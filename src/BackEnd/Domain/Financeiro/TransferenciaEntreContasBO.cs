@@ -412,8 +412,8 @@ namespace Domain.Financeiro
             this.repositorio.TransferenciasEntreContas.SalvaTransferencia(this);
             this.MovimentacaoFinanceiraDeOrigem.Salva(false);
             this.MovimentacaoFinanceiraDeDestino.Salva(false);
-            this.MovimentacaoFinanceiraDeOrigem.LancamentoContabil.DataReferencia = data;
-            this.MovimentacaoFinanceiraDeDestino.LancamentoContabil.DataReferencia = data;
+            this.LancamentoContabilDeOrigem.DataReferencia = data;
+            this.LancamentoContabilDeDestino.DataReferencia = data;
         }
 
         private void adaptaMovimentacaoDeOrigem()
