@@ -85,6 +85,7 @@ namespace Domain.Tests.C3
 
 			var comChave = Assert.Single(remessa.LoteDePixComChave.Transferencias);
 			Assert.Equal(("pix@f9.com", "03", 260, 100m), (comChave.SegmentoB.ChavePix, comChave.SegmentoB.TipoDeChave, comChave.SegmentoA.CodigoDoBancoFavorecido, comChave.SegmentoA.ValorDoPagamento));
+			Assert.Equal((1, 2, 4), (comChave.SegmentoA.NumeroDoRegistro, comChave.SegmentoB.NumeroDoRegistro, remessa.LoteDePixComChave.Rodape.QuantidadeDeRegistros));
 			var semChave = Assert.Single(remessa.LoteDePixSemChave.Transferencias);
 			Assert.Equal((237, 98765, 2), (semChave.SegmentoA.CodigoDoBancoFavorecido, semChave.SegmentoA.NumeroDaContaFavorecida, semChave.SegmentoB.NumeroDoRegistro));
 			Assert.Equal(2, remessa.Rodape.QuantidadeDeLotes);

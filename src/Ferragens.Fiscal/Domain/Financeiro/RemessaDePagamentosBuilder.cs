@@ -351,7 +351,7 @@ namespace Domain.Financeiro
                         CodigoDoBanco = contaCorrente.Banco.Codigo.ToInt(),
                         CodigoDoLote = codigoDoLote,
                         TipoDeRegistro = 3,
-                        NumeroDoRegistro = indice,
+                        NumeroDoRegistro = ++indice,
                         Segmento = "B",
                         TipoDeChave = fornecedor.DadosPix.TipoDeChave,
                         TipoDeInscricaoDoFavorecido = (fornecedor.Juridica ? 2 : 1),

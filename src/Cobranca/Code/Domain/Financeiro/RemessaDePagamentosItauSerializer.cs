@@ -105,7 +105,7 @@ namespace Domain.Financeiro
                 linha += seqRegistro.ToString("00000");
                 linha += deposito.SegmentoA.Segmento;
                 linha += deposito.SegmentoA.TipoDeMovimento.ToString("000");
-                linha += new string('0', 3);
+                linha += deposito.SegmentoA.CodigoDaCamaraCentralizadora.ToString("000");
                 linha += deposito.SegmentoA.CodigoDoBancoFavorecido.ToString("000");
                 linha += deposito.SegmentoA.CodigoDoBancoFavorecido == Constants.Constants.Bancos.Itau.Codigo.ToInt()
                     ? $"0{deposito.SegmentoA.CodigoDaAgenciaFavorecida:0000} 0000000{deposito.SegmentoA.NumeroDaContaFavorecida:00000} {deposito.SegmentoA.DigitoVerificadorDaAgenciaContaFavorecida}"
@@ -375,13 +375,14 @@ namespace Domain.Financeiro
 
                 builder.AppendLine(linha);
 
+                var seqRegistro = 0;
                 foreach (var tituloEmCobranca in loteDeTitulos.TitulosEmCobranca)
                 {
                     linha = string.Empty;
                     linha += tituloEmCobranca.CodigoDoBanco.ToString("000");
                     linha += tituloEmCobranca.CodigoDoLote.ToString("0000");
                     linha += tituloEmCobranca.TipoDeRegistro.ToString("0");
-                    linha += tituloEmCobranca.NumeroDoRegistro.ToString("00000");
+                    linha += (++seqRegistro).ToString("00000");
                     linha += tituloEmCobranca.Segmento;
                     linha += tituloEmCobranca.TipoDeMovimento.ToString("000");
                     linha += tituloEmCobranca.CodigoDeBarras;
@@ -404,7 +405,7 @@ namespace Domain.Financeiro
                     linha += tituloEmCobranca.CodigoDoBanco.ToString("000");
                     linha += tituloEmCobranca.CodigoDoLote.ToString("0000");
                     linha += tituloEmCobranca.TipoDeRegistro.ToString("0");
-                    linha += tituloEmCobranca.NumeroDoRegistro.ToString("00000");
+                    linha += (++seqRegistro).ToString("00000");
                     linha += tituloEmCobranca.Segmento;
                     linha += tituloEmCobranca.TipoDeMovimento.ToString("000");
                     linha += "52"; // código da câmara centralizadora
