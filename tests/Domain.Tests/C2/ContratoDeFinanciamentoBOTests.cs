@@ -44,8 +44,12 @@ namespace Domain.Tests.C2
 			Assert.Equal((210, 110, 120, (int?)null, 7), (contrato.IdContaCredito.Value, contrato.IdContaDebitoCapital.Value, contrato.IdContaDebitoProvisaoJuros.Value, contrato.IdUnidadeDeNegocio, contrato.IdTaxaReferencial.Value));
 			Assert.All(contrato.Parcelas, p => Assert.Equal(5, p.IdContrato));
 
+			contrato.IdTaxaReferencial = 3;
+			contrato.TaxaEfetivaDeJuros = 7.5m;
+			contrato.TaxaReferencialDeJuros = 10.65m;
 			var clone = contrato.Clona();
 			Assert.Equal(("CT-1", 1000m, 2), (clone.NumeroDoContrato, clone.ValorTomado, clone.Parcelas.Count));
+			Assert.Equal(((int?)3, 7.5m, 10.65m), (clone.IdTaxaReferencial, clone.TaxaEfetivaDeJuros, clone.TaxaReferencialDeJuros));
 			Assert.NotSame(contrato.Parcelas[0], clone.Parcelas[0]);
 			Assert.Equal(560m, clone.Parcelas[0].ValorPago);
 
