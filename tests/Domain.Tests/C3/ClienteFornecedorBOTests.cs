@@ -45,6 +45,14 @@ namespace Domain.Tests.C3
 				Assert.Equal("Data da última revisão alterada de nenhuma para 01/03/24\nChave pix alterada de nenhuma para pix@acme.com", clifor.MensagensDeAlteracao);
 				clifor.Id = 9;
 				Assert.Equal(9, conta.IdClienteFornecedor);
+
+				var categoria = clifor.Categorias.Single();
+				var duas = Dto();
+				duas.IdsCategorias.Add(6);
+				clifor.Atualiza(duas);
+				clifor.Atualiza(duas);
+				Assert.Equal(new[] { 4, 6 }, clifor.Categorias.Select(c => c.IdCategoria));
+				Assert.Same(categoria, clifor.Categorias[0]);
 			}
 		}
 

@@ -472,7 +472,7 @@ namespace Domain.Financeiro
                 TipoDeChave = cliforDTO.DadosPix.TipoDeChave,
             };
 
-            var categorias = this.Categorias.ToDictionary(c => c.Id);
+            var categorias = this.Categorias.ToDictionary(c => c.IdCategoria);
             this.RemoveCategorias(this.Categorias.ToList());
             foreach (var idCategoria in cliforDTO.IdsCategorias)
             {
