@@ -81,7 +81,11 @@ namespace Domain.Tests.C4a
 
 			conta.CancelaPagamento(new PagamentoDeTituloBO { ValorPrincipal = 1000, ValorBaixaProvisaoJuros = 2 });
 			Assert.Equal(new[] { 0m, 0m, 0m, 10m }, new[] { conta.ValorDaMulta, conta.ValorDosDescontos, conta.ValorDosJurosPagos, conta.ValorDosJurosProvisionados });
-			Assert.Equal(1000m, conta.Valor);
+			Assert.Equal(1010m, conta.Valor);
+
+			var paga = new ContaAPagarBO { ValorPrincipal = 10000, Valor = 10000 };
+			paga.CancelaPagamento(new PagamentoDeTituloBO { ValorPrincipal = 10000, ValorBaixaProvisaoJuros = 300 });
+			Assert.Equal((300m, 10300m), (paga.ValorDosJurosProvisionados, paga.Valor));
 		}
 
 		[Fact]

@@ -835,7 +835,8 @@ namespace Domain.Financeiro
                 ValorDosJurosPagos = 0m;
                 ValorDeOutrosAcrescimos = 0m;
                 ValorDosJurosProvisionados += pagamento.ValorBaixaProvisaoJuros;
-                Valor = ValorPrincipal;
+                Valor = ValorPrincipal - ValorDosDescontos + ValorDaMulta + ValorDosJurosPagos + ValorDosJurosProvisionados + ValorDeOutrosAcrescimos
+                        + ValorDaVariacaoCambial;
             }
             else
             {
