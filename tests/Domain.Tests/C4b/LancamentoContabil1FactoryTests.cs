@@ -286,6 +286,17 @@ namespace Domain.Tests.C4b
 
 			titulos[0].IdOrigem = 8;
 			Assert.Equal("Provisão contábil dos juros do título 4 não encontrada!", Assert.Throws<Exception>(() => fabrica.CriaBaixasDeProvisoesDeJuros(movimentacao, titulos, new[] { ProvisaoDeJuros("Financiamento - Provisão Juros") }, 7)).Message);
+
+			LancamentoContabilDTO Juros(int idTitulo, int fornecedor, int conta)
+			{
+				var juros = new LancamentoContabilDTO { Origem = "ProvisaoDeJuros", IdOrigem = idTitulo, Valor = 300m };
+				juros.Partidas.Add(new LancamentoContabilDTO.Partida { IdContaContabil = 4100, ValorDebito = 300m });
+				juros.Partidas.Add(new LancamentoContabilDTO.Partida { IdContaContabil = conta, ValorCredito = 300m, IdClienteFornecedor = fornecedor });
+				return juros;
+			}
+			var pagamento = new MovimentacaoFinanceiraBO(repo.Object) { PagamentosDeTitulos = new List<PagamentoDeTituloBO> { new PagamentoDeTituloBO { IdContaAPagar = 720, ValorBaixaProvisaoJuros = 300m }, new PagamentoDeTituloBO { IdContaAPagar = 721, ValorBaixaProvisaoJuros = 300m } } };
+			var doisTitulos = fabrica.CriaBaixasDeProvisoesDeJuros(pagamento, new[] { new ContaAPagar { Id = 720 }, new ContaAPagar { Id = 721 } }, new[] { Juros(720, 93, 2190), Juros(721, 94, 2191) }, 7);
+			Assert.Equal(new[] { (720, 2190, 93), (721, 2191, 94) }, doisTitulos.Select(l => (l.IdOrigem, l.Partidas[0].IdContaContabil, l.Partidas[0].IdClienteFornecedor.Value)));
 		}
 
 		[Fact]

@@ -878,7 +878,7 @@ namespace Domain.ContabilidadeGerencial
 
                     var provisao = titulo.Origem == "Financiamento" ?
                         provisoes.FirstOrDefault(p => p.Origem == "Financiamento - Provisão Juros" && p.IdOrigem == titulo.IdOrigem) :
-                        provisoes.FirstOrDefault(p => p.Origem == "ProvisaoDeJuros");
+                        provisoes.FirstOrDefault(p => p.Origem == "ProvisaoDeJuros" && p.IdOrigem == titulo.Id);
                     if (provisao == null)
                     {
                         throw new Exception(string.Format("Provisão contábil dos juros do título {0} não encontrada!", titulo.Id));
