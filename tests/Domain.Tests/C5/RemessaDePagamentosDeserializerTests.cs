@@ -64,6 +64,17 @@ namespace Domain.Tests.C5
 			Assert.Empty(Assert.Single(remessa.LotesDeTitulos).TitulosEmCobranca);
 		}
 
+		[Fact]
+		public void C5_10_banco_do_brasil_le_so_os_segmentos_A_dos_depositos()
+		{
+			var linhas = Arquivo("001", Titulo("001", "J")).ToList();
+			linhas.InsertRange(3, new[] { L("00100013", 8, "00002B", 17, "1", 18, "00012345678901"), L("00100013", 8, "00003A000", 20, "001", 43, "MARIA", 93, "10032024", 119, "000000000010000"), L("00100013", 8, "00004B", 17, "1", 18, "00098765432100") });
+
+			var remessa = new RemessaDePagamentosDeserializer().DeserializaCnab240(linhas.ToArray());
+
+			Assert.Equal(new[] { 123.45m, 100m }, remessa.LoteDeDepositosProprioBanco.Depositos.Select(d => d.SegmentoA.ValorDoPagamento));
+		}
+
 		[Theory]
 		[InlineData("237", "Operação indisponível para o Bradesco!")]
 		[InlineData("999", "Sem suporte a essa operação para o banco 999!")]

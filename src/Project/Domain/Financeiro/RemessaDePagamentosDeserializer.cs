@@ -362,6 +362,8 @@ namespace Domain.Financeiro
                     var depositos = new List<RemessaDePagamentosDTO.LoteDeDepositos.Deposito>();
                     foreach (var linha in lote.Detalhes)
                     {
+                        if (linha.Substring(13, 1) != "A")
+                            continue;
                         var deposito = new RemessaDePagamentosDTO.LoteDeDepositos.Deposito()
                         {
                             SegmentoA = new RemessaDePagamentosDTO.LoteDeDepositos.DepositoSegmentoA()
