@@ -36,10 +36,10 @@ namespace Domain.Tests.C5
 		}
 
 		[Theory]
-		[InlineData(false, 0, 190)]
-		[InlineData(true, 2, 511)]
-		[InlineData(true, 1, 522)]
-		public void C5_42_entre_empresas_pela_conta_do_mutuo_ou_transitoria(bool temContrato, int idCedente, int contaIntercompanhia)
+		[InlineData(false, 0, 190, 190)]
+		[InlineData(true, 2, 522, 511)]
+		[InlineData(true, 1, 511, 522)]
+		public void C5_42_entre_empresas_pela_conta_do_mutuo_ou_transitoria(bool temContrato, int idCedente, int contaDaOrigem, int contaDoDestino)
 		{
 			var contrato = temContrato ? new ContratoDeMutuoBO { IdCedente = idCedente, IdContaContabilCedente = 511, IdContaContabilFavorecido = 522 } : null;
 
@@ -49,8 +49,8 @@ namespace Domain.Tests.C5
 			var destino = lancamentos[1];
 			Assert.Equal((1, 2), (origem.IdEmpresa, destino.IdEmpresa));
 			Assert.Equal((210, 7), (origem.Debitos.Single().IdContaContabil, origem.Debitos.Single().IdClienteFornecedor.Value));
-			Assert.Equal(contaIntercompanhia, origem.Creditos.Single().IdContaContabil);
-			Assert.Equal(contaIntercompanhia, destino.Debitos.Single().IdContaContabil);
+			Assert.Equal(contaDaOrigem, origem.Creditos.Single().IdContaContabil);
+			Assert.Equal(contaDoDestino, destino.Debitos.Single().IdContaContabil);
 			Assert.Equal((210, 8, 300m), (destino.Creditos.Single().IdContaContabil, destino.Creditos.Single().IdClienteFornecedor.Value, destino.Creditos.Single().ValorCredito.Value));
 		}
 	}

@@ -207,7 +207,7 @@ namespace Domain.Financeiro
 
             LancamentoContabilBO.Partida credido = new LancamentoContabilBO.Partida()
             {
-                IdContaContabil = (ContratoDeMutuo == null) ? ContaTransitoria.Id : (ContratoDeMutuo.IdCedente == IdEmpresaDeOrigem) ? ContratoDeMutuo.IdContaContabilFavorecido : ContratoDeMutuo.IdContaContabilCedente,
+                IdContaContabil = (ContratoDeMutuo == null) ? ContaTransitoria.Id : (ContratoDeMutuo.IdCedente == IdEmpresaDeOrigem) ? ContratoDeMutuo.IdContaContabilCedente : ContratoDeMutuo.IdContaContabilFavorecido,
                 ValorCredito = this.Valor
             };
             lancamentoContabil.AdicionaPartida(credido);
