@@ -835,8 +835,6 @@ namespace Domain.Financeiro
                 ValorDosJurosPagos = 0m;
                 ValorDeOutrosAcrescimos = 0m;
                 ValorDosJurosProvisionados += pagamento.ValorBaixaProvisaoJuros;
-                Valor = ValorPrincipal - ValorDosDescontos + ValorDaMulta + ValorDosJurosPagos + ValorDosJurosProvisionados + ValorDeOutrosAcrescimos
-                        + ValorDaVariacaoCambial;
             }
             else
             {
@@ -845,9 +843,9 @@ namespace Domain.Financeiro
                 ValorDosJurosPagos -= pagamento.ValorDosJuros;
                 ValorDeOutrosAcrescimos -= pagamento.ValorDeOutrosAcrescimos;
                 ValorDosJurosProvisionados += pagamento.ValorBaixaProvisaoJuros;
-                Valor = ValorPrincipal - ValorDosDescontos + ValorDaMulta + ValorDosJurosPagos + ValorDosJurosProvisionados + ValorDeOutrosAcrescimos
-                        + ValorDaVariacaoCambial;
             }
+            Valor = ValorPrincipal - ValorDosDescontos + ValorDaMulta + ValorDosJurosPagos + ValorDosJurosProvisionados + ValorDeOutrosAcrescimos
+                    + ValorDaVariacaoCambial;
         }
         public void Consolida(IEnumerable<ContaAPagarBO> contasAPagar)
         {
