@@ -248,7 +248,7 @@ namespace Domain.Administracao {
             if (aprovacaoDTO.Id > 0) {
                 CodigoDaSituacao = aprovacaoDTO.CodigoDaSituacao;
                 DataDaAvaliacao = aprovacaoDTO.DataDaAvaliacao;
-                IdUsuarioAvaliador = aprovacaoDTO.UsuarioAvaliador.Id;
+                IdUsuarioAvaliador = aprovacaoDTO.UsuarioAvaliador?.Id;
                 return;
             }
 
@@ -260,7 +260,7 @@ namespace Domain.Administracao {
             IdEmpresa = aprovacaoDTO.Empresa.Id;
             IdOrigem = aprovacaoDTO.IdOrigem;
             IdUsuarioAvaliador = aprovacaoDTO.UsuarioAvaliador?.Id;
-            idUsuarioSolicitante = aprovacaoDTO.UsuarioSolicitante.Id;
+            IdUsuarioSolicitante = aprovacaoDTO.UsuarioSolicitante.Id;
             Justificativa = aprovacaoDTO.Justificativa;
         }
     }

@@ -22,6 +22,9 @@ namespace Domain.Tests.C0
 			Assert.Equal(3, bo.IdUsuarioAvaliador);
 			Assert.Equal(new DateTime(2024, 3, 2), bo.DataDaAvaliacao);
 			Assert.Equal("{x}", bo.Dados);
+
+			bo.Atualiza(new AprovacaoDTO { Id = 4, CodigoDaSituacao = 4 });
+			Assert.Equal(4, bo.CodigoDaSituacao);
 		}
 	}
 }
