@@ -25,7 +25,10 @@ namespace Domain.dto {
 			get { return quantidade; }
 			set {
 				quantidade = value;
-				valor = Math.Round(quantidade * custoMedio, 2);
+				if (custoMedio == 0 && valor != 0 && quantidade > 0)
+					custoMedio = Math.Round(valor / quantidade, 4);
+				else
+					valor = Math.Round(quantidade * custoMedio, 2);
 			}
 		}
 
