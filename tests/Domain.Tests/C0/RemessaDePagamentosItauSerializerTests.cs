@@ -74,6 +74,10 @@ namespace Domain.Tests.C0
 			Assert.Equal("1000012345678909JOSE", linhas[16].Substring(131, 20));
 			Assert.Equal(new[] { "00001J", "00002J", "00003J", "00004J" }, new[] { 15, 16, 17, 18 }.Select(i => linhas[i].Substring(8, 6)));
 			Assert.Equal("34199999         000005000021", linhas[20].Substring(0, 29));
+
+			titulos.TitulosEmCobranca[0].ValorNominalDoTitulo = titulos.TitulosEmCobranca[0].ValorDoPagamento = titulos.Rodape.ValorDosPagamentos = 25000000m; // acima de int.MaxValue centavos
+			linhas = new RemessaDePagamentosItauSerializer().Serializa(remessa).Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
+			Assert.Equal(("000002500000000", "000000002500000000"), (linhas[15].Substring(99, 15), linhas[19].Substring(23, 18)));
 		}
 	}
 }
