@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using DataTransfer.DTO;
@@ -34,6 +35,21 @@ namespace Domain.Tests.C0
 			bo.Id = 41;
 			Assert.Empty(bo.Componentes);
 			Assert.Equal(40, mantido.IdItemPrincipal);
+			dto.Componentes = new List<ItemDeImobilizadoDTO> { dtoNovo, Fakes.Preenchido<ItemDeImobilizadoDTO>() };
+			dto.Componentes[1].Id = 0;
+			bo.Atualiza(dto);
+			bo.Atualiza(dto);
+			Assert.Equal(2, bo.Componentes.Count);
+		}
+
+		[Fact]
+		public void C0_35_parcelas_do_ciap_no_ultimo_dia_de_cada_mes()
+		{
+			var bo = new ItemDeImobilizadoBO { DataDeAquisicao = new DateTime(2024, 1, 10), NumeroParcelasCiap = 3 };
+			Assert.Equal(new[] { new DateTime(2024, 2, 29), new DateTime(2024, 3, 31), new DateTime(2024, 4, 30) }, bo.ParcelasCiap.Select(p => p.Item2));
+			Assert.Equal(new DateTime(2024, 4, 30), bo.DataUltimaParcelaCiap);
+			bo.DataDeAquisicao = new DateTime(2024, 4, 5);
+			Assert.Equal(new DateTime(2024, 5, 31), bo.DataPrimeiraParcelaCiap);
 		}
 	}
 }

@@ -984,7 +984,7 @@ namespace Domain.Imobilizado
                 else
                 {
                     var data = MyDate.UltimoDiaDoMes(DataDeAquisicao.Month, DataDeAquisicao.Year);
-                    return data.AddMonths(1);
+                    return data.AddDays(1).AddMonths(1).AddDays(-1);
                 }
             }
         }
@@ -1001,7 +1001,7 @@ namespace Domain.Imobilizado
                 else
                 {
                     var dataPrimeiraParcela = new DateTime(DataPrimeiraParcelaCiap.Value.Year, DataPrimeiraParcelaCiap.Value.Month, 1);
-                    var dataUltimaParcela = dataPrimeiraParcela.AddMonths(NumeroParcelasCiap.Value);
+                    var dataUltimaParcela = dataPrimeiraParcela.AddMonths(NumeroParcelasCiap.Value - 1);
 
                     return MyDate.UltimoDiaDoMes(dataUltimaParcela.Month, dataUltimaParcela.Year);
                 }
@@ -1027,7 +1027,7 @@ namespace Domain.Imobilizado
                         var tupla = new Tuple<int, DateTime>(x, data);
                         lista.Add(tupla);
 
-                        data = data.AddMonths(1);
+                        data = data.AddDays(1).AddMonths(1).AddDays(-1);
                     }
 
                     return lista;
@@ -1200,7 +1200,7 @@ namespace Domain.Imobilizado
             ValorDeMercado = itemDTO.ValorDeMercado;
             VidaUtil = itemDTO.VidaUtil;
 
-            var componentes = Componentes.ToDictionary(c => c.Id);
+            var componentes = Componentes.Where(c => c.Id != 0).ToDictionary(c => c.Id);
 
             RemoveComponentes();
 
