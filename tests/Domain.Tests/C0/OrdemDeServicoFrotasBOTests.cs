@@ -184,6 +184,15 @@ namespace Domain.Tests.C0
 				new object[] { nota.ValorTotalDosProdutos, nota.ValorLiquido, nota.NumeroNotaFiscal, nota.TipoDeOperacao, nota.ChaveDeAcesso, nota.DataDeEmissao, nota.IdAnoAgricola, nota.IdFornecedor, nota.IdEmpresa, nota.IdTipoDeEntrada });
 		}
 
+		[Fact]
+		public void C0_38_importa_a_nf_de_pecas_em_qualquer_cultura()
+		{
+			var cultura = System.Globalization.CultureInfo.CurrentCulture;
+			System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("en-US");
+			try { Assert.Equal(900m, OrdemComCompra(Fakes.Repo()).LancaNotaFiscalDePecas(new ArquivoBO { Dados = Encoding.UTF8.GetBytes(Xml("4.00")) }).ValorLiquido); }
+			finally { System.Globalization.CultureInfo.CurrentCulture = cultura; }
+		}
+
 		[Theory]
 		[InlineData("1.10", null, null, "1", "Falha na leitura da NF de peças XML.\nCausa: Versão 1.10 de NF-e não suportada.!")]
 		[InlineData("4.00", "99999999000199", null, "1", "O CNPJ do emitente da NF de peças não corresponde ao CNPJ que consta na OS!")]

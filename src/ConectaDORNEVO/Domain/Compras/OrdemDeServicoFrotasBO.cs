@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using Constants.VO;
@@ -1323,19 +1324,19 @@ namespace Domain.Compras
                 nota.ValorLiquido = 0;
                 foreach (var det in nfe.det)
                 {
-                    var valorDosProdutos = Convert.ToDecimal(det.prod.vProd.Replace(".", ","));
+                    var valorDosProdutos = Convert.ToDecimal(det.prod.vProd.Replace(".", ","), new CultureInfo("pt-BR"));
                     var valorDeFrete = det.prod.vFrete == null
                         ? decimal.Zero
-                        : Convert.ToDecimal(det.prod.vFrete.Replace(".", ","));
+                        : Convert.ToDecimal(det.prod.vFrete.Replace(".", ","), new CultureInfo("pt-BR"));
                     var valorDeSeguro = det.prod.vSeg == null
                         ? decimal.Zero
-                        : Convert.ToDecimal(det.prod.vSeg.Replace(".", ","));
+                        : Convert.ToDecimal(det.prod.vSeg.Replace(".", ","), new CultureInfo("pt-BR"));
                     var valorDeOutrasDespesas = det.prod.vOutro == null
                         ? decimal.Zero
-                        : Convert.ToDecimal(det.prod.vOutro.Replace(".", ","));
+                        : Convert.ToDecimal(det.prod.vOutro.Replace(".", ","), new CultureInfo("pt-BR"));
                     var valorDeDescontos = det.prod.vDesc == null
                         ? decimal.Zero
-                        : Convert.ToDecimal(det.prod.vDesc.Replace(".", ","));
+                        : Convert.ToDecimal(det.prod.vDesc.Replace(".", ","), new CultureInfo("pt-BR"));
                     var valorTotalDeAcrescimosEDescontos = valorDeFrete +
                                                            valorDeSeguro +
                                                            valorDeOutrasDespesas -
@@ -1350,19 +1351,19 @@ namespace Domain.Compras
                 nota.ValorLiquido = 0;
                 foreach (var det in nfe.det)
                 {
-                    var valorDosProdutos = Convert.ToDecimal(det.prod.vProd.Replace(".", ","));
+                    var valorDosProdutos = Convert.ToDecimal(det.prod.vProd.Replace(".", ","), new CultureInfo("pt-BR"));
                     var valorDeFrete = det.prod.vFrete == null
                         ? decimal.Zero
-                        : Convert.ToDecimal(det.prod.vFrete.Replace(".", ","));
+                        : Convert.ToDecimal(det.prod.vFrete.Replace(".", ","), new CultureInfo("pt-BR"));
                     var valorDeSeguro = det.prod.vSeg == null
                         ? decimal.Zero
-                        : Convert.ToDecimal(det.prod.vSeg.Replace(".", ","));
+                        : Convert.ToDecimal(det.prod.vSeg.Replace(".", ","), new CultureInfo("pt-BR"));
                     var valorDeOutrasDespesas = det.prod.vOutro == null
                         ? decimal.Zero
-                        : Convert.ToDecimal(det.prod.vOutro.Replace(".", ","));
+                        : Convert.ToDecimal(det.prod.vOutro.Replace(".", ","), new CultureInfo("pt-BR"));
                     var valorDeDescontos = det.prod.vDesc == null
                         ? decimal.Zero
-                        : Convert.ToDecimal(det.prod.vDesc.Replace(".", ","));
+                        : Convert.ToDecimal(det.prod.vDesc.Replace(".", ","), new CultureInfo("pt-BR"));
                     var valorTotalDeAcrescimosEDescontos = valorDeFrete +
                                                            valorDeSeguro +
                                                            valorDeOutrasDespesas -
@@ -1377,19 +1378,19 @@ namespace Domain.Compras
                 nota.ValorLiquido = 0;
                 foreach (var det in nfe.det)
                 {
-                    var valorDosProdutos = Convert.ToDecimal(det.prod.vProd.Replace(".", ","));
+                    var valorDosProdutos = Convert.ToDecimal(det.prod.vProd.Replace(".", ","), new CultureInfo("pt-BR"));
                     var valorDeFrete = det.prod.vFrete == null
                         ? decimal.Zero
-                        : Convert.ToDecimal(det.prod.vFrete.Replace(".", ","));
+                        : Convert.ToDecimal(det.prod.vFrete.Replace(".", ","), new CultureInfo("pt-BR"));
                     var valorDeSeguro = det.prod.vSeg == null
                         ? decimal.Zero
-                        : Convert.ToDecimal(det.prod.vSeg.Replace(".", ","));
+                        : Convert.ToDecimal(det.prod.vSeg.Replace(".", ","), new CultureInfo("pt-BR"));
                     var valorDeOutrasDespesas = det.prod.vOutro == null
                         ? decimal.Zero
-                        : Convert.ToDecimal(det.prod.vOutro.Replace(".", ","));
+                        : Convert.ToDecimal(det.prod.vOutro.Replace(".", ","), new CultureInfo("pt-BR"));
                     var valorDeDescontos = det.prod.vDesc == null
                         ? decimal.Zero
-                        : Convert.ToDecimal(det.prod.vDesc.Replace(".", ","));
+                        : Convert.ToDecimal(det.prod.vDesc.Replace(".", ","), new CultureInfo("pt-BR"));
                     var valorTotalDeAcrescimosEDescontos = valorDeFrete +
                                                            valorDeSeguro +
                                                            valorDeOutrasDespesas -
