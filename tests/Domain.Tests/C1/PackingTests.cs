@@ -117,6 +117,9 @@ namespace Domain.Tests.C1
 			Assert.Equal(new object[] { 24, 1, 9, 3000m, "Entrada de matéria prima packing", new DateTime(2024, 4, 2) }, new object[] { lanc.IdAnoAgricola, lanc.IdEmpresa, lanc.IdOrigem, lanc.Valor, lanc.Origem, lanc.DataReferencia });
 			Assert.Equal(300, Assert.Single(lanc.Creditos).IdContaContabil);
 			Assert.Equal(400, Assert.Single(lanc.Debitos).IdContaContabil);
+			repo.Setup(r => r.AnosAgricolas.ConsultaAno(new DateTime(2025, 4, 2))).Returns(new AnoAgricolaBO { Id = 25, Ativo = true });
+			bo.DataDeLancamento = new DateTime(2025, 4, 2);
+			Assert.Equal(25, bo.ContabilizaEntradaEmEstoque(mov).IdAnoAgricola);
 
 			repo.Setup(r => r.Culturas.Consulta(50)).Returns(new CulturaBO { Id = 50 });
 			Assert.Equal("Conta contábil de culturas em formação não parametrizada!", Assert.Throws<Exception>(() => Entrada(repo, 2m, 40).ContabilizaEntradaEmEstoque(mov)).Message);

@@ -26,6 +26,7 @@ namespace Domain.Packing
                 if (!DateTime.Equals(_dataDeLancamento, value))
                 {
                     _dataDeLancamento = value;
+                    anoAgricola = null;
                     NotifyPropertyChange(nameof(DataDeLancamento));
                     NotifyPropertyChange(nameof(AnoAgricola));
                     NotifyPropertyChange(nameof(dataDeLancamento));
@@ -42,6 +43,11 @@ namespace Domain.Packing
                 if (_idOrdemDeProducao != value)
                 {
                     _idOrdemDeProducao = value;
+                    ordemDeProducao = null;
+                    itemDeEstoque = null;
+                    lavoura = null;
+                    packing = null;
+                    localDeArmazenagem = null;
                     NotifyPropertyChange(nameof(OrdemDeProducao));
                     NotifyPropertyChange(nameof(ItemDeEstoque));
                     NotifyPropertyChange(nameof(Lavoura));
