@@ -60,6 +60,7 @@ namespace Domain.PlanejamentoAgricola
                 if (_idFazenda != value)
                 {
                     _idFazenda = value;
+                    fazenda = null;
                     NotifyPropertyChange(nameof(Fazenda));
                     NotifyPropertyChange(nameof(IdFazenda));
                 }
