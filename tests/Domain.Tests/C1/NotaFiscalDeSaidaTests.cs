@@ -45,6 +45,14 @@ namespace Domain.Tests.C1
 			Assert.Equal(7m, nota.ValorIcms10);
 			Assert.Equal(new[] { item }, nota.ItensComIndicacaoDeLocalDeArmazenagem);
 			Assert.Equal(new[] { item }, nota.ItensComIndicacaoDeLavouraDeOrigem);
+
+			var dto = NotaDto(TipoDeNotaFiscalDeSaidaVO.NotaFiscal.Id, null, 1000m);
+			dto.Duplicatas.ForEach(d => d.IdContaAReceber = 0);
+			dto.Itens.Add(new Dto.ItemDTO { Id = 0, Quantidade = 1m, ValorTotal = 100m });
+			nota.Atualiza(dto);
+			nota.Atualiza(dto);
+			Assert.Equal(new[] { "1/3", "2/3", "3/3" }, nota.Duplicatas.Select(d => d.NumeroParcela));
+			Assert.Equal(new[] { 10m, 1m }, nota.Itens.Select(i => i.Quantidade));
 		}
 
 		[Theory]

@@ -88,6 +88,9 @@ namespace Domain.Tests.C4a
 				{ new AlteracaoDeDuplicatasDTO.DuplicataDTO { Valor = 250 }, new AlteracaoDeDuplicatasDTO.DuplicataDTO { Valor = 750 } } });
 
 			Assert.Equal(new[] { 25m, 75m }, nota.Duplicatas.Select(d => d.ValorDosDescontosAAplicar));
+			nota.AtualizaDuplicatas(new AlteracaoDeDuplicatasDTO { DuplicatasPropostas = new List<AlteracaoDeDuplicatasDTO.DuplicataDTO>
+				{ new AlteracaoDeDuplicatasDTO.DuplicataDTO { Valor = 500 }, new AlteracaoDeDuplicatasDTO.DuplicataDTO { Valor = 500 } } });
+			Assert.Equal(new[] { 50m, 50m }, nota.Duplicatas.Select(d => d.ValorDosDescontosAAplicar));
 		}
 
 		[Fact]

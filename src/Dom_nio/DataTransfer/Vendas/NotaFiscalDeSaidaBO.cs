@@ -48,7 +48,7 @@ namespace Domain.Vendas {
             ValorTotalDasRetencoes = notaDTO.ValorTotalDasRetencoes;
             ValorTotalParaRecebimento = notaDTO.ValorTotalParaRecebimento;
 
-            var itensExistentes = Itens.ToDictionary(i => i.Id);
+            var itensExistentes = Itens.Where(i => i.Id > 0).ToDictionary(i => i.Id);
             RemoveItens(Itens.ToList());
             foreach (var itemDTO in notaDTO.Itens) {
                 var item = itemDTO.Id > 0 && itensExistentes.ContainsKey(itemDTO.Id) ? itensExistentes[itemDTO.Id] : new Item();
@@ -212,7 +212,7 @@ namespace Domain.Vendas {
 
 
             if (notaDTO.AlteracaoDeDuplicatas == null) {//não veio a instrução do que fazer com as duplicatas na dto
-                var duplicatasExistentes = Duplicatas.ToDictionary(d => d.IdContaAReceber);
+                var duplicatasExistentes = Duplicatas.Where(d => d.IdContaAReceber > 0).ToDictionary(d => d.IdContaAReceber);
                 RemoveDuplicatas(Duplicatas.ToList());
                 foreach (var duplicataDTO in notaDTO.Duplicatas) {
                     var duplicata = duplicataDTO.IdContaAReceber > 0 && duplicatasExistentes.ContainsKey(duplicataDTO.IdContaAReceber) ? duplicatasExistentes[duplicataDTO.IdContaAReceber] : new Duplicata();
@@ -255,7 +255,7 @@ namespace Domain.Vendas {
             }
 
             
-            var volumesExistentes = Volumes.ToDictionary(v => v.Id);
+            var volumesExistentes = Volumes.Where(v => v.Id > 0).ToDictionary(v => v.Id);
             RemoveVolumes(Volumes.ToList());
             foreach (var volumeDTO in notaDTO.Volumes) {
                 var volume = volumeDTO.Id > 0 && volumesExistentes.ContainsKey(volumeDTO.Id) ? volumesExistentes[volumeDTO.Id] : new Volume();
@@ -269,7 +269,7 @@ namespace Domain.Vendas {
                 AdicionaVolume(volume);
             }
 
-            var eventosExistentes = Eventos.ToDictionary(v => v.Id);
+            var eventosExistentes = Eventos.Where(v => v.Id > 0).ToDictionary(v => v.Id);
             RemoveEventos(Eventos.ToList());
             foreach (var eventoDTO in notaDTO.Eventos) {
                 var evento = eventoDTO.Id > 0 && eventosExistentes.ContainsKey(eventoDTO.Id) ? eventosExistentes[eventoDTO.Id] : new Evento();
@@ -284,7 +284,7 @@ namespace Domain.Vendas {
                 AdicionaEvento(evento);
             }
 
-            var notasReferenciadasExistentes = NotasReferenciadas.ToDictionary(v => v.Id);
+            var notasReferenciadasExistentes = NotasReferenciadas.Where(v => v.Id > 0).ToDictionary(v => v.Id);
             RemoveNotasReferenciadas(NotasReferenciadas.ToList());
             foreach (var notasReferenciadasDTO in notaDTO.NotasReferenciadas ?? new List<NotaFiscalDeSaidaDTO.NotaReferenciadaDTO>()) {
                 var notaReferenciada = notasReferenciadasDTO.Id > 0 && notasReferenciadasExistentes.ContainsKey(notasReferenciadasDTO.Id) ? notasReferenciadasExistentes[notasReferenciadasDTO.Id] : new NotaReferenciada();

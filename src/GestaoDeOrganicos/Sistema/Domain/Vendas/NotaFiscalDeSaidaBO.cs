@@ -13,7 +13,7 @@ namespace Domain.Vendas
     {
         public void AtualizaDuplicatas(AlteracaoDeDuplicatasDTO alteracao)
         {
-            var duplicatasAtuais = Duplicatas.ToDictionary(d => d.IdContaAReceber);
+            var duplicatasAtuais = Duplicatas.Where(d => d.IdContaAReceber > 0).ToDictionary(d => d.IdContaAReceber);
 
             RemoveDuplicatas(Duplicatas.ToList());
 
