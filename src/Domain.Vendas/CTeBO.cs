@@ -287,12 +287,13 @@ namespace Domain.Vendas
             Carga.ProdutoPredominante = cteDTO.Carga.ProdutoPredominante;
             Carga.ValorTotal = cteDTO.Carga.ValorTotal;
             Carga.ValorTotalAverbacao = cteDTO.Carga.ValorTotalAverbacao;
-            var quantidadesPorId = Carga.Quantidades.ToDictionary(c => c.Id);
+            var quantidadesPorId = Carga.Quantidades.Where(c => c.Id != 0).ToDictionary(c => c.Id);
             RemoveQuantidades();
             foreach (var quantidadeDTO in cteDTO.Carga.Quantidades)
             {
                 quantidadesPorId.TryGetValue(quantidadeDTO.Id, out QuantidadeDeCargaBO quantidadeDeCarga);
                 quantidadeDeCarga = quantidadeDeCarga ?? new QuantidadeDeCargaBO();
+                quantidadeDeCarga.Id = quantidadeDTO.Id;
                 quantidadeDeCarga.IdCTe = quantidadeDTO.IdCTe;
                 quantidadeDeCarga.CodigoDaUnidadeDeMedida = quantidadeDTO.CodigoDaUnidadeDeMedida;
                 quantidadeDeCarga.Quantidade = quantidadeDTO.Quantidade;
@@ -301,19 +302,20 @@ namespace Domain.Vendas
                 AdicionaQuantidade(quantidadeDeCarga);
             }
 
-            var componentesPorId = ComponentesDoValor.ToDictionary(c => c.Id);
+            var componentesPorId = ComponentesDoValor.Where(c => c.Id != 0).ToDictionary(c => c.Id);
             RemoveComponentesDoValor();
             foreach (var componenteDTO in cteDTO.ValoresDaPrestacaoDeServico.Componentes)
             {
                 componentesPorId.TryGetValue(componenteDTO.Id, out ComponenteDeValorBO componenteDeValor);
                 componenteDeValor = componenteDeValor ?? new ComponenteDeValorBO();
+                componenteDeValor.Id = componenteDTO.Id;
                 componenteDeValor.IdCTe = componenteDTO.IdCTe;
                 componenteDeValor.Nome = componenteDTO.Nome;
                 componenteDeValor.Valor = componenteDTO.Valor;
                 AdicionaComponenteDoValor(componenteDeValor);
             }
 
-            var NFEsPorId = Documentos.NFes.ToDictionary(c => c.Id);
+            var NFEsPorId = Documentos.NFes.Where(c => c.Id != 0).ToDictionary(c => c.Id);
             RemoveNFes();
             foreach (var nfeDTO in cteDTO.Documentos.NFes)
             {
@@ -325,7 +327,7 @@ namespace Domain.Vendas
                 nfe.IdCTe = nfeDTO.IdCTe;
                 nfe.PinSuframa = nfeDTO.PinSuframa;
                 AdicionaNFe(nfe);
-                var unidadesDeTransportePorId = nfe.UnidadesDeTransporte.ToDictionary(c => c.Id);
+                var unidadesDeTransportePorId = nfe.UnidadesDeTransporte.Where(c => c.Id != 0).ToDictionary(c => c.Id);
                 nfe.RemoveUnidadeDeTransporte();
                 foreach (var unidadeDTO in nfeDTO.UnidadesDeTransporte)
                 {
@@ -340,7 +342,7 @@ namespace Domain.Vendas
                 }
             }
 
-            var NFsPorId = Documentos.NFs.ToDictionary(c => c.Id);
+            var NFsPorId = Documentos.NFs.Where(c => c.Id != 0).ToDictionary(c => c.Id);
             RemoveNFs();
             foreach (var nfDTO in cteDTO.Documentos.NFs)
             {
@@ -365,7 +367,7 @@ namespace Domain.Vendas
                 nf.ValorTotalDaNota = nfDTO.ValorTotalDaNota;
                 nf.ValorTotalDosProdutos = nfDTO.ValorTotalDosProdutos;
                 AdicionaNF(nf);
-                var unidadesDeTransportePorId = nf.UnidadesDeTransporte.ToDictionary(c => c.Id);
+                var unidadesDeTransportePorId = nf.UnidadesDeTransporte.Where(c => c.Id != 0).ToDictionary(c => c.Id);
                 nf.RemoveUnidadeDeTransporte();
                 foreach (var unidadeDTO in nfDTO.UnidadesDeTransporte)
                 {
@@ -511,7 +513,7 @@ namespace Domain.Vendas
                 {
                     if (anoAgricola != null) { return anoAgricola; }
                     anoAgricola = repositorio.AnosAgricolas.ConsultaAno(DataDeEmissao);
-                    anoAgricola.Repositorio = anoAgricola.Repositorio ?? repositorio;
+                    if (anoAgricola != null) { anoAgricola.Repositorio = anoAgricola.Repositorio ?? repositorio; }
                     return anoAgricola;
                 }
             }

@@ -43,6 +43,18 @@ namespace Domain.Tests.C1
 
 			cte.Id = 70;
 			Assert.Equal(new object[] { 70, "CTe 70" }, new object[] { duplicata.IdCTe, duplicata.NumeroDoDocumento });
+
+			var dto = CteDto();
+			dto.Carga.Quantidades.Add(new Dto.QuantidadeDTO { Id = 5, Quantidade = 29000m });
+			dto.Carga.Quantidades.Add(new Dto.QuantidadeDTO { Quantidade = 100m });
+			dto.ValoresDaPrestacaoDeServico.Componentes.Add(new Dto.ComponenteDTO { Nome = "PEDAGIO", Valor = 10m });
+			dto.Documentos.NFes.Add(new Dto.NFeDTO { ChaveDeAcesso = "5125", UnidadesDeTransporte = new List<Dto.UnidadeDeTransporteDeNFeDTO>() });
+			cte.Atualiza(dto);
+			cte.Atualiza(dto);
+			Assert.Equal(new[] { (0, 30000m), (5, 29000m), (0, 100m) }, cte.Carga.Quantidades.Select(q => (q.Id, q.Quantidade)));
+			Assert.Equal(new[] { "FRETE PESO", "PEDAGIO" }, cte.ComponentesDoValor.Select(c => c.Nome));
+			Assert.Equal(2, cte.Documentos.NFes.Count);
+			Assert.Null(new CTeBO.IdentificacaoBO { Repositorio = Repos.Novo().Object }.AnoAgricola);
 		}
 
 		[Theory]
