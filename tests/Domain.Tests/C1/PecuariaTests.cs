@@ -45,6 +45,11 @@ namespace Domain.Tests.C1
 			Assert.Equal(new[] { mantido }, bo.ItensDePesagem);
 			Assert.Equal(new[] { bo.Itens[1] }, bo.ItensDeTransferencia);
 			Assert.Equal(new[] { bo.Itens[1] }, bo.ItensDeCobertura);
+
+			var dto = new Dto { Insumos = new List<Dto.Insumo>(), Itens = new List<Dto.Item> { new Dto.Item { IdAnimal = 103 }, new Dto.Item { IdAnimal = 104 } } };
+			bo.Atualiza(dto);
+			bo.Atualiza(dto);
+			Assert.Equal(new[] { 103, 104 }, bo.Itens.Select(i => i.IdAnimal));
 		}
 
 		[Fact]

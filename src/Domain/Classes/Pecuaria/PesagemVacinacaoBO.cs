@@ -134,7 +134,7 @@ namespace Domain.Pecuaria
 
             TimeStamp = dto.TimeStamp;
 
-            var insumos = Insumos.ToDictionary(i => i.Id);
+            var insumos = Insumos.Where(i => i.Id != 0).ToDictionary(i => i.Id);
 
             Insumos.Clear();
 
@@ -147,7 +147,7 @@ namespace Domain.Pecuaria
                 AdicionaInsumo(x);
             }
 
-            var itens = Itens.ToDictionary(i => i.Id);
+            var itens = Itens.Where(i => i.Id != 0).ToDictionary(i => i.Id);
 
             Itens.Clear();
 
