@@ -140,8 +140,8 @@ namespace Domain.Compras
                 foreach (var parcela in i.ClassificacaoContabil.Itens)
                 {
                     var p = parcela.Valor / i.ValorLiquido;
-                    var icms = Math.Round((decimal)(p * valorIcms));
-                    var ipi = Math.Round((decimal)(p * valorIpi));
+                    var icms = Math.Round((decimal)(p * valorIcms), 2);
+                    var ipi = Math.Round((decimal)(p * valorIpi), 2);
                     if (parcela.IdContaContabil != null)
                     {
                         var d = new LancamentoContabilBO.Partida

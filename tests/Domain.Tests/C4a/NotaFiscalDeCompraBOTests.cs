@@ -120,6 +120,15 @@ namespace Domain.Tests.C4a
 			Assert.Equal(new[] { "DE GRÃO 2", "10 KG DE GRÃO 1" }, lc.Debitos.Select(d => d.Historico));
 			Assert.Equal(new object[] { 45, 9, 1000m }, new object[] { lc.Creditos.Single().IdContaContabil, lc.Creditos.Single().IdClienteFornecedor, lc.Creditos.Single().ValorCredito });
 			repo.Verify(r => r.IntegracoesDeNotasFiscaisDeFornecedores.SalvaIntegracao(It.Is<IntegracaoDeNotaFiscalDeFornecedorBO>(i => i.Valor == 1000)));
+
+			repo.Setup(r => r.ParametrosDeSistema.ValorDeParametroAsInt("CONTA_CONTABIL_ICMS_A_RECUPERAR")).Returns(92);
+			repo.Setup(r => r.ContasContabeis.ConsultaContaParametrizada("CONTA_CONTABIL_ICMS_A_RECUPERAR")).Returns(Fakes.Conta(92));
+			repo.Setup(r => r.ContasContabeis.ConsultaConta(92)).Returns(Fakes.Conta(92));
+			var comIcms = Compra(repo);
+			var consumo = comIcms.Itens[1];
+			(consumo.ValorIcms, consumo.GeraCreditoIcms) = (24.5m, true);
+			consumo.ClassificacaoContabil.Itens = new List<ClassificacaoContabilDTO.Item> { new ClassificacaoContabilDTO.Item { IdContaContabil = 30, Valor = 200 }, new ClassificacaoContabilDTO.Item { IdContaContabil = 30, Valor = 200 } };
+			Assert.Equal(new decimal?[] { 187.75m, 187.75m, 600, 24.5m }, Fakes.EmPtBrR(() => comIcms.ContabilizaNota(5)).Debitos.Select(d => d.ValorDebito));
 		}
 
 		[Fact]
