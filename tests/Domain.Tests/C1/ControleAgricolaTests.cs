@@ -169,6 +169,21 @@ namespace Domain.Tests.C1
 		}
 
 		[Fact]
+		public void C1_14_AlteraBaixaDeEstoque_para_outro_item_usa_a_unidade_dele()
+		{
+			var repo = RepoFicha();
+			var aplicacao = new Aplicacao { Id = 1, IdItemDeEstoque = 30, IdLavoura = 40, QuantidadeTotal = 4m };
+			var ficha = Ficha(repo, aplicacao);
+			var original = Estoque(repo, 30, 10m, 20m);
+			ficha.BaixaEstoque(original, aplicacao);
+			var nova = Estoque(repo, 31, 10m, 50m);
+			repo.Setup(r => r.ItensDeEstoque.Consulta(31)).Returns(new ItemDeEstoqueBO { Id = 31, IdUnidade = 5, IdGrupo = 12, Nome = "FUNGICIDA" });
+			aplicacao.IdItemDeEstoque = 31;
+			ficha.AlteraBaixaDeEstoque(original, nova, aplicacao);
+			Assert.Equal(5, Assert.Single(nova.Itens).IdUnidadeDeMedida);
+		}
+
+		[Fact]
 		public void C1_15_Contabiliza_um_lancamento_por_empresa_e_exclui_os_obsoletos()
 		{
 			var repo = RepoFicha();

@@ -395,8 +395,8 @@ namespace Domain.ControleAgricola
             item.Historico = "APLICAÇÃO NA LAVOURA " + aplicacao.Lavoura.Descricao + " SAFRA " + this.AnoAgricola.AnoFormatado;
             item.IdItemDeEstoque = aplicacao.IdItemDeEstoque;
             item.IdOrigem = aplicacao.Id;
-            item.IdUnidadeDeMedida = fichaDeEstoqueOriginal.ItemDeEstoque.IdUnidade;
-            item.IdUnidadeDeVolume = fichaDeEstoqueOriginal.ItemDeEstoque.IdUnidade;
+            item.IdUnidadeDeMedida = (novaFichaDeEstoque ?? fichaDeEstoqueOriginal).ItemDeEstoque.IdUnidade;
+            item.IdUnidadeDeVolume = (novaFichaDeEstoque ?? fichaDeEstoqueOriginal).ItemDeEstoque.IdUnidade;
             item.IdUsuario = usuario.Id;
             item.Multiplo = 1.0M;
             item.Natureza = "SAIDA";
