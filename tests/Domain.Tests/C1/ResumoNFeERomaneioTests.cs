@@ -54,11 +54,13 @@ namespace Domain.Tests.C1
 		[Fact]
 		public void C1_73_Clona_centro_de_custo_romaneio_e_lote()
 		{
-			var centro = new CentroDeCusto { Id = 4, Nome = "LAVOURA 1", Ativo = true, Tipo = "Lavoura", Capacidade = 120m, QuantidadeProduzida = 300m, Periodo = "2024", Safra = "23/24", IdItemDeEstoque = 30, IdUnidade = 2, TimeStamp = new byte[] { 1 } };
+			var centro = new CentroDeCusto { Id = 4, Nome = "LAVOURA 1", Ativo = true, Tipo = "Lavoura", Capacidade = 120m, QuantidadeProduzida = 300m, Periodo = "2024", Safra = "23/24", IdItemDeEstoque = 30, IdUnidade = 2, TimeStamp = new byte[] { 1 },
+				Origem = "Integracao", IdOrigem = 77, IdEmpresa = 1 };
 			var copia = centro.Clona();
 			Assert.NotSame(centro, copia);
 			Assert.Equal(new object[] { 4, "LAVOURA 1", true, "Lavoura", 120m, 300m, "2024", "23/24", 30, 2, "LAVOURA 1" },
 				new object[] { copia.Id, copia.Nome, copia.Ativo, copia.Tipo, copia.Capacidade, copia.QuantidadeProduzida, copia.Periodo, copia.Safra, copia.IdItemDeEstoque, copia.IdUnidade, copia.Caption });
+			Assert.Equal(("Integracao", 77, 1), (copia.Origem, copia.IdOrigem.Value, copia.IdEmpresa.Value));
 
 			var desconto = new DescontoEmRomaneio { Id = 8, PercentagemDesconto = 2.5m, PesoDesconto = 250 };
 			var romaneio = new Romaneio { Id = 3, IdCliente = 40, PesoBrutoOrigem = 30000, PlacaDoVeiculo1 = "ABC1234", NumeroNotaFiscalOrigem = "55",

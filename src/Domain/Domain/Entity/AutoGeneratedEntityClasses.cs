@@ -758,6 +758,9 @@ namespace Domain.entity
 			destino.NomeDaEmpresa = origem.NomeDaEmpresa;
 			destino.NomeDaUnidadeDeMedida = origem.NomeDaUnidadeDeMedida;
 			destino.NomeDoItemDeEstoque = origem.NomeDoItemDeEstoque;
+			destino.Origem = origem.Origem;
+			destino.IdOrigem = origem.IdOrigem;
+			destino.IdEmpresa = origem.IdEmpresa;
 			destino.Periodo = origem.Periodo;
 			destino.QuantidadeProduzida = origem.QuantidadeProduzida;
 			destino.Safra = origem.Safra;
