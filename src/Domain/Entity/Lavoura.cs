@@ -539,7 +539,8 @@ namespace Domain.entity
                 string nomeDoTalhao = string.IsNullOrEmpty(this.NomeDoTalhao) ? string.Empty : this.NomeDoTalhao.Trim().ToUpper();
                 if (!string.IsNullOrEmpty(nomeDoTalhao))
                 {
-                    nomeDoTalhao = nomeDoTalhao.Replace(codigoDoTalhao, string.Empty);
+                    if (!string.IsNullOrEmpty(codigoDoTalhao))
+                        nomeDoTalhao = nomeDoTalhao.Replace(codigoDoTalhao, string.Empty);
                     nomeDoTalhao = nomeDoTalhao.Replace("-", string.Empty);
                     nomeDoTalhao = nomeDoTalhao.Trim();
                 }
