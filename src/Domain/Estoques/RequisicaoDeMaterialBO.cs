@@ -551,7 +551,7 @@ namespace Domain.Estoques
                 if (!movimentos.Any()) throw new Exception("Material " + item.Nome + " sem movimento!");
                 var quantidadeRetirada = movimentos.Sum(m => m.Natureza == "SAIDA" ? m.Quantidade : -m.Quantidade);
                 var valorRetirado = movimentos.Sum(m => m.Natureza == "SAIDA" ? m.Valor : -m.Valor);
-                if (quantidadeRetirada <= 0) throw new Exception("Devolução do material " + item.Nome + " excede a quantidade retirada");
+                if (quantidadeRetirada <= 0 || movimentoDTO.Quantidade > quantidadeRetirada) throw new Exception("Devolução do material " + item.Nome + " excede a quantidade retirada");
                 var custo = valorRetirado / quantidadeRetirada;
                 var movimentoDeEstoque = new MovimentoDeEstoqueBO
                 {

@@ -89,6 +89,7 @@ namespace Domain.Tests.C2
 			var entrada = Assert.Single(requisicao.GeraEntradasEmEstoque(Mov<DevolucaoDeMaterialDTO>(2)));
 			Assert.Equal(("ENTRADA", 2m, 33.33m, 16.6667m), (entrada.Natureza, entrada.Quantidade, entrada.Valor, entrada.CustoMedio));
 
+			Assert.Equal("Devolução do material Item5 excede a quantidade retirada", Assert.Throws<Exception>(() => requisicao.GeraEntradasEmEstoque(Mov<DevolucaoDeMaterialDTO>(4))).Message);
 			movimentos.Add(Movimento("ENTRADA", 3, 50));
 			Assert.Equal("Devolução do material Item5 excede a quantidade retirada", Assert.Throws<Exception>(() => requisicao.GeraEntradasEmEstoque(Mov<DevolucaoDeMaterialDTO>(1))).Message);
 			Assert.Equal("Material Item7 sem movimento!", Assert.Throws<Exception>(() => requisicao.GeraEntradasEmEstoque(Mov<DevolucaoDeMaterialDTO>(1, 7))).Message);
