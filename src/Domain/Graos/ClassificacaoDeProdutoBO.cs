@@ -188,13 +188,17 @@ namespace Domain.Graos
             NumeroTesteSojaIntacta = classificacaoDTO.NumeroTesteSojaIntacta;
             TesteSojaIntactaPositivo = classificacaoDTO.TesteSojaIntactaPositivo;
 
-            var existentes = Itens.ToDictionary(i => i.Id);
+            foreach (var antigo in Itens)
+                this.PropertyChanged -= new PropertyChangedEventHandler(antigo.ClassificacaoChanged);
+            var existentes = Itens.GroupBy(i => i.Id).ToDictionary(g => g.Key, g => g.First());
             Itens.Clear();
             foreach (var itemDTO in classificacaoDTO.Itens)
             {
                 Item item;
                 if (!existentes.TryGetValue(itemDTO.Id, out item))
                     item = new Item();
+                else
+                    existentes.Remove(itemDTO.Id);
                 item.IdClassificacao = classificacaoDTO.Id;
                 item.IdVariavel = itemDTO.IdVariavel;
                 item.IsDescontoFixado = itemDTO.IsDescontoFixado;

@@ -26,6 +26,16 @@ namespace Domain.Tests.C2
 			Assert.Same(existente, classificacao.Itens[0]);
 			Assert.Equal(new[] { (8, 5, 14.5m, 3), (0, 6, 2m, 3) }, classificacao.Itens.Select(i => (i.Id, i.IdVariavel, i.Leitura, i.IdClassificacao)));
 			Assert.Equal((450, 1.5m, 2, "Entrada"), (existente.QuantidadeDesconto, existente.PercentagemDesconto, classificacao.IdCultura, classificacao.Tipo));
+
+			var novo = classificacao.Itens[1];
+			var dto = new ClassificacaoDeProdutoDTO { Id = 3, Itens = new List<ClassificacaoDeProdutoDTO.Item> { new ClassificacaoDeProdutoDTO.Item { Id = 8 }, new ClassificacaoDeProdutoDTO.Item(), new ClassificacaoDeProdutoDTO.Item() } };
+			classificacao.Atualiza(dto);
+			classificacao.Atualiza(dto);
+			Assert.Equal(3, classificacao.Itens.Count);
+			dto.Itens.RemoveRange(1, 2);
+			classificacao.Atualiza(dto);
+			classificacao.Id = 4;
+			Assert.Equal((4, 3), (existente.IdClassificacao, novo.IdClassificacao));
 		}
 	}
 }
