@@ -211,7 +211,7 @@ namespace Domain.IRPF
             this.NumeroDocumento = lancamentoDTO.NumeroDocumento;
             this.Valor = lancamentoDTO.Valor;
             this.TimeStamp = lancamentoDTO.TimeStamp;
-            var partidas = Partidas.ToDictionary(p => p.Id);
+            var partidas = Partidas.Where(p => p.Id != default(int)).ToDictionary(p => p.Id);
             RemovePartidas();
 
 

@@ -48,6 +48,11 @@ namespace Domain.Tests.C2
 			Assert.Equal((8, 80m, 2, repo.Object), (clone.IdContaIRPF, clone.ValorCredito.Value, clone.IdImovelRural.Value, clone.Repositorio));
 			lancamento.RemovePartida(mantida);
 			Assert.Single(lancamento.Partidas);
+
+			var dto = new LancamentoIRPFDTO { Partidas = new List<LancamentoIRPFDTO.Partida> { new LancamentoIRPFDTO.Partida { IdContaIRPF = 7, ValorDebito = 50 }, new LancamentoIRPFDTO.Partida { IdContaIRPF = 8, ValorCredito = 50 } } };
+			lancamento.Atualiza(dto);
+			lancamento.Atualiza(dto);
+			Assert.Equal("D7=50 C8=50", Texto(lancamento));
 		}
 
 		[Fact]
