@@ -112,7 +112,7 @@ namespace Domain.IRPF
             bool isFaturamentoAntecipado = IdContaDeMercadoriasAReceberFaturamentoAntecipado > 0
                 && lancamentoGerencial.Creditos.Any(c => c.IdContaContabil == IdContaDeMercadoriasAReceberFaturamentoAntecipado);
 
-            if (!isLancamentoDeContasAPagar && !encontrouRelacaoComConta && !isRecebimentoExecutadoCreditandoSaldoAdiantadoDoCliente && !IsConsiderarCompensacoesDeAdiantamentosAFornecedores && !isFaturamentoAntecipado)
+            if (!isLancamentoDeContasAPagar && !encontrouRelacaoComConta && !isRecebimentoExecutadoCreditandoSaldoAdiantadoDoCliente && !(IsConsiderarCompensacoesDeAdiantamentosAFornecedores && IdContaDeAdiantamentosAFornecedores > 0 && lancamentoGerencial.IdsContasAcionadas.Contains(IdContaDeAdiantamentosAFornecedores)) && !isFaturamentoAntecipado)
             {
                 return;
             }
