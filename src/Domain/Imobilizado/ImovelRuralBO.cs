@@ -111,9 +111,9 @@ namespace Domain.Imobilizado
                 if (Nullable.Equals(idInscricaoEstadual, value))
                     return;
                 idInscricaoEstadual = value;
+                inscricaoEstadual = (Domain.Vendas.InscricaoEstadualBO)null;
                 _this.OnPropertyChanged(ImovelRuralBOChangesProperty.InscricaoEstadual);
                 _this.OnPropertyChanged(ImovelRuralBOChangesProperty.IdInscricaoEstadual);
-                inscricaoEstadual = (Domain.Vendas.InscricaoEstadualBO)null;
             }
         }
 
@@ -241,9 +241,9 @@ namespace Domain.Imobilizado
                 if (idMunicipio == value)
                     return;
                 idMunicipio = value;
+                municipio = (Domain.Financeiro.MunicipioBO)null;
                 _this.OnPropertyChanged(ImovelRuralBOChangesProperty.Municipio);
                 _this.OnPropertyChanged(ImovelRuralBOChangesProperty.IdMunicipio);
-                municipio = (Domain.Financeiro.MunicipioBO)null;
             }
         }
 
@@ -368,7 +368,7 @@ namespace Domain.Imobilizado
             TimeStamp = imovelDTO.TimeStamp;
 
             Dictionary<Int32, ImovelRuralBO.Contraparte> contrapartes = Contrapartes == null ? new Dictionary<int, Contraparte>()
-                : Contrapartes.ToDictionary(p => p.Id);
+                : Contrapartes.Where(p => p.Id > 0).ToDictionary(p => p.Id);
             RemoveContrapartes(Contrapartes.ToList());
             
             foreach (DataTransfer.DTO.ImovelRuralDTO.Contraparte item in imovelDTO.Contrapartes)
@@ -388,7 +388,7 @@ namespace Domain.Imobilizado
             }
 
             var exploracoes = Exploracoes == null ? new Dictionary<int, Exploracao>()
-                : Exploracoes.ToDictionary(p => p.Id);
+                : Exploracoes.Where(p => p.Id > 0).ToDictionary(p => p.Id);
             RemoveExploracoes(Exploracoes.ToList());
 
             foreach (DataTransfer.DTO.ImovelRuralDTO.Exploracao item in imovelDTO.Exploracoes)
@@ -477,9 +477,9 @@ namespace Domain.Imobilizado
                     if (Nullable.Equals(idEmpresa, value))
                         return;
                     idEmpresa = value;
+                    empresa = (Domain.ContabilidadeGerencial.EmpresaBO)null;
                     _this.OnPropertyChanged(ImovelRuralBOChangesProperty.Empresa);
                     _this.OnPropertyChanged(ImovelRuralBOChangesProperty.IdEmpresa);
-                    empresa = (Domain.ContabilidadeGerencial.EmpresaBO)null;
                 }
             }
 
@@ -644,9 +644,9 @@ namespace Domain.Imobilizado
                     if (idEmpresa == value)
                         return;
                     idEmpresa = value;
+                    empresa = (Domain.ContabilidadeGerencial.EmpresaBO)null;
                     _this.OnPropertyChanged(ImovelRuralBOChangesProperty.Empresa);
                     _this.OnPropertyChanged(ImovelRuralBOChangesProperty.IdEmpresa);
-                    empresa = (Domain.ContabilidadeGerencial.EmpresaBO)null;
                 }
             }
 

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using DataTransfer.DTO;
 using Domain.Imobilizado;
+using Moq;
 using Xunit;
 
 namespace Domain.Tests.C2
@@ -34,6 +35,25 @@ namespace Domain.Tests.C2
 			Assert.Equal(new[] { 4, 4, 4 }, imovel.Exploracoes.Select(e => e.IdImovel).Append(contraparte.IdImovel));
 			imovel.RemoveExploracoes(imovel.Exploracoes.ToList());
 			Assert.Empty(imovel.Exploracoes);
+
+			var dto = new ImovelRuralDTO { Contrapartes = new List<ImovelRuralDTO.Contraparte> { new ImovelRuralDTO.Contraparte(), new ImovelRuralDTO.Contraparte() },
+				Exploracoes = new List<ImovelRuralDTO.Exploracao> { new ImovelRuralDTO.Exploracao(), new ImovelRuralDTO.Exploracao() } };
+			imovel.Atualiza(dto);
+			imovel.Atualiza(dto);
+			Assert.Equal((2, 2), (imovel.Contrapartes.Count, imovel.Exploracoes.Count));
+		}
+
+		[Fact]
+		public void C2_32_ouvinte_le_a_inscricao_nova()
+		{
+			var repo = Fakes.Repo();
+			repo.M(r => r.InscricoesEstaduais).Setup(i => i.Consulta(It.IsAny<int>())).Returns((int id) => new Domain.Vendas.InscricaoEstadualBO { Id = id });
+			var imovel = new ImovelRuralBO { Repositorio = repo.Object, IdInscricaoEstadual = 1 };
+			Assert.Equal(1, imovel.InscricaoEstadual.Id);
+			var lidas = new List<int>();
+			imovel.PropertyChanged += (s, e) => { if (e.PropertyName == "InscricaoEstadual") lidas.Add(imovel.InscricaoEstadual.Id); };
+			imovel.IdInscricaoEstadual = 2;
+			Assert.Equal(new[] { 2 }, lidas);
 		}
 	}
 }
