@@ -489,8 +489,8 @@ namespace Domain.Integracao
                 .Distinct()
                 .ToList();
 
-            var minimoId = listaIds.Min();
-            var maximoId = listaIds.Max();
+            var minimoId = listaIds.DefaultIfEmpty().Min();
+            var maximoId = listaIds.DefaultIfEmpty().Max();
 
             var contasAPagar = repositorio.ContasAPagar.ListaContasAPagarPorOrigem(IdUnidadeDeNegocio.Value, "Integracao", minimoId, maximoId).ToDictionary(c => c.IdOrigem.Value);
 
@@ -866,13 +866,13 @@ namespace Domain.Integracao
             var totalDoTotalDaImportacao = 0M;
 
             var listaIds = Itens
-                .Where(i => i.ContaAPagar.IdOrigem.ToInt() > 0)
-                .Select(i => i.ContaAPagar.IdOrigem.ToInt())
+                .Where(i => i.ContaAReceber.IdOrigem.ToInt() > 0)
+                .Select(i => i.ContaAReceber.IdOrigem.ToInt())
                 .Distinct()
                 .ToList();
 
-            var minimoId = listaIds.Min();
-            var maximoId = listaIds.Max();
+            var minimoId = listaIds.DefaultIfEmpty().Min();
+            var maximoId = listaIds.DefaultIfEmpty().Max();
 
             var contasAReceber = repositorio.ContasAReceber.ListaContasAReceberPorOrigem(IdUnidadeDeNegocio.Value, "Integracao", minimoId, maximoId).ToDictionary(c => c.IdOrigem.Value);
 
@@ -1407,7 +1407,7 @@ namespace Domain.Integracao
         {
             var listaDeContasAReceberParaAlterar = new List<ContaAReceberBO>();
 
-            foreach (var contaAReceber in Itens.Where(i => i.ContaAPagar.IsAlteracao).Select(i => i.ContaAReceber))
+            foreach (var contaAReceber in Itens.Where(i => i.ContaAReceber.IsAlteracao).Select(i => i.ContaAReceber))
             {
                 var contaAReceberBO = contaAReceber.ContaAReceberBO;
 

@@ -92,6 +92,10 @@ namespace Domain.Tests.C2
 			var (nova, alterada) = (importacao.Itens[0].ContaAPagar, importacao.Itens[1].ContaAPagar);
 			Assert.Equal((6, 2024, null), (nova.IdFornecedor, nova.IdAnoAgricola, nova.ContaAPagarBO));
 			Assert.Equal((5, existente), (alterada.IdFornecedor, alterada.ContaAPagarBO));
+
+			var semId = Importacao("", "P;INCLUSAO;ABC;1");
+			semId.ValidaContasAPagar();
+			Assert.Contains("1:O identificador (id) do título deve conter apenas números.", Erros(semId));
 		}
 
 		static string Receber(string operacao, int id, string total = "108,00", string documento = Cpf) =>
@@ -109,6 +113,10 @@ namespace Domain.Tests.C2
 			Assert.Equal("3:CPF inválido.|3:Valor total informado não confere com o calculado.|:Soma do valor total diferente do declarado.", Erros(importacao));
 			Assert.Equal((5, 2024), (importacao.Itens[0].ContaAReceber.IdCliente, importacao.Itens[0].ContaAReceber.IdAnoAgricola));
 			Assert.Same(existente, importacao.Itens[1].ContaAReceber.ContaAReceberBO);
+
+			var semId = Importacao("", "R;INCLUSAO;ABC;1");
+			semId.ValidaContasAReceber();
+			Assert.Contains("1:O identificador (id) do título deve conter apenas números.", Erros(semId));
 		}
 
 		[Fact]
