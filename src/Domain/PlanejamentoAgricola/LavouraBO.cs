@@ -41,7 +41,7 @@ namespace Domain.PlanejamentoAgricola
                 var nomeTalhao = string.IsNullOrEmpty(Talhao.Nome) ? string.Empty : Talhao.Nome.Trim().ToUpper();
                 if (!string.IsNullOrEmpty(nomeTalhao))
                 {
-                    nomeTalhao = nomeTalhao.Replace(codigoTalhao, string.Empty);
+                    if (!string.IsNullOrEmpty(codigoTalhao)) nomeTalhao = nomeTalhao.Replace(codigoTalhao, string.Empty);
                     nomeTalhao = nomeTalhao.Replace("-", string.Empty);
                     nomeTalhao = nomeTalhao.Trim();
                 }

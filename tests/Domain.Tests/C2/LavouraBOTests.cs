@@ -53,6 +53,8 @@ namespace Domain.Tests.C2
 			var semVariedade = Lavoura(null);
 			Assert.Equal(("SANTA RITA - T01 BAIXADA - SOJA  - 120,5 ha", "SOJA"), (semVariedade.Descricao, semVariedade.NomeDaCulturaEVariedade));
 			Assert.Equal("", new LavouraBO { Repositorio = repo.Object, IdTalhao = 2 }.Descricao);
+			repo.M(r => r.Talhoes).Setup(t => t.ConsultaTalhao(5)).Returns(new TalhaoBO { Nome = "Baixada", IdFazenda = 1 });
+			Assert.Equal("SANTA RITA -  BAIXADA - SOJA M6410 - 120,5 ha", new LavouraBO { Repositorio = repo.Object, IdTalhao = 5, IdFazenda = 1, IdCultura = 4, IdVariedade = 3, Area = 120.5m }.Descricao);
 		}
 	}
 }
