@@ -16,6 +16,8 @@ namespace Domain.Racoes
                 if (id == value)
                     return;
                 id = value;
+                centrosDeCustos = null;
+                centroDeCustoPrincipal = null;
                 Notifica(nameof(CentrosDeCustos));
                 Notifica(nameof(CentroDeCustosPrincipal));
                 Notifica(nameof(Id));
@@ -62,9 +64,9 @@ namespace Domain.Racoes
             {
                 if (idLocalDeArmazenagem == value) return;
                 idLocalDeArmazenagem = value;
+                localDeArmazenagem = null;
                 Notifica(nameof(LocalDeArmazenagem));
                 Notifica(nameof(IdLocalDeArmazenagem));
-                localDeArmazenagem = null;
             }
         }
 
