@@ -17,7 +17,7 @@ namespace Domain.Servicos
         /// Identificador da Empresa
         /// </summary>
         [DataMember(Name = "IdEmpresa", Order = 1)]
-        [Column(Storage = "idEmpresa", DbType = "int(11)")]
+        [Column(Storage = "idEmpresa", DbType = "int(11)", IsPrimaryKey = true)]
         public int IdEmpresa
         {
             get { return idEmpresa; }
