@@ -514,9 +514,15 @@ namespace Domain.Servicos
 
                 if (contaDespesasAReembolsar == null) throw new Exception("Conta contábil de despesas a reembolsar não encontrada!");
 
+                if (movimentacao.LancamentoContabil == null) return;
+
                 var valorDespesasAReembolsar = movimentacao.LancamentoContabil.Debitos.Where(p => p.IdContaContabil == contaDespesasAReembolsar.Id).Sum(p => p.ValorDebito.Value);
 
-                if (valorDespesasAReembolsar == 0) return;
+                if (valorDespesasAReembolsar == 0)
+                {
+                    this.ExcluiDespesaAReembolsar("Movimentação Financeira", movimentacao.Id);
+                    return;
+                }
 
                 var itemDespesaAReembolsar = this.Itens.FirstOrDefault(i => i.Origem == "Movimentação Financeira" && i.IdOrigem == movimentacao.Id);
                
@@ -535,6 +541,7 @@ namespace Domain.Servicos
             }
             catch
             {
+                throw;
             }
         }
 
@@ -552,7 +559,11 @@ namespace Domain.Servicos
 
             var valorDespesasAReembolsar = facilities.ValorDespesasAReembolsar(contaDespesasAReembolsar, contaAPagar.LancamentoContabil.Partidas);
 
-            if (valorDespesasAReembolsar == 0) return;
+            if (valorDespesasAReembolsar == 0)
+            {
+                this.ExcluiDespesaAReembolsar("Conta a Pagar", contaAPagar.Id);
+                return;
+            }
 
             var itemDespesaAReembolsar = this.Itens.FirstOrDefault(i => i.Origem == "Conta a Pagar" && i.IdOrigem == contaAPagar.Id);
 
@@ -629,7 +640,7 @@ namespace Domain.Servicos
             this.TimeStamp = notaDTO.TimeStamp;
             this.ValorDoDesconto = notaDTO.ValorDoDesconto;
        
-            var itensDaNota = this.Itens.ToDictionary(i => i.Id);
+            var itensDaNota = this.Itens.Where(i => i.Id != 0).ToDictionary(i => i.Id);
 
             this.Itens.Clear();
 

@@ -47,6 +47,9 @@ namespace Domain.Tests.C2
 			Assert.Equal("Um ou mais itens da nota de débito 7 não foram encontrados!", Assert.Throws<Exception>(() => nota.ExcluiItens(new[] { 1, 9 })).Message);
 			nota.ExcluiItens(new[] { 1, 3 });
 			Assert.Same(novo, Assert.Single(nota.Itens));
+			nota.Atualiza(ItemDTO(0, 6));
+			nota.Atualiza(new NotaDeDebitoDTO { Id = 7, Itens = new List<NotaDeDebitoDTO.Item> { ItemDTO(0, 5), ItemDTO(0, 6) } });
+			Assert.Equal(11m, nota.ValorTotal);
 		}
 
 		[Fact]
@@ -71,13 +74,19 @@ namespace Domain.Tests.C2
 			nota.LancaDespesaAReembolsar(new NotaFiscalDeCompraBO { Id = 80, Repositorio = repo.Object, IdFornecedor = 3, IdTipoDeEntrada = 4, ValorLiquido = 300, NumeroNotaFiscal = 55 });
 			Assert.Equal(new[] { ("Conta a Pagar", 75m, (int?)3), ("Movimentação Financeira", 40m, null), ("Nota Fiscal", 300m, 3) }, nota.Itens.Select(i => (i.Origem, i.Valor, i.IdFornecedor)));
 			Assert.Equal(("HOTEL", "55", "HOSPEDAGEM"), (nota.Itens[2].NomeDoFornecedor, nota.Itens[2].NumeroDoDocumento, nota.Itens[2].Descricao));
+			nota.LancaDespesaAReembolsar(new MovimentacaoFinanceiraBO { Id = 70, LancamentoContabil = new LancamentoContabilBO() });
+			Assert.Equal(2, nota.Itens.Count);
 
 			nota.ExcluiDespesaAReembolsar("Movimentação Financeira", 70);
 			Assert.Equal(2, nota.Itens.Count);
+			nota.LancaDespesaAReembolsar(new MovimentacaoFinanceiraBO { Id = 71 });
+			nota.LancaDespesaAReembolsar(new Domain.entity.ContaAPagar { Id = 60, LancamentoContabil = new LancamentoContabilDTO { Partidas = new BindingList<LancamentoContabilDTO.Partida>() } });
+			Assert.Equal("Nota Fiscal", Assert.Single(nota.Itens).Origem);
 			repo.M(r => r.Faturas).Setup(f => f.ConsultaFaturaDeNotaDeDebito(7)).Returns(new FaturaBO());
 			var faturada = Nota(ItemDTO(1, 10, "Nota Fiscal", 80));
 			Assert.Equal("Nota de débito 7 já faturada!", Assert.Throws<Exception>(() => faturada.ExcluiDespesaAReembolsar("Nota Fiscal", 80)).Message);
 			Assert.Equal("Nota de débito já faturada!", Assert.Throws<Exception>(() => faturada.LancaDespesaAReembolsar(new NotaFiscalDeCompraBO())).Message);
+			Assert.Equal("Nota de débito já faturada!", Assert.Throws<Exception>(() => faturada.LancaDespesaAReembolsar(new MovimentacaoFinanceiraBO())).Message);
 		}
 
 		[Fact]
