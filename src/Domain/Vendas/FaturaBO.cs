@@ -340,7 +340,7 @@ namespace Domain.Vendas
             this.ValorLiquidoDosItens = faturaDTO.ValorLiquidoDosItens;
             this.ValorTotalBruto = faturaDTO.ValorTotalBruto;
             this.ValorTotalLiquido = faturaDTO.ValorTotalLiquido;
-            Dictionary<int, FaturaBO.Item> faturaItens = this.Itens.ToDictionary<FaturaBO.Item, int>((Func<FaturaBO.Item, int>)(i => i.Id));
+            Dictionary<int, FaturaBO.Item> faturaItens = this.Itens.Where<FaturaBO.Item>((Func<FaturaBO.Item, bool>)(i => i.Id > 0)).ToDictionary<FaturaBO.Item, int>((Func<FaturaBO.Item, int>)(i => i.Id));
             this.Itens.Clear();
             foreach (FaturaDTO.Item obj1 in faturaDTO.Itens)
             {
@@ -361,7 +361,7 @@ namespace Domain.Vendas
                 obj2.ValorLiquido = item.ValorLiquido;
                 this.AdicionaItem(obj2);
             }
-            Dictionary<int, FaturaBO.Desconto> dictionary1 = this.Descontos.ToDictionary<FaturaBO.Desconto, int>((Func<FaturaBO.Desconto, int>)(d => d.Id));
+            Dictionary<int, FaturaBO.Desconto> dictionary1 = this.Descontos.Where<FaturaBO.Desconto>((Func<FaturaBO.Desconto, bool>)(d => d.Id > 0)).ToDictionary<FaturaBO.Desconto, int>((Func<FaturaBO.Desconto, int>)(d => d.Id));
             this.Descontos.Clear();
             foreach (FaturaDTO.Desconto desconto1 in faturaDTO.Descontos)
             {
@@ -377,7 +377,7 @@ namespace Domain.Vendas
             }
             if (faturaDTO.AlteracaoDeDuplicatas == null)
             {
-                Dictionary<int, FaturaBO.Duplicata> dictionary2 = this.Duplicatas.ToDictionary<FaturaBO.Duplicata, int>((Func<FaturaBO.Duplicata, int>) (d => d.IdContaAReceber));
+                Dictionary<int, FaturaBO.Duplicata> dictionary2 = this.Duplicatas.Where<FaturaBO.Duplicata>((Func<FaturaBO.Duplicata, bool>) (d => d.IdContaAReceber > 0)).ToDictionary<FaturaBO.Duplicata, int>((Func<FaturaBO.Duplicata, int>) (d => d.IdContaAReceber));
                 this.Duplicatas.Clear();
                 foreach (FaturaDTO.Duplicata duplicata1 in faturaDTO.Duplicatas)
                 {
@@ -491,7 +491,7 @@ namespace Domain.Vendas
 
         public void AtualizaDuplicatas(AlteracaoDeDuplicatasDTO alteracao)
         {
-            Dictionary<int, FaturaBO.Duplicata> dictionary = this.Duplicatas.ToDictionary<FaturaBO.Duplicata, int>((Func<FaturaBO.Duplicata, int>) (d => d.IdContaAReceber));
+            Dictionary<int, FaturaBO.Duplicata> dictionary = this.Duplicatas.Where<FaturaBO.Duplicata>((Func<FaturaBO.Duplicata, bool>) (d => d.IdContaAReceber > 0)).ToDictionary<FaturaBO.Duplicata, int>((Func<FaturaBO.Duplicata, int>) (d => d.IdContaAReceber));
             this.Duplicatas.Clear();
             foreach (AlteracaoDeDuplicatasDTO.DuplicataDTO duplicata1 in alteracao.DuplicatasPropostas)
             {

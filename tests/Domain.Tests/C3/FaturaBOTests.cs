@@ -67,6 +67,9 @@ namespace Domain.Tests.C3
 			fatura.Id = 8;
 			Assert.Equal(8, fatura.Itens[1].IdFatura);
 			Assert.Equal("Fatura 8", d.NumeroDocumento);
+
+			fatura.Atualiza(Dto("CARGA DE GRÃOS"), new UsuarioDTO());
+			Assert.Equal(new[] { 600m, 400m }, fatura.Duplicatas.Select(x => x.ValorPrincipal));
 		}
 
 		[Fact]
@@ -155,6 +158,10 @@ namespace Domain.Tests.C3
 			Assert.Equal("NF 900", d.NumeroDocumento);
 			Assert.Equal("77", d.NFEntrada);
 			Assert.Equal(40, d.IdUnidadeDeNegocio);
+
+			fatura.AtualizaDuplicatas(new AlteracaoDeDuplicatasDTO { DuplicatasPropostas = new List<AlteracaoDeDuplicatasDTO.DuplicataDTO>
+				{ new AlteracaoDeDuplicatasDTO.DuplicataDTO { Valor = 600m, DataVencimento = D(2024, 6, 1) }, new AlteracaoDeDuplicatasDTO.DuplicataDTO { Valor = 400m, DataVencimento = D(2024, 7, 1) } } });
+			Assert.Equal(new[] { 600m, 400m }, fatura.Duplicatas.Select(x => x.ValorPrincipal));
 		}
 
 		[Fact]
