@@ -28,7 +28,7 @@ namespace Domain.Vendas {
             /// <summary>
             /// Id da lavoura
             /// </summary>
-            public int IdLavoura { get { return this.idLavoura; } set { if (this.idLavoura == value) return; this.idLavoura = value; RaisePropertyChanged(Constants.Campos.Vendas.NotaFiscalDeSaidaLavoraDeOrigemProps.Lavoura); RaisePropertyChanged(Constants.Campos.Vendas.NotaFiscalDeSaidaLavoraDeOrigemProps.IdLavoura); this.lavoura = null; } }
+            public int IdLavoura { get { return this.idLavoura; } set { if (this.idLavoura == value) return; this.idLavoura = value; this.lavoura = null; RaisePropertyChanged(Constants.Campos.Vendas.NotaFiscalDeSaidaLavoraDeOrigemProps.Lavoura); RaisePropertyChanged(Constants.Campos.Vendas.NotaFiscalDeSaidaLavoraDeOrigemProps.IdLavoura); } }
             /// <summary>
             /// Quantidade referente ao item e atribuído a tal Lavoura
             /// </summary>
