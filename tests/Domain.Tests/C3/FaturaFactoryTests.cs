@@ -121,6 +121,10 @@ namespace Domain.Tests.C3
 			Assert.Equal((1.66m, 1.66m), (fatura.Itens[2].ValorLiquido, fatura.Itens[2].PrecoUnitario));
 			Assert.Equal((5m, 5m), (fatura.ValorTotalBruto, fatura.ValorTotalLiquido));
 			Assert.Equal(5m, Assert.Single(fatura.Duplicatas).Valor);
+
+			foreach (var dia in new[] { 1, 2, 3 }) contrato.AdicionaParcela(new ContratoDeVendaDeGraosBO.Parcela { Data = D(2024, 6, dia), Quantidade = 1 });
+			var parcelada = new FaturaFactory(repo.Object).CriaFaturaDeNotasFiscaisDeSaida(new[] { Nota(repo, 3, 1m, 1m), Nota(repo, 4, 1m, 1m), Nota(repo, 5, 1m, 1m) }, 7);
+			Assert.Equal(new[] { 1.67m, 1.67m, 1.66m }, parcelada.Duplicatas.Select(d => d.Valor));
 		}
 
 		[Theory]

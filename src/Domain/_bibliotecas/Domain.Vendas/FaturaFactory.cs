@@ -199,7 +199,7 @@ namespace Domain.Vendas
                             UnidadeDeMedida = unidadeDeMedida.Abreviatura,
                             ValorBruto = valorTotalLiquidoDaNota,
                             ValorLiquido = valorTotalLiquidoDaNota,
-                            ValorDaBaseDeCalculoDasRetencoes = primeiraNota.Itens.First().IsIsentoDeRetencoes ? 0 : valorTotalLiquidoDaNota,
+                            ValorDaBaseDeCalculoDasRetencoes = nota.Itens.First().IsIsentoDeRetencoes ? 0 : valorTotalLiquidoDaNota,
                             IdContrato = contrato.Id
                         };
                     itens.Add(item);
@@ -285,7 +285,7 @@ namespace Domain.Vendas
                             DataVencimento = parcela.Data,
                             DataVencimentoFormatada = parcela.Data.ToString("dd/MM/yy"),
                             NumeroParcela = $"{numeroDaParcela++}/{contrato.Parcelas.Count}",
-                            Valor = fatura.ValorTotalLiquido * proporcao
+                            Valor = decimal.Round(fatura.ValorTotalLiquido * proporcao, 2)
                         };
                     duplicatas.Add(duplicata);
                 }
