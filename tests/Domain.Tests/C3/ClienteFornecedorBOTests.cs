@@ -62,6 +62,12 @@ namespace Domain.Tests.C3
 			var clifor = new ClienteFornecedorBO { Repositorio = Repo().Object, DataDaUltimaRevisao = D(2024, 3, 1) };
 			clifor.Atualiza(Dto(chavePix: null));
 			Assert.Null(clifor.MensagensDeAlteracao);
+
+			var semPix = Dto();
+			semPix.DadosPix = null;
+			clifor.Atualiza(semPix);
+			Assert.Null(clifor.DadosPix);
+			Assert.Single(clifor.ContasCorrentes);
 		}
 
 		[Theory]

@@ -465,7 +465,7 @@ namespace Domain.Financeiro
             this.Telefone1 = cliforDTO.Telefone1;
             this.Telefone2 = cliforDTO.Telefone2;
             this.TimeStamp = cliforDTO.TimeStamp;
-            this.DadosPix = new DadosPixBO
+            this.DadosPix = cliforDTO.DadosPix == null ? null : new DadosPixBO
             {
                 Chave = cliforDTO.DadosPix.Chave,
                 IdBanco = cliforDTO.DadosPix.IdBanco,
