@@ -72,6 +72,10 @@ namespace Domain.Tests.C3
 			Assert.Equal(4, remessa.Rodape.QuantidadeDeLotes);
 			Assert.Equal(new[] { 4, 4, 4, 4 }, new[] { remessa.LoteDeDepositosProprioBanco, remessa.LoteDeTed }.Select(l => l.Rodape.QuantidadeDeRegistros).Concat(remessa.LotesDeTitulos.Select(l => l.Rodape.QuantidadeDeRegistros)));
 			Assert.Equal(18, remessa.Rodape.QuantidadeDeRegistros);
+
+			var (repo, conta, autorizacao) = Cenario(1, ("Boleto", 9, 300m, BoletoBB));
+			repo.Object.ClientesFornecedores.Consulta(9).Cnpj = "44.555.666/0009-91";
+			Assert.Equal("44555666000991", new RemessaDePagamentosBuilder(repo.Object).BuildRemessa(conta, autorizacao).LotesDeTitulos[0].TitulosEmCobranca[0].InscricaoDoFavorecido);
 		}
 
 		[Fact]

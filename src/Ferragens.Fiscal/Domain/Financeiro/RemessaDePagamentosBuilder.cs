@@ -549,7 +549,7 @@ namespace Domain.Financeiro
                     CodigoDeBarras = item.ContaAPagar.CodigoDeBarras,
                     CodigoDaMoeda = 9,
                     TipoDeInscricaoDoFavorecido = item.ContaAPagar.Fornecedor.IsPessoaJuridica ? "2" : "1",
-                    InscricaoDoFavorecido = item.ContaAPagar.Fornecedor.CnpjCpf,
+                    InscricaoDoFavorecido = item.ContaAPagar.Fornecedor.CnpjCpf.RemoveNonNumericChars(),
                     TipoDeInscricaoDoBeneficiarioFinal = "0",
                     InscricaoDoBeneficiarioFinal = null,
                     NomeDoBeneficiarioFinal = null
