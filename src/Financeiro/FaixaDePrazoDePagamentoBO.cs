@@ -133,7 +133,7 @@ namespace Domain.Financeiro
     {
       this.TimeStamp = faixaDTO.TimeStamp;
       this.ValorLimite = faixaDTO.ValorLimite;
-      var prazosBO = this.Prazos == null ? new Dictionary<int, Prazo>() : this.Prazos.ToDictionary(p => p.Id);
+      var prazosBO = this.Prazos == null ? new Dictionary<int, Prazo>() : this.Prazos.Where(p => p.Id != 0).ToDictionary(p => p.Id);
       this.Prazos.Clear();
       foreach (var prazoDTO in faixaDTO.Prazos)
       {

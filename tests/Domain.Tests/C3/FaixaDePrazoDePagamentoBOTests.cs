@@ -37,6 +37,9 @@ namespace Domain.Tests.C3
 			Assert.Equal((56, 2), (faixa.Prazos[1].DiasDePrazo, faixa.Prazos[1].NumeroDaParcela));
 			faixa.Id = 6;
 			Assert.Equal(6, faixa.Prazos[1].IdFaixa);
+
+			faixa.Atualiza(Dto(8000m, (0, 30, 50m), (0, 60, 50m)));
+			Assert.Equal(new[] { 30, 60 }, faixa.Prazos.Select(p => p.DiasDePrazo));
 		}
 
 		public static IEnumerable<object[]> Faixas => new[]
