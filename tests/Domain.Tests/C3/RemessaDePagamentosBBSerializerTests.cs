@@ -29,6 +29,10 @@ namespace Domain.Tests.C3
 			Assert.Equal("2055666777000188", linhas[11].Substring(131, 16));
 			Assert.Equal("00100035         000004000000000000030000", linhas[12].Substring(0, 41));
 			Assert.Equal("00199999         000004000018", linhas.Last().Substring(0, 29));
+
+			titulo.ValorNominalDoTitulo = titulo.ValorDoPagamento = remessa.LotesDeTitulos[0].Rodape.ValorDosPagamentos = 25000000m; // acima de int.MaxValue centavos
+			linhas = new RemessaDePagamentosBBSerializer().Serializa(remessa).Split('\n').ToList();
+			Assert.Equal(("000002500000000", "000000002500000000"), (linhas[10].Substring(99, 15), linhas[12].Substring(23, 18)));
 		}
 	}
 }

@@ -46,7 +46,7 @@ namespace Domain.Financeiro
             linha += remessa.Cabecalho.NumeroDaContaCorrente.ToString("000000000000");
             linha += new string(' ', 1);
             linha += remessa.Cabecalho.DigitoVerificadorDaConta;
-            linha += remessa.Cabecalho.NomeDaEmpresa.PadRight(30);
+            linha += remessa.Cabecalho.NomeDaEmpresa.Truncate(30).PadRight(30);
             linha += remessa.Cabecalho.NomeDoBanco.PadRight(30);
             linha += new string(' ', 10);
             linha += remessa.Cabecalho.CodigoRemessaRetorno.ToString("0");
