@@ -40,6 +40,8 @@ namespace Domain.Financeiro
 
         private int decimalParaInteiro(decimal valor) => (int)(decimal.Round(valor * 100m, 0));
 
+        private long decimalParaLong(decimal valor) => (long)(decimal.Round(valor * 100m, 0));
+
         private void serializaCabecalhoDeArquivo()
         {
             var l = string.Empty;
@@ -55,7 +57,7 @@ namespace Domain.Financeiro
             l += remessa.Cabecalho.NumeroDaContaCorrente.ToString("000000000000");
             l += remessa.Cabecalho.DigitoVerificadorDaConta.ToUpper();
             l += "0";
-            l += remessa.Cabecalho.NomeDaEmpresa.PadRight(30);
+            l += remessa.Cabecalho.NomeDaEmpresa.Truncate(30).PadRight(30);
             l += remessa.Cabecalho.NomeDoBanco.PadRight(30);
             l += new string(' ', 10);
             l += remessa.Cabecalho.CodigoRemessaRetorno.ToString("0");
@@ -125,8 +127,8 @@ namespace Domain.Financeiro
                 l += d.SegmentoA.NumeroDoDocumentoDoPagador.PadRight(20);
                 l += d.SegmentoA.DataDePagamento.ToString("ddMMyyyy");
                 l += d.SegmentoA.TipoDeMoeda;
-                l += decimalParaInteiro(d.SegmentoA.QuantidadeDeMoeda).ToString("000000000000000");
-                l += decimalParaInteiro(d.SegmentoA.ValorDoPagamento).ToString("000000000000000");
+                l += decimalParaLong(d.SegmentoA.QuantidadeDeMoeda).ToString("000000000000000");
+                l += decimalParaLong(d.SegmentoA.ValorDoPagamento).ToString("000000000000000");
                 l += new string(' ', 20); //NS
                 l += new string('0', 8); //Vencimento
                 l += new string('0', 15); //ValorNominal
@@ -148,19 +150,19 @@ namespace Domain.Financeiro
                 l += new string(' ', 3); //TipoDeMovimento, CodigoDaInstrucao ou CodigoCamaraCentralizadora
                 l += d.SegmentoB.TipoDeInscricaoDoFavorecido.ToString("0");
                 l += d.SegmentoB.InscricaoDoFavorecido.PadLeft(14, '0');
-                l += d.SegmentoB.EnderecoDoFavorecido.PadRight(30);
+                l += d.SegmentoB.EnderecoDoFavorecido.Truncate(30).PadRight(30);
                 l += d.SegmentoB.NumeroDoLocal.ToString("00000");
-                l += d.SegmentoB.ComplementoDoEndereco.PadRight(15);
-                l += d.SegmentoB.Bairro.PadRight(15);
+                l += d.SegmentoB.ComplementoDoEndereco.Truncate(15).PadRight(15);
+                l += d.SegmentoB.Bairro.Truncate(15).PadRight(15);
                 l += d.SegmentoB.NomeDaCidade.PadRight(20);
                 l += d.SegmentoB.Cep.ToString("00000000");
                 l += d.SegmentoB.SiglaDoEstado;
                 l += d.SegmentoB.DataDeVencimento.ToString("ddMMyyyy");
-                l += decimalParaInteiro(d.SegmentoB.ValorDoDocumento).ToString("000000000000000");
-                l += decimalParaInteiro(d.SegmentoB.ValorDoAbatimento).ToString("000000000000000");
-                l += decimalParaInteiro(d.SegmentoB.ValorDoDesconto).ToString("000000000000000");
-                l += decimalParaInteiro(d.SegmentoB.ValorDaMora).ToString("000000000000000");
-                l += decimalParaInteiro(d.SegmentoB.ValorDaMulta).ToString("000000000000000");
+                l += decimalParaLong(d.SegmentoB.ValorDoDocumento).ToString("000000000000000");
+                l += decimalParaLong(d.SegmentoB.ValorDoAbatimento).ToString("000000000000000");
+                l += decimalParaLong(d.SegmentoB.ValorDoDesconto).ToString("000000000000000");
+                l += decimalParaLong(d.SegmentoB.ValorDaMora).ToString("000000000000000");
+                l += decimalParaLong(d.SegmentoB.ValorDaMulta).ToString("000000000000000");
                 l += d.SegmentoB.CodigoDoDocumentoDoFavorecido.PadRight(15);
                 l += d.SegmentoA.AvisoAoFavorecido.ToString("0");
                 l += new string('0', 6); //Ocorrencias
@@ -174,7 +176,7 @@ namespace Domain.Financeiro
             l += lote.Rodape.TipoDeRegistro.ToString("0");
             l += new string(' ', 9);
             l += lote.Rodape.QuantidadeDeRegistros.ToString("000000");
-            l += decimalParaInteiro(lote.Rodape.ValorDosPagamentos).ToString("000000000000000000");
+            l += decimalParaLong(lote.Rodape.ValorDosPagamentos).ToString("000000000000000000");
             l += new string('0', 18); //ValoresNaoPagos
             l += new string('0', 6); //QuantidadeDeSIPD
             l += new string(' ', 165); //NS
@@ -229,11 +231,11 @@ namespace Domain.Financeiro
                 l += t.CodigoDeBarras;
                 l += t.NomeDoFavorecido.Truncate(30).PadRight(30);
                 l += t.DataDeVencimento.ToString("ddMMyyyy");
-                l += decimalParaInteiro(t.ValorNominalDoTitulo).ToString("000000000000000");
-                l += decimalParaInteiro(t.ValorDosDescontos).ToString("000000000000000");
-                l += decimalParaInteiro(t.ValorDosAcrescimos).ToString("000000000000000");
+                l += decimalParaLong(t.ValorNominalDoTitulo).ToString("000000000000000");
+                l += decimalParaLong(t.ValorDosDescontos).ToString("000000000000000");
+                l += decimalParaLong(t.ValorDosAcrescimos).ToString("000000000000000");
                 l += t.DataDePagamento.ToString("ddMMyyyy");
-                l += decimalParaInteiro(t.ValorDoPagamento).ToString("000000000000000");
+                l += decimalParaLong(t.ValorDoPagamento).ToString("000000000000000");
                 l += new string('0', 15);//QuantidadeDeMoeda
                 l += t.SeuNumero.PadRight(20);
                 l += new string(' ', 20); //NS
@@ -250,7 +252,7 @@ namespace Domain.Financeiro
             l += lote.Rodape.TipoDeRegistro.ToString("0");
             l += new string(' ', 9);
             l += lote.Rodape.QuantidadeDeRegistros.ToString("000000");
-            l += decimalParaInteiro(lote.Rodape.ValorDosPagamentos).ToString("000000000000000000");
+            l += decimalParaLong(lote.Rodape.ValorDosPagamentos).ToString("000000000000000000");
             l += new string('0', 18); //ValoresNaoPagos
             l += new string('0', 6); //QuantidadeDeSIPD
             l += new string(' ', 165); //NS

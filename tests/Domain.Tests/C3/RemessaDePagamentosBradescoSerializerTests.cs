@@ -24,6 +24,11 @@ namespace Domain.Tests.C3
 			Assert.Equal("2370003300001J000" + BoletoBradesco, linhas[10].Substring(0, 61));
 			Assert.Equal("23700035         000003000000000000040000", linhas[11].Substring(0, 41));
 			Assert.Equal("23799999         000004000016", linhas.Last().Substring(0, 29));
+
+			var titulo = remessa.LotesDeTitulos[0].TitulosEmCobranca[0];
+			titulo.ValorNominalDoTitulo = titulo.ValorDoPagamento = remessa.LoteDeDepositosProprioBanco.Depositos[0].SegmentoB.ValorDoDocumento = 25000000m; // acima de int.MaxValue centavos
+			linhas = new RemessaDePagamentosBradescoSerializer().Serializa(remessa).Split('\n').ToList();
+			Assert.Equal(("000002500000000", "000002500000000"), (linhas[10].Substring(99, 15), linhas[10].Substring(152, 15)));
 		}
 	}
 }
