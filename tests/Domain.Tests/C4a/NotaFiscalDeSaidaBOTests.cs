@@ -152,6 +152,9 @@ namespace Domain.Tests.C4a
 			valida.Duplicatas[0].ValorPrincipal = 1000;
 			valida.IdTipo = 2;
 			valida.Valida();
+			valida.InscricaoEstadual.IsNumeracaoAutomatica = true;
+			valida.NumeroNotaFiscal = null;
+			valida.Valida();
 		}
 
 		[Fact]

@@ -184,7 +184,7 @@ namespace Domain.Vendas
             var tipoProducaoGraos = repositorio.ParametrosDeSistema.ValorDeParametro("VERTICAL");
 
             if ((InscricaoEstadual != null && !InscricaoEstadual.IsNumeracaoAutomatica && string.IsNullOrEmpty(NumeroNotaFiscal))
-                || Convert.ToInt64(NumeroNotaFiscal) == 0) sb.AppendLine("Número de nota inválido!");
+                || ((InscricaoEstadual == null || !InscricaoEstadual.IsNumeracaoAutomatica) && Convert.ToInt64(NumeroNotaFiscal) == 0)) sb.AppendLine("Número de nota inválido!");
             if (SerieNotaFiscal == null || SerieNotaFiscal.Trim().Length == 0)
                 sb.AppendLine("Série inválida!");
             if (IdNaturezaDeOperacao == 0)
@@ -407,7 +407,7 @@ namespace Domain.Vendas
             {
                 DataReferencia = DataDeSaida.Date,
                 Historico = "NF " + NumeroNotaFiscal + "/" + SerieNotaFiscal.Trim() + " " + NaturezaDeOperacao.Descricao.Trim() + " DE " + Cliente.Nome.Trim(),
-                IdAnoAgricola = IdAnoAgricola.Value,
+                IdAnoAgricola = IdAnoAgricola.GetValueOrDefault(),
                 IdEmpresa = IdEmpresa,
                 IdOrigem = Id,
                 Origem = "Baixa de Estoque NF Saída",
