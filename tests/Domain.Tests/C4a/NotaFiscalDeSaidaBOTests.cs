@@ -262,6 +262,8 @@ namespace Domain.Tests.C4a
 			Assert.Equal(new[] { "1301:92000", "21:10800" }, lc.Debitos.Select(d => d.IdContaContabil + ":" + d.ValorDebito));
 			Assert.Equal(new[] { "10:92000", "20:10800" }, lc.Creditos.Select(c => c.IdContaContabil + ":" + c.ValorCredito));
 			Assert.Equal(7, lc.Creditos[0].IdClienteFornecedor);
+			b.IdImovelRural = 5;
+			Assert.Equal(new[] { "1301:90000:", "1301:2000:5", "21:10800:" }, nota.ContabilizaEntradas().Debitos.Select(d => $"{d.IdContaContabil}:{d.ValorDebito}:{d.IdImovelRural}"));
 
 			a.CodificacaoDoDebito = null;
 			Assert.Equal("Conta de débito não informada para o item Item 1!", Assert.Throws<Exception>(() => nota.ContabilizaEntradas()).Message);

@@ -27,7 +27,7 @@ namespace Domain.Vendas
                 {
                     throw new Exception("Conta de débito não informada para o item " + item.Especificacoes + "!");
                 }
-                var partidaASerUsada = lancamento.Debitos.FirstOrDefault(c => c.IdContaContabil == item.CodificacaoDoDebito.IdContaContabil && c.IdUnidadeDeNegocios == item.CodificacaoDoDebito.IdUnidadeDeNegocio);
+                var partidaASerUsada = lancamento.Debitos.FirstOrDefault(c => c.IdContaContabil == item.CodificacaoDoDebito.IdContaContabil && c.IdUnidadeDeNegocios == item.CodificacaoDoDebito.IdUnidadeDeNegocio && c.IdCentroDeCustos == item.CodificacaoDoDebito.IdCentroDeCusto && c.IdImovelRural == item.IdImovelRural && c.IdVinculo == item.IdContratoDeServicos);
 
                 if (partidaASerUsada == null)
                 {
