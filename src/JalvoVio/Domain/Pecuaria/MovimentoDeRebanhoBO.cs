@@ -233,7 +233,7 @@ namespace Domain.Pecuaria
       UnidadeDoPreco = movimentoDTO.UnidadeDoPreco;
       TimeStamp = movimentoDTO.TimeStamp;
 
-      var itensPorId = Itens.ToDictionary(i => i.Id);
+      var itensPorId = Itens.Where(i => i.Id != 0).ToDictionary(i => i.Id);
       Itens.Clear();
       foreach (var itemDTO in movimentoDTO.Itens)
       {
