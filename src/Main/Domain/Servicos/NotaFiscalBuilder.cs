@@ -321,7 +321,7 @@ namespace Domain.Servicos
 			}
 			var valorDosReembolsos = reembolsos.Sum(r => r.ValorDoReembolso);
 			var ajusteDeArredondamento = valorTotal + valorAjuste - valorDosReembolsos;
-			reembolsos.Last().ValorDoReembolso += ajusteDeArredondamento;
+			if (reembolsos.Any()) reembolsos.Last().ValorDoReembolso += ajusteDeArredondamento;
 			foreach (var reembolso in reembolsos)
 				reembolso.ValorLiquido = reembolso.ValorDoReembolso;
 			return reembolsos;
@@ -346,7 +346,7 @@ namespace Domain.Servicos
 			var unidadeDeNegocio = contaContabil.ExigeUnidadeDeNegocios ? obtemUnidadeDeNegocio() : null;
 			var receita = new NotaFiscalDeServicosDTO.Receita
 			{
-				IdContaContabil = faturavel.IdContaDeReceita,
+				IdContaContabil = contaContabil.Id,
 				IdUnidadeDeNegocio = unidadeDeNegocio?.Id,
 				NomeDaContaContabil = $"{contaContabil.CodigoReduzido} - {contaContabil.Nome}",
 				NomeDaUnidadeDeNegocio = unidadeDeNegocio == null ? null : $"{unidadeDeNegocio.Id} - {unidadeDeNegocio.Nome}",
