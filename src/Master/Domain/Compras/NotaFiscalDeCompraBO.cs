@@ -322,7 +322,7 @@ namespace Domain.Compras
             // Integrações.
             if (Integracoes.Any(i => i.IsLancamentoContabil))
             {
-                var integracao = Integracoes.First();
+                var integracao = Integracoes.First(i => i.IsLancamentoContabil);
                 integracao.IdObjeto = lancamento.Id;
                 integracao.Valor = lancamento.Valor.Value;
                 repositorio.IntegracoesDeNotasFiscaisDeFornecedores.SalvaIntegracao(integracao);
