@@ -245,6 +245,10 @@ namespace Domain.Tests.C4a
 			Assert.Equal(new[] { 200m, 10m, 210m, 5210m }, new[] { conta.ValorDaVariacaoCambialDoPrincipalARealizar, conta.ValorDaVariacaoCambialDosJurosARealizar, conta.ValorDaVariacaoCambial, conta.Valor });
 			Assert.Equal(200m, l.Valor);
 			Assert.Equal(new object[] { 70, 200m, 45, 9, 200m }, new object[] { l.Debitos.Single().IdContaContabil, l.Debitos.Single().ValorDebito, l.Creditos.Single().IdContaContabil, l.Creditos.Single().IdClienteFornecedor, l.Creditos.Single().ValorCredito });
+
+			conta.ValorDaVariacaoCambialPaga = -300; // variação total negativa, a realizar positiva
+			l = conta.AtualizaVariacaoCambialARealizar(DateTime.Today, 5.2m, null);
+			Assert.Equal(new object[] { 70, 200m, 45, 200m }, new object[] { l.Debitos.Single().IdContaContabil, l.Debitos.Single().ValorDebito, l.Creditos.Single().IdContaContabil, l.Creditos.Single().ValorCredito });
 		}
 
 		[Fact]

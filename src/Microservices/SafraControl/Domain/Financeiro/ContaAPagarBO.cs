@@ -982,16 +982,16 @@ namespace Domain.Financeiro
                 };
                 var partida = new LancamentoContabilBO.Partida()
                 {
-                    IdContaContabil = ValorDaVariacaoCambial > 0 ? contaDespesasARealizar.Id : contaReceitasARealizar.Id,
-                    ValorCredito = ValorDaVariacaoCambial < 0 ? (decimal?)Math.Abs(valorVc) : null,
-                    ValorDebito = ValorDaVariacaoCambial > 0 ? (decimal?)Math.Abs(valorVc) : null,
+                    IdContaContabil = valorVc > 0 ? contaDespesasARealizar.Id : contaReceitasARealizar.Id,
+                    ValorCredito = valorVc < 0 ? (decimal?)Math.Abs(valorVc) : null,
+                    ValorDebito = valorVc > 0 ? (decimal?)Math.Abs(valorVc) : null,
                 };
                 lancamento.AdicionaPartida(partida);
                 partida = new LancamentoContabilBO.Partida()
                 {
                     IdClienteFornecedor = IdFornecedor,
-                    ValorCredito = ValorDaVariacaoCambial > 0 ? (decimal?)Math.Abs(valorVc) : null,
-                    ValorDebito = ValorDaVariacaoCambial < 0 ? (decimal?)Math.Abs(valorVc) : null
+                    ValorCredito = valorVc > 0 ? (decimal?)Math.Abs(valorVc) : null,
+                    ValorDebito = valorVc < 0 ? (decimal?)Math.Abs(valorVc) : null
                 };
                 if (partidaFornecedor != null) { partida.IdContaContabil = partidaFornecedor.IdContaContabil; }
                 else if (ContratoDeFinanciamento?.IdContaCredito.HasValue == true) { partida.IdContaContabil = ContratoDeFinanciamento.IdContaCredito.Value; }
