@@ -48,6 +48,9 @@ namespace Domain.Tests.C4a
 			Assert.Equal(new[] { 20, 21 }, recibo.Itens.Select(i => i.IdContaCredito));
 			Assert.Equal(4, recibo.Itens[1].IdUnidadeDeNegocio);
 			Assert.Equal(750m, recibo.ValorTotalBruto);
+
+			recibo.Atualiza(new ReciboDeServicosDTO { Itens = new List<ReciboDeServicosDTO.Item> { new ReciboDeServicosDTO.Item { Valor = 500 }, new ReciboDeServicosDTO.Item { Valor = 250 } } });
+			Assert.Equal(new[] { 500m, 250m }, recibo.Itens.Select(i => i.Valor));
 		}
 
 		[Fact]

@@ -315,7 +315,7 @@ namespace Domain.Servicos
 			Observacoes = reciboDTO.Observacoes;
 			TimeStamp = reciboDTO.TimeStamp;
 			ValorDoDesconto = reciboDTO.ValorDoDesconto;
-			var itensExistentes = Itens.ToDictionary(i => i.Id);
+			var itensExistentes = Itens.Where(i => i.Id != 0).ToDictionary(i => i.Id);
 			RemoveItens(Itens.ToList());
 			foreach (var item in reciboDTO.Itens)
 			{
