@@ -73,6 +73,7 @@ namespace Domain.Tests.C4a
 			var lancamento = new LancamentoContabilBO();
 
 			lancamento.Atualiza(origem);
+			lancamento.Atualiza(origem);
 
 			Assert.Equal(2, lancamento.Partidas.Count);
 			Assert.DoesNotContain(lancamento.Partidas, p => origem.Partidas.Contains(p));
@@ -105,6 +106,11 @@ namespace Domain.Tests.C4a
 			{
 				var ex = Assert.Throws<Exception>(() => Lancamento(repo, new DateTime(2024, 1, 15)).Valida());
 				Assert.Equal("A contabilidade de 15/01/2024 já está encerrada!", ex.Message);
+
+				var efetivo = Lancamento(repo, new DateTime(2024, 1, 15));
+				efetivo.IsPrevisao = false; // as loaded
+				efetivo.IsPrevisao = true;
+				Assert.Equal("A contabilidade de 15/01/2024 já está encerrada!", Assert.Throws<Exception>(() => efetivo.Valida()).Message);
 			});
 		}
 

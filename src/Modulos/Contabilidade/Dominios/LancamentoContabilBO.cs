@@ -513,9 +513,9 @@ namespace Domain.ContabilidadeGerencial
             get { return isPrevisao.GetValueOrDefault(); }
             set
             {
+                if (isOriginalmentePrevisao == null) isOriginalmentePrevisao = value;
                 if (IsPrevisao == value) return;
                 isPrevisao = value;
-                if (isOriginalmentePrevisao == null) isOriginalmentePrevisao = value;
                 OnPropertyChanged(nameof(IsPrevisao));
             }
         }
@@ -1012,7 +1012,7 @@ namespace Domain.ContabilidadeGerencial
             TimeStamp = lancamentoDTO.TimeStamp;
             Valor = lancamentoDTO.Valor;
 
-            var partidasAtuais = Partidas.ToDictionary(p => p.Id);
+            var partidasAtuais = Partidas.Where(p => p.Id > 0).ToDictionary(p => p.Id);
 
             Partidas.Clear();
             foreach (var partida in lancamentoDTO.Partidas)
@@ -1051,7 +1051,7 @@ namespace Domain.ContabilidadeGerencial
             TimeStamp = lancamento.TimeStamp;
             Valor = lancamento.Valor;
 
-            var partidasAtuais = Partidas.ToDictionary(p => p.Id);
+            var partidasAtuais = Partidas.Where(p => p.Id > 0).ToDictionary(p => p.Id);
 
             Partidas.Clear();
             foreach (var partida in lancamento.Partidas)
