@@ -78,6 +78,8 @@ namespace Domain.Tests.C4b
 			repo.Em(r => r.PagamentosDeTitulos).Setup(p => p.ListaPagamentosDaMovimentacao(8)).Returns(new List<PagamentoDeTituloBO> { pagamento });
 			repo.Em(r => r.RecebimentosDeTitulos).Setup(p => p.ListaRecebimentosDaMovimentacao(8)).Returns(new List<RecebimentoDeTituloBO> { recebimento });
 			var movimentacao = new MovimentacaoFinanceiraBO(repo.Object) { Id = 8, IdContaCorrente = 3, Natureza = natureza, Origem = origem };
+			Mock.Get(repo.Object.ContasCorrentes).Setup(c => c.ConsultaConta(3)).Returns(new ContaCorrenteBO { Id = 3, IdContaContabil = 33 });
+			Assert.Equal(33, movimentacao.ContaCorrente.IdContaContabil); // conta de origem já carregada
 
 			var resultado = movimentacao.MoveParaOutraContaCorrente(5);
 

@@ -94,6 +94,8 @@ namespace Domain.Financeiro
 
         movimentacao.Notifica("ContaCorrente");
         movimentacao.Notifica("IdContaCorrente");
+
+        contaCorrente = null;
       }
     }
 
@@ -1084,7 +1086,7 @@ namespace Domain.Financeiro
 
         var idContaDeDestino = Transferencia.IdContaDeDestino;
 
-        var dataCompetencia = new DateTime(DataVencimento.Year, DataVencimento.Month, Transferencia.ContaDeDestino.DiaDeVencimento.Value);
+        var dataCompetencia = new DateTime(DataVencimento.Year, DataVencimento.Month, Math.Min(Transferencia.ContaDeDestino.DiaDeVencimento.Value, DateTime.DaysInMonth(DataVencimento.Year, DataVencimento.Month)));
 
         var pagamentos = repositorio.MovimentacoesFinanceiras.ListaPagamentosDaContaEVencimento(idContaDeDestino, dataCompetencia).ToList();
 
