@@ -297,6 +297,18 @@ namespace Domain.Tests.C4b
 			var pagamento = new MovimentacaoFinanceiraBO(repo.Object) { PagamentosDeTitulos = new List<PagamentoDeTituloBO> { new PagamentoDeTituloBO { IdContaAPagar = 720, ValorBaixaProvisaoJuros = 300m }, new PagamentoDeTituloBO { IdContaAPagar = 721, ValorBaixaProvisaoJuros = 300m } } };
 			var doisTitulos = fabrica.CriaBaixasDeProvisoesDeJuros(pagamento, new[] { new ContaAPagar { Id = 720 }, new ContaAPagar { Id = 721 } }, new[] { Juros(720, 93, 2190), Juros(721, 94, 2191) }, 7);
 			Assert.Equal(new[] { (720, 2190, 93), (721, 2191, 94) }, doisTitulos.Select(l => (l.IdOrigem, l.Partidas[0].IdContaContabil, l.Partidas[0].IdClienteFornecedor.Value)));
+
+			var emTercos = ProvisaoDeJuros("ProvisaoDeJuros");
+			emTercos.Partidas[1].ValorCredito = 30m;
+			emTercos.Partidas.Add(new LancamentoContabilDTO.Partida { IdContaContabil = 63, ValorCredito = 30m });
+			var provisaoEmTercos = new LancamentoContabilBO { Valor = 90m };
+			provisaoEmTercos.Atualiza(emTercos);
+			var tercos = new[] { (61, (decimal?)3.33m, (decimal?)null), (62, 3.33m, null), (63, 3.34m, null), (60, null, 10m) };
+			Assert.Equal(tercos, Partidas(fabrica.CriaBaixaDeProvisaoDeJuros(new CompensacaoDeContasAPagarDTO.Baixa { IdContaAPagar = 4, ValorBaixaProvisaoJuros = 10m }, provisaoEmTercos, new DateTime(2024, 6, 1), 2)));
+			movimentacao.PagamentosDeTitulos[0].ValorBaixaProvisaoJuros = 10m;
+			titulos[0].Origem = null;
+			emTercos.IdOrigem = 4;
+			Assert.Equal(tercos, Partidas(Assert.Single(fabrica.CriaBaixasDeProvisoesDeJuros(movimentacao, titulos, new[] { emTercos }, 7))));
 		}
 
 		[Fact]

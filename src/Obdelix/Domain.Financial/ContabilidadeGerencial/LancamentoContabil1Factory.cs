@@ -775,6 +775,13 @@ namespace Domain.ContabilidadeGerencial
                 }
             }
 
+            decimal? diferencaDebitos = lancamento.Valor - lancamento.Partidas.Sum(p => p.ValorDebito);
+            LancamentoContabilBO.Partida ultimoDebito = lancamento.Partidas.LastOrDefault();
+            if (diferencaDebitos != 0 && ultimoDebito != null)
+            {
+                ultimoDebito.ValorDebito = ultimoDebito.ValorDebito + diferencaDebitos;
+            }
+
             LancamentoContabilBO.Partida debitoPrincipal = provisaoABaixar.Partidas.Where(partida => partida.ValorDebito != null).FirstOrDefault();
             if (debitoPrincipal == null)
             {
@@ -914,6 +921,13 @@ namespace Domain.ContabilidadeGerencial
 
                             lancamento.AdicionaPartida(debito);
                         }
+                    }
+
+                    decimal? diferencaDebitos = lancamento.Valor - lancamento.Partidas.Sum(p => p.ValorDebito);
+                    LancamentoContabilBO.Partida ultimoDebito = lancamento.Partidas.LastOrDefault();
+                    if (diferencaDebitos != 0 && ultimoDebito != null)
+                    {
+                        ultimoDebito.ValorDebito = ultimoDebito.ValorDebito + diferencaDebitos;
                     }
 
                     var debitoPrincipalProvisao = provisao.Partidas.Where(partida => partida.ValorDebito != null).FirstOrDefault();
