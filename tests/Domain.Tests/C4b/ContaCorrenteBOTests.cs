@@ -75,6 +75,7 @@ namespace Domain.Tests.C4b
 		[InlineData(10, "2024-02-08", 3, "2024-03-10")]    // within grace: next month
 		[InlineData(10, "2024-02-20", 0, "2024-03-10")]    // day passed: next month
 		[InlineData(31, "2024-02-05", 0, "2024-02-29")]    // clamps to month end
+		[InlineData(31, "2024-02-27", 5, "2024-03-31")]    // within grace after a short month: back to the due day
 		public void C4_82_proximo_vencimento_com_carencia(int? dia, string dataBase, int carencia, string esperado)
 		{
 			var conta = new ContaCorrenteBO { DiaDeVencimento = dia };

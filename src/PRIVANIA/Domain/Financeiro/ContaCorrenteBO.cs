@@ -585,15 +585,22 @@ namespace Domain.Financeiro
 
             if (dataDoVencimento < dataBase)
             {
-                dataDoVencimento = dataDoVencimento.AddMonths(1);
+                dataDoVencimento = this.avancaUmMesNoDiaDeVencimento(dataDoVencimento);
             }
 
             if (dataBase.DiferencaEmDias(dataDoVencimento) < diasDeCarencia)
             {
-                return dataDoVencimento.AddMonths(1);
+                return this.avancaUmMesNoDiaDeVencimento(dataDoVencimento);
             }
 
             return dataDoVencimento;
+        }
+
+        private DateTime avancaUmMesNoDiaDeVencimento(DateTime data)
+        {
+            var proximoMes = new DateTime(data.Year, data.Month, 1).AddMonths(1);
+            var ultDia = MyDate.UltimoDiaDoMes(proximoMes.Month, proximoMes.Year).Day;
+            return new DateTime(proximoMes.Year, proximoMes.Month, Math.Min(this.DiaDeVencimento.Value, ultDia));
         }
 
         private MovimentacaoFinanceiraBO criaMovimentacaoDeImplantacaoDeSaldo(ImplantacaoDeSaldoEmContaCorrenteDTO implantacaoDeSaldo, int idAnoAgricola)
