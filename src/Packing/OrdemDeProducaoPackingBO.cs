@@ -31,9 +31,9 @@ namespace Domain.Packing
                 if (idPackingHouse == value)
                     return;
                 idPackingHouse = value;
+                packing = null;
                 OnPropertyChanged(nameof(Packing));
                 OnPropertyChanged(nameof(IdPackingHouse));
-                packing = null;
             }
         }
 
@@ -70,6 +70,7 @@ namespace Domain.Packing
                 if (idProduto == value)
                     return;
                 idProduto = value;
+                itemDeEstoque = null;
                 OnPropertyChanged(nameof(MateriaPrima));
                 OnPropertyChanged(nameof(IdProduto));
             }

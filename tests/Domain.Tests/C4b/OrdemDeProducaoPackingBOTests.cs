@@ -77,6 +77,9 @@ namespace Domain.Tests.C4b
 			var materiaPrima = ordem.BaixaEstoqueDeMateriaPrima(pallet);
 
 			Assert.Equal((40, "SAIDA", 200m, (decimal)valor, (decimal)custo, 140), (materiaPrima.IdItem, materiaPrima.Natureza, materiaPrima.Quantidade, materiaPrima.Valor, materiaPrima.CustoMedio, materiaPrima.IdUnidadeDeMedida));
+			ordem.IdProduto = 41;
+			Assert.Equal((41, 141), (ordem.BaixaEstoqueDeMateriaPrima(pallet).IdItem, ordem.BaixaEstoqueDeMateriaPrima(pallet).IdUnidadeDeMedida));
+			ordem.IdProduto = 40;
 
 			var acabado = ordem.GeraEstoqueDeProdutoAcabado(pallet, 150m);
 			Assert.Equal((20, "ENTRADA", 200m, 150m, 0.75m, 120), (acabado.IdItem, acabado.Natureza, acabado.Quantidade, acabado.Valor, acabado.CustoMedio, acabado.IdUnidadeDeMedida));
