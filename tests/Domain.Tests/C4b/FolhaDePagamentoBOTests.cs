@@ -107,6 +107,7 @@ namespace Domain.Tests.C4b
 			contas.Setup(c => c.ConsultaContaParametrizada("CONTA_CONTABIL_ADIANTAMENTOS_A_FUNCIONARIOS")).Returns(new ContaContabilBO { Id = 71 });
 			var folha = new FolhaDePagamentoBO { Repositorio = repo.Object, Id = 4 };
 			folha.Atualiza(Dto());
+			folha.AdicionaCompromisso(new FolhaDePagamentoBO.Compromisso { IdContaContabil = 70, IdFornecedor = 8, Vencimento = Dia10, Valor = 20m });
 
 			var lancamento = folha.Contabiliza();
 

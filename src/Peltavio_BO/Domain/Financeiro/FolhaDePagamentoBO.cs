@@ -456,7 +456,8 @@ namespace Domain.Financeiro
             var contaEmprestimo = repositorio.ContasContabeis.ConsultaContaParametrizada("CONTA_CONTABIL_EMPRESTIMOS_A_FUNCIONARIOS");
             var itensExpandidos =
                 Compromissos
-                .ToDictionary(c => c.IdContaContabil);
+                .GroupBy(c => c.IdContaContabil)
+                .ToDictionary(g => g.Key, g => g.First());
             Domain.ContabilidadeGerencial.LancamentoContabilBO lancamento = new Domain.ContabilidadeGerencial.LancamentoContabilBO
             {
                 DataReferencia = DataDeLancamento,
