@@ -102,6 +102,10 @@ namespace Domain.Tests.C4b
 
 			Assert.Equal(("Romaneio", 3, 1, 900m, new DateTime(2024, 2, 1), "RECEPÇÃO"), (lancamento.Origem, lancamento.IdOrigem, lancamento.IdEmpresa, lancamento.Valor.Value, lancamento.DataReferencia.Value, lancamento.Historico));
 			Assert.Equal(new[] { (30, (decimal?)null, (decimal?)900m), (50, 900m, null) }, lancamento.Partidas.Select(p => (p.IdContaContabil, p.ValorDebito, p.ValorCredito)));
+			Mock.Get(repo.Object.ItensDeEstoque).Setup(i => i.Consulta(15)).Returns(new ItemDeEstoqueBO { Nome = "MILHO", IdGrupo = 4 });
+			Mock.Get(repo.Object.GruposDeEstoque).Setup(g => g.ConsultaGrupo(4)).Returns(new GrupoDeEstoqueBO { IdContaContabil = 51 });
+			romaneio.IdItemDeEstoque = 15;
+			Assert.Equal(51, romaneio.ContabilizaEntradaEmEstoque(new MovimentoDeEstoqueBO { Valor = 900m, Historico = "RECEPÇÃO", NumeroDocumento = "Romaneio 3" }).Debitos.Single().IdContaContabil);
 
 			Mock.Get(repo.Object.Culturas).Setup(c => c.Consulta(2)).Returns(new CulturaBO());
 			Assert.Equal("Conta contábil de culturas em formação não parametrizada!", Assert.Throws<Exception>(() => Romaneio(repo).ContabilizaEntradaEmEstoque(new MovimentoDeEstoqueBO())).Message);

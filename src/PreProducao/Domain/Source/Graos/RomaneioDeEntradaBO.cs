@@ -92,6 +92,7 @@ namespace Domain.Graos
                 if (idLocalDeArmazenagem == value) return;
 
                 idLocalDeArmazenagem = value;
+                localDeArmazenagem = null;
                 OnPropertyChanged(JSI.LocalDeArmazenagem);
                 OnPropertyChanged(JSI.IdLocalDeArmazenagem);
             }
@@ -124,6 +125,7 @@ namespace Domain.Graos
                 if (idItemDeEstoque == value) return;
 
                 idItemDeEstoque = value;
+                itemDeEstoque = null;
                 OnPropertyChanged(JSI.ItemDeEstoque);
                 OnPropertyChanged(JSI.IdItemDeEstoque);
             }
@@ -136,9 +138,9 @@ namespace Domain.Graos
                 if (idLote.Equals(value)) return;
 
                 idLote = value;
+                lote = null;
                 OnPropertyChanged(JSI.Lote);
                 OnPropertyChanged(JSI.IdLote);
-                lote = null;
             }
         }
         public int IdAnoAgricola
@@ -165,7 +167,7 @@ namespace Domain.Graos
         public int? IdLavoura
         {
             get => idLavoura;
-            set { if (!idLavoura.Equals(value)) { idLavoura = value; OnPropertyChanged(JSI.Lavoura); OnPropertyChanged(JSI.IdLavoura); } }
+            set { if (!idLavoura.Equals(value)) { idLavoura = value; lavoura = null; OnPropertyChanged(JSI.Lavoura); OnPropertyChanged(JSI.IdLavoura); } }
         }
         public int? IdFazenda
         {
@@ -245,7 +247,7 @@ namespace Domain.Graos
         public int? IdTransportadora
         {
             get => idTransportadora;
-            set { if (!idTransportadora.Equals(value)) { idTransportadora = value; OnPropertyChanged(JSI.Transportadora); OnPropertyChanged(JSI.IdTransportadora); } }
+            set { if (!idTransportadora.Equals(value)) { idTransportadora = value; transportadora = null; OnPropertyChanged(JSI.Transportadora); OnPropertyChanged(JSI.IdTransportadora); } }
         }
         public string NumeroDoConhecimento
         {
@@ -300,7 +302,7 @@ namespace Domain.Graos
         public int? IdCentroDeCustoFrete
         {
             get => idCentroDeCustoFrete;
-            set { if (!idCentroDeCustoFrete.Equals(value)) { idCentroDeCustoFrete = value; OnPropertyChanged(JSI.CentroDeCustoDoFrete); OnPropertyChanged(JSI.IdCentroDeCustoFrete); } }
+            set { if (!idCentroDeCustoFrete.Equals(value)) { idCentroDeCustoFrete = value; centroDeCustoDoFrete = null; OnPropertyChanged(JSI.CentroDeCustoDoFrete); OnPropertyChanged(JSI.IdCentroDeCustoFrete); } }
         }
         public int? IdDeterminacaoDeUmidade
         {
