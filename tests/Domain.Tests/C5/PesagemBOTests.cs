@@ -26,7 +26,7 @@ namespace Domain.Tests.C5
 		[InlineData("Recepção", 30000, 12000, 30000, 12000)]
 		[InlineData("Expedição", 12000, 30000, 30000, 12000)]
 		[InlineData("Recepção/Expedição", 30000, 12000, 30000, 12000)]
-		[InlineData("Pesagem avulsa", 12000, 30000, 30000, 30000)]
+		[InlineData("Pesagem avulsa", 12000, 30000, 30000, 12000)]
 		public void C5_03_PesoBruto_e_Tara_pelo_tipo_de_movimentacao(string tipo, int entrada, int saida, int bruto, int tara)
 		{
 			var pesagem = new PesagemBO { TipoDeMovimentacao = tipo, PesoNaEntrada = entrada, PesoNaSaida = saida };
@@ -41,6 +41,7 @@ namespace Domain.Tests.C5
 			var pesagem = new PesagemBO { NumeroDoTicket = 7, PrimeiraPlaca = "ABC1234", TipoDeMovimentacao = "Pesagem avulsa" };
 			Assert.False(pesagem.IsEncerrada || pesagem.IsCancelada);
 			Assert.True(pesagem.IsPesagemAvulsa);
+			Assert.Equal("007 -  - ABC1234", pesagem.Descricao);
 
 			pesagem.DataEHoraDaEmissaoDoTicket = new DateTime(2024, 3, 5, 14, 30, 0);
 			pesagem.DataEHoraDoCancelamento = new DateTime(2024, 3, 6);

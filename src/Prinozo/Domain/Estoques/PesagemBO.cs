@@ -273,7 +273,7 @@ namespace Domain.Estoques
             }
         }
 
-        public string Descricao => $"{this.NumeroDoTicket:000} - {this.DataEHoraDaEmissaoDoTicket.Value:dd/MM/yyyy HH:mm} - {this.PrimeiraPlaca}";
+        public string Descricao => $"{this.NumeroDoTicket:000} - {this.DataEHoraDaEmissaoDoTicket:dd/MM/yyyy HH:mm} - {this.PrimeiraPlaca}";
 
         public bool IsCancelada => this.DataEHoraDoCancelamento.HasValue;
 
@@ -311,7 +311,7 @@ namespace Domain.Estoques
                     return this.PesoNaEntrada.GetValueOrDefault();
                 if (this.IsRecepcaoExpedicao)
                     return this.PesoNaSaida.GetValueOrDefault();
-                return Math.Max(this.PesoNaEntrada.GetValueOrDefault(), this.PesoNaSaida.GetValueOrDefault());
+                return Math.Min(this.PesoNaEntrada.GetValueOrDefault(), this.PesoNaSaida.GetValueOrDefault());
             }
         }
         #endregion
