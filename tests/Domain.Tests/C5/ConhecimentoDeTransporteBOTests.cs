@@ -74,16 +74,17 @@ namespace Domain.Tests.C5
 		}
 
 		[Theory]
-		[InlineData(25000, 1000, 25, 40)]
-		[InlineData(0, 1000, 0, 1000)]
-		public void C5_07_GeraEntrega_em_toneladas_ao_preco_liquido_por_tonelada(int peso, decimal liquido, decimal quantidade, decimal preco)
+		[InlineData(25000, 1000, 25, 40, 1000)]
+		[InlineData(0, 1000, 0, 1000, 1000)]
+		[InlineData(30000, 1000, 500, 2, 60)]
+		public void C5_07_GeraEntrega_em_toneladas_ao_preco_liquido_por_tonelada(int peso, decimal liquido, decimal quantidade, decimal preco, decimal multiplo)
 		{
 			var repo = Fakes.Repo();
 			var item = new OrdemDeCompraBO.ItemBO { Id = 44, IdUnidadeDeMedida = 2, Repositorio = repo.Object };
 			var ordem = new OrdemDeCompraBO();
 			ordem.Itens.Add(item);
 			repo.Sub(r => r.OrdensDeCompras).Setup(o => o.ConsultaOrdemPeloIdDoItem(44)).Returns(ordem);
-			repo.Sub(r => r.UnidadesDeMedida).Setup(u => u.ConsultaUnidade(2)).Returns(new UnidadeDeMedidaBO { Multiplo = 1000m });
+			repo.Sub(r => r.UnidadesDeMedida).Setup(u => u.ConsultaUnidade(2)).Returns(new UnidadeDeMedidaBO { Multiplo = multiplo });
 			var ctrc = Ctrc(44, peso, liquido);
 			ctrc.Repositorio = repo.Object;
 

@@ -678,7 +678,7 @@ namespace Domain.Compras
             }
 
             decimal peso =
-                (decimal)this.PesoLiquido / 1000;
+                (decimal)this.PesoLiquido / item.UnidadeDeMedida.Multiplo;
 
             EntregaDeCompraBO entrega =
                 new EntregaDeCompraBO
