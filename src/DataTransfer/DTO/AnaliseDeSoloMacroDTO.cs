@@ -4,6 +4,7 @@ namespace DataTransfer.DTO
 {
 	public class AnaliseDeSoloMacroDTO
 	{
+		public decimal Al { get; set; }
 		public decimal C { get; set; }
 		public decimal Ca { get; set; }
 		public decimal Ctc { get; set; }

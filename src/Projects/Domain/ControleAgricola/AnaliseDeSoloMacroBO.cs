@@ -150,6 +150,7 @@ namespace Domain.ControleAgricola
             PhCaCl2 = analiseDTO.PhCaCl2;
             PhSmp = analiseDTO.PhSmp;
             Hal = analiseDTO.Hal;
+            Al = analiseDTO.Al;
             C = analiseDTO.C;
             Ca = analiseDTO.Ca;
             N = analiseDTO.N;
