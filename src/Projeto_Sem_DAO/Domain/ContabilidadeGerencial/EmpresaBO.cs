@@ -707,7 +707,7 @@ namespace Domain.ContabilidadeGerencial
             UrlWebServiceHomologacaoNFSe = empresaDTO.UrlWebServiceHomologacaoNFSe;
             NumeroGGN = empresaDTO.NumeroGGN;
 
-            var enderecosAtuais = Enderecos.ToDictionary(e => e.Id);
+            var enderecosAtuais = Enderecos.Where(e => e.Id > 0).ToDictionary(e => e.Id);
             RemoveEnderecos(Enderecos.ToList());
             foreach (var enderecoDTO in empresaDTO.Enderecos)
             {
