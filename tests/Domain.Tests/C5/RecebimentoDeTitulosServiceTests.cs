@@ -84,6 +84,7 @@ namespace Domain.Tests.C5
 		public void C5_39_ExecutaRecebimento_consolidado_com_irpf_gera_evento()
 		{
 			var repo = Repo("RECEB. [NomeDoCliente] {DOC [NumeroDocumento][NumeroParcela]}", irpf: true);
+			repo.Object.ContasAReceber.ListaPartidasContabeis(null).Last().IdClienteFornecedor = null; // provisão do título 2 sem cliente
 			MovimentacaoFinanceiraBO movimentacao = null;
 			repo.Sub(r => r.MovimentacoesFinanceiras).Setup(m => m.SalvaMovimentacao(It.IsAny<MovimentacaoFinanceiraBO>())).Callback((MovimentacaoFinanceiraBO m) => movimentacao = m);
 			LancamentoContabilBO lancamento = null;

@@ -564,7 +564,7 @@ namespace Domain.Financeiro
                 var partidaContaReceber = new LancamentoContabilBO.Partida
                 {
                     IdCentroDeCustos = conta.IdCentroDeCusto,
-                    IdClienteFornecedor = conta.IdClienteFornecedor.Value,
+                    IdClienteFornecedor = conta.IdClienteFornecedor,
                     IdContaContabil = conta.IdContaContabil,
                     IdUnidadeDeNegocios = conta.IdUnidadeDeNegocio,
                     ValorCredito = recebimento.ValorPrincipal,
