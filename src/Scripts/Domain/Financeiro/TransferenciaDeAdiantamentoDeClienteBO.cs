@@ -24,6 +24,7 @@ namespace Domain.Financeiro
             {
                 if (this.dataReferencia.Equals(value)) return;
                 dataReferencia = value;
+                anoAgricola = null;
                 OnPropertyChanged(PropriedadeTransferenciaDeAdiantamento.AnoAgricola);
                 OnPropertyChanged(PropriedadeTransferenciaDeAdiantamento.DataReferencia);
             }
@@ -35,6 +36,7 @@ namespace Domain.Financeiro
             {
                 if (this.idEmpresaDeOrigem == value) return;
                 idEmpresaDeOrigem = value;
+                contratoDeMutuo = null;
                 OnPropertyChanged(PropriedadeTransferenciaDeAdiantamento.ContratoDeMutuo);
                 OnPropertyChanged(PropriedadeTransferenciaDeAdiantamento.IdEmpresaDeOrigem);
             }
@@ -46,6 +48,7 @@ namespace Domain.Financeiro
             {
                 if (this.idEmpresaDeDestino == value) return;
                 idEmpresaDeDestino = value;
+                contratoDeMutuo = null;
                 OnPropertyChanged(PropriedadeTransferenciaDeAdiantamento.ContratoDeMutuo);
                 OnPropertyChanged(PropriedadeTransferenciaDeAdiantamento.IdEmpresaDeDestino);
             }
