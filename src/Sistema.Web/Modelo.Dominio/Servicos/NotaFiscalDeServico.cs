@@ -1051,7 +1051,7 @@ namespace Domain.Servicos
                         IdContaContabil = imposto.CadastroDoImposto.IdContaContabilDebito.Value,
                         IdUnidadeDeNegocios = receita.ContaContabil.ExigeCentroDeCustos || receita.ContaContabil.ExigeUnidadeDeNegocios
                             ? receita.IdUnidadeDeNegocio : null,
-                        TipoDeVinculo = !(receita.ContaContabil.ExigeCentroDeCustos && receita.ContaContabil.ExigeUnidadeDeNegocios) && receita.IdContrato != null
+                        TipoDeVinculo = (receita.ContaContabil.ExigeCentroDeCustos || receita.ContaContabil.ExigeUnidadeDeNegocios) && receita.IdContrato != null
                             ? "Contrato de serviços" : null,
                         IdVinculo = receita.ContaContabil.ExigeCentroDeCustos || receita.ContaContabil.ExigeUnidadeDeNegocios
                             ? receita.IdContrato : null,
