@@ -42,6 +42,9 @@ namespace Domain.Tests.C5
 			Assert.Null(ibsCbs.AliquotaCbs);
 			Assert.Null(ibsCbs.IdCstIBSCBS);
 			Assert.Null(ibsCbs.QBcMonofasia);
+
+			ibsCbs.Atualiza(new IbsCbsDTO { IbsCbsRegimeGeral = new RegimeGeralDTO { ValorIbs = 2m, TributacaoRegular = new TributacaoRegularDTO { ValorCbs = 3m } } });
+			Assert.Equal((2m, null, 3m), (ibsCbs.ValorIbs.Value, ibsCbs.ValorCbs, ibsCbs.ValorRegularCbs.Value));
 		}
 	}
 }

@@ -1349,13 +1349,13 @@ namespace Domain.Vendas
 
             this.ValorIbs = ibsCbsDTO.IbsCbsRegimeGeral?.ValorIbs;
 
-            this.AliquotaCbs = ibsCbsDTO.IbsCbsRegimeGeral?.Cbs.Aliquota;
-            this.PercDiferimentoCbs = ibsCbsDTO.IbsCbsRegimeGeral?.Cbs.Diferido?.PercDiferimento;
-            this.ValorDiferimentoCbs = ibsCbsDTO.IbsCbsRegimeGeral?.Cbs.Diferido?.ValorDiferimento;
-            this.ValorDevolucaoTributoCbs = ibsCbsDTO.IbsCbsRegimeGeral?.Cbs.ValorDevolucaoTributo;
-            this.PercReducaoAliquotaCbs = ibsCbsDTO.IbsCbsRegimeGeral?.Cbs.ReducaoDeAliquota?.PercReducaoAliquota;
-            this.AliquotaEfetivaCbs = ibsCbsDTO.IbsCbsRegimeGeral?.Cbs.ReducaoDeAliquota?.AliquotaEfetiva;
-            this.ValorCbs = ibsCbsDTO.IbsCbsRegimeGeral?.Cbs.ValorTributo;
+            this.AliquotaCbs = ibsCbsDTO.IbsCbsRegimeGeral?.Cbs?.Aliquota;
+            this.PercDiferimentoCbs = ibsCbsDTO.IbsCbsRegimeGeral?.Cbs?.Diferido?.PercDiferimento;
+            this.ValorDiferimentoCbs = ibsCbsDTO.IbsCbsRegimeGeral?.Cbs?.Diferido?.ValorDiferimento;
+            this.ValorDevolucaoTributoCbs = ibsCbsDTO.IbsCbsRegimeGeral?.Cbs?.ValorDevolucaoTributo;
+            this.PercReducaoAliquotaCbs = ibsCbsDTO.IbsCbsRegimeGeral?.Cbs?.ReducaoDeAliquota?.PercReducaoAliquota;
+            this.AliquotaEfetivaCbs = ibsCbsDTO.IbsCbsRegimeGeral?.Cbs?.ReducaoDeAliquota?.AliquotaEfetiva;
+            this.ValorCbs = ibsCbsDTO.IbsCbsRegimeGeral?.Cbs?.ValorTributo;
 
             this.CodigoCredPresOper = ibsCbsDTO.CreditoPresumidoOperacao?.Codigo;
             this.ValorBcCredPresOper = ibsCbsDTO.CreditoPresumidoOperacao?.ValorBaseDeCalculo;
