@@ -54,6 +54,20 @@ namespace Domain.Tests.C5
 		}
 
 		[Fact]
+		public void C5_63_AcrescentaBateladas_recusa_formula_sem_quantidade()
+		{
+			var repo = Fakes.Repo().ComItens(new ItemDeEstoqueBO { Id = 1, Nome = "Ração Inicial" });
+			var formula = new FormulaDeRacaoBO();
+			formula.AdicionaItens(new[] { new FormulaDeRacaoBO.Item { IdProduto = 10 } });
+			var consultas = 0; // sem a correção o laço não termina: a 50ª consulta devolve null
+			repo.Sub(r => r.FormulasDeRacoes).Setup(f => f.ConsultaFormulaVigente(1)).Returns(() => ++consultas < 50 ? formula : null);
+			var item = new ItemDoPlano { IdItemDeEstoque = 1, QuantidadeAProduzir = 500m, Repositorio = repo.Object };
+
+			var erro = Assert.Throws<Exception>(() => item.AcrescentaBateladas(new List<BateladaDeRacaoBO>(), Fakes.D(2024, 7, 1)));
+			Assert.Equal("A fórmula ativa de Ração Inicial não possui quantidade de ingredientes!", erro.Message);
+		}
+
+		[Fact]
 		public void C5_63_RemoveBateladas_reduz_ou_remove_as_nao_produzidas_mais_recentes()
 		{
 			var item = new ItemDoPlano { IdItemDeEstoque = 1, QuantidadeAProduzir = 1500m, Repositorio = Repo().Object };

@@ -92,9 +92,9 @@ namespace Domain.Racoes
                 {
                     if (Nullable.Equals(idItemDePedido, value)) return;
                     idItemDePedido = value;
+                    pedido = null;
                     OnPropertyChanged(jr.Pedido);
                     OnPropertyChanged(jr.IdItemDePedido);
-                    pedido = null;
                 }
             }
             public int IdItemDeEstoque
@@ -104,9 +104,9 @@ namespace Domain.Racoes
                 {
                     if (idItemDeEstoque == value) return;
                     idItemDeEstoque = value;
+                    itemDeEstoque = null;
                     OnPropertyChanged(jr.ItemDeEstoque);
                     OnPropertyChanged(jr.IdItemDeEstoque);
-                    itemDeEstoque = null;
                 }
             }
             public decimal QuantidadeAProduzir { get => quantidadeAProduzir; set { if (decimal.Equals(quantidadeAProduzir, value)) return; quantidadeAProduzir = value; OnPropertyChanged(jr.QuantidadeAProduzir); } }
@@ -156,6 +156,7 @@ namespace Domain.Racoes
                 if (formula == null) throw new Exception("Não há uma fórmula ativa para produção de " + ItemDeEstoque.Nome + "!");
                 formula.Repositorio = formula.Repositorio ?? repositorio;
                 var quantidadeForma = QuantidadeAProduzir - bateladasDoItem.Sum(i => i.QuantidadeAProduzir);
+                if (quantidadeForma > 0 && formula.QuantidadeTotalDeIngredientes <= 0) throw new Exception("A fórmula ativa de " + ItemDeEstoque.Nome + " não possui quantidade de ingredientes!");
                 while (quantidadeForma > 0)
                 {
                     var batelada = new BateladaDeRacaoBO
