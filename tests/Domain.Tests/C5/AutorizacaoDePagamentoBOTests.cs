@@ -59,7 +59,7 @@ namespace Domain.Tests.C5
 		{
 			var autorizacao = new AutorizacaoDePagamentoBO { Id = 7 };
 			var existente = new Item { Id = 1, IdContaAPagar = 30, ValorAutorizado = 1m };
-			autorizacao.AdicionaItens(new[] { existente, new Item { Id = 2, IdContaAPagar = 31 } });
+			autorizacao.AdicionaItens(new[] { existente, new Item { Id = 2, IdContaAPagar = 31 }, new Item { IdContaAPagar = 33 }, new Item { IdContaAPagar = 34 } });
 
 			autorizacao.Atualiza(new AutorizacaoDePagamentoDTO { DataDeReferencia = Fakes.D(2024, 8, 9), IdContaCorrente = 9, PagamentoAutorizado = true, Itens = new List<AutorizacaoDePagamentoDTO.Item> {
 				new AutorizacaoDePagamentoDTO.Item { Id = 1, IdContaAPagar = 30, ValorAutorizado = 300m }, new AutorizacaoDePagamentoDTO.Item { IdContaAPagar = 32, ValorAutorizado = 20m } } });

@@ -30,6 +30,7 @@ namespace Domain.Financeiro
             {
                 if (idContaCorrente == value) return;
                 idContaCorrente = value;
+                contaCorrente = null;
                 RaisePropertyChanged(PropriedadeDTO.ContaCorrente);
                 //Influencia nos tituloscobrancaproprio/outro banco
                 RaisePropertyChanged(PropriedadeDTO.DepositosEmContaCorrenteDoProprioBanco);
@@ -38,7 +39,6 @@ namespace Domain.Financeiro
                 RaisePropertyChanged(PropriedadeDTO.TitulosEmCobrancaNoProprioBanco);
                 RaisePropertyChanged(PropriedadeDTO.TitulosEmCobrancaEmOutrosBancos);
                 RaisePropertyChanged(PropriedadeDTO.IdContaCorrente);
-                contaCorrente = null;
             }
         }
 
@@ -87,13 +87,13 @@ namespace Domain.Financeiro
                 {
                     if (idContaAPagar == value) return;
                     idContaAPagar = value;
+                    contaAPagar = null;
                     RaisePropertyChanged(PropriedadeDTO.ContaAPagar);
                     RaisePropertyChanged(PropriedadeDTO.IsTituloEmCobranca);
                     RaisePropertyChanged(PropriedadeDTO.IsDepositoEmContaCorrente);
                     RaisePropertyChanged(PropriedadeDTO.CodigoDoBancoRecebedor);
                     RaisePropertyChanged(PropriedadeDTO.IsTransferenciaPix);
                     RaisePropertyChanged(PropriedadeDTO.IdContaAPagar);
-                    contaAPagar = null;
                 }
             }
 
@@ -229,7 +229,7 @@ namespace Domain.Financeiro
             PagamentoAutorizado = autorizacaoDTO.PagamentoAutorizado;
             TimeStamp = autorizacaoDTO.TimeStamp;
 
-            var itensDictionary = Itens.ToDictionary(i => i.Id);
+            var itensDictionary = Itens.Where(i => i.Id != 0).ToDictionary(i => i.Id);
             Itens.Clear();
             foreach (var itemDTO in autorizacaoDTO.Itens)
             {
