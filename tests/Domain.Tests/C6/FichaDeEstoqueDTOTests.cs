@@ -30,5 +30,13 @@ namespace Domain.Tests.C6
 			new FichaDeEstoqueDTO().CalculaSaldo(detalhe, new Detalhe { QuantidadeSaldo = 0m });
 			Assert.Equal(0m, detalhe.CustoMedio);
 		}
+
+		[Fact]
+		public void C6_01_saldo_anterior_vazio_conta_como_zero()
+		{
+			var detalhe = new Detalhe { QuantidadeEntrada = 4m, ValorEntrada = 10m };
+			new FichaDeEstoqueDTO().CalculaSaldo(detalhe, new Detalhe());
+			Assert.Equal(new decimal?[] { 4m, 10m, 2.5m }, new[] { detalhe.QuantidadeSaldo, detalhe.ValorSaldo, detalhe.CustoMedio });
+		}
 	}
 }

@@ -41,7 +41,7 @@ namespace Domain.dto {
         public void CalculaSaldo(DetalheDTO detalhe, DetalheDTO detalheAnterior) {
             const long maiorValorPossivel = 999999999999;
             const long menorValorPossivel = -999999999999;
-            detalhe.QuantidadeSaldo = detalheAnterior.QuantidadeSaldo;
+            detalhe.QuantidadeSaldo = detalheAnterior.QuantidadeSaldo ?? 0;
             detalhe.ValorSaldo = detalheAnterior.ValorSaldo ?? 0;
             if (detalhe.QuantidadeEntrada != null) {
                 detalhe.QuantidadeSaldo += detalhe.QuantidadeEntrada;
