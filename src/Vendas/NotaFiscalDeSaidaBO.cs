@@ -277,7 +277,7 @@ namespace Domain.Vendas
                 {
                     IdContaContabil = recuperaIdContaDebito(item),
                     IdClienteFornecedor = this.IdCliente,
-                    ValorDebito = item.ValorLiquido,
+                    ValorDebito = item.ValorLiquido + (item.CstIcms == CstIcmsVO.SubstituicaoTributaria10.Codigo ? item.ValorIcmsSt : 0),
                 };
                 lancamento.AdicionaPartida(debito);
             }

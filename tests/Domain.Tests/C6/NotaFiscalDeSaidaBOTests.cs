@@ -127,6 +127,9 @@ namespace Domain.Tests.C6
 			Assert.Equal(1000m, lancamento.Valor);
 			Assert.Equal(new[] { (150, (decimal?)300m, (decimal?)null), (151, 700m, null), (410, null, 300m), (100, null, 700m) }, lancamento.Partidas.Select(p => (p.IdContaContabil, p.ValorDebito, p.ValorCredito)));
 			Assert.All(lancamento.Debitos, d => Assert.Equal(9, d.IdClienteFornecedor));
+
+			var comSt = Nota(repo, Venda(500m, "10", icmsSt: 50m)).ContabilizaDevolucaoDeCompra();
+			Assert.Equal(new[] { (150, (decimal?)550m, (decimal?)null), (400, null, 550m) }, comSt.Partidas.Select(p => (p.IdContaContabil, p.ValorDebito, p.ValorCredito)));
 		}
 
 		[Fact]
