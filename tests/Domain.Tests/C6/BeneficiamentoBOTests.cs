@@ -81,6 +81,18 @@ namespace Domain.Tests.C6
 		}
 
 		[Fact]
+		public void C6_10_entrada_de_outra_origem_com_o_mesmo_id_entra_no_custo_do_dia()
+		{
+			var repo = Repo();
+			var bo = Beneficiamento(repo);
+			var fichaMp = Ficha(repo, 10, 20, new FichaDeEstoqueBO.Item { Id = 5, Origem = "NotaFiscalDeCompra", IdOrigem = 7, DataReferencia = Dia, Natureza = "ENTRADA", QuantidadeMovimento = 200m, ValorMovimento = 300m, ValorOriginalMovimento = 300m });
+			fichaMp.QuantidadeInicial = 1000m;
+			fichaMp.ValorInicial = 1200m;
+			bo.AtualizaEstoques(new[] { fichaMp, Ficha(repo, 11, 20), Ficha(repo, 12, 21) });
+			Assert.Equal(750m, bo.ValorDaMateriaPrima);
+		}
+
+		[Fact]
 		public void C6_10_baixa_total_leva_todo_o_valor_e_falta_de_ficha_de_produto_e_erro()
 		{
 			var repo = Repo();

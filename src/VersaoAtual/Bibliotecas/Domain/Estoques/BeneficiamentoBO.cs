@@ -368,7 +368,7 @@ namespace Domain.Estoques
 
         private List<EventoBO> baixaEstoqueDeMateriaPrima(FichaDeEstoqueBO fichaDeEstoque)
         {
-            var itensDeEstoqueDoDia = from i in fichaDeEstoque.Itens where i.DataReferencia == this.Data && i.IdOrigem != this.Id select i;
+            var itensDeEstoqueDoDia = from i in fichaDeEstoque.Itens where i.DataReferencia == this.Data && !(i.Origem == "Beneficiamento" && i.IdOrigem == this.Id) select i;
             var itensDeEstoqueDoDiaEntradas = itensDeEstoqueDoDia.Where(m => m.Natureza == "ENTRADA").ToList();
             var itensDeEstoqueDoDiaSaidas = itensDeEstoqueDoDia.Where(m => m.Natureza == "SAIDA").ToList();
 
