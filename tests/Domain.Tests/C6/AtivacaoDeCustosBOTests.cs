@@ -46,6 +46,8 @@ namespace Domain.Tests.C6
 		{
 			var lancamento = Ativacao(Repo()).ContabilizaAjusteDeCmv(1000m, VendasDoMes, FimDoPeriodo);
 			Assert.Equal(new[] { (500, (decimal?)null, (decimal?)1000m, (int?)null), (600, 750m, null, 7), (600, 250m, null, 8) }, Partidas(lancamento));
+			var tresUnidades = new[] { 7, 8, 9 }.Select(u => new SumarioDeVendasPorMesDTO { IdUnidadeDeNegocio = u, Quantidade = 1m }).ToList();
+			Assert.Equal(new decimal?[] { 33.33m, 33.33m, 33.34m }, Ativacao(Repo()).ContabilizaAjusteDeCmv(-100m, tresUnidades, FimDoPeriodo).Creditos.Select(p => p.ValorCredito));
 			Assert.Equal("Conta contábil de CMV não atribuída para Soja!", Assert.Throws<Exception>(() => Ativacao(Repo(idContaCmv: null)).ContabilizaAjusteDeCmv(1m, VendasDoMes, FimDoPeriodo)).Message);
 		}
 

@@ -42,12 +42,11 @@ namespace Domain.ContabilidadeGerencial
                     return;
 
                 idAnoAgricola = value;
+                anoAgricola = null;
 
                 OnPropertyChanged(() => AnoAgricola);
                 OnPropertyChanged(() => Cultura);
                 OnPropertyChanged(() => IdAnoAgricola);
-
-                anoAgricola = null;
             }
         }
 
@@ -63,10 +62,9 @@ namespace Domain.ContabilidadeGerencial
                     return;
 
                 idCultura = value;
+                cultura = null;
                 OnPropertyChanged(() => Cultura);
                 OnPropertyChanged(() => IdCultura);
-
-                cultura = null;
             }
         }
   
@@ -199,14 +197,21 @@ namespace Domain.ContabilidadeGerencial
 
             lancamento.AdicionaPartida(p);
 
+            var restante = Math.Abs(valor);
+            var quantidadeRestante = totalDeSacas;
+
             foreach(var venda in vendas)
             {
+                quantidadeRestante -= venda.Quantidade;
+                var parcela = quantidadeRestante == 0 ? restante : decimal.Round(Math.Abs(valor) * venda.Quantidade / totalDeSacas, 2);
+                restante -= parcela;
+
                 p = new LancamentoContabilBO.Partida
                 {
                     IdContaContabil = Cultura.IdContaCmv.Value,
                     IdUnidadeDeNegocios = venda.IdUnidadeDeNegocio,
-                    ValorDebito = valor > 0 ? decimal.Round(valor * venda.Quantidade / totalDeSacas, 2) : (decimal?)null,
-                    ValorCredito = valor < 0 ? decimal.Round((-valor * venda.Quantidade / totalDeSacas), 2) : (decimal?)null
+                    ValorDebito = valor > 0 ? parcela : (decimal?)null,
+                    ValorCredito = valor < 0 ? parcela : (decimal?)null
                 };
 
                 lancamento.AdicionaPartida(p);
