@@ -136,6 +136,7 @@ namespace Domain.Financeiro {
           set {
             if (this.m_IdFornecedor == value) return;
             this.m_IdFornecedor = value;
+            this.fornecedor = null;
             this.ln(jrMov.Fornecedor);
             this.ln(jrMov.IdFornecedor);
           }
