@@ -188,6 +188,8 @@ namespace Domain.Tests.C6
 			repo.Verify(r => r.Associa<MovimentoDeEstoqueBO>(movimentos));
 			var unica = os.DevolveEstoque(new DevolucaoDeInsumoIncluida { DataReferencia = new DateTime(2024, 3, 6), IdItemDeEstoque = 50, IdLocalDeArmazenagem = 20, Quantidade = 2m });
 			Assert.Equal((21m, 20), (unica.Valor, unica.IdLocal));
+			Assert.Equal("Devolução do material Glifosato excede a quantidade retirada!", Assert.Throws<Exception>(() => os.DevolveEstoques(Movimentacao(61m, 6))).Message);
+			Assert.Equal("Devolução do material excede a quantidade retirada!", Assert.Throws<Exception>(() => os.DevolveEstoque(new DevolucaoDeInsumoIncluida { DataReferencia = new DateTime(2024, 3, 6), IdItemDeEstoque = 50, IdLocalDeArmazenagem = 20, Quantidade = 61m })).Message);
 			movimentos.Add(Movimento("ENTRADA", 60m, 630m));
 			Assert.Equal("Devolução do material Glifosato excede a quantidade retirada!", Assert.Throws<Exception>(() => os.DevolveEstoques(Movimentacao(1m, 6))).Message);
 		}
@@ -229,6 +231,12 @@ namespace Domain.Tests.C6
 				Assert.Equal("DEVOLUÇÃO DE 20 L DE Glifosato CFME ORDEM DE SERVIÇO 90", lancamento.Historico);
 				Assert.Equal(new[] { (400, (int?)71, (int?)7, (decimal?)null, (decimal?)63m), (400, 72, 7, null, 147m), (100, null, null, 210m, null) }, Partidas(lancamento));
 				Assert.Equal(Partidas(lancamento), Partidas(os.ContabilizaDevolucaoDeEstoque(movimento)));
+				var doLote = Movimento("ENTRADA", 5m, 50m, 303);
+				doLote.IdLote = 3;
+				doLote.Repositorio = os.Repositorio;
+				var devolucao = Movimentacao(20m, 6);
+				devolucao.Itens.Add(new Mov.ItemDTO { IdItem = 50, IdLocal = 20, Quantidade = 5m, Lote = new LoteDeEstoqueDTO { Id = 3 }, NomeDoItem = "Glifosato", AbreviaturaDaUnidade = "L" });
+				Assert.Equal(new decimal?[] { 210m, 50m }, os.ContabilizaDevolucaoDeEstoque(devolucao, new[] { movimento, doLote }).Select(l => l.Valor));
 			});
 		}
 

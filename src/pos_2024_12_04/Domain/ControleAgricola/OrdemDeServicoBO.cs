@@ -1140,7 +1140,7 @@ namespace Domain.ControleAgricola
                 IEnumerable<MovimentoDeEstoqueBO> movimentos = lookup[item.IdItem];
                 Decimal num1 = movimentos.Sum<MovimentoDeEstoqueBO>((Func<MovimentoDeEstoqueBO, Decimal>)(m => m.Natureza == "SAIDA" ? m.Quantidade : -m.Quantidade));
                 Decimal num2 = movimentos.Sum<MovimentoDeEstoqueBO>((Func<MovimentoDeEstoqueBO, Decimal>)(m => m.Natureza == "SAIDA" ? m.Valor : -m.Valor));
-                if (num1 <= 0.0M)
+                if (num1 <= 0.0M || item.Quantidade > num1)
                     throw new Exception("Devolução do material " + item.NomeDoItem + " excede a quantidade retirada!");
                 MovimentoDeEstoqueBO movimentoDeEstoque = new MovimentoDeEstoqueBO()
                 {
@@ -1182,7 +1182,7 @@ namespace Domain.ControleAgricola
             IEnumerable<MovimentoDeEstoqueBO> movimentos = lookup[devolucao.IdItemDeEstoque];
             Decimal num1 = movimentos.Sum<MovimentoDeEstoqueBO>((Func<MovimentoDeEstoqueBO, Decimal>)(m => m.Natureza == "SAIDA" ? m.Quantidade : -m.Quantidade));
             Decimal num2 = movimentos.Sum<MovimentoDeEstoqueBO>((Func<MovimentoDeEstoqueBO, Decimal>)(m => m.Natureza == "SAIDA" ? m.Valor : -m.Valor));
-            if (num1 <= 0.0M)
+            if (num1 <= 0.0M || devolucao.Quantidade > num1)
                 throw new Exception("Devolução do material excede a quantidade retirada!");
             return new MovimentoDeEstoqueBO()
             {
@@ -1312,16 +1312,16 @@ namespace Domain.ControleAgricola
         public List<LancamentoContabilBO> ContabilizaDevolucaoDeEstoque(MovimentacaoDeInsumosDTO devolucao, IEnumerable<MovimentoDeEstoqueBO> movimentosDeEstoque)
         {
             List<LancamentoContabilBO> lancamentosContabeis = new List<LancamentoContabilBO>();
-            Dictionary<int, MovimentoDeEstoqueBO> movimentosPorItem = movimentosDeEstoque.ToDictionary<MovimentoDeEstoqueBO, int>((Func<MovimentoDeEstoqueBO, int>)(b => b.IdItem));
+            Dictionary<ValueTuple<int, int, int?>, MovimentoDeEstoqueBO> movimentosPorItem = movimentosDeEstoque.ToDictionary<MovimentoDeEstoqueBO, ValueTuple<int, int, int?>>((Func<MovimentoDeEstoqueBO, ValueTuple<int, int, int?>>)(b => new ValueTuple<int, int, int?>(b.IdLocal, b.IdItem, b.IdLote)));
             foreach (MovimentacaoDeInsumosDTO.ItemDTO item in devolucao.Itens)
             {
                 MovimentacaoDeInsumosDTO.ItemDTO i = item;
                 OrdemDeServicoBO.InsumoBO insumoDaOrdem = this.Insumos.FirstOrDefault<OrdemDeServicoBO.InsumoBO>((Func<OrdemDeServicoBO.InsumoBO, bool>)(i1 => i1.IdItemDeEstoque == i.IdItem));
                 if (insumoDaOrdem == null)
                     throw new Exception(string.Format("O insumo {0} não consta na ordem de serviço!", (object)i.IdItem));
-                if (!movimentosPorItem.ContainsKey(insumoDaOrdem.IdItemDeEstoque))
+                if (!movimentosPorItem.ContainsKey(new ValueTuple<int, int, int?>(i.IdLocal, i.IdItem, i.Lote?.Id)))
                     throw new Exception("Devolução de estoque de " + insumoDaOrdem.ItemDeEstoque.Nome + " não encontrada!");
-                MovimentoDeEstoqueBO movimentoDeEstoque = movimentosPorItem[insumoDaOrdem.IdItemDeEstoque];
+                MovimentoDeEstoqueBO movimentoDeEstoque = movimentosPorItem[new ValueTuple<int, int, int?>(i.IdLocal, i.IdItem, i.Lote?.Id)];
                 int? nullable = insumoDaOrdem.ItemDeEstoque.GrupoDeEstoque.IdCustoDespesa;
                 if (!nullable.HasValue)
                     throw new Exception("O insumo " + insumoDaOrdem.ItemDeEstoque.Nome + " não está vinculado a uma conta de custos de produção!");
