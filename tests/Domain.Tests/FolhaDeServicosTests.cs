@@ -10,7 +10,8 @@ namespace Domain.Tests
 		[Fact]
 		public void C6_48_Clone_copia_a_folha_e_clona_cada_item()
 		{
-			var item = new ItemDeFolhaDeServicos { Id = 8, IdFolhaDeServicos = 5, Quantidade = 3m, ValorUnitario = 100m, Valor = 300m, DescricaoDosServicos = "Plantio" };
+			var item = new ItemDeFolhaDeServicos { Id = 8, IdFolhaDeServicos = 5, Quantidade = 3m, ValorUnitario = 100m, Valor = 300m, DescricaoDosServicos = "Plantio",
+				DescricaoParaNF = "Plantio NF", DiaDeVencimento = 10, IsTotal = true, Situacao = "Aberta" };
 			var folha = new FolhaDeServicos { Id = 5, IdEmpresa = 2, IdCliente = 40, DiaDeVencimento = 10, DataDeAbertura = new DateTime(2024, 5, 2),
 				DescricaoDosServicos = "Plantio", ValorTotal = 300m, Itens = new BindingList<ItemDeFolhaDeServicos> { item } };
 
@@ -23,6 +24,8 @@ namespace Domain.Tests
 			Assert.NotSame(item, itemCopiado);
 			Assert.Equal(new object[] { 8, 5, 3m, 100m, 300m, "Plantio" },
 				new object[] { itemCopiado.Id, itemCopiado.IdFolhaDeServicos, itemCopiado.Quantidade, itemCopiado.ValorUnitario, itemCopiado.Valor, itemCopiado.DescricaoDosServicos });
+			Assert.Equal(("Plantio NF", true, "Aberta"), (itemCopiado.DescricaoParaNF, itemCopiado.IsTotal, itemCopiado.Situacao));
+			Assert.Equal(new DateTime(2024, 6, 10), itemCopiado.CalculaVencimento(null, new DateTime(2024, 5, 2)));
 		}
 
 		[Fact]

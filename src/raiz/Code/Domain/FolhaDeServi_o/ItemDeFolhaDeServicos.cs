@@ -423,7 +423,11 @@ namespace Domain.entity
                 NomeDaUnidade =NomeDaUnidade,
                 ValorUnitario = ValorUnitario,
                 Valor = Valor,
-                NumeroDaNotaOuRPS = NumeroDaNotaOuRPS
+                NumeroDaNotaOuRPS = NumeroDaNotaOuRPS,
+                DescricaoParaNF = DescricaoParaNF,
+                DiaDeVencimento = DiaDeVencimento,
+                IsTotal = IsTotal,
+                Situacao = Situacao
             };
 
             return itemDeFolhaDeServicos;
