@@ -39,6 +39,15 @@ namespace Domain.service
           if (isIList != null)
           {
             var il = (IList)targetProperties[index].GetValue(target, null);
+            if (ep != null && ReferenceEquals(il, ep) && targetProperties[index].CanWrite && ep.GetType().GetConstructor(Type.EmptyTypes) != null)
+            {
+              il = (IList)Activator.CreateInstance(ep.GetType());
+              foreach (var item in ep)
+              {
+                il.Add(item);
+              }
+              targetProperties[index].SetValue(target, il, null);
+            }
             if (ep != null)
             foreach (var item in ep)
             {
@@ -54,6 +63,7 @@ namespace Domain.service
           {
             var id = (IDictionary)targetProperties[index].GetValue(target, null);
             i = 0;
+            if (ep != null)
             foreach (DictionaryEntry item in ep)
             {
               if (item.Value.GetType().GetInterface("ICloneable", true) != null)

@@ -27,6 +27,11 @@ namespace Domain.Tests.C6
 			public object Clone() => new Endereco { Rua = Rua };
 		}
 
+		public class Agenda
+		{
+			public List<Endereco> Enderecos { get; set; }
+		}
+
 		[Fact]
 		public void C6_51_clona_objetos_e_listas_clonando_membros_ICloneable()
 		{
@@ -46,6 +51,12 @@ namespace Domain.Tests.C6
 			Assert.Equal(30, destino.Single().Idade);
 			var selecao = CloneObject<SelectableItem>.Clone(new SelectableList { new SelectableItem { Id = 4, Caption = "X", Selected = true } });
 			Assert.Equal((4, "X", true), (selecao[0].Id, selecao[0].Caption, selecao[0].Selected));
+
+			var agenda = new Agenda { Enderecos = new List<Endereco> { casa } };
+			var copiaDaAgenda = CloneObject<Agenda>.Clone(agenda);
+			Assert.NotSame(agenda.Enderecos, copiaDaAgenda.Enderecos);
+			Assert.Same(casa, agenda.Enderecos.Single());
+			Assert.Equal("Rua 1", Assert.Single(copiaDaAgenda.Enderecos).Rua);
 		}
 	}
 }
