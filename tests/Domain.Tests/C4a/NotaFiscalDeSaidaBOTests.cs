@@ -88,6 +88,9 @@ namespace Domain.Tests.C4a
 				{ new AlteracaoDeDuplicatasDTO.DuplicataDTO { Valor = 250 }, new AlteracaoDeDuplicatasDTO.DuplicataDTO { Valor = 750 } } });
 
 			Assert.Equal(new[] { 25m, 75m }, nota.Duplicatas.Select(d => d.ValorDosDescontosAAplicar));
+			nota.AtualizaDuplicatas(new AlteracaoDeDuplicatasDTO { DuplicatasPropostas = new List<AlteracaoDeDuplicatasDTO.DuplicataDTO>
+				{ new AlteracaoDeDuplicatasDTO.DuplicataDTO { Valor = 500 }, new AlteracaoDeDuplicatasDTO.DuplicataDTO { Valor = 500 } } });
+			Assert.Equal(new[] { 50m, 50m }, nota.Duplicatas.Select(d => d.ValorDosDescontosAAplicar));
 		}
 
 		[Fact]
@@ -148,6 +151,9 @@ namespace Domain.Tests.C4a
 			Assert.Equal("Parcela 1 inválida:" + Environment.NewLine + "Valor incorreto!", Assert.Throws<Exception>(() => valida.Valida()).Message.Trim());
 			valida.Duplicatas[0].ValorPrincipal = 1000;
 			valida.IdTipo = 2;
+			valida.Valida();
+			valida.InscricaoEstadual.IsNumeracaoAutomatica = true;
+			valida.NumeroNotaFiscal = null;
 			valida.Valida();
 		}
 
@@ -256,6 +262,8 @@ namespace Domain.Tests.C4a
 			Assert.Equal(new[] { "1301:92000", "21:10800" }, lc.Debitos.Select(d => d.IdContaContabil + ":" + d.ValorDebito));
 			Assert.Equal(new[] { "10:92000", "20:10800" }, lc.Creditos.Select(c => c.IdContaContabil + ":" + c.ValorCredito));
 			Assert.Equal(7, lc.Creditos[0].IdClienteFornecedor);
+			b.IdImovelRural = 5;
+			Assert.Equal(new[] { "1301:90000:", "1301:2000:5", "21:10800:" }, nota.ContabilizaEntradas().Debitos.Select(d => $"{d.IdContaContabil}:{d.ValorDebito}:{d.IdImovelRural}"));
 
 			a.CodificacaoDoDebito = null;
 			Assert.Equal("Conta de débito não informada para o item Item 1!", Assert.Throws<Exception>(() => nota.ContabilizaEntradas()).Message);
