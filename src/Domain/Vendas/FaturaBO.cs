@@ -79,7 +79,7 @@ namespace Domain.Vendas
         {
             get
             {
-                return this.Itens.Where<FaturaBO.Item>((Func<FaturaBO.Item, bool>) (i => i.TipoDeOrigem == "NF DE SAÍDA")).Select<FaturaBO.Item, int>((Func<FaturaBO.Item, int>) (i => i.IdOrigem)).Distinct<int>().ToList<int>();
+                return this.Itens.Where(i => i.TipoDeOrigem == "NF DE SAÍDA").Select(i => i.IdOrigem).Distinct().ToList();
             }
         }
 
@@ -87,7 +87,7 @@ namespace Domain.Vendas
         {
             get
             {
-                return this.Itens.Where<FaturaBO.Item>((Func<FaturaBO.Item, bool>) (i => i.TipoDeOrigem == "CARGA DE GRÃOS")).Select<FaturaBO.Item, int>((Func<FaturaBO.Item, int>) (i => i.IdOrigem)).Distinct<int>().ToList<int>();
+                return this.Itens.Where(i => i.TipoDeOrigem == "CARGA DE GRÃOS").Select(i => i.IdOrigem).Distinct().ToList();
             }
         }
 
@@ -115,13 +115,13 @@ namespace Domain.Vendas
             return false;
         }
 
-        public bool IsContemNotasFiscais => this.IdsNotasFiscais.Any<int>();
+        public bool IsContemNotasFiscais => this.IdsNotasFiscais.Any();
 
-        public bool IsContemRomaneios => this.IdsRomaneios.Any<int>();
+        public bool IsContemRomaneios => this.IdsRomaneios.Any();
 
         public List<int> IdsNotasDeDebito()
         {
-            return this.Itens == null ? new List<int>() : this.Itens.Where<FaturaBO.Item>((Func<FaturaBO.Item, bool>) (i => i.TipoDeOrigem == "NOTA DE DÉBITO")).Select<FaturaBO.Item, int>((Func<FaturaBO.Item, int>) (i => i.IdOrigem)).ToList<int>();
+            return this.Itens == null ? new List<int>() : this.Itens.Where(i => i.TipoDeOrigem == "NOTA DE DÉBITO").Select(i => i.IdOrigem).ToList();
         }
 
         public string DescricaoDosProdutos
@@ -131,14 +131,14 @@ namespace Domain.Vendas
                 string geraDescricaoUsandoOsItensDeEstoque()
                 {
                     List<NotaFiscalDeSaidaBO.Item> itensDasNotasFiscaisDeSaida = this.ItensDasNotasFiscaisDeSaida;
-                    if (itensDasNotasFiscaisDeSaida == null || !itensDasNotasFiscaisDeSaida.Any<NotaFiscalDeSaidaBO.Item>())
+                    if (itensDasNotasFiscaisDeSaida == null || !itensDasNotasFiscaisDeSaida.Any())
                         return (string) null;
                     List<string> stringList = new List<string>();
-                    foreach (IGrouping<int?, NotaFiscalDeSaidaBO.Item> igrouping in itensDasNotasFiscaisDeSaida.Where<NotaFiscalDeSaidaBO.Item>((Func<NotaFiscalDeSaidaBO.Item, bool>) (i => i.IdItem.HasValue)).ToLookup<NotaFiscalDeSaidaBO.Item, int?>((Func<NotaFiscalDeSaidaBO.Item, int?>) (i => i.IdItem)))
+                    foreach (IGrouping<int?, NotaFiscalDeSaidaBO.Item> igrouping in itensDasNotasFiscaisDeSaida.Where(i => i.IdItem.HasValue).ToLookup(i => i.IdItem))
                     {
-                        decimal sum = igrouping.Sum<NotaFiscalDeSaidaBO.Item>((Func<NotaFiscalDeSaidaBO.Item, Decimal>) (p => p.Quantidade));
-                        string abreviatura = igrouping.First<NotaFiscalDeSaidaBO.Item>().UnidadeDeMedida.Abreviatura;
-                        string nome = igrouping.First<NotaFiscalDeSaidaBO.Item>().ItemDeEstoque.Nome;
+                        decimal sum = igrouping.Sum(p => p.Quantidade);
+                        string abreviatura = igrouping.First().UnidadeDeMedida.Abreviatura;
+                        string nome = igrouping.First().ItemDeEstoque.Nome;
                         stringList.Add(string.Format("{0:#,###.####} {1} DE {2}", (object)sum, (object)abreviatura, (object)nome).ToUpper());
                     }
                     return MyString.FromList(stringList, ", ").Truncate(150);
@@ -147,7 +147,7 @@ namespace Domain.Vendas
                 string geraDescricaoUsandoAsDiscriminacoesDosProdutos()
                 {
                     List<NotaFiscalDeSaidaBO.Item> itensDasNotasFiscaisDeSaida = this.ItensDasNotasFiscaisDeSaida;
-                    if (itensDasNotasFiscaisDeSaida == null || !itensDasNotasFiscaisDeSaida.Any<NotaFiscalDeSaidaBO.Item>())
+                    if (itensDasNotasFiscaisDeSaida == null || !itensDasNotasFiscaisDeSaida.Any())
                         return (string) null;
                     Dictionary<string, FaturaBO.Produto> dictionary = new Dictionary<string, FaturaBO.Produto>();
                     foreach (NotaFiscalDeSaidaBO.Item obj in itensDasNotasFiscaisDeSaida)
@@ -188,7 +188,7 @@ namespace Domain.Vendas
             {
                 try
                 {
-                    return this.Duplicatas.Select<FaturaBO.Duplicata, Decimal>((Func<FaturaBO.Duplicata, Decimal>) (d => d.ValorPrincipal)).Sum();
+                    return this.Duplicatas.Select(d => d.ValorPrincipal).Sum();
                 }
                 catch
                 {
@@ -197,7 +197,7 @@ namespace Domain.Vendas
             }
         }
 
-        public List<int> IdsContasAReceber => this.Duplicatas.Where<FaturaBO.Duplicata>((Func<FaturaBO.Duplicata, bool>) (d => d.IdContaAReceber > 0)).Select<FaturaBO.Duplicata, int>((Func<FaturaBO.Duplicata, int>) (d => d.IdContaAReceber)).ToList<int>();
+        public List<int> IdsContasAReceber => this.Duplicatas.Where(d => d.IdContaAReceber > 0).Select(d => d.IdContaAReceber).ToList();
 
         private List<NotaDeDebitoBO> notasDeDebito;
         public List<NotaDeDebitoBO> NotasDeDebito
@@ -208,7 +208,7 @@ namespace Domain.Vendas
                     return this.notasDeDebito;
                 if (!this.ContemNotasDeDebito())
                     return new List<NotaDeDebitoBO>();
-                List<int> list = this.Itens.Where<FaturaBO.Item>((Func<FaturaBO.Item, bool>) (i => i.TipoDeOrigem == "NOTA DE DÉBITO")).Select<FaturaBO.Item, int>((Func<FaturaBO.Item, int>) (i => i.IdOrigem)).ToList<int>();
+                List<int> list = this.Itens.Where(i => i.TipoDeOrigem == "NOTA DE DÉBITO").Select(i => i.IdOrigem).ToList();
                 this.notasDeDebito = this.repositorio.NotasDeDebito.ListaNotas(list);
                 return this.notasDeDebito;
             }
@@ -220,7 +220,7 @@ namespace Domain.Vendas
             {
                 if (this.notasFiscaisDeSaida != null)
                     return this.notasFiscaisDeSaida;
-                if (!this.IdsNotasFiscais.Any<int>())
+                if (!this.IdsNotasFiscais.Any())
                     return (List<NotaFiscalDeSaidaBO>)null;
                 this.notasFiscaisDeSaida = this.repositorio.NotasFiscaisDeSaida.Lista((IEnumerable<int>)this.IdsNotasFiscais);
                 if (this.notasFiscaisDeSaida.Count != this.IdsNotasFiscais.Count)
@@ -234,7 +234,7 @@ namespace Domain.Vendas
         {
             get
             {
-                if (this.NotasFiscaisDeSaida == null || !this.NotasFiscaisDeSaida.Any<NotaFiscalDeSaidaBO>())
+                if (this.NotasFiscaisDeSaida == null || !this.NotasFiscaisDeSaida.Any())
                     return (List<NotaFiscalDeSaidaBO.Item>)null;
                 List<NotaFiscalDeSaidaBO.Item> itemList = new List<NotaFiscalDeSaidaBO.Item>();
                 foreach (NotaFiscalDeSaidaBO fiscalDeSaidaBo in this.NotasFiscaisDeSaida)
@@ -340,7 +340,7 @@ namespace Domain.Vendas
             this.ValorLiquidoDosItens = faturaDTO.ValorLiquidoDosItens;
             this.ValorTotalBruto = faturaDTO.ValorTotalBruto;
             this.ValorTotalLiquido = faturaDTO.ValorTotalLiquido;
-            Dictionary<int, FaturaBO.Item> faturaItens = this.Itens.Where<FaturaBO.Item>((Func<FaturaBO.Item, bool>)(i => i.Id > 0)).ToDictionary<FaturaBO.Item, int>((Func<FaturaBO.Item, int>)(i => i.Id));
+            Dictionary<int, FaturaBO.Item> faturaItens = this.Itens.Where(i => i.Id > 0).ToDictionary(i => i.Id);
             this.Itens.Clear();
             foreach (FaturaDTO.Item obj1 in faturaDTO.Itens)
             {
@@ -361,7 +361,7 @@ namespace Domain.Vendas
                 obj2.ValorLiquido = item.ValorLiquido;
                 this.AdicionaItem(obj2);
             }
-            Dictionary<int, FaturaBO.Desconto> dictionary1 = this.Descontos.Where<FaturaBO.Desconto>((Func<FaturaBO.Desconto, bool>)(d => d.Id > 0)).ToDictionary<FaturaBO.Desconto, int>((Func<FaturaBO.Desconto, int>)(d => d.Id));
+            Dictionary<int, FaturaBO.Desconto> dictionary1 = this.Descontos.Where(d => d.Id > 0).ToDictionary(d => d.Id);
             this.Descontos.Clear();
             foreach (FaturaDTO.Desconto desconto1 in faturaDTO.Descontos)
             {
@@ -377,7 +377,7 @@ namespace Domain.Vendas
             }
             if (faturaDTO.AlteracaoDeDuplicatas == null)
             {
-                Dictionary<int, FaturaBO.Duplicata> dictionary2 = this.Duplicatas.Where<FaturaBO.Duplicata>((Func<FaturaBO.Duplicata, bool>) (d => d.IdContaAReceber > 0)).ToDictionary<FaturaBO.Duplicata, int>((Func<FaturaBO.Duplicata, int>) (d => d.IdContaAReceber));
+                Dictionary<int, FaturaBO.Duplicata> dictionary2 = this.Duplicatas.Where(d => d.IdContaAReceber > 0).ToDictionary(d => d.IdContaAReceber);
                 this.Duplicatas.Clear();
                 foreach (FaturaDTO.Duplicata duplicata1 in faturaDTO.Duplicatas)
                 {
@@ -400,14 +400,14 @@ namespace Domain.Vendas
                 if (this.IsContemNotasFiscais)
                 {
                     List<NotaFiscalDeSaidaBO> fiscalDeSaidaBoList = this.repositorio.NotasFiscaisDeSaida.Lista((IEnumerable<int>)this.IdsNotasFiscais);
-                    if (fiscalDeSaidaBoList != null && fiscalDeSaidaBoList.Any<NotaFiscalDeSaidaBO>((Func<NotaFiscalDeSaidaBO, bool>)(n => n.TipoDeNotaFiscal == TipoDeNotaFiscalVO.Entrada.Id)))
+                    if (fiscalDeSaidaBoList != null && fiscalDeSaidaBoList.Any(n => n.TipoDeNotaFiscal == TipoDeNotaFiscalVO.Entrada.Id))
                         throw new Exception("Operação não permitida para notas fiscais de entrada!");
                     int? nullable;
                     int? idUnidadeDeNegocio;
                     UnidadeDeNegocioBO unidadeDeNegocioBo;
                     if (!this.IdUnidadeDeNegocio.HasValue)
                     {
-                        NotaFiscalDeSaidaBO.Item obj = fiscalDeSaidaBoList != null && fiscalDeSaidaBoList.Any<NotaFiscalDeSaidaBO>() ? fiscalDeSaidaBoList.First<NotaFiscalDeSaidaBO>().Itens.First<NotaFiscalDeSaidaBO.Item>() : (NotaFiscalDeSaidaBO.Item)null;
+                        NotaFiscalDeSaidaBO.Item obj = fiscalDeSaidaBoList != null && fiscalDeSaidaBoList.Any() ? fiscalDeSaidaBoList.First().Itens.First() : (NotaFiscalDeSaidaBO.Item)null;
                         nullable = obj != null ? obj.CodificacaoDoCredito?.IdUnidadeDeNegocio : new int?();
                     }
                     else
@@ -425,7 +425,7 @@ namespace Domain.Vendas
                     }
                     this.vinculaDuplicatasAUnidadeDeNegocio(unidadeDeNegocioBo);
                     this.vinculaDuplicatasANFsDeSaida((IEnumerable<NotaFiscalDeSaidaBO>)fiscalDeSaidaBoList);
-                    List<ConfirmacaoDeEntregaBO> notasDasNotas = this.IdsNotasFiscais.Any<int>() ? this.repositorio.ConfirmacoesDeEntrega.ListaConfirmacoesDasNotas(this.IdsNotasFiscais) : (List<ConfirmacaoDeEntregaBO>) null;
+                    List<ConfirmacaoDeEntregaBO> notasDasNotas = this.IdsNotasFiscais.Any() ? this.repositorio.ConfirmacoesDeEntrega.ListaConfirmacoesDasNotas(this.IdsNotasFiscais) : (List<ConfirmacaoDeEntregaBO>) null;
                     this.vinculaDuplicatasANFsDeEntrada((IEnumerable<ConfirmacaoDeEntregaBO>)notasDasNotas);
                 }
                 if (this.IsContemRomaneios)
@@ -449,19 +449,19 @@ namespace Domain.Vendas
                     this.vinculaDuplicatasANFsDeEntrada((IEnumerable<RomaneioBO>)romaneios);
                 }
             }
-            if (this.IsContemNotasFiscais && this.Duplicatas.Any<FaturaBO.Duplicata>())
+            if (this.IsContemNotasFiscais && this.Duplicatas.Any())
             {
-                if (this.NotasFiscaisDeSaida.Any<NotaFiscalDeSaidaBO>((Func<NotaFiscalDeSaidaBO, bool>)(n => n.IdPedido.HasValue)))
+                if (this.NotasFiscaisDeSaida.Any(n => n.IdPedido.HasValue))
                 {
-                    List<NotaFiscalDeSaidaBO> list = this.NotasFiscaisDeSaida.Where<NotaFiscalDeSaidaBO>((Func<NotaFiscalDeSaidaBO, bool>)(n => n.IdPedido.HasValue)).ToList<NotaFiscalDeSaidaBO>();
-                    decimal num1 = list.Sum<NotaFiscalDeSaidaBO>((Func<NotaFiscalDeSaidaBO, Decimal>)(n => n.Pedido.ValorTotal));
-                    decimal num2 = list.Sum<NotaFiscalDeSaidaBO>((Func<NotaFiscalDeSaidaBO, Decimal>)(n => n.ValorLiquido));
+                    List<NotaFiscalDeSaidaBO> list = this.NotasFiscaisDeSaida.Where(n => n.IdPedido.HasValue).ToList();
+                    decimal num1 = list.Sum(n => n.Pedido.ValorTotal);
+                    decimal num2 = list.Sum(n => n.ValorLiquido);
                     decimal num3 = num1 - num2;
                     decimal num4 = num3 > 0M ? num3 : 0M;
                     decimal num5 = num3 < 0M ? -num3 : 0M;
-                    List<RecebimentoDeTituloBO> titulosDosTitulos = this.IdsContasAReceber.Any<int>() ? this.repositorio.RecebimentosDeTitulos.ListaRecebimentosDosTitulos(this.IdsContasAReceber) : new List<RecebimentoDeTituloBO>();
-                    decimal num6 = titulosDosTitulos.Any<RecebimentoDeTituloBO>() ? titulosDosTitulos.Sum<RecebimentoDeTituloBO>((Func<RecebimentoDeTituloBO, Decimal>)(r => r.ValorDeOutrosAcrescimos)) : 0M;
-                    decimal num7 = titulosDosTitulos.Any<RecebimentoDeTituloBO>() ? titulosDosTitulos.Sum<RecebimentoDeTituloBO>((Func<RecebimentoDeTituloBO, Decimal>)(r => r.ValorDosDescontos)) : 0M;
+                    List<RecebimentoDeTituloBO> titulosDosTitulos = this.IdsContasAReceber.Any() ? this.repositorio.RecebimentosDeTitulos.ListaRecebimentosDosTitulos(this.IdsContasAReceber) : new List<RecebimentoDeTituloBO>();
+                    decimal num6 = titulosDosTitulos.Any() ? titulosDosTitulos.Sum(r => r.ValorDeOutrosAcrescimos) : 0M;
+                    decimal num7 = titulosDosTitulos.Any() ? titulosDosTitulos.Sum(r => r.ValorDosDescontos) : 0M;
                     decimal num8 = num4 - num6;
                     decimal num9 = num5 - num7;
                     if (num4 > 0M || num5 > 0M)
@@ -472,17 +472,17 @@ namespace Domain.Vendas
                             duplicata.ValorDosAcrescimosAReceber = decimal.Round(num8 * num10, 2);
                             duplicata.ValorDosDescontosAAplicar = decimal.Round(num9 * num10, 2);
                         }
-                        decimal num11 = num8 - this.Duplicatas.Sum<FaturaBO.Duplicata>((Func<FaturaBO.Duplicata, Decimal>) (d => d.ValorDosAcrescimosAReceber));
-                        decimal num12 = num9 - this.Duplicatas.Sum<FaturaBO.Duplicata>((Func<FaturaBO.Duplicata, Decimal>) (d => d.ValorDosDescontosAAplicar));
-                        this.Duplicatas.Last<FaturaBO.Duplicata>().ValorDosAcrescimosAReceber += num11;
-                        this.Duplicatas.Last<FaturaBO.Duplicata>().ValorDosDescontosAAplicar += num12;
+                        decimal num11 = num8 - this.Duplicatas.Sum(d => d.ValorDosAcrescimosAReceber);
+                        decimal num12 = num9 - this.Duplicatas.Sum(d => d.ValorDosDescontosAAplicar);
+                        this.Duplicatas.Last().ValorDosAcrescimosAReceber += num11;
+                        this.Duplicatas.Last().ValorDosDescontosAAplicar += num12;
                     }
                 }
             }
             if (!(this.TipoDeFatura == "Vendas"))
                 return;
             PermissaoPorFuncionalidadeBO porFuncionalidadeBo = this.repositorio.PermissoesPorFuncionalidade.ConsultaPermissao(usuario.IdPerfil, 879);
-            foreach (FaturaBO.Item itens in this.Itens.Where<FaturaBO.Item>((Func<FaturaBO.Item, bool>) (i => i.IdContrato.HasValue)))
+            foreach (FaturaBO.Item itens in this.Itens.Where(i => i.IdContrato.HasValue))
             {
                 if (itens.ContratoDeVenda.Tipo == Constants.Constants.TipoDeContratoDeVendaDeGraos.PrecoFixo && Decimal.Round(itens.PrecoPorKg, 4) != Decimal.Round(itens.ContratoDeVenda.PrecoPorKg, 4) && porFuncionalidadeBo == null)
                     throw new Exception("O preço unitário informado difere do preço que consta no contrato!");
@@ -491,7 +491,7 @@ namespace Domain.Vendas
 
         public void AtualizaDuplicatas(AlteracaoDeDuplicatasDTO alteracao)
         {
-            Dictionary<int, FaturaBO.Duplicata> dictionary = this.Duplicatas.Where<FaturaBO.Duplicata>((Func<FaturaBO.Duplicata, bool>) (d => d.IdContaAReceber > 0)).ToDictionary<FaturaBO.Duplicata, int>((Func<FaturaBO.Duplicata, int>) (d => d.IdContaAReceber));
+            Dictionary<int, FaturaBO.Duplicata> dictionary = this.Duplicatas.Where(d => d.IdContaAReceber > 0).ToDictionary(d => d.IdContaAReceber);
             this.Duplicatas.Clear();
             foreach (AlteracaoDeDuplicatasDTO.DuplicataDTO duplicata1 in alteracao.DuplicatasPropostas)
             {
@@ -510,14 +510,14 @@ namespace Domain.Vendas
             if (this.IsContemNotasFiscais)
             {
                 List<NotaFiscalDeSaidaBO> fiscalDeSaidaBoList = this.repositorio.NotasFiscaisDeSaida.Lista((IEnumerable<int>)this.IdsNotasFiscais);
-                if (fiscalDeSaidaBoList != null && fiscalDeSaidaBoList.Any<NotaFiscalDeSaidaBO>((Func<NotaFiscalDeSaidaBO, bool>)(n => n.TipoDeNotaFiscal == TipoDeNotaFiscalVO.Entrada.Id)))
+                if (fiscalDeSaidaBoList != null && fiscalDeSaidaBoList.Any(n => n.TipoDeNotaFiscal == TipoDeNotaFiscalVO.Entrada.Id))
                     throw new Exception("Operação não permitida para notas fiscais de entrada!");
                 int? nullable;
                 int? idUnidadeDeNegocio;
                 UnidadeDeNegocioBO unidadeDeNegocioBo;
                 if (!this.IdUnidadeDeNegocio.HasValue)
                 {
-                    NotaFiscalDeSaidaBO.Item obj = fiscalDeSaidaBoList != null && fiscalDeSaidaBoList.Any<NotaFiscalDeSaidaBO>() ? fiscalDeSaidaBoList.First<NotaFiscalDeSaidaBO>().Itens.First<NotaFiscalDeSaidaBO.Item>() : (NotaFiscalDeSaidaBO.Item)null;
+                    NotaFiscalDeSaidaBO.Item obj = fiscalDeSaidaBoList != null && fiscalDeSaidaBoList.Any() ? fiscalDeSaidaBoList.First().Itens.First() : (NotaFiscalDeSaidaBO.Item)null;
                     nullable = obj != null ? obj.CodificacaoDoCredito?.IdUnidadeDeNegocio : new int?();
                 }
                 else
@@ -535,7 +535,7 @@ namespace Domain.Vendas
                 }
                 this.vinculaDuplicatasAUnidadeDeNegocio(unidadeDeNegocioBo);
                 this.vinculaDuplicatasANFsDeSaida((IEnumerable<NotaFiscalDeSaidaBO>)fiscalDeSaidaBoList);
-                List<ConfirmacaoDeEntregaBO> notasDasNotas = this.IdsNotasFiscais.Any<int>() ? this.repositorio.ConfirmacoesDeEntrega.ListaConfirmacoesDasNotas(this.IdsNotasFiscais) : (List<ConfirmacaoDeEntregaBO>) null;
+                List<ConfirmacaoDeEntregaBO> notasDasNotas = this.IdsNotasFiscais.Any() ? this.repositorio.ConfirmacoesDeEntrega.ListaConfirmacoesDasNotas(this.IdsNotasFiscais) : (List<ConfirmacaoDeEntregaBO>) null;
                 this.vinculaDuplicatasANFsDeEntrada((IEnumerable<ConfirmacaoDeEntregaBO>)notasDasNotas);
             }
             if (this.IsContemRomaneios)
@@ -562,11 +562,11 @@ namespace Domain.Vendas
 
         public LancamentoContabilBO ContabilizaFaturaDeNotasFiscaisDeSaida()
         {
-            if (this.NotasFiscaisDeSaida == null || !this.NotasFiscaisDeSaida.Any<NotaFiscalDeSaidaBO>())
+            if (this.NotasFiscaisDeSaida == null || !this.NotasFiscaisDeSaida.Any())
                 throw new Exception("Notas fiscais de saída não encontradas!");
             if (this.NotasFiscaisDeSaida.Count > this.Itens.Count)
                 throw new Exception("A fatura deve conter apenas notas fiscais de saída!");
-            Dictionary<int, NotaFiscalDeSaidaBO> dictionary = this.NotasFiscaisDeSaida.ToDictionary<NotaFiscalDeSaidaBO, int>((Func<NotaFiscalDeSaidaBO, int>)(n => n.Id));
+            Dictionary<int, NotaFiscalDeSaidaBO> dictionary = this.NotasFiscaisDeSaida.ToDictionary(n => n.Id);
             LancamentoContabilBO lancamentoContabilBo1 = new LancamentoContabilBO()
             {
                 DataReferencia = new DateTime?(this.DataDeEmissao),
@@ -613,9 +613,9 @@ namespace Domain.Vendas
                 LancamentoContabilBO.Partida partidaFrete = new LancamentoContabilBO.Partida();
                 nullable1 = this.FaturaPadrao.IdContaReceitaFrete;
                 partidaFrete.IdContaContabil = nullable1.Value;
-                partidaFrete.IdImovelRural = lancamentoContabilBo2.Partidas.First<LancamentoContabilBO.Partida>().IdImovelRural;
+                partidaFrete.IdImovelRural = lancamentoContabilBo2.Partidas.First().IdImovelRural;
                 nullable1 = this.FaturaPadrao.IdUnidadeDeNegocioFrete;
-                partidaFrete.IdUnidadeDeNegocios = nullable1.HasValue ? nullable1 : lancamentoContabilBo2.Partidas.First<LancamentoContabilBO.Partida>().IdUnidadeDeNegocios;
+                partidaFrete.IdUnidadeDeNegocios = nullable1.HasValue ? nullable1 : lancamentoContabilBo2.Partidas.First().IdUnidadeDeNegocios;
                 partidaFrete.ValorCredito = new Decimal?(this.ValorDoFrete);
                 lancamentoContabilBo2.AdicionaPartida(partidaFrete);
             }
@@ -628,12 +628,12 @@ namespace Domain.Vendas
             partida4.IdClienteFornecedor = new int?(this.IdCliente);
             partida4.ValorDebito = new Decimal?(this.ValorTotalLiquido);
             lancamentoContabilBo2.AdicionaPartida(partida4);
-            List<LancamentoContabilBO.Partida> partidaList = lancamentoContabilBo2.Creditos.Where<LancamentoContabilBO.Partida>((Func<LancamentoContabilBO.Partida, bool>) (p =>
+            List<LancamentoContabilBO.Partida> partidaList = lancamentoContabilBo2.Creditos.Where(p =>
             {
                 if (this.ValorDoFrete == 0M)
                     return true;
                 return p.IdContaContabil != this.FaturaPadrao.IdContaReceitaFrete;
-            })).ToList<LancamentoContabilBO.Partida>();
+            }).ToList();
             if (this.ValorDescontoComercial != 0M)
             {
                 List<LancamentoContabilBO.Partida> arrastados = new List<LancamentoContabilBO.Partida>();
@@ -744,10 +744,10 @@ namespace Domain.Vendas
 
         private void vinculaDuplicatasANFsDeSaida(IEnumerable<NotaFiscalDeSaidaBO> notasFiscaisDeSaida)
         {
-            if (notasFiscaisDeSaida == null || !notasFiscaisDeSaida.Any<NotaFiscalDeSaidaBO>())
+            if (notasFiscaisDeSaida == null || !notasFiscaisDeSaida.Any())
                 return;
-            List<string> list = notasFiscaisDeSaida.Where<NotaFiscalDeSaidaBO>((Func<NotaFiscalDeSaidaBO, bool>) (n => !string.IsNullOrEmpty(n.NumeroNotaFiscal))).Select<NotaFiscalDeSaidaBO, string>((Func<NotaFiscalDeSaidaBO, string>) (n => n.NumeroNotaFiscal)).Distinct<string>().ToList<string>();
-            if (!list.Any<string>())
+            List<string> list = notasFiscaisDeSaida.Where(n => !string.IsNullOrEmpty(n.NumeroNotaFiscal)).Select(n => n.NumeroNotaFiscal).Distinct().ToList();
+            if (!list.Any())
                 return;
             string str = "NF " + MyString.FromList(list, ",");
             string numeroDocumento = str.Truncate(50);
@@ -757,10 +757,10 @@ namespace Domain.Vendas
 
         private void vinculaDuplicatasANFsDeSaida(IEnumerable<RomaneioBO> romaneios)
         {
-            if (romaneios == null || !romaneios.Any<RomaneioBO>())
+            if (romaneios == null || !romaneios.Any())
                 return;
-            List<string> list = romaneios.Where<RomaneioBO>((Func<RomaneioBO, bool>) (r => !string.IsNullOrEmpty(r.NumeroNotaFiscalOrigem))).Select<RomaneioBO, string>((Func<RomaneioBO, string>) (r => r.NumeroNotaFiscalOrigem)).Distinct<string>().ToList<string>();
-            if (!list.Any<string>())
+            List<string> list = romaneios.Where(r => !string.IsNullOrEmpty(r.NumeroNotaFiscalOrigem)).Select(r => r.NumeroNotaFiscalOrigem).Distinct().ToList();
+            if (!list.Any())
                 return;
             string str = "NF " + MyString.FromList(list, ",");
             string numeroDocumento = str.Truncate(50);
@@ -771,10 +771,10 @@ namespace Domain.Vendas
         private void vinculaDuplicatasANFsDeEntrada(
           IEnumerable<ConfirmacaoDeEntregaBO> confirmacoesDeEntrega)
         {
-            if (confirmacoesDeEntrega == null || !confirmacoesDeEntrega.Any<ConfirmacaoDeEntregaBO>())
+            if (confirmacoesDeEntrega == null || !confirmacoesDeEntrega.Any())
                 return;
-            List<string> list = confirmacoesDeEntrega.Where<ConfirmacaoDeEntregaBO>((Func<ConfirmacaoDeEntregaBO, bool>) (c => !string.IsNullOrEmpty(c.NumeroNFEntrada))).Select<ConfirmacaoDeEntregaBO, string>((Func<ConfirmacaoDeEntregaBO, string>) (c => c.NumeroNFEntrada)).Distinct<string>().ToList<string>();
-            if (!list.Any<string>())
+            List<string> list = confirmacoesDeEntrega.Where(c => !string.IsNullOrEmpty(c.NumeroNFEntrada)).Select(c => c.NumeroNFEntrada).Distinct().ToList();
+            if (!list.Any())
                 return;
             string str = MyString.FromList(list, ",");
             string nfEntrada = str.Truncate(20);
@@ -784,10 +784,10 @@ namespace Domain.Vendas
 
         private void vinculaDuplicatasANFsDeEntrada(IEnumerable<RomaneioBO> romaneios)
         {
-            if (romaneios == null || !romaneios.Any<RomaneioBO>())
+            if (romaneios == null || !romaneios.Any())
                 return;
-            List<string> list = romaneios.Where<RomaneioBO>((Func<RomaneioBO, bool>) (r => !string.IsNullOrEmpty(r.NumeroNotaFiscalDestino))).Select<RomaneioBO, string>((Func<RomaneioBO, string>) (r => r.NumeroNotaFiscalDestino)).Distinct<string>().ToList<string>();
-            if (!list.Any<string>())
+            List<string> list = romaneios.Where(r => !string.IsNullOrEmpty(r.NumeroNotaFiscalDestino)).Select(r => r.NumeroNotaFiscalDestino).Distinct().ToList();
+            if (!list.Any())
                 return;
             string str = MyString.FromList(list, ",");
             string nfEntrada = str.Truncate(20);
