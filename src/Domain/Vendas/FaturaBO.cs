@@ -36,7 +36,7 @@ namespace Domain.Vendas
             set
             {
                 this.idCliente = value;
-                this.cliente = (ClienteFornecedorBO)null;
+                this.cliente = null;
             }
         }
 
@@ -49,7 +49,7 @@ namespace Domain.Vendas
             set
             {
                 this.idFaturaPadrao = value;
-                this.faturaPadrao = (FaturaPadraoBO)null;
+                this.faturaPadrao = null;
             }
         }
 
@@ -132,7 +132,7 @@ namespace Domain.Vendas
                 {
                     List<NotaFiscalDeSaidaBO.Item> itensDasNotasFiscaisDeSaida = this.ItensDasNotasFiscaisDeSaida;
                     if (itensDasNotasFiscaisDeSaida == null || !itensDasNotasFiscaisDeSaida.Any())
-                        return (string) null;
+                        return null;
                     List<string> stringList = new List<string>();
                     foreach (IGrouping<int?, NotaFiscalDeSaidaBO.Item> igrouping in itensDasNotasFiscaisDeSaida.Where(i => i.IdItem.HasValue).ToLookup(i => i.IdItem))
                     {
@@ -148,7 +148,7 @@ namespace Domain.Vendas
                 {
                     List<NotaFiscalDeSaidaBO.Item> itensDasNotasFiscaisDeSaida = this.ItensDasNotasFiscaisDeSaida;
                     if (itensDasNotasFiscaisDeSaida == null || !itensDasNotasFiscaisDeSaida.Any())
-                        return (string) null;
+                        return null;
                     Dictionary<string, FaturaBO.Produto> dictionary = new Dictionary<string, FaturaBO.Produto>();
                     foreach (NotaFiscalDeSaidaBO.Item obj in itensDasNotasFiscaisDeSaida)
                     {
@@ -170,10 +170,10 @@ namespace Domain.Vendas
                         produto.Quantidade += obj.Quantidade;
                     }
                     List<string> stringList = new List<string>();
-                    foreach (FaturaBO.Produto produto in (IEnumerable<FaturaBO.Produto>) dictionary.Values)
+                    foreach (FaturaBO.Produto produto in dictionary.Values)
                         stringList.Add(string.Format("{0:#,###.####} {1} DE {2}", (object)produto.Quantidade, (object)produto.Unidade, (object)produto.Discriminacao));
                     string str = MyString.FromList(stringList, ", ");
-                    return str.Length > 150 ? (string) null : str;
+                    return str.Length > 150 ? null : str;
                 }
 
                 if (!string.IsNullOrWhiteSpace(this.Observacoes))
@@ -221,8 +221,8 @@ namespace Domain.Vendas
                 if (this.notasFiscaisDeSaida != null)
                     return this.notasFiscaisDeSaida;
                 if (!this.IdsNotasFiscais.Any())
-                    return (List<NotaFiscalDeSaidaBO>)null;
-                this.notasFiscaisDeSaida = this.repositorio.NotasFiscaisDeSaida.Lista((IEnumerable<int>)this.IdsNotasFiscais);
+                    return null;
+                this.notasFiscaisDeSaida = this.repositorio.NotasFiscaisDeSaida.Lista(this.IdsNotasFiscais);
                 if (this.notasFiscaisDeSaida.Count != this.IdsNotasFiscais.Count)
                     throw new Exception("Uma ou mais notas fiscais de saída não foram encontradas!");
                 this.repositorio.Associa(this.notasFiscaisDeSaida);
@@ -235,10 +235,10 @@ namespace Domain.Vendas
             get
             {
                 if (this.NotasFiscaisDeSaida == null || !this.NotasFiscaisDeSaida.Any())
-                    return (List<NotaFiscalDeSaidaBO.Item>)null;
+                    return null;
                 List<NotaFiscalDeSaidaBO.Item> itemList = new List<NotaFiscalDeSaidaBO.Item>();
                 foreach (NotaFiscalDeSaidaBO fiscalDeSaidaBo in this.NotasFiscaisDeSaida)
-                    itemList.AddRange((IEnumerable<NotaFiscalDeSaidaBO.Item>)fiscalDeSaidaBo.Itens);
+                    itemList.AddRange(fiscalDeSaidaBo.Itens);
                 return itemList;
             }
         }
@@ -278,7 +278,7 @@ namespace Domain.Vendas
                 if (this.faturaPadrao != null)
                     return this.faturaPadrao;
                 if (!this.idFaturaPadrao.HasValue)
-                    return (FaturaPadraoBO)null;
+                    return null;
                 this.faturaPadrao = this.repositorio.FaturasPadrao.Consulta(this.idFaturaPadrao.Value);
                 if (this.faturaPadrao == null)
                     throw new Exception(string.Format("Fatura padrão {0} não encontrada!", (object)this.idFaturaPadrao.Value));
@@ -296,7 +296,7 @@ namespace Domain.Vendas
                     return this.lancamentoContabil;
                 this.lancamentoContabil = this.repositorio.LancamentosContabeis.Consulta("Fatura", this.Id);
                 if (this.lancamentoContabil == null)
-                    return (LancamentoContabilBO)null;
+                    return null;
                 this.lancamentoContabil.Repositorio = this.lancamentoContabil.Repositorio ?? this.repositorio;
                 return this.lancamentoContabil;
             }
@@ -324,7 +324,7 @@ namespace Domain.Vendas
             this.BaseDeCalculoDosDescontos = faturaDTO.BaseDeCalculoDosDescontos;
             this.DataDeEmissao = faturaDTO.DataDeEmissao;
             this.Id = faturaDTO.Id;
-            this.IdAnoAgricola = new int?(anoAgricolaBo.Id);
+            this.IdAnoAgricola = anoAgricolaBo.Id;
             this.IdCliente = faturaDTO.IdCliente;
             this.IdEmpresa = faturaDTO.IdEmpresa;
             this.IdFaturaPadrao = faturaDTO.IdFaturaPadrao;
@@ -399,7 +399,7 @@ namespace Domain.Vendas
                 }
                 if (this.IsContemNotasFiscais)
                 {
-                    List<NotaFiscalDeSaidaBO> fiscalDeSaidaBoList = this.repositorio.NotasFiscaisDeSaida.Lista((IEnumerable<int>)this.IdsNotasFiscais);
+                    List<NotaFiscalDeSaidaBO> fiscalDeSaidaBoList = this.repositorio.NotasFiscaisDeSaida.Lista(this.IdsNotasFiscais);
                     if (fiscalDeSaidaBoList != null && fiscalDeSaidaBoList.Any(n => n.TipoDeNotaFiscal == TipoDeNotaFiscalVO.Entrada.Id))
                         throw new Exception("Operação não permitida para notas fiscais de entrada!");
                     int? nullable;
@@ -407,16 +407,16 @@ namespace Domain.Vendas
                     UnidadeDeNegocioBO unidadeDeNegocioBo;
                     if (!this.IdUnidadeDeNegocio.HasValue)
                     {
-                        NotaFiscalDeSaidaBO.Item obj = fiscalDeSaidaBoList != null && fiscalDeSaidaBoList.Any() ? fiscalDeSaidaBoList.First().Itens.First() : (NotaFiscalDeSaidaBO.Item)null;
-                        nullable = obj != null ? obj.CodificacaoDoCredito?.IdUnidadeDeNegocio : new int?();
+                        NotaFiscalDeSaidaBO.Item obj = fiscalDeSaidaBoList != null && fiscalDeSaidaBoList.Any() ? fiscalDeSaidaBoList.First().Itens.First() : null;
+                        nullable = obj != null ? obj.CodificacaoDoCredito?.IdUnidadeDeNegocio : null;
                     }
                     else
                         nullable = this.IdUnidadeDeNegocio;
                     int? unidadeDeNegocio = nullable;
                     if (!unidadeDeNegocio.HasValue)
                     {
-                        idUnidadeDeNegocio = new int?();
-                        unidadeDeNegocioBo = (UnidadeDeNegocioBO)null;
+                        idUnidadeDeNegocio = null;
+                        unidadeDeNegocioBo = null;
                     }
                     else
                     {
@@ -424,9 +424,9 @@ namespace Domain.Vendas
                         unidadeDeNegocioBo = this.repositorio.UnidadesDeNegocio.ConsultaUnidade(idUnidadeDeNegocio.Value);
                     }
                     this.vinculaDuplicatasAUnidadeDeNegocio(unidadeDeNegocioBo);
-                    this.vinculaDuplicatasANFsDeSaida((IEnumerable<NotaFiscalDeSaidaBO>)fiscalDeSaidaBoList);
-                    List<ConfirmacaoDeEntregaBO> notasDasNotas = this.IdsNotasFiscais.Any() ? this.repositorio.ConfirmacoesDeEntrega.ListaConfirmacoesDasNotas(this.IdsNotasFiscais) : (List<ConfirmacaoDeEntregaBO>) null;
-                    this.vinculaDuplicatasANFsDeEntrada((IEnumerable<ConfirmacaoDeEntregaBO>)notasDasNotas);
+                    this.vinculaDuplicatasANFsDeSaida(fiscalDeSaidaBoList);
+                    List<ConfirmacaoDeEntregaBO> notasDasNotas = this.IdsNotasFiscais.Any() ? this.repositorio.ConfirmacoesDeEntrega.ListaConfirmacoesDasNotas(this.IdsNotasFiscais) : null;
+                    this.vinculaDuplicatasANFsDeEntrada(notasDasNotas);
                 }
                 if (this.IsContemRomaneios)
                 {
@@ -435,7 +435,7 @@ namespace Domain.Vendas
                     UnidadeDeNegocioBO unidadeDeNegocioBo;
                     if (!this.IdUnidadeDeNegocio.HasValue)
                     {
-                        unidadeDeNegocioBo = (UnidadeDeNegocioBO) null;
+                        unidadeDeNegocioBo = null;
                     }
                     else
                     {
@@ -445,8 +445,8 @@ namespace Domain.Vendas
                         unidadeDeNegocioBo = unidadesDeNegocio.ConsultaUnidade(id);
                     }
                     this.vinculaDuplicatasAUnidadeDeNegocio(unidadeDeNegocioBo);
-                    this.vinculaDuplicatasANFsDeSaida((IEnumerable<RomaneioBO>)romaneios);
-                    this.vinculaDuplicatasANFsDeEntrada((IEnumerable<RomaneioBO>)romaneios);
+                    this.vinculaDuplicatasANFsDeSaida(romaneios);
+                    this.vinculaDuplicatasANFsDeEntrada(romaneios);
                 }
             }
             if (this.IsContemNotasFiscais && this.Duplicatas.Any())
@@ -509,7 +509,7 @@ namespace Domain.Vendas
             }
             if (this.IsContemNotasFiscais)
             {
-                List<NotaFiscalDeSaidaBO> fiscalDeSaidaBoList = this.repositorio.NotasFiscaisDeSaida.Lista((IEnumerable<int>)this.IdsNotasFiscais);
+                List<NotaFiscalDeSaidaBO> fiscalDeSaidaBoList = this.repositorio.NotasFiscaisDeSaida.Lista(this.IdsNotasFiscais);
                 if (fiscalDeSaidaBoList != null && fiscalDeSaidaBoList.Any(n => n.TipoDeNotaFiscal == TipoDeNotaFiscalVO.Entrada.Id))
                     throw new Exception("Operação não permitida para notas fiscais de entrada!");
                 int? nullable;
@@ -517,16 +517,16 @@ namespace Domain.Vendas
                 UnidadeDeNegocioBO unidadeDeNegocioBo;
                 if (!this.IdUnidadeDeNegocio.HasValue)
                 {
-                    NotaFiscalDeSaidaBO.Item obj = fiscalDeSaidaBoList != null && fiscalDeSaidaBoList.Any() ? fiscalDeSaidaBoList.First().Itens.First() : (NotaFiscalDeSaidaBO.Item)null;
-                    nullable = obj != null ? obj.CodificacaoDoCredito?.IdUnidadeDeNegocio : new int?();
+                    NotaFiscalDeSaidaBO.Item obj = fiscalDeSaidaBoList != null && fiscalDeSaidaBoList.Any() ? fiscalDeSaidaBoList.First().Itens.First() : null;
+                    nullable = obj != null ? obj.CodificacaoDoCredito?.IdUnidadeDeNegocio : null;
                 }
                 else
                     nullable = this.IdUnidadeDeNegocio;
                 int? unidadeDeNegocio1 = nullable;
                 if (!unidadeDeNegocio1.HasValue)
                 {
-                    idUnidadeDeNegocio = new int?();
-                    unidadeDeNegocioBo = (UnidadeDeNegocioBO)null;
+                    idUnidadeDeNegocio = null;
+                    unidadeDeNegocioBo = null;
                 }
                 else
                 {
@@ -534,9 +534,9 @@ namespace Domain.Vendas
                     unidadeDeNegocioBo = this.repositorio.UnidadesDeNegocio.ConsultaUnidade(idUnidadeDeNegocio.Value);
                 }
                 this.vinculaDuplicatasAUnidadeDeNegocio(unidadeDeNegocioBo);
-                this.vinculaDuplicatasANFsDeSaida((IEnumerable<NotaFiscalDeSaidaBO>)fiscalDeSaidaBoList);
-                List<ConfirmacaoDeEntregaBO> notasDasNotas = this.IdsNotasFiscais.Any() ? this.repositorio.ConfirmacoesDeEntrega.ListaConfirmacoesDasNotas(this.IdsNotasFiscais) : (List<ConfirmacaoDeEntregaBO>) null;
-                this.vinculaDuplicatasANFsDeEntrada((IEnumerable<ConfirmacaoDeEntregaBO>)notasDasNotas);
+                this.vinculaDuplicatasANFsDeSaida(fiscalDeSaidaBoList);
+                List<ConfirmacaoDeEntregaBO> notasDasNotas = this.IdsNotasFiscais.Any() ? this.repositorio.ConfirmacoesDeEntrega.ListaConfirmacoesDasNotas(this.IdsNotasFiscais) : null;
+                this.vinculaDuplicatasANFsDeEntrada(notasDasNotas);
             }
             if (this.IsContemRomaneios)
             {
@@ -545,7 +545,7 @@ namespace Domain.Vendas
                 UnidadeDeNegocioBO unidadeDeNegocioBo1;
                 if (!this.IdUnidadeDeNegocio.HasValue)
                 {
-                    unidadeDeNegocioBo1 = (UnidadeDeNegocioBO) null;
+                    unidadeDeNegocioBo1 = null;
                 }
                 else
                 {
@@ -555,8 +555,8 @@ namespace Domain.Vendas
                     unidadeDeNegocioBo1 = unidadesDeNegocio.ConsultaUnidade(id);
                 }
                 this.vinculaDuplicatasAUnidadeDeNegocio(unidadeDeNegocioBo1);
-                this.vinculaDuplicatasANFsDeSaida((IEnumerable<RomaneioBO>)romaneios);
-                this.vinculaDuplicatasANFsDeEntrada((IEnumerable<RomaneioBO>)romaneios);
+                this.vinculaDuplicatasANFsDeSaida(romaneios);
+                this.vinculaDuplicatasANFsDeEntrada(romaneios);
             }
         }
 
@@ -569,7 +569,7 @@ namespace Domain.Vendas
             Dictionary<int, NotaFiscalDeSaidaBO> dictionary = this.NotasFiscaisDeSaida.ToDictionary(n => n.Id);
             LancamentoContabilBO lancamentoContabilBo1 = new LancamentoContabilBO()
             {
-                DataReferencia = new DateTime?(this.DataDeEmissao),
+                DataReferencia = this.DataDeEmissao,
                 Historico = montaHistorico()
             };
             int? nullable1 = this.IdAnoAgricola;
@@ -579,7 +579,7 @@ namespace Domain.Vendas
             lancamentoContabilBo1.NumeroDocumento = string.Format("Fatura {0}", (object)this.Id);
             lancamentoContabilBo1.Origem = "Fatura";
             lancamentoContabilBo1.Repositorio = this.repositorio;
-            lancamentoContabilBo1.Valor = new Decimal?(this.ValorTotalBruto + this.ValorDoFrete);
+            lancamentoContabilBo1.Valor = this.ValorTotalBruto + this.ValorDoFrete;
             LancamentoContabilBO lancamentoContabilBo2 = lancamentoContabilBo1;
             foreach (FaturaBO.Item itens in this.Itens)
             {
@@ -600,7 +600,7 @@ namespace Domain.Vendas
                         IdContaContabil = item.CodificacaoDoCredito.IdContaContabil,
                         IdImovelRural = item.IdImovelRural,
                         IdUnidadeDeNegocios = item.CodificacaoDoCredito.IdUnidadeDeNegocio,
-                        ValorCredito = new Decimal?(Decimal.Round(itens.ValorLiquido * num2, 2))
+                        ValorCredito = Decimal.Round(itens.ValorLiquido * num2, 2)
                     };
                     lancamentoContabilBo2.AdicionaPartida(partida1);
                 }
@@ -616,7 +616,7 @@ namespace Domain.Vendas
                 partidaFrete.IdImovelRural = lancamentoContabilBo2.Partidas.First().IdImovelRural;
                 nullable1 = this.FaturaPadrao.IdUnidadeDeNegocioFrete;
                 partidaFrete.IdUnidadeDeNegocios = nullable1.HasValue ? nullable1 : lancamentoContabilBo2.Partidas.First().IdUnidadeDeNegocios;
-                partidaFrete.ValorCredito = new Decimal?(this.ValorDoFrete);
+                partidaFrete.ValorCredito = this.ValorDoFrete;
                 lancamentoContabilBo2.AdicionaPartida(partidaFrete);
             }
             nullable1 = this.Cliente.IdContaCliente;
@@ -625,8 +625,8 @@ namespace Domain.Vendas
             LancamentoContabilBO.Partida partida4 = new LancamentoContabilBO.Partida();
             nullable1 = this.cliente.IdContaCliente;
             partida4.IdContaContabil = nullable1.Value;
-            partida4.IdClienteFornecedor = new int?(this.IdCliente);
-            partida4.ValorDebito = new Decimal?(this.ValorTotalLiquido);
+            partida4.IdClienteFornecedor = this.IdCliente;
+            partida4.ValorDebito = this.ValorTotalLiquido;
             lancamentoContabilBo2.AdicionaPartida(partida4);
             List<LancamentoContabilBO.Partida> partidaList = lancamentoContabilBo2.Creditos.Where(p =>
             {
@@ -645,11 +645,11 @@ namespace Domain.Vendas
                         IdImovelRural = obj2.IdImovelRural,
                         IdUnidadeDeNegocios = obj2.IdUnidadeDeNegocios
                     };
-                    partidaDesconto.ValorDebito = new Decimal?(Decimal.Round(this.ValorDescontoComercial * (obj2.ValorCredito.Value / lancamentoContabilBo2.Valor.Value), 2));
+                    partidaDesconto.ValorDebito = Decimal.Round(this.ValorDescontoComercial * (obj2.ValorCredito.Value / lancamentoContabilBo2.Valor.Value), 2);
                     lancamentoContabilBo2.AdicionaPartida(partidaDesconto);
                     arrastados.Add(partidaDesconto);
                 }
-                lancamentoContabilBo2.AjustaDebitos((IEnumerable<LancamentoContabilBO.Partida>) arrastados, this.ValorDescontoComercial);
+                lancamentoContabilBo2.AjustaDebitos(arrastados, this.ValorDescontoComercial);
             }
             if (this.ValorDevolucoes != 0M)
             {
@@ -658,10 +658,10 @@ namespace Domain.Vendas
                     throw new Exception("Conta contábil de crédito das devoluções de vendas não parametrizada!");
                 LancamentoContabilBO.Partida partida = new LancamentoContabilBO.Partida()
                 {
-                    IdClienteFornecedor = new int?(this.idCliente),
+                    IdClienteFornecedor = this.idCliente,
                     IdLancamento = lancamentoContabilBo2.Id,
                     IdContaContabil = contaParametrizada.Id,
-                    ValorDebito = new Decimal?(this.ValorDevolucoes)
+                    ValorDebito = this.ValorDevolucoes
                 };
                 lancamentoContabilBo2.AdicionaPartida(partida);
             }
@@ -676,7 +676,7 @@ namespace Domain.Vendas
                         IdImovelRural = obj.IdImovelRural,
                         IdUnidadeDeNegocios = obj.IdUnidadeDeNegocios
                     };
-                    partidaDesconto.ValorDebito = new Decimal?(Decimal.Round(desconto.Valor * (obj.ValorCredito.Value / lancamentoContabilBo2.Valor.Value), 2));
+                    partidaDesconto.ValorDebito = Decimal.Round(desconto.Valor * (obj.ValorCredito.Value / lancamentoContabilBo2.Valor.Value), 2);
                     Decimal? valorDebito = partidaDesconto.ValorDebito;
                     if (!(valorDebito.GetValueOrDefault() == 0M & valorDebito.HasValue))
                     {
@@ -684,7 +684,7 @@ namespace Domain.Vendas
                         arrastados.Add(partidaDesconto);
                     }
                 }
-                lancamentoContabilBo2.AjustaDebitos((IEnumerable<LancamentoContabilBO.Partida>) arrastados, desconto.Valor);
+                lancamentoContabilBo2.AjustaDebitos(arrastados, desconto.Valor);
             }
             lancamentoContabilBo2.AjustaDebitos(lancamentoContabilBo2.Valor.Value);
             lancamentoContabilBo2.AjustaCreditos(lancamentoContabilBo2.Valor.Value);
@@ -821,7 +821,7 @@ namespace Domain.Vendas
                 set
                 {
                     this.idContrato = value;
-                    this.contratoDeVenda = (ContratoDeVendaDeGraosBO)null;
+                    this.contratoDeVenda = null;
                 }
             }
 
@@ -838,7 +838,7 @@ namespace Domain.Vendas
                 set
                 {
                     this.unidadeDeMedida = value;
-                    this.unidade = (UnidadeDeMedidaBO)null;
+                    this.unidade = null;
                 }
             }
 
@@ -884,7 +884,7 @@ namespace Domain.Vendas
                 {
                     int? idContrato = this.idContrato;
                     if (!idContrato.HasValue)
-                        return (ContratoDeVendaDeGraosBO)null;
+                        return null;
                     if (this.contratoDeVenda != null)
                         return this.contratoDeVenda;
                     this.contratoDeVenda = this.repositorio.ContratosDeVendaDeGraos.Consulta(this.idContrato.Value);
