@@ -208,8 +208,7 @@ namespace Domain.Vendas
                     return this.notasDeDebito;
                 if (!this.ContemNotasDeDebito())
                     return new List<NotaDeDebitoBO>();
-                List<int> list = this.Itens.Where(i => i.TipoDeOrigem == "NOTA DE DÉBITO").Select(i => i.IdOrigem).ToList();
-                this.notasDeDebito = this.repositorio.NotasDeDebito.ListaNotas(list);
+                this.notasDeDebito = this.repositorio.NotasDeDebito.ListaNotas(this.Itens.Where(i => i.TipoDeOrigem == "NOTA DE DÉBITO").Select(i => i.IdOrigem).ToList());
                 return this.notasDeDebito;
             }
         }
@@ -310,10 +309,7 @@ namespace Domain.Vendas
 
         public void Atualiza(FaturaDTO faturaDTO, UsuarioDTO usuario)
         {
-            Domain.interfaces.IAnoAgricolaRepository anosAgricolas1 = this.repositorio.AnosAgricolas;
-            int? idAnoAgricola = faturaDTO.IdAnoAgricola;
-            int valueOrDefault = idAnoAgricola.GetValueOrDefault();
-            AnoAgricolaBO anoAgricolaBo = anosAgricolas1.ConsultaAno(valueOrDefault) ?? this.repositorio.AnosAgricolas.ConsultaOuCriaAno(faturaDTO.DataDeEmissao);
+            AnoAgricolaBO anoAgricolaBo = this.repositorio.AnosAgricolas.ConsultaAno(faturaDTO.IdAnoAgricola.GetValueOrDefault()) ?? this.repositorio.AnosAgricolas.ConsultaOuCriaAno(faturaDTO.DataDeEmissao);
             if (anoAgricolaBo.Id == 0)
             {
                 this.repositorio.AnosAgricolas.SalvaAno(anoAgricolaBo);
@@ -402,25 +398,21 @@ namespace Domain.Vendas
                     List<NotaFiscalDeSaidaBO> fiscalDeSaidaBoList = this.repositorio.NotasFiscaisDeSaida.Lista(this.IdsNotasFiscais);
                     if (fiscalDeSaidaBoList != null && fiscalDeSaidaBoList.Any(n => n.TipoDeNotaFiscal == TipoDeNotaFiscalVO.Entrada.Id))
                         throw new Exception("Operação não permitida para notas fiscais de entrada!");
-                    int? nullable;
                     int? idUnidadeDeNegocio;
                     UnidadeDeNegocioBO unidadeDeNegocioBo;
                     if (!this.IdUnidadeDeNegocio.HasValue)
                     {
                         NotaFiscalDeSaidaBO.Item obj = fiscalDeSaidaBoList != null && fiscalDeSaidaBoList.Any() ? fiscalDeSaidaBoList.First().Itens.First() : null;
-                        nullable = obj != null ? obj.CodificacaoDoCredito?.IdUnidadeDeNegocio : null;
+                        idUnidadeDeNegocio = obj != null ? obj.CodificacaoDoCredito?.IdUnidadeDeNegocio : null;
                     }
                     else
-                        nullable = this.IdUnidadeDeNegocio;
-                    int? unidadeDeNegocio = nullable;
-                    if (!unidadeDeNegocio.HasValue)
+                        idUnidadeDeNegocio = this.IdUnidadeDeNegocio;
+                    if (!idUnidadeDeNegocio.HasValue)
                     {
-                        idUnidadeDeNegocio = null;
                         unidadeDeNegocioBo = null;
                     }
                     else
                     {
-                        idUnidadeDeNegocio = unidadeDeNegocio;
                         unidadeDeNegocioBo = this.repositorio.UnidadesDeNegocio.ConsultaUnidade(idUnidadeDeNegocio.Value);
                     }
                     this.vinculaDuplicatasAUnidadeDeNegocio(unidadeDeNegocioBo);
@@ -431,7 +423,6 @@ namespace Domain.Vendas
                 if (this.IsContemRomaneios)
                 {
                     List<RomaneioBO> romaneios = this.repositorio.Romaneios.Lista(this.IdsRomaneios);
-                    int? nullable;
                     UnidadeDeNegocioBO unidadeDeNegocioBo;
                     if (!this.IdUnidadeDeNegocio.HasValue)
                     {
@@ -439,10 +430,7 @@ namespace Domain.Vendas
                     }
                     else
                     {
-                        Domain.interfaces.IUnidadeDeNegocioRepository unidadesDeNegocio = this.repositorio.UnidadesDeNegocio;
-                        nullable = this.IdUnidadeDeNegocio;
-                        int id = nullable.Value;
-                        unidadeDeNegocioBo = unidadesDeNegocio.ConsultaUnidade(id);
+                        unidadeDeNegocioBo = this.repositorio.UnidadesDeNegocio.ConsultaUnidade(this.IdUnidadeDeNegocio.Value);
                     }
                     this.vinculaDuplicatasAUnidadeDeNegocio(unidadeDeNegocioBo);
                     this.vinculaDuplicatasANFsDeSaida(romaneios);
@@ -497,8 +485,7 @@ namespace Domain.Vendas
             {
                 AlteracaoDeDuplicatasDTO.DuplicataDTO duplicata = duplicata1;
                 FaturaBO.Duplicata duplicata2 = dictionary.ContainsKey(duplicata.Id) ? dictionary[duplicata.Id] : new FaturaBO.Duplicata();
-                DateTime dateTime = duplicata.DataVencimento;
-                duplicata2.DataVencimento = dateTime.Date;
+                duplicata2.DataVencimento = duplicata.DataVencimento.Date;
                 duplicata2.IdContaAReceber = duplicata.Id;
                 duplicata2.IdFatura = this.Id;
                 duplicata2.NumeroParcela = duplicata.NumeroParcela;
@@ -512,25 +499,21 @@ namespace Domain.Vendas
                 List<NotaFiscalDeSaidaBO> fiscalDeSaidaBoList = this.repositorio.NotasFiscaisDeSaida.Lista(this.IdsNotasFiscais);
                 if (fiscalDeSaidaBoList != null && fiscalDeSaidaBoList.Any(n => n.TipoDeNotaFiscal == TipoDeNotaFiscalVO.Entrada.Id))
                     throw new Exception("Operação não permitida para notas fiscais de entrada!");
-                int? nullable;
                 int? idUnidadeDeNegocio;
                 UnidadeDeNegocioBO unidadeDeNegocioBo;
                 if (!this.IdUnidadeDeNegocio.HasValue)
                 {
                     NotaFiscalDeSaidaBO.Item obj = fiscalDeSaidaBoList != null && fiscalDeSaidaBoList.Any() ? fiscalDeSaidaBoList.First().Itens.First() : null;
-                    nullable = obj != null ? obj.CodificacaoDoCredito?.IdUnidadeDeNegocio : null;
+                    idUnidadeDeNegocio = obj != null ? obj.CodificacaoDoCredito?.IdUnidadeDeNegocio : null;
                 }
                 else
-                    nullable = this.IdUnidadeDeNegocio;
-                int? unidadeDeNegocio1 = nullable;
-                if (!unidadeDeNegocio1.HasValue)
+                    idUnidadeDeNegocio = this.IdUnidadeDeNegocio;
+                if (!idUnidadeDeNegocio.HasValue)
                 {
-                    idUnidadeDeNegocio = null;
                     unidadeDeNegocioBo = null;
                 }
                 else
                 {
-                    idUnidadeDeNegocio = unidadeDeNegocio1;
                     unidadeDeNegocioBo = this.repositorio.UnidadesDeNegocio.ConsultaUnidade(idUnidadeDeNegocio.Value);
                 }
                 this.vinculaDuplicatasAUnidadeDeNegocio(unidadeDeNegocioBo);
@@ -541,7 +524,6 @@ namespace Domain.Vendas
             if (this.IsContemRomaneios)
             {
                 List<RomaneioBO> romaneios = this.repositorio.Romaneios.Lista(this.IdsRomaneios);
-                int? nullable1;
                 UnidadeDeNegocioBO unidadeDeNegocioBo1;
                 if (!this.IdUnidadeDeNegocio.HasValue)
                 {
@@ -549,10 +531,7 @@ namespace Domain.Vendas
                 }
                 else
                 {
-                    Domain.interfaces.IUnidadeDeNegocioRepository unidadesDeNegocio = this.repositorio.UnidadesDeNegocio;
-                    nullable1 = this.IdUnidadeDeNegocio;
-                    int id = nullable1.Value;
-                    unidadeDeNegocioBo1 = unidadesDeNegocio.ConsultaUnidade(id);
+                    unidadeDeNegocioBo1 = this.repositorio.UnidadesDeNegocio.ConsultaUnidade(this.IdUnidadeDeNegocio.Value);
                 }
                 this.vinculaDuplicatasAUnidadeDeNegocio(unidadeDeNegocioBo1);
                 this.vinculaDuplicatasANFsDeSaida(romaneios);
@@ -572,8 +551,7 @@ namespace Domain.Vendas
                 DataReferencia = this.DataDeEmissao,
                 Historico = montaHistorico()
             };
-            int? nullable1 = this.IdAnoAgricola;
-            lancamentoContabilBo1.IdAnoAgricola = nullable1.Value;
+            lancamentoContabilBo1.IdAnoAgricola = this.IdAnoAgricola.Value;
             lancamentoContabilBo1.IdEmpresa = this.IdEmpresa;
             lancamentoContabilBo1.IdOrigem = this.Id;
             lancamentoContabilBo1.NumeroDocumento = string.Format("Fatura {0}", (object)this.Id);
@@ -591,8 +569,7 @@ namespace Domain.Vendas
                     NotaFiscalDeSaidaBO.Item item = obj1;
                     if ((item.CodificacaoDoCredito?.IdContaContabil ?? 0) == 0)
                         throw new Exception("Conta de receita não informada para a nota " + fiscalDeSaidaBo.NumeroNotaFiscal + ".\nVerifique o campo \"Conta de Crédito\" no(s) item(ns) da nota.\nCaso indisponível, acesse a \"Natureza de Operação\", edite-a e marque \"Deve ser Contabilizada");
-                    int? nullable3 = item.CodificacaoDoCredito?.IdUnidadeDeNegocio;
-                    if (!nullable3.HasValue)
+                    if (item.CodificacaoDoCredito?.IdUnidadeDeNegocio == null)
                         throw new Exception("Unidade de negócio não informada para a nota " + fiscalDeSaidaBo.NumeroNotaFiscal + ". ");
                     decimal num2 = item.ValorLiquido / fiscalDeSaidaBo.ValorLiquido;
                     LancamentoContabilBO.Partida partida1 = new LancamentoContabilBO.Partida()
@@ -607,24 +584,20 @@ namespace Domain.Vendas
             }
             if (this.ValorDoFrete != 0M)
             {
-                nullable1 = this.FaturaPadrao.IdContaReceitaFrete;
-                if (!nullable1.HasValue)
+                if (!this.FaturaPadrao.IdContaReceitaFrete.HasValue)
                     throw new Exception("Conta para crédito da receita com frete não informada na fatura-padrão!");
                 LancamentoContabilBO.Partida partidaFrete = new LancamentoContabilBO.Partida();
-                nullable1 = this.FaturaPadrao.IdContaReceitaFrete;
-                partidaFrete.IdContaContabil = nullable1.Value;
+                partidaFrete.IdContaContabil = this.FaturaPadrao.IdContaReceitaFrete.Value;
                 partidaFrete.IdImovelRural = lancamentoContabilBo2.Partidas.First().IdImovelRural;
-                nullable1 = this.FaturaPadrao.IdUnidadeDeNegocioFrete;
-                partidaFrete.IdUnidadeDeNegocios = nullable1.HasValue ? nullable1 : lancamentoContabilBo2.Partidas.First().IdUnidadeDeNegocios;
+                int? idUnidadeDeNegocioFrete = this.FaturaPadrao.IdUnidadeDeNegocioFrete;
+                partidaFrete.IdUnidadeDeNegocios = idUnidadeDeNegocioFrete.HasValue ? idUnidadeDeNegocioFrete : lancamentoContabilBo2.Partidas.First().IdUnidadeDeNegocios;
                 partidaFrete.ValorCredito = this.ValorDoFrete;
                 lancamentoContabilBo2.AdicionaPartida(partidaFrete);
             }
-            nullable1 = this.Cliente.IdContaCliente;
-            if (!nullable1.HasValue)
+            if (!this.Cliente.IdContaCliente.HasValue)
                 throw new Exception("Cliente sem vínculo com conta contábil!");
             LancamentoContabilBO.Partida partida4 = new LancamentoContabilBO.Partida();
-            nullable1 = this.cliente.IdContaCliente;
-            partida4.IdContaContabil = nullable1.Value;
+            partida4.IdContaContabil = this.cliente.IdContaCliente.Value;
             partida4.IdClienteFornecedor = this.IdCliente;
             partida4.ValorDebito = this.ValorTotalLiquido;
             lancamentoContabilBo2.AdicionaPartida(partida4);
@@ -677,8 +650,7 @@ namespace Domain.Vendas
                         IdUnidadeDeNegocios = obj.IdUnidadeDeNegocios
                     };
                     partidaDesconto.ValorDebito = Decimal.Round(desconto.Valor * (obj.ValorCredito.Value / lancamentoContabilBo2.Valor.Value), 2);
-                    Decimal? valorDebito = partidaDesconto.ValorDebito;
-                    if (!(valorDebito.GetValueOrDefault() == 0M & valorDebito.HasValue))
+                    if (partidaDesconto.ValorDebito != 0M)
                     {
                         lancamentoContabilBo2.AdicionaPartida(partidaDesconto);
                         arrastados.Add(partidaDesconto);
@@ -749,8 +721,7 @@ namespace Domain.Vendas
             List<string> list = notasFiscaisDeSaida.Where(n => !string.IsNullOrEmpty(n.NumeroNotaFiscal)).Select(n => n.NumeroNotaFiscal).Distinct().ToList();
             if (!list.Any())
                 return;
-            string str = "NF " + MyString.FromList(list, ",");
-            string numeroDocumento = str.Truncate(50);
+            string numeroDocumento = ("NF " + MyString.FromList(list, ",")).Truncate(50);
             foreach (FaturaBO.Duplicata duplicata in this.Duplicatas)
                 duplicata.NumeroDocumento = numeroDocumento;
         }
@@ -762,8 +733,7 @@ namespace Domain.Vendas
             List<string> list = romaneios.Where(r => !string.IsNullOrEmpty(r.NumeroNotaFiscalOrigem)).Select(r => r.NumeroNotaFiscalOrigem).Distinct().ToList();
             if (!list.Any())
                 return;
-            string str = "NF " + MyString.FromList(list, ",");
-            string numeroDocumento = str.Truncate(50);
+            string numeroDocumento = ("NF " + MyString.FromList(list, ",")).Truncate(50);
             foreach (FaturaBO.Duplicata duplicata in this.Duplicatas)
                 duplicata.NumeroDocumento = numeroDocumento;
         }
@@ -776,8 +746,7 @@ namespace Domain.Vendas
             List<string> list = confirmacoesDeEntrega.Where(c => !string.IsNullOrEmpty(c.NumeroNFEntrada)).Select(c => c.NumeroNFEntrada).Distinct().ToList();
             if (!list.Any())
                 return;
-            string str = MyString.FromList(list, ",");
-            string nfEntrada = str.Truncate(20);
+            string nfEntrada = MyString.FromList(list, ",").Truncate(20);
             foreach (FaturaBO.Duplicata duplicata in this.Duplicatas)
                 duplicata.NFEntrada = nfEntrada;
         }
@@ -789,8 +758,7 @@ namespace Domain.Vendas
             List<string> list = romaneios.Where(r => !string.IsNullOrEmpty(r.NumeroNotaFiscalDestino)).Select(r => r.NumeroNotaFiscalDestino).Distinct().ToList();
             if (!list.Any())
                 return;
-            string str = MyString.FromList(list, ",");
-            string nfEntrada = str.Truncate(20);
+            string nfEntrada = MyString.FromList(list, ",").Truncate(20);
             foreach (FaturaBO.Duplicata duplicata in this.Duplicatas)
                 duplicata.NFEntrada = nfEntrada;
         }
@@ -882,8 +850,7 @@ namespace Domain.Vendas
             {
                 get
                 {
-                    int? idContrato = this.idContrato;
-                    if (!idContrato.HasValue)
+                    if (!this.idContrato.HasValue)
                         return null;
                     if (this.contratoDeVenda != null)
                         return this.contratoDeVenda;
