@@ -95,9 +95,9 @@ namespace Domain.Vendas
         {
             if (this.Itens == null)
                 return false;
-            foreach (FaturaBO.Item itens in this.Itens)
+            foreach (FaturaBO.Item item in this.Itens)
             {
-                if (itens.TipoDeOrigem == "NOTA DE DÉBITO")
+                if (item.TipoDeOrigem == "NOTA DE DÉBITO")
                     return true;
             }
             return false;
@@ -107,9 +107,9 @@ namespace Domain.Vendas
         {
             if (this.Itens == null)
                 return false;
-            foreach (FaturaBO.Item itens in this.Itens)
+            foreach (FaturaBO.Item item in this.Itens)
             {
-                if (itens.TipoDeOrigem == "RECIBO DE SERVIÇOS")
+                if (item.TipoDeOrigem == "RECIBO DE SERVIÇOS")
                     return true;
             }
             return false;
@@ -133,15 +133,15 @@ namespace Domain.Vendas
                     List<NotaFiscalDeSaidaBO.Item> itensDasNotasFiscaisDeSaida = this.ItensDasNotasFiscaisDeSaida;
                     if (itensDasNotasFiscaisDeSaida == null || !itensDasNotasFiscaisDeSaida.Any())
                         return null;
-                    List<string> stringList = new List<string>();
-                    foreach (IGrouping<int?, NotaFiscalDeSaidaBO.Item> igrouping in itensDasNotasFiscaisDeSaida.Where(i => i.IdItem.HasValue).ToLookup(i => i.IdItem))
+                    List<string> descricoes = new List<string>();
+                    foreach (IGrouping<int?, NotaFiscalDeSaidaBO.Item> grupo in itensDasNotasFiscaisDeSaida.Where(i => i.IdItem.HasValue).ToLookup(i => i.IdItem))
                     {
-                        decimal sum = igrouping.Sum(p => p.Quantidade);
-                        string abreviatura = igrouping.First().UnidadeDeMedida.Abreviatura;
-                        string nome = igrouping.First().ItemDeEstoque.Nome;
-                        stringList.Add(string.Format("{0:#,###.####} {1} DE {2}", (object)sum, (object)abreviatura, (object)nome).ToUpper());
+                        decimal sum = grupo.Sum(p => p.Quantidade);
+                        string abreviatura = grupo.First().UnidadeDeMedida.Abreviatura;
+                        string nome = grupo.First().ItemDeEstoque.Nome;
+                        descricoes.Add(string.Format("{0:#,###.####} {1} DE {2}", (object)sum, (object)abreviatura, (object)nome).ToUpper());
                     }
-                    return MyString.FromList(stringList, ", ").Truncate(150);
+                    return MyString.FromList(descricoes, ", ").Truncate(150);
                 }
 
                 string geraDescricaoUsandoAsDiscriminacoesDosProdutos()
@@ -149,31 +149,31 @@ namespace Domain.Vendas
                     List<NotaFiscalDeSaidaBO.Item> itensDasNotasFiscaisDeSaida = this.ItensDasNotasFiscaisDeSaida;
                     if (itensDasNotasFiscaisDeSaida == null || !itensDasNotasFiscaisDeSaida.Any())
                         return null;
-                    Dictionary<string, FaturaBO.Produto> dictionary = new Dictionary<string, FaturaBO.Produto>();
-                    foreach (NotaFiscalDeSaidaBO.Item obj in itensDasNotasFiscaisDeSaida)
+                    Dictionary<string, FaturaBO.Produto> produtos = new Dictionary<string, FaturaBO.Produto>();
+                    foreach (NotaFiscalDeSaidaBO.Item item in itensDasNotasFiscaisDeSaida)
                     {
                         FaturaBO.Produto produto;
-                        string key = obj.Especificacoes.Trim().ToUpper();
-                        if (dictionary.ContainsKey(key))
+                        string key = item.Especificacoes.Trim().ToUpper();
+                        if (produtos.ContainsKey(key))
                         {
-                            produto = dictionary[key];
+                            produto = produtos[key];
                         }
                         else
                         {
                             produto = new FaturaBO.Produto()
                             {
                                 Discriminacao = key,
-                                Unidade = obj.UnidadeDeMedida.Abreviatura.ToUpper()
+                                Unidade = item.UnidadeDeMedida.Abreviatura.ToUpper()
                             };
-                            dictionary.Add(key, produto);
+                            produtos.Add(key, produto);
                         }
-                        produto.Quantidade += obj.Quantidade;
+                        produto.Quantidade += item.Quantidade;
                     }
-                    List<string> stringList = new List<string>();
-                    foreach (FaturaBO.Produto produto in dictionary.Values)
-                        stringList.Add(string.Format("{0:#,###.####} {1} DE {2}", (object)produto.Quantidade, (object)produto.Unidade, (object)produto.Discriminacao));
-                    string str = MyString.FromList(stringList, ", ");
-                    return str.Length > 150 ? null : str;
+                    List<string> descricoes = new List<string>();
+                    foreach (FaturaBO.Produto produto in produtos.Values)
+                        descricoes.Add(string.Format("{0:#,###.####} {1} DE {2}", (object)produto.Quantidade, (object)produto.Unidade, (object)produto.Discriminacao));
+                    string descricao = MyString.FromList(descricoes, ", ");
+                    return descricao.Length > 150 ? null : descricao;
                 }
 
                 if (!string.IsNullOrWhiteSpace(this.Observacoes))
@@ -235,10 +235,10 @@ namespace Domain.Vendas
             {
                 if (this.NotasFiscaisDeSaida == null || !this.NotasFiscaisDeSaida.Any())
                     return null;
-                List<NotaFiscalDeSaidaBO.Item> itemList = new List<NotaFiscalDeSaidaBO.Item>();
-                foreach (NotaFiscalDeSaidaBO fiscalDeSaidaBo in this.NotasFiscaisDeSaida)
-                    itemList.AddRange(fiscalDeSaidaBo.Itens);
-                return itemList;
+                List<NotaFiscalDeSaidaBO.Item> itens = new List<NotaFiscalDeSaidaBO.Item>();
+                foreach (NotaFiscalDeSaidaBO notaFiscal in this.NotasFiscaisDeSaida)
+                    itens.AddRange(notaFiscal.Itens);
+                return itens;
             }
         }
 
@@ -338,72 +338,69 @@ namespace Domain.Vendas
             this.ValorTotalLiquido = faturaDTO.ValorTotalLiquido;
             Dictionary<int, FaturaBO.Item> faturaItens = this.Itens.Where(i => i.Id > 0).ToDictionary(i => i.Id);
             this.Itens.Clear();
-            foreach (FaturaDTO.Item obj1 in faturaDTO.Itens)
+            foreach (FaturaDTO.Item item in faturaDTO.Itens)
             {
-                FaturaDTO.Item item = obj1;
-                FaturaBO.Item obj2 = faturaItens.ContainsKey(item.Id) ? faturaItens[item.Id] : new FaturaBO.Item();
-                obj2.Especificacao = item.Especificacao;
-                obj2.Id = item.Id;
-                obj2.IdContrato = item.IdContrato;
-                obj2.IdFatura = item.IdFatura;
-                obj2.IdOrigem = item.IdOrigem;
-                obj2.PrecoUnitario = item.PrecoUnitario;
-                obj2.Quantidade = item.Quantidade;
-                obj2.TipoDeOrigem = item.TipoDeOrigem;
-                obj2.UnidadeDeMedida = item.UnidadeDeMedida;
-                obj2.ValorAcrescimosEDescontos = item.ValorAcrescimosEDescontos;
-                obj2.ValorDaBaseDeCalculoDasRetencoes = item.ValorDaBaseDeCalculoDasRetencoes;
-                obj2.ValorBruto = item.ValorBruto;
-                obj2.ValorLiquido = item.ValorLiquido;
-                this.AdicionaItem(obj2);
+                FaturaBO.Item itemBo = faturaItens.ContainsKey(item.Id) ? faturaItens[item.Id] : new FaturaBO.Item();
+                itemBo.Especificacao = item.Especificacao;
+                itemBo.Id = item.Id;
+                itemBo.IdContrato = item.IdContrato;
+                itemBo.IdFatura = item.IdFatura;
+                itemBo.IdOrigem = item.IdOrigem;
+                itemBo.PrecoUnitario = item.PrecoUnitario;
+                itemBo.Quantidade = item.Quantidade;
+                itemBo.TipoDeOrigem = item.TipoDeOrigem;
+                itemBo.UnidadeDeMedida = item.UnidadeDeMedida;
+                itemBo.ValorAcrescimosEDescontos = item.ValorAcrescimosEDescontos;
+                itemBo.ValorDaBaseDeCalculoDasRetencoes = item.ValorDaBaseDeCalculoDasRetencoes;
+                itemBo.ValorBruto = item.ValorBruto;
+                itemBo.ValorLiquido = item.ValorLiquido;
+                this.AdicionaItem(itemBo);
             }
-            Dictionary<int, FaturaBO.Desconto> dictionary1 = this.Descontos.Where(d => d.Id > 0).ToDictionary(d => d.Id);
+            Dictionary<int, FaturaBO.Desconto> faturaDescontos = this.Descontos.Where(d => d.Id > 0).ToDictionary(d => d.Id);
             this.Descontos.Clear();
-            foreach (FaturaDTO.Desconto desconto1 in faturaDTO.Descontos)
+            foreach (FaturaDTO.Desconto desconto in faturaDTO.Descontos)
             {
-                FaturaDTO.Desconto desconto = desconto1;
-                FaturaBO.Desconto o = dictionary1.ContainsKey(desconto.Id) ? dictionary1[desconto.Id] : new FaturaBO.Desconto();
-                o.Id = desconto.Id;
-                o.IdContaContabil = desconto.IdContaContabil;
-                o.IdFatura = desconto.IdFatura;
-                o.NomeDoDesconto = desconto.NomeDoDesconto;
-                o.Percentagem = desconto.Percentagem;
-                o.Valor = desconto.Valor;
-                this.AdicionaDesconto(o);
+                FaturaBO.Desconto descontoBo = faturaDescontos.ContainsKey(desconto.Id) ? faturaDescontos[desconto.Id] : new FaturaBO.Desconto();
+                descontoBo.Id = desconto.Id;
+                descontoBo.IdContaContabil = desconto.IdContaContabil;
+                descontoBo.IdFatura = desconto.IdFatura;
+                descontoBo.NomeDoDesconto = desconto.NomeDoDesconto;
+                descontoBo.Percentagem = desconto.Percentagem;
+                descontoBo.Valor = desconto.Valor;
+                this.AdicionaDesconto(descontoBo);
             }
             if (faturaDTO.AlteracaoDeDuplicatas == null)
             {
-                Dictionary<int, FaturaBO.Duplicata> dictionary2 = this.Duplicatas.Where(d => d.IdContaAReceber > 0).ToDictionary(d => d.IdContaAReceber);
+                Dictionary<int, FaturaBO.Duplicata> faturaDuplicatas = this.Duplicatas.Where(d => d.IdContaAReceber > 0).ToDictionary(d => d.IdContaAReceber);
                 this.Duplicatas.Clear();
-                foreach (FaturaDTO.Duplicata duplicata1 in faturaDTO.Duplicatas)
+                foreach (FaturaDTO.Duplicata duplicata in faturaDTO.Duplicatas)
                 {
-                    FaturaDTO.Duplicata duplicata = duplicata1;
-                    FaturaBO.Duplicata duplicata2 = dictionary2.ContainsKey(duplicata.IdContaAReceber) ? dictionary2[duplicata.IdContaAReceber] : new FaturaBO.Duplicata();
-                    duplicata2.DataVencimento = duplicata.DataVencimento.Date;
-                    duplicata2.IdContaAReceber = duplicata.IdContaAReceber;
-                    duplicata2.IdFatura = duplicata.IdFatura;
-                    duplicata2.IdPrevisao = duplicata.IdPrevisao;
-                    duplicata2.IdUnidadeDeNegocio = duplicata.IdUnidadeDeNegocio;
-                    duplicata2.NFEntrada = duplicata.NFEntrada;
-                    duplicata2.NumeroDocumento = duplicata.NumeroDocumento;
-                    duplicata2.NumeroParcela = duplicata.NumeroParcela;
-                    duplicata2.ValorPrincipal = duplicata.Valor;
-                    duplicata2.ValorRecebido = duplicata.ValorRecebido;
-                    duplicata2.Observacoes = this.DescricaoDosProdutos;
-                    this.PropertyChanged += new PropertyChangedEventHandler(duplicata2.FaturaChanged);
-                    this.Duplicatas.Add(duplicata2);
+                    FaturaBO.Duplicata duplicataBo = faturaDuplicatas.ContainsKey(duplicata.IdContaAReceber) ? faturaDuplicatas[duplicata.IdContaAReceber] : new FaturaBO.Duplicata();
+                    duplicataBo.DataVencimento = duplicata.DataVencimento.Date;
+                    duplicataBo.IdContaAReceber = duplicata.IdContaAReceber;
+                    duplicataBo.IdFatura = duplicata.IdFatura;
+                    duplicataBo.IdPrevisao = duplicata.IdPrevisao;
+                    duplicataBo.IdUnidadeDeNegocio = duplicata.IdUnidadeDeNegocio;
+                    duplicataBo.NFEntrada = duplicata.NFEntrada;
+                    duplicataBo.NumeroDocumento = duplicata.NumeroDocumento;
+                    duplicataBo.NumeroParcela = duplicata.NumeroParcela;
+                    duplicataBo.ValorPrincipal = duplicata.Valor;
+                    duplicataBo.ValorRecebido = duplicata.ValorRecebido;
+                    duplicataBo.Observacoes = this.DescricaoDosProdutos;
+                    this.PropertyChanged += new PropertyChangedEventHandler(duplicataBo.FaturaChanged);
+                    this.Duplicatas.Add(duplicataBo);
                 }
                 if (this.IsContemNotasFiscais)
                 {
-                    List<NotaFiscalDeSaidaBO> fiscalDeSaidaBoList = this.repositorio.NotasFiscaisDeSaida.Lista(this.IdsNotasFiscais);
-                    if (fiscalDeSaidaBoList != null && fiscalDeSaidaBoList.Any(n => n.TipoDeNotaFiscal == TipoDeNotaFiscalVO.Entrada.Id))
+                    List<NotaFiscalDeSaidaBO> notas = this.repositorio.NotasFiscaisDeSaida.Lista(this.IdsNotasFiscais);
+                    if (notas != null && notas.Any(n => n.TipoDeNotaFiscal == TipoDeNotaFiscalVO.Entrada.Id))
                         throw new Exception("Operação não permitida para notas fiscais de entrada!");
                     int? idUnidadeDeNegocio;
                     UnidadeDeNegocioBO unidadeDeNegocioBo;
                     if (!this.IdUnidadeDeNegocio.HasValue)
                     {
-                        NotaFiscalDeSaidaBO.Item obj = fiscalDeSaidaBoList != null && fiscalDeSaidaBoList.Any() ? fiscalDeSaidaBoList.First().Itens.First() : null;
-                        idUnidadeDeNegocio = obj != null ? obj.CodificacaoDoCredito?.IdUnidadeDeNegocio : null;
+                        NotaFiscalDeSaidaBO.Item primeiroItem = notas != null && notas.Any() ? notas.First().Itens.First() : null;
+                        idUnidadeDeNegocio = primeiroItem != null ? primeiroItem.CodificacaoDoCredito?.IdUnidadeDeNegocio : null;
                     }
                     else
                         idUnidadeDeNegocio = this.IdUnidadeDeNegocio;
@@ -416,9 +413,9 @@ namespace Domain.Vendas
                         unidadeDeNegocioBo = this.repositorio.UnidadesDeNegocio.ConsultaUnidade(idUnidadeDeNegocio.Value);
                     }
                     this.vinculaDuplicatasAUnidadeDeNegocio(unidadeDeNegocioBo);
-                    this.vinculaDuplicatasANFsDeSaida(fiscalDeSaidaBoList);
-                    List<ConfirmacaoDeEntregaBO> notasDasNotas = this.IdsNotasFiscais.Any() ? this.repositorio.ConfirmacoesDeEntrega.ListaConfirmacoesDasNotas(this.IdsNotasFiscais) : null;
-                    this.vinculaDuplicatasANFsDeEntrada(notasDasNotas);
+                    this.vinculaDuplicatasANFsDeSaida(notas);
+                    List<ConfirmacaoDeEntregaBO> confirmacoes = this.IdsNotasFiscais.Any() ? this.repositorio.ConfirmacoesDeEntrega.ListaConfirmacoesDasNotas(this.IdsNotasFiscais) : null;
+                    this.vinculaDuplicatasANFsDeEntrada(confirmacoes);
                 }
                 if (this.IsContemRomaneios)
                 {
@@ -441,70 +438,69 @@ namespace Domain.Vendas
             {
                 if (this.NotasFiscaisDeSaida.Any(n => n.IdPedido.HasValue))
                 {
-                    List<NotaFiscalDeSaidaBO> list = this.NotasFiscaisDeSaida.Where(n => n.IdPedido.HasValue).ToList();
-                    decimal num1 = list.Sum(n => n.Pedido.ValorTotal);
-                    decimal num2 = list.Sum(n => n.ValorLiquido);
-                    decimal num3 = num1 - num2;
-                    decimal num4 = num3 > 0M ? num3 : 0M;
-                    decimal num5 = num3 < 0M ? -num3 : 0M;
-                    List<RecebimentoDeTituloBO> titulosDosTitulos = this.IdsContasAReceber.Any() ? this.repositorio.RecebimentosDeTitulos.ListaRecebimentosDosTitulos(this.IdsContasAReceber) : new List<RecebimentoDeTituloBO>();
-                    decimal num6 = titulosDosTitulos.Any() ? titulosDosTitulos.Sum(r => r.ValorDeOutrosAcrescimos) : 0M;
-                    decimal num7 = titulosDosTitulos.Any() ? titulosDosTitulos.Sum(r => r.ValorDosDescontos) : 0M;
-                    decimal num8 = num4 - num6;
-                    decimal num9 = num5 - num7;
-                    if (num4 > 0M || num5 > 0M)
+                    List<NotaFiscalDeSaidaBO> notasComPedido = this.NotasFiscaisDeSaida.Where(n => n.IdPedido.HasValue).ToList();
+                    decimal valorDosPedidos = notasComPedido.Sum(n => n.Pedido.ValorTotal);
+                    decimal valorDasNotas = notasComPedido.Sum(n => n.ValorLiquido);
+                    decimal diferenca = valorDosPedidos - valorDasNotas;
+                    decimal acrescimoTotal = diferenca > 0M ? diferenca : 0M;
+                    decimal descontoTotal = diferenca < 0M ? -diferenca : 0M;
+                    List<RecebimentoDeTituloBO> recebimentos = this.IdsContasAReceber.Any() ? this.repositorio.RecebimentosDeTitulos.ListaRecebimentosDosTitulos(this.IdsContasAReceber) : new List<RecebimentoDeTituloBO>();
+                    decimal acrescimoJaRecebido = recebimentos.Any() ? recebimentos.Sum(r => r.ValorDeOutrosAcrescimos) : 0M;
+                    decimal descontoJaConcedido = recebimentos.Any() ? recebimentos.Sum(r => r.ValorDosDescontos) : 0M;
+                    decimal acrescimoAReceber = acrescimoTotal - acrescimoJaRecebido;
+                    decimal descontoAAplicar = descontoTotal - descontoJaConcedido;
+                    if (acrescimoTotal > 0M || descontoTotal > 0M)
                     {
                         foreach (FaturaBO.Duplicata duplicata in this.Duplicatas)
                         {
-                            decimal num10 = duplicata.ValorPrincipal / this.ValorTotalDasDuplicatas;
-                            duplicata.ValorDosAcrescimosAReceber = decimal.Round(num8 * num10, 2);
-                            duplicata.ValorDosDescontosAAplicar = decimal.Round(num9 * num10, 2);
+                            decimal proporcao = duplicata.ValorPrincipal / this.ValorTotalDasDuplicatas;
+                            duplicata.ValorDosAcrescimosAReceber = decimal.Round(acrescimoAReceber * proporcao, 2);
+                            duplicata.ValorDosDescontosAAplicar = decimal.Round(descontoAAplicar * proporcao, 2);
                         }
-                        decimal num11 = num8 - this.Duplicatas.Sum(d => d.ValorDosAcrescimosAReceber);
-                        decimal num12 = num9 - this.Duplicatas.Sum(d => d.ValorDosDescontosAAplicar);
-                        this.Duplicatas.Last().ValorDosAcrescimosAReceber += num11;
-                        this.Duplicatas.Last().ValorDosDescontosAAplicar += num12;
+                        decimal sobraDoAcrescimo = acrescimoAReceber - this.Duplicatas.Sum(d => d.ValorDosAcrescimosAReceber);
+                        decimal sobraDoDesconto = descontoAAplicar - this.Duplicatas.Sum(d => d.ValorDosDescontosAAplicar);
+                        this.Duplicatas.Last().ValorDosAcrescimosAReceber += sobraDoAcrescimo;
+                        this.Duplicatas.Last().ValorDosDescontosAAplicar += sobraDoDesconto;
                     }
                 }
             }
             if (!(this.TipoDeFatura == "Vendas"))
                 return;
-            PermissaoPorFuncionalidadeBO porFuncionalidadeBo = this.repositorio.PermissoesPorFuncionalidade.ConsultaPermissao(usuario.IdPerfil, 879);
-            foreach (FaturaBO.Item itens in this.Itens.Where(i => i.IdContrato.HasValue))
+            PermissaoPorFuncionalidadeBO permissao = this.repositorio.PermissoesPorFuncionalidade.ConsultaPermissao(usuario.IdPerfil, 879);
+            foreach (FaturaBO.Item item in this.Itens.Where(i => i.IdContrato.HasValue))
             {
-                if (itens.ContratoDeVenda.Tipo == Constants.Constants.TipoDeContratoDeVendaDeGraos.PrecoFixo && Decimal.Round(itens.PrecoPorKg, 4) != Decimal.Round(itens.ContratoDeVenda.PrecoPorKg, 4) && porFuncionalidadeBo == null)
+                if (item.ContratoDeVenda.Tipo == Constants.Constants.TipoDeContratoDeVendaDeGraos.PrecoFixo && Decimal.Round(item.PrecoPorKg, 4) != Decimal.Round(item.ContratoDeVenda.PrecoPorKg, 4) && permissao == null)
                     throw new Exception("O preço unitário informado difere do preço que consta no contrato!");
             }
         }
 
         public void AtualizaDuplicatas(AlteracaoDeDuplicatasDTO alteracao)
         {
-            Dictionary<int, FaturaBO.Duplicata> dictionary = this.Duplicatas.Where(d => d.IdContaAReceber > 0).ToDictionary(d => d.IdContaAReceber);
+            Dictionary<int, FaturaBO.Duplicata> faturaDuplicatas = this.Duplicatas.Where(d => d.IdContaAReceber > 0).ToDictionary(d => d.IdContaAReceber);
             this.Duplicatas.Clear();
-            foreach (AlteracaoDeDuplicatasDTO.DuplicataDTO duplicata1 in alteracao.DuplicatasPropostas)
+            foreach (AlteracaoDeDuplicatasDTO.DuplicataDTO duplicata in alteracao.DuplicatasPropostas)
             {
-                AlteracaoDeDuplicatasDTO.DuplicataDTO duplicata = duplicata1;
-                FaturaBO.Duplicata duplicata2 = dictionary.ContainsKey(duplicata.Id) ? dictionary[duplicata.Id] : new FaturaBO.Duplicata();
-                duplicata2.DataVencimento = duplicata.DataVencimento.Date;
-                duplicata2.IdContaAReceber = duplicata.Id;
-                duplicata2.IdFatura = this.Id;
-                duplicata2.NumeroParcela = duplicata.NumeroParcela;
-                duplicata2.ValorPrincipal = duplicata.Valor;
-                duplicata2.Observacoes = this.DescricaoDosProdutos;
-                this.PropertyChanged += new PropertyChangedEventHandler(duplicata2.FaturaChanged);
-                this.Duplicatas.Add(duplicata2);
+                FaturaBO.Duplicata duplicataBo = faturaDuplicatas.ContainsKey(duplicata.Id) ? faturaDuplicatas[duplicata.Id] : new FaturaBO.Duplicata();
+                duplicataBo.DataVencimento = duplicata.DataVencimento.Date;
+                duplicataBo.IdContaAReceber = duplicata.Id;
+                duplicataBo.IdFatura = this.Id;
+                duplicataBo.NumeroParcela = duplicata.NumeroParcela;
+                duplicataBo.ValorPrincipal = duplicata.Valor;
+                duplicataBo.Observacoes = this.DescricaoDosProdutos;
+                this.PropertyChanged += new PropertyChangedEventHandler(duplicataBo.FaturaChanged);
+                this.Duplicatas.Add(duplicataBo);
             }
             if (this.IsContemNotasFiscais)
             {
-                List<NotaFiscalDeSaidaBO> fiscalDeSaidaBoList = this.repositorio.NotasFiscaisDeSaida.Lista(this.IdsNotasFiscais);
-                if (fiscalDeSaidaBoList != null && fiscalDeSaidaBoList.Any(n => n.TipoDeNotaFiscal == TipoDeNotaFiscalVO.Entrada.Id))
+                List<NotaFiscalDeSaidaBO> notas = this.repositorio.NotasFiscaisDeSaida.Lista(this.IdsNotasFiscais);
+                if (notas != null && notas.Any(n => n.TipoDeNotaFiscal == TipoDeNotaFiscalVO.Entrada.Id))
                     throw new Exception("Operação não permitida para notas fiscais de entrada!");
                 int? idUnidadeDeNegocio;
                 UnidadeDeNegocioBO unidadeDeNegocioBo;
                 if (!this.IdUnidadeDeNegocio.HasValue)
                 {
-                    NotaFiscalDeSaidaBO.Item obj = fiscalDeSaidaBoList != null && fiscalDeSaidaBoList.Any() ? fiscalDeSaidaBoList.First().Itens.First() : null;
-                    idUnidadeDeNegocio = obj != null ? obj.CodificacaoDoCredito?.IdUnidadeDeNegocio : null;
+                    NotaFiscalDeSaidaBO.Item primeiroItem = notas != null && notas.Any() ? notas.First().Itens.First() : null;
+                    idUnidadeDeNegocio = primeiroItem != null ? primeiroItem.CodificacaoDoCredito?.IdUnidadeDeNegocio : null;
                 }
                 else
                     idUnidadeDeNegocio = this.IdUnidadeDeNegocio;
@@ -517,23 +513,23 @@ namespace Domain.Vendas
                     unidadeDeNegocioBo = this.repositorio.UnidadesDeNegocio.ConsultaUnidade(idUnidadeDeNegocio.Value);
                 }
                 this.vinculaDuplicatasAUnidadeDeNegocio(unidadeDeNegocioBo);
-                this.vinculaDuplicatasANFsDeSaida(fiscalDeSaidaBoList);
-                List<ConfirmacaoDeEntregaBO> notasDasNotas = this.IdsNotasFiscais.Any() ? this.repositorio.ConfirmacoesDeEntrega.ListaConfirmacoesDasNotas(this.IdsNotasFiscais) : null;
-                this.vinculaDuplicatasANFsDeEntrada(notasDasNotas);
+                this.vinculaDuplicatasANFsDeSaida(notas);
+                List<ConfirmacaoDeEntregaBO> confirmacoes = this.IdsNotasFiscais.Any() ? this.repositorio.ConfirmacoesDeEntrega.ListaConfirmacoesDasNotas(this.IdsNotasFiscais) : null;
+                this.vinculaDuplicatasANFsDeEntrada(confirmacoes);
             }
             if (this.IsContemRomaneios)
             {
                 List<RomaneioBO> romaneios = this.repositorio.Romaneios.Lista(this.IdsRomaneios);
-                UnidadeDeNegocioBO unidadeDeNegocioBo1;
+                UnidadeDeNegocioBO unidadeDeNegocioBo;
                 if (!this.IdUnidadeDeNegocio.HasValue)
                 {
-                    unidadeDeNegocioBo1 = null;
+                    unidadeDeNegocioBo = null;
                 }
                 else
                 {
-                    unidadeDeNegocioBo1 = this.repositorio.UnidadesDeNegocio.ConsultaUnidade(this.IdUnidadeDeNegocio.Value);
+                    unidadeDeNegocioBo = this.repositorio.UnidadesDeNegocio.ConsultaUnidade(this.IdUnidadeDeNegocio.Value);
                 }
-                this.vinculaDuplicatasAUnidadeDeNegocio(unidadeDeNegocioBo1);
+                this.vinculaDuplicatasAUnidadeDeNegocio(unidadeDeNegocioBo);
                 this.vinculaDuplicatasANFsDeSaida(romaneios);
                 this.vinculaDuplicatasANFsDeEntrada(romaneios);
             }
@@ -545,41 +541,39 @@ namespace Domain.Vendas
                 throw new Exception("Notas fiscais de saída não encontradas!");
             if (this.NotasFiscaisDeSaida.Count > this.Itens.Count)
                 throw new Exception("A fatura deve conter apenas notas fiscais de saída!");
-            Dictionary<int, NotaFiscalDeSaidaBO> dictionary = this.NotasFiscaisDeSaida.ToDictionary(n => n.Id);
-            LancamentoContabilBO lancamentoContabilBo1 = new LancamentoContabilBO()
+            Dictionary<int, NotaFiscalDeSaidaBO> notasPorId = this.NotasFiscaisDeSaida.ToDictionary(n => n.Id);
+            LancamentoContabilBO lancamento = new LancamentoContabilBO()
             {
                 DataReferencia = this.DataDeEmissao,
                 Historico = montaHistorico()
             };
-            lancamentoContabilBo1.IdAnoAgricola = this.IdAnoAgricola.Value;
-            lancamentoContabilBo1.IdEmpresa = this.IdEmpresa;
-            lancamentoContabilBo1.IdOrigem = this.Id;
-            lancamentoContabilBo1.NumeroDocumento = string.Format("Fatura {0}", (object)this.Id);
-            lancamentoContabilBo1.Origem = "Fatura";
-            lancamentoContabilBo1.Repositorio = this.repositorio;
-            lancamentoContabilBo1.Valor = this.ValorTotalBruto + this.ValorDoFrete;
-            LancamentoContabilBO lancamentoContabilBo2 = lancamentoContabilBo1;
-            foreach (FaturaBO.Item itens in this.Itens)
+            lancamento.IdAnoAgricola = this.IdAnoAgricola.Value;
+            lancamento.IdEmpresa = this.IdEmpresa;
+            lancamento.IdOrigem = this.Id;
+            lancamento.NumeroDocumento = string.Format("Fatura {0}", (object)this.Id);
+            lancamento.Origem = "Fatura";
+            lancamento.Repositorio = this.repositorio;
+            lancamento.Valor = this.ValorTotalBruto + this.ValorDoFrete;
+            foreach (FaturaBO.Item itemDaFatura in this.Itens)
             {
-                if (!dictionary.ContainsKey(itens.IdOrigem))
-                    throw new Exception(itens.Especificacao + " não encontrada");
-                NotaFiscalDeSaidaBO fiscalDeSaidaBo = dictionary[itens.IdOrigem];
-                foreach (NotaFiscalDeSaidaBO.Item obj1 in fiscalDeSaidaBo.Itens)
+                if (!notasPorId.ContainsKey(itemDaFatura.IdOrigem))
+                    throw new Exception(itemDaFatura.Especificacao + " não encontrada");
+                NotaFiscalDeSaidaBO notaFiscal = notasPorId[itemDaFatura.IdOrigem];
+                foreach (NotaFiscalDeSaidaBO.Item item in notaFiscal.Itens)
                 {
-                    NotaFiscalDeSaidaBO.Item item = obj1;
                     if ((item.CodificacaoDoCredito?.IdContaContabil ?? 0) == 0)
-                        throw new Exception("Conta de receita não informada para a nota " + fiscalDeSaidaBo.NumeroNotaFiscal + ".\nVerifique o campo \"Conta de Crédito\" no(s) item(ns) da nota.\nCaso indisponível, acesse a \"Natureza de Operação\", edite-a e marque \"Deve ser Contabilizada");
+                        throw new Exception("Conta de receita não informada para a nota " + notaFiscal.NumeroNotaFiscal + ".\nVerifique o campo \"Conta de Crédito\" no(s) item(ns) da nota.\nCaso indisponível, acesse a \"Natureza de Operação\", edite-a e marque \"Deve ser Contabilizada");
                     if (item.CodificacaoDoCredito?.IdUnidadeDeNegocio == null)
-                        throw new Exception("Unidade de negócio não informada para a nota " + fiscalDeSaidaBo.NumeroNotaFiscal + ". ");
-                    decimal num2 = item.ValorLiquido / fiscalDeSaidaBo.ValorLiquido;
-                    LancamentoContabilBO.Partida partida1 = new LancamentoContabilBO.Partida()
+                        throw new Exception("Unidade de negócio não informada para a nota " + notaFiscal.NumeroNotaFiscal + ". ");
+                    decimal proporcao = item.ValorLiquido / notaFiscal.ValorLiquido;
+                    LancamentoContabilBO.Partida partidaReceita = new LancamentoContabilBO.Partida()
                     {
                         IdContaContabil = item.CodificacaoDoCredito.IdContaContabil,
                         IdImovelRural = item.IdImovelRural,
                         IdUnidadeDeNegocios = item.CodificacaoDoCredito.IdUnidadeDeNegocio,
-                        ValorCredito = Decimal.Round(itens.ValorLiquido * num2, 2)
+                        ValorCredito = Decimal.Round(itemDaFatura.ValorLiquido * proporcao, 2)
                     };
-                    lancamentoContabilBo2.AdicionaPartida(partida1);
+                    lancamento.AdicionaPartida(partidaReceita);
                 }
             }
             if (this.ValorDoFrete != 0M)
@@ -588,20 +582,20 @@ namespace Domain.Vendas
                     throw new Exception("Conta para crédito da receita com frete não informada na fatura-padrão!");
                 LancamentoContabilBO.Partida partidaFrete = new LancamentoContabilBO.Partida();
                 partidaFrete.IdContaContabil = this.FaturaPadrao.IdContaReceitaFrete.Value;
-                partidaFrete.IdImovelRural = lancamentoContabilBo2.Partidas.First().IdImovelRural;
+                partidaFrete.IdImovelRural = lancamento.Partidas.First().IdImovelRural;
                 int? idUnidadeDeNegocioFrete = this.FaturaPadrao.IdUnidadeDeNegocioFrete;
-                partidaFrete.IdUnidadeDeNegocios = idUnidadeDeNegocioFrete.HasValue ? idUnidadeDeNegocioFrete : lancamentoContabilBo2.Partidas.First().IdUnidadeDeNegocios;
+                partidaFrete.IdUnidadeDeNegocios = idUnidadeDeNegocioFrete.HasValue ? idUnidadeDeNegocioFrete : lancamento.Partidas.First().IdUnidadeDeNegocios;
                 partidaFrete.ValorCredito = this.ValorDoFrete;
-                lancamentoContabilBo2.AdicionaPartida(partidaFrete);
+                lancamento.AdicionaPartida(partidaFrete);
             }
             if (!this.Cliente.IdContaCliente.HasValue)
                 throw new Exception("Cliente sem vínculo com conta contábil!");
-            LancamentoContabilBO.Partida partida4 = new LancamentoContabilBO.Partida();
-            partida4.IdContaContabil = this.cliente.IdContaCliente.Value;
-            partida4.IdClienteFornecedor = this.IdCliente;
-            partida4.ValorDebito = this.ValorTotalLiquido;
-            lancamentoContabilBo2.AdicionaPartida(partida4);
-            List<LancamentoContabilBO.Partida> partidaList = lancamentoContabilBo2.Creditos.Where(p =>
+            LancamentoContabilBO.Partida partidaCliente = new LancamentoContabilBO.Partida();
+            partidaCliente.IdContaContabil = this.cliente.IdContaCliente.Value;
+            partidaCliente.IdClienteFornecedor = this.IdCliente;
+            partidaCliente.ValorDebito = this.ValorTotalLiquido;
+            lancamento.AdicionaPartida(partidaCliente);
+            List<LancamentoContabilBO.Partida> creditosSemFrete = lancamento.Creditos.Where(p =>
             {
                 if (this.ValorDoFrete == 0M)
                     return true;
@@ -610,19 +604,19 @@ namespace Domain.Vendas
             if (this.ValorDescontoComercial != 0M)
             {
                 List<LancamentoContabilBO.Partida> arrastados = new List<LancamentoContabilBO.Partida>();
-                foreach (LancamentoContabilBO.Partida obj2 in partidaList)
+                foreach (LancamentoContabilBO.Partida credito in creditosSemFrete)
                 {
                     LancamentoContabilBO.Partida partidaDesconto = new LancamentoContabilBO.Partida()
                     {
                         IdContaContabil = this.FaturaPadrao.IdContaDescontoComercial,
-                        IdImovelRural = obj2.IdImovelRural,
-                        IdUnidadeDeNegocios = obj2.IdUnidadeDeNegocios
+                        IdImovelRural = credito.IdImovelRural,
+                        IdUnidadeDeNegocios = credito.IdUnidadeDeNegocios
                     };
-                    partidaDesconto.ValorDebito = Decimal.Round(this.ValorDescontoComercial * (obj2.ValorCredito.Value / lancamentoContabilBo2.Valor.Value), 2);
-                    lancamentoContabilBo2.AdicionaPartida(partidaDesconto);
+                    partidaDesconto.ValorDebito = Decimal.Round(this.ValorDescontoComercial * (credito.ValorCredito.Value / lancamento.Valor.Value), 2);
+                    lancamento.AdicionaPartida(partidaDesconto);
                     arrastados.Add(partidaDesconto);
                 }
-                lancamentoContabilBo2.AjustaDebitos(arrastados, this.ValorDescontoComercial);
+                lancamento.AjustaDebitos(arrastados, this.ValorDescontoComercial);
             }
             if (this.ValorDevolucoes != 0M)
             {
@@ -632,37 +626,37 @@ namespace Domain.Vendas
                 LancamentoContabilBO.Partida partida = new LancamentoContabilBO.Partida()
                 {
                     IdClienteFornecedor = this.idCliente,
-                    IdLancamento = lancamentoContabilBo2.Id,
+                    IdLancamento = lancamento.Id,
                     IdContaContabil = contaParametrizada.Id,
                     ValorDebito = this.ValorDevolucoes
                 };
-                lancamentoContabilBo2.AdicionaPartida(partida);
+                lancamento.AdicionaPartida(partida);
             }
             foreach (FaturaBO.Desconto desconto in this.Descontos)
             {
                 List<LancamentoContabilBO.Partida> arrastados = new List<LancamentoContabilBO.Partida>();
-                foreach (LancamentoContabilBO.Partida obj in partidaList)
+                foreach (LancamentoContabilBO.Partida credito in creditosSemFrete)
                 {
                     LancamentoContabilBO.Partida partidaDesconto = new LancamentoContabilBO.Partida()
                     {
                         IdContaContabil = desconto.IdContaContabil,
-                        IdImovelRural = obj.IdImovelRural,
-                        IdUnidadeDeNegocios = obj.IdUnidadeDeNegocios
+                        IdImovelRural = credito.IdImovelRural,
+                        IdUnidadeDeNegocios = credito.IdUnidadeDeNegocios
                     };
-                    partidaDesconto.ValorDebito = Decimal.Round(desconto.Valor * (obj.ValorCredito.Value / lancamentoContabilBo2.Valor.Value), 2);
+                    partidaDesconto.ValorDebito = Decimal.Round(desconto.Valor * (credito.ValorCredito.Value / lancamento.Valor.Value), 2);
                     if (partidaDesconto.ValorDebito != 0M)
                     {
-                        lancamentoContabilBo2.AdicionaPartida(partidaDesconto);
+                        lancamento.AdicionaPartida(partidaDesconto);
                         arrastados.Add(partidaDesconto);
                     }
                 }
-                lancamentoContabilBo2.AjustaDebitos(arrastados, desconto.Valor);
+                lancamento.AjustaDebitos(arrastados, desconto.Valor);
             }
-            lancamentoContabilBo2.AjustaDebitos(lancamentoContabilBo2.Valor.Value);
-            lancamentoContabilBo2.AjustaCreditos(lancamentoContabilBo2.Valor.Value);
-            lancamentoContabilBo2.ConsolidaPartidas();
-            lancamentoContabilBo2.Valida();
-            return lancamentoContabilBo2;
+            lancamento.AjustaDebitos(lancamento.Valor.Value);
+            lancamento.AjustaCreditos(lancamento.Valor.Value);
+            lancamento.ConsolidaPartidas();
+            lancamento.Valida();
+            return lancamento;
             string montaHistorico() => (this.repositorio.ParametrosDeSistema.ValorDeParametro("HISTORICO_FATURAS_DE_NOTAS_FISCAIS_DE_SAIDA") ?? "VENDAS A [NomeDoCliente] [Observacoes]").Replace("[NumeroDaFatura]", this.Id.ToString("#,##0")).Replace("[NomeDoCliente]", this.Cliente.Nome).Replace("[Observacoes]", this.Observacoes ?? string.Empty).Truncate(150);
         }
 
@@ -676,8 +670,8 @@ namespace Domain.Vendas
 
         public void AdicionaItens(IEnumerable<FaturaBO.Item> itens)
         {
-            foreach (FaturaBO.Item local in itens)
-                this.AdicionaItem(local);
+            foreach (FaturaBO.Item item in itens)
+                this.AdicionaItem(item);
         }
 
         public void AdicionaDesconto(FaturaBO.Desconto desconto)
@@ -718,10 +712,10 @@ namespace Domain.Vendas
         {
             if (notasFiscaisDeSaida == null || !notasFiscaisDeSaida.Any())
                 return;
-            List<string> list = notasFiscaisDeSaida.Where(n => !string.IsNullOrEmpty(n.NumeroNotaFiscal)).Select(n => n.NumeroNotaFiscal).Distinct().ToList();
-            if (!list.Any())
+            List<string> numeros = notasFiscaisDeSaida.Where(n => !string.IsNullOrEmpty(n.NumeroNotaFiscal)).Select(n => n.NumeroNotaFiscal).Distinct().ToList();
+            if (!numeros.Any())
                 return;
-            string numeroDocumento = ("NF " + MyString.FromList(list, ",")).Truncate(50);
+            string numeroDocumento = ("NF " + MyString.FromList(numeros, ",")).Truncate(50);
             foreach (FaturaBO.Duplicata duplicata in this.Duplicatas)
                 duplicata.NumeroDocumento = numeroDocumento;
         }
@@ -730,10 +724,10 @@ namespace Domain.Vendas
         {
             if (romaneios == null || !romaneios.Any())
                 return;
-            List<string> list = romaneios.Where(r => !string.IsNullOrEmpty(r.NumeroNotaFiscalOrigem)).Select(r => r.NumeroNotaFiscalOrigem).Distinct().ToList();
-            if (!list.Any())
+            List<string> numeros = romaneios.Where(r => !string.IsNullOrEmpty(r.NumeroNotaFiscalOrigem)).Select(r => r.NumeroNotaFiscalOrigem).Distinct().ToList();
+            if (!numeros.Any())
                 return;
-            string numeroDocumento = ("NF " + MyString.FromList(list, ",")).Truncate(50);
+            string numeroDocumento = ("NF " + MyString.FromList(numeros, ",")).Truncate(50);
             foreach (FaturaBO.Duplicata duplicata in this.Duplicatas)
                 duplicata.NumeroDocumento = numeroDocumento;
         }
@@ -743,10 +737,10 @@ namespace Domain.Vendas
         {
             if (confirmacoesDeEntrega == null || !confirmacoesDeEntrega.Any())
                 return;
-            List<string> list = confirmacoesDeEntrega.Where(c => !string.IsNullOrEmpty(c.NumeroNFEntrada)).Select(c => c.NumeroNFEntrada).Distinct().ToList();
-            if (!list.Any())
+            List<string> numeros = confirmacoesDeEntrega.Where(c => !string.IsNullOrEmpty(c.NumeroNFEntrada)).Select(c => c.NumeroNFEntrada).Distinct().ToList();
+            if (!numeros.Any())
                 return;
-            string nfEntrada = MyString.FromList(list, ",").Truncate(20);
+            string nfEntrada = MyString.FromList(numeros, ",").Truncate(20);
             foreach (FaturaBO.Duplicata duplicata in this.Duplicatas)
                 duplicata.NFEntrada = nfEntrada;
         }
@@ -755,10 +749,10 @@ namespace Domain.Vendas
         {
             if (romaneios == null || !romaneios.Any())
                 return;
-            List<string> list = romaneios.Where(r => !string.IsNullOrEmpty(r.NumeroNotaFiscalDestino)).Select(r => r.NumeroNotaFiscalDestino).Distinct().ToList();
-            if (!list.Any())
+            List<string> numeros = romaneios.Where(r => !string.IsNullOrEmpty(r.NumeroNotaFiscalDestino)).Select(r => r.NumeroNotaFiscalDestino).Distinct().ToList();
+            if (!numeros.Any())
                 return;
-            string nfEntrada = MyString.FromList(list, ",").Truncate(20);
+            string nfEntrada = MyString.FromList(numeros, ",").Truncate(20);
             foreach (FaturaBO.Duplicata duplicata in this.Duplicatas)
                 duplicata.NFEntrada = nfEntrada;
         }
