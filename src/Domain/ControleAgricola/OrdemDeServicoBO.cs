@@ -706,9 +706,9 @@ namespace Domain.ControleAgricola
         {
             get
             {
-                if (this.Lavouras == null || !this.Lavouras.Any<OrdemDeServicoBO.LavouraAlvoBO>())
+                if (this.Lavouras == null || !this.Lavouras.Any())
                     return string.Empty;
-                return TypeExtension.MyString.FromList((IEnumerable<string>)this.Lavouras.Select<OrdemDeServicoBO.LavouraAlvoBO, string>((Func<OrdemDeServicoBO.LavouraAlvoBO, string>)(l => l.Lavoura.Talhao.Nome)).Distinct<string>().ToList<string>(), ",");
+                return TypeExtension.MyString.FromList(this.Lavouras.Select(l => l.Lavoura.Talhao.Nome).Distinct().ToList(), ",");
             }
         }
 
@@ -716,9 +716,9 @@ namespace Domain.ControleAgricola
         {
             get
             {
-                if (this.Lavouras == null || !this.Lavouras.Any<OrdemDeServicoBO.LavouraAlvoBO>())
+                if (this.Lavouras == null || !this.Lavouras.Any())
                     return string.Empty;
-                return TypeExtension.MyString.FromList((IEnumerable<string>)this.Lavouras.Select<OrdemDeServicoBO.LavouraAlvoBO, string>((Func<OrdemDeServicoBO.LavouraAlvoBO, string>)(l => l.Lavoura.Talhao.Codigo)).Distinct<string>().ToList<string>(), ",");
+                return TypeExtension.MyString.FromList(this.Lavouras.Select(l => l.Lavoura.Talhao.Codigo).Distinct().ToList(), ",");
             }
         }
 
@@ -726,9 +726,9 @@ namespace Domain.ControleAgricola
         {
             get
             {
-                if (this.Operadores == null || !this.Operadores.Any<OrdemDeServicoBO.OperadorBO>())
+                if (this.Operadores == null || !this.Operadores.Any())
                     return string.Empty;
-                return TypeExtension.MyString.FromList((IEnumerable<string>)this.Operadores.Select<OrdemDeServicoBO.OperadorBO, string>((Func<OrdemDeServicoBO.OperadorBO, string>)(o => o.CadastroDoOperador.Nome)).Distinct<string>().ToList<string>(), ", ");
+                return TypeExtension.MyString.FromList(this.Operadores.Select(o => o.CadastroDoOperador.Nome).Distinct().ToList(), ", ");
             }
         }
 
@@ -736,7 +736,7 @@ namespace Domain.ControleAgricola
         {
             get
             {
-                return this.Insumos.Any<OrdemDeServicoBO.InsumoBO>((Func<OrdemDeServicoBO.InsumoBO, bool>)(i => i.QuantidadeRetirada > 0.0M || i.QuantidadeDevolvida > 0.0M));
+                return this.Insumos.Any(i => i.QuantidadeRetirada > 0.0M || i.QuantidadeDevolvida > 0.0M);
             }
         }
 
@@ -747,7 +747,7 @@ namespace Domain.ControleAgricola
                 List<OrdemDeServicoBO.LavouraAlvoBO> lavouras = this.Lavouras;
                 if (lavouras == null)
                     return 0.0M;
-                return lavouras.Sum<OrdemDeServicoBO.LavouraAlvoBO>((Func<OrdemDeServicoBO.LavouraAlvoBO, Decimal>)(l => l.Area));
+                return lavouras.Sum(l => l.Area);
             }
         }
 
@@ -756,7 +756,7 @@ namespace Domain.ControleAgricola
             get
             {
                 if (this.Insumos != null)
-                    return this.Insumos.Select<OrdemDeServicoBO.InsumoBO, int>((Func<OrdemDeServicoBO.InsumoBO, int>)(i => i.IdItemDeEstoque)).ToList<int>();
+                    return this.Insumos.Select(i => i.IdItemDeEstoque).ToList();
                 return new List<int>();
             }
         }
@@ -834,7 +834,7 @@ namespace Domain.ControleAgricola
         public void Atualiza(OrdemDeServicoDTO ordemDTO, int idUsuario)
         {
             List<OrdemDeServicoDTO.Lavoura> x1 = ordemDTO.Lavouras;
-            this.AreaTotal = x1 != null ? x1.Sum<OrdemDeServicoDTO.Lavoura>((Func<OrdemDeServicoDTO.Lavoura, Decimal>)(l => l.Area)) : 0.0M;
+            this.AreaTotal = x1 != null ? x1.Sum(l => l.Area) : 0.0M;
             this.CapacidadeDoTanque = ordemDTO.CapacidadeDoTanque;
             this.DataCancelamento = ordemDTO.DataCancelamento;
             this.DataDeEmissao = ordemDTO.DataDeEmissao;
@@ -925,8 +925,8 @@ namespace Domain.ControleAgricola
 
         public void ExcluiApontamentos(IEnumerable<int> idsApontamentos)
         {
-            List<OrdemDeServicoBO.ApontamentoBO> list = ((IEnumerable<OrdemDeServicoBO.ApontamentoBO>)((IEnumerable<OrdemDeServicoBO.ApontamentoBO>)this.Apontamentos).Where<OrdemDeServicoBO.ApontamentoBO>((Func<OrdemDeServicoBO.ApontamentoBO, bool>)(a => ((IEnumerable<int>)idsApontamentos).Contains<int>(a.Id)))).ToList<OrdemDeServicoBO.ApontamentoBO>();
-            if (list.Count != ((IEnumerable<int>)idsApontamentos).Count<int>())
+            List<OrdemDeServicoBO.ApontamentoBO> list = this.Apontamentos.Where(a => idsApontamentos.Contains(a.Id)).ToList();
+            if (list.Count != idsApontamentos.Count())
                 throw new Exception("Apontamento(s) não econtrado(s)!");
             foreach (OrdemDeServicoBO.ApontamentoBO apontamento in list)
                 this.Apontamentos.Remove(apontamento);
@@ -954,7 +954,7 @@ namespace Domain.ControleAgricola
                 case "Cancelada":
                     throw new Exception("A ordem já está cancelada!");
             }
-            if (this.Balanco.Itens.Any<BalancoDeOrdemDeServicoDTO.Item>((Func<BalancoDeOrdemDeServicoDTO.Item, bool>)(i => i.QuantidadeRetirada > 0.0M)))
+            if (this.Balanco.Itens.Any(i => i.QuantidadeRetirada > 0.0M))
                 throw new Exception("A OS possui retiradas!");
             this.Situacao = "Cancelada";
             this.DataCancelamento = cancelamento.Data;
@@ -983,18 +983,18 @@ namespace Domain.ControleAgricola
                     throw new Exception("Operação não permitida para ordem cancelada!");
 
                 default:
-                    if (!this.Apontamentos.Any<OrdemDeServicoBO.ApontamentoBO>())
+                    if (!this.Apontamentos.Any())
                         throw new Exception("A ordem não possui apontamento(s)!");
                     break;
             }
-            if (this.Apontamentos.All<OrdemDeServicoBO.ApontamentoBO>((Func<OrdemDeServicoBO.ApontamentoBO, bool>)(a => !a.DataEHoraTermino.HasValue)))
+            if (this.Apontamentos.All(a => !a.DataEHoraTermino.HasValue))
                 throw new Exception("A ordem não possui apontamento com informação da data de término!");
-            if (this.Apontamentos.All<OrdemDeServicoBO.ApontamentoBO>((Func<OrdemDeServicoBO.ApontamentoBO, bool>)(a =>
+            if (this.Apontamentos.All(a =>
             {
                 Decimal? horasTrabalhadas = a.HorasTrabalhadas;
                 Decimal num = 0.0M;
                 return !horasTrabalhadas.HasValue || horasTrabalhadas.GetValueOrDefault() == num;
-            })))
+            }))
                 throw new Exception("A ordem não possui apontamento com informação de horas trabalhadas!");
             this.Situacao = "Encerrada";
             if (encerramento.Medicao == null)
@@ -1024,8 +1024,8 @@ namespace Domain.ControleAgricola
 
         public List<OrdemDeServicoBO.InsumoBO> IdentificaInsumosExcluidos(OrdemDeServicoDTO ordemDTO)
         {
-            IEnumerable<int> idsInsumos = ordemDTO.Insumos != null ? ordemDTO.Insumos.Select<OrdemDeServicoDTO.Insumo, int>((Func<OrdemDeServicoDTO.Insumo, int>)(i => i.IdItemDeEstoque)).Distinct<int>() : new List<int>();
-            return this.Insumos.Where<OrdemDeServicoBO.InsumoBO>((Func<OrdemDeServicoBO.InsumoBO, bool>)(insumo => !idsInsumos.Contains<int>(insumo.IdItemDeEstoque))).ToList<OrdemDeServicoBO.InsumoBO>();
+            IEnumerable<int> idsInsumos = ordemDTO.Insumos != null ? ordemDTO.Insumos.Select(i => i.IdItemDeEstoque).Distinct() : new List<int>();
+            return this.Insumos.Where(insumo => !idsInsumos.Contains(insumo.IdItemDeEstoque)).ToList();
         }
 
         public List<MovimentoDeEstoqueBO> BaixaEstoques(MovimentacaoDeInsumosDTO retirada)
@@ -1034,17 +1034,17 @@ namespace Domain.ControleAgricola
             if (retirada.Data < this.DataDeEmissao)
                 throw new Exception("Data da retirada inferior à data de emissão da ordem de serviço!");
             decimal percentagem = this.repositorio.ParametrosDeSistema.ValorDeParametroAsDecimal("PERCENTAGEM_TOLERANCIA_RETIRADAS_ESTOQUE") / 100M;
-            List<int> idsLocais = retirada.Itens.Select<MovimentacaoDeInsumosDTO.ItemDTO, int>((Func<MovimentacaoDeInsumosDTO.ItemDTO, int>)(i => i.IdLocal)).Distinct<int>().ToList<int>();
+            List<int> idsLocais = retirada.Itens.Select(i => i.IdLocal).Distinct().ToList();
             List<SaldoDeEstoqueBO> source = this.repositorio.SaldosDeEstoque.ListaSaldosDosLocaisEItens(idsLocais, this.IdsItensDeEstoque, DateTime.Today);
             foreach (MovimentacaoDeInsumosDTO.ItemDTO item in retirada.Itens)
             {
                 MovimentacaoDeInsumosDTO.ItemDTO i1 = item;
-                OrdemDeServicoBO.InsumoBO insumoDaOrdem = this.Insumos.FirstOrDefault<OrdemDeServicoBO.InsumoBO>((Func<OrdemDeServicoBO.InsumoBO, bool>)(i => i.IdItemDeEstoque == i1.IdItem));
+                OrdemDeServicoBO.InsumoBO insumoDaOrdem = this.Insumos.FirstOrDefault(i => i.IdItemDeEstoque == i1.IdItem);
                 if (insumoDaOrdem == null)
                     throw new Exception(string.Format("O insumo {0} não consta na ordem de serviço!", (object)i1.IdItem));
                 if (item.Quantidade > insumoDaOrdem.SaldoARetirar + insumoDaOrdem.QuantidadeTotal * percentagem)
                     throw new Exception("A quantidade de " + item.NomeDoItem + " está acima do saldo da ordem!");
-                SaldoDeEstoqueBO saldoDoItem = source.Where<SaldoDeEstoqueBO>((Func<SaldoDeEstoqueBO, bool>)(saldo =>
+                SaldoDeEstoqueBO saldoDoItem = source.Where(saldo =>
                 {
                     if (saldo.IdLocal == item.IdLocal && saldo.IdItem == item.IdItem)
                     {
@@ -1060,7 +1060,7 @@ namespace Domain.ControleAgricola
                         return true;
                     }
                     return false;
-                })).FirstOrDefault<SaldoDeEstoqueBO>() ?? new SaldoDeEstoqueBO();
+                }).FirstOrDefault() ?? new SaldoDeEstoqueBO();
                 MovimentoDeEstoqueBO movimentoDeEstoqueBo = new MovimentoDeEstoqueBO()
                 {
                     CustoMedio = saldoDoItem.CustoMedio,
@@ -1094,7 +1094,7 @@ namespace Domain.ControleAgricola
             if (retirada.DataReferencia < this.DataDeEmissao)
                 throw new Exception("Data da retirada inferior à data de emissão da ordem de serviço!");
             decimal percentagem = this.repositorio.ParametrosDeSistema.ValorDeParametroAsDecimal("PERCENTAGEM_TOLERANCIA_RETIRADAS_ESTOQUE") / 100M;
-            OrdemDeServicoBO.InsumoBO insumoDaOrdem = this.Insumos.FirstOrDefault<OrdemDeServicoBO.InsumoBO>((Func<OrdemDeServicoBO.InsumoBO, bool>)(i => i.IdItemDeEstoque == retirada.IdItemDeEstoque));
+            OrdemDeServicoBO.InsumoBO insumoDaOrdem = this.Insumos.FirstOrDefault(i => i.IdItemDeEstoque == retirada.IdItemDeEstoque);
             if (insumoDaOrdem == null)
                 throw new Exception(string.Format("O insumo {0} não consta na ordem de serviço!", (object)retirada.IdItemDeEstoque));
             if (retirada.Quantidade > insumoDaOrdem.SaldoARetirar + insumoDaOrdem.QuantidadeTotal * percentagem)
@@ -1129,17 +1129,17 @@ namespace Domain.ControleAgricola
             if (devolucao.Data < this.DataDeEmissao)
                 throw new Exception("Data da devolução inferior à data de emissão da ordem de serviço!");
             List<MovimentoDeEstoqueBO> movimentosDaOrdem = this.repositorio.MovimentosDeEstoque.ListaMovimentos("Ordem de serviço", this.Id);
-            this.repositorio.Associa<MovimentoDeEstoqueBO>((IEnumerable<MovimentoDeEstoqueBO>)movimentosDaOrdem);
-            ILookup<int, MovimentoDeEstoqueBO> lookup = movimentosDaOrdem.ToLookup<MovimentoDeEstoqueBO, int>((Func<MovimentoDeEstoqueBO, int>)(m => m.IdItem));
+            this.repositorio.Associa<MovimentoDeEstoqueBO>(movimentosDaOrdem);
+            ILookup<int, MovimentoDeEstoqueBO> lookup = movimentosDaOrdem.ToLookup(m => m.IdItem);
             foreach (MovimentacaoDeInsumosDTO.ItemDTO item in devolucao.Itens)
             {
                 MovimentacaoDeInsumosDTO.ItemDTO i1 = item;
-                OrdemDeServicoBO.InsumoBO insumoDaOrdem = this.Insumos.FirstOrDefault<OrdemDeServicoBO.InsumoBO>((Func<OrdemDeServicoBO.InsumoBO, bool>)(i => i.IdItemDeEstoque == i1.IdItem));
+                OrdemDeServicoBO.InsumoBO insumoDaOrdem = this.Insumos.FirstOrDefault(i => i.IdItemDeEstoque == i1.IdItem);
                 if (insumoDaOrdem == null)
                     throw new Exception(string.Format("O insumo {0} não consta na ordem de serviço!", (object)i1.IdItem));
                 IEnumerable<MovimentoDeEstoqueBO> movimentos = lookup[item.IdItem];
-                Decimal num1 = movimentos.Sum<MovimentoDeEstoqueBO>((Func<MovimentoDeEstoqueBO, Decimal>)(m => m.Natureza == "SAIDA" ? m.Quantidade : -m.Quantidade));
-                Decimal num2 = movimentos.Sum<MovimentoDeEstoqueBO>((Func<MovimentoDeEstoqueBO, Decimal>)(m => m.Natureza == "SAIDA" ? m.Valor : -m.Valor));
+                Decimal num1 = movimentos.Sum(m => m.Natureza == "SAIDA" ? m.Quantidade : -m.Quantidade);
+                Decimal num2 = movimentos.Sum(m => m.Natureza == "SAIDA" ? m.Valor : -m.Valor);
                 if (num1 <= 0.0M || item.Quantidade > num1)
                     throw new Exception("Devolução do material " + item.NomeDoItem + " excede a quantidade retirada!");
                 MovimentoDeEstoqueBO movimentoDeEstoque = new MovimentoDeEstoqueBO()
@@ -1175,13 +1175,13 @@ namespace Domain.ControleAgricola
                 throw new Exception("Data da devolução inferior à data de emissão da ordem de serviço!");
             LocalDeArmazenagemBO local = this.repositorio.LocaisDeArmazenagem.ConsultaLocal(devolucao.IdLocalDeArmazenagem);
             local.Repositorio = this.repositorio;
-            ILookup<int, MovimentoDeEstoqueBO> lookup = this.repositorio.MovimentosDeEstoque.ListaMovimentos("Ordem de serviço", this.Id).ToLookup<MovimentoDeEstoqueBO, int>((Func<MovimentoDeEstoqueBO, int>)(m => m.IdItem));
-            OrdemDeServicoBO.InsumoBO insumoDaOrdem = this.Insumos.FirstOrDefault<OrdemDeServicoBO.InsumoBO>((Func<OrdemDeServicoBO.InsumoBO, bool>)(i => i.IdItemDeEstoque == devolucao.IdItemDeEstoque));
+            ILookup<int, MovimentoDeEstoqueBO> lookup = this.repositorio.MovimentosDeEstoque.ListaMovimentos("Ordem de serviço", this.Id).ToLookup(m => m.IdItem);
+            OrdemDeServicoBO.InsumoBO insumoDaOrdem = this.Insumos.FirstOrDefault(i => i.IdItemDeEstoque == devolucao.IdItemDeEstoque);
             if (insumoDaOrdem == null)
                 throw new Exception("O insumo não consta na ordem de serviço!");
             IEnumerable<MovimentoDeEstoqueBO> movimentos = lookup[devolucao.IdItemDeEstoque];
-            Decimal num1 = movimentos.Sum<MovimentoDeEstoqueBO>((Func<MovimentoDeEstoqueBO, Decimal>)(m => m.Natureza == "SAIDA" ? m.Quantidade : -m.Quantidade));
-            Decimal num2 = movimentos.Sum<MovimentoDeEstoqueBO>((Func<MovimentoDeEstoqueBO, Decimal>)(m => m.Natureza == "SAIDA" ? m.Valor : -m.Valor));
+            Decimal num1 = movimentos.Sum(m => m.Natureza == "SAIDA" ? m.Quantidade : -m.Quantidade);
+            Decimal num2 = movimentos.Sum(m => m.Natureza == "SAIDA" ? m.Valor : -m.Valor);
             if (num1 <= 0.0M || devolucao.Quantidade > num1)
                 throw new Exception("Devolução do material excede a quantidade retirada!");
             return new MovimentoDeEstoqueBO()
@@ -1209,11 +1209,11 @@ namespace Domain.ControleAgricola
         public List<LancamentoContabilBO> ContabilizaRetiradasDeEstoque(MovimentacaoDeInsumosDTO retirada, IEnumerable<MovimentoDeEstoqueBO> movimentosDeEstoque)
         {
             List<LancamentoContabilBO> lancamentosContabeis = new List<LancamentoContabilBO>();
-            Dictionary<ValueTuple<int, int, int?>, MovimentoDeEstoqueBO> movimentosPorChave = movimentosDeEstoque.ToDictionary<MovimentoDeEstoqueBO, ValueTuple<int, int, int?>>((Func<MovimentoDeEstoqueBO, ValueTuple<int, int, int?>>)(m => new ValueTuple<int, int, int?>(m.IdLocal, m.IdItem, m.IdLote)));
+            Dictionary<ValueTuple<int, int, int?>, MovimentoDeEstoqueBO> movimentosPorChave = movimentosDeEstoque.ToDictionary(m => new ValueTuple<int, int, int?>(m.IdLocal, m.IdItem, m.IdLote));
             foreach (MovimentacaoDeInsumosDTO.ItemDTO item in retirada.Itens)
             {
                 MovimentacaoDeInsumosDTO.ItemDTO i = item;
-                OrdemDeServicoBO.InsumoBO insumoDaOrdem = this.Insumos.FirstOrDefault<OrdemDeServicoBO.InsumoBO>((Func<OrdemDeServicoBO.InsumoBO, bool>)(i1 => i1.IdItemDeEstoque == i.IdItem));
+                OrdemDeServicoBO.InsumoBO insumoDaOrdem = this.Insumos.FirstOrDefault(i1 => i1.IdItemDeEstoque == i.IdItem);
                 if (insumoDaOrdem == null)
                     throw new Exception(string.Format("O insumo {0} não consta na ordem de serviço!", (object)i.IdItem));
                 if (!movimentosPorChave.ContainsKey(new ValueTuple<int, int, int?>(i.IdLocal, i.IdItem, i.Lote?.Id)))
@@ -1312,11 +1312,11 @@ namespace Domain.ControleAgricola
         public List<LancamentoContabilBO> ContabilizaDevolucaoDeEstoque(MovimentacaoDeInsumosDTO devolucao, IEnumerable<MovimentoDeEstoqueBO> movimentosDeEstoque)
         {
             List<LancamentoContabilBO> lancamentosContabeis = new List<LancamentoContabilBO>();
-            Dictionary<ValueTuple<int, int, int?>, MovimentoDeEstoqueBO> movimentosPorItem = movimentosDeEstoque.ToDictionary<MovimentoDeEstoqueBO, ValueTuple<int, int, int?>>((Func<MovimentoDeEstoqueBO, ValueTuple<int, int, int?>>)(b => new ValueTuple<int, int, int?>(b.IdLocal, b.IdItem, b.IdLote)));
+            Dictionary<ValueTuple<int, int, int?>, MovimentoDeEstoqueBO> movimentosPorItem = movimentosDeEstoque.ToDictionary(b => new ValueTuple<int, int, int?>(b.IdLocal, b.IdItem, b.IdLote));
             foreach (MovimentacaoDeInsumosDTO.ItemDTO item in devolucao.Itens)
             {
                 MovimentacaoDeInsumosDTO.ItemDTO i = item;
-                OrdemDeServicoBO.InsumoBO insumoDaOrdem = this.Insumos.FirstOrDefault<OrdemDeServicoBO.InsumoBO>((Func<OrdemDeServicoBO.InsumoBO, bool>)(i1 => i1.IdItemDeEstoque == i.IdItem));
+                OrdemDeServicoBO.InsumoBO insumoDaOrdem = this.Insumos.FirstOrDefault(i1 => i1.IdItemDeEstoque == i.IdItem);
                 if (insumoDaOrdem == null)
                     throw new Exception(string.Format("O insumo {0} não consta na ordem de serviço!", (object)i.IdItem));
                 if (!movimentosPorItem.ContainsKey(new ValueTuple<int, int, int?>(i.IdLocal, i.IdItem, i.Lote?.Id)))
@@ -2401,7 +2401,7 @@ namespace Domain.ControleAgricola
             {
                 get
                 {
-                    return this.Logs.FirstOrDefault<TransacaoRealizadaBO>((Func<TransacaoRealizadaBO, bool>)(l => l.Transacao == "INCLUSÃO"));
+                    return this.Logs.FirstOrDefault(l => l.Transacao == "INCLUSÃO");
                 }
             }
 
@@ -2513,8 +2513,8 @@ namespace Domain.ControleAgricola
                 try
                 {
                     List<EventoBO> collection = fichaDeEstoque.Recalcula();
-                    if (collection.Any<EventoBO>())
-                        eventoBoList.AddRange((IEnumerable<EventoBO>)collection);
+                    if (collection.Any())
+                        eventoBoList.AddRange(collection);
                 }
                 catch (Exception ex)
                 {
@@ -2539,7 +2539,7 @@ namespace Domain.ControleAgricola
                 lancamentoContabilBo2.Historico = string.Format("ABASTECIMENTO DE {0} CFME OS {1}", (object)this.MaquinaDoApontamento.Descricao, (object)this.IdOrdemDeServico);
                 lancamentoContabilBo2.Id = lancamentoContabilBo1 != null ? lancamentoContabilBo1.Id : 0;
                 lancamentoContabilBo2.IdAnoAgricola = ordemDeServico.IdAnoAgricola;
-                lancamentoContabilBo2.IdEmpresa = ordemDeServico.Lavouras.First<OrdemDeServicoBO.LavouraAlvoBO>().Lavoura.IdEmpresa;
+                lancamentoContabilBo2.IdEmpresa = ordemDeServico.Lavouras.First().Lavoura.IdEmpresa;
                 lancamentoContabilBo2.IdOrigem = this.Id;
                 lancamentoContabilBo2.NumeroDocumento = string.Format("OS {0}", (object)this.IdOrdemDeServico);
                 lancamentoContabilBo2.Origem = "Apontamento de OS";
