@@ -634,7 +634,7 @@ namespace Domain.ControleAgricola
                     return this.operacao;
                 this.operacao = this.repositorio.OperacoesAgricolas.Consulta(this.idOperacaoAgricola);
                 if (this.operacao == null)
-                    throw new Exception(string.Format("Operação {0} não encontrada!", (object)this.idOperacaoAgricola));
+                    throw new Exception(string.Format("Operação {0} não encontrada!", this.idOperacaoAgricola));
                 this.operacao.Repositorio = this.repositorio;
                 return this.operacao;
             }
@@ -648,7 +648,7 @@ namespace Domain.ControleAgricola
                     return this.cultura;
                 this.cultura = this.repositorio.Culturas.Consulta(this.idCultura);
                 if (this.cultura == null)
-                    throw new Exception(string.Format("Cultura {0} não encontrada!", (object)this.idCultura));
+                    throw new Exception(string.Format("Cultura {0} não encontrada!", this.idCultura));
                 this.cultura.Repositorio = this.repositorio;
                 return this.cultura;
             }
@@ -662,7 +662,7 @@ namespace Domain.ControleAgricola
                     return this.anoAgricola;
                 this.anoAgricola = this.repositorio.AnosAgricolas.ConsultaAno(this.idAnoAgricola);
                 if (this.anoAgricola == null)
-                    throw new Exception(string.Format("Ano agrícola {0} não encontrado!", (object)this.idAnoAgricola));
+                    throw new Exception(string.Format("Ano agrícola {0} não encontrado!", this.idAnoAgricola));
                 this.anoAgricola.Repositorio = this.repositorio;
                 return this.anoAgricola;
             }
@@ -676,7 +676,7 @@ namespace Domain.ControleAgricola
                     return this.ordemDeCompra;
                 int? nullable = this.idOrdemDeCompra;
                 if (!nullable.HasValue)
-                    return (OrdemDeCompraBO)null;
+                    return null;
                 this.ordemDeCompra = this.repositorio.OrdensDeCompras.Consulta(this.idOrdemDeCompra.Value);
                 if (this.ordemDeCompra != null)
                     this.ordemDeCompra.Repositorio = this.repositorio;
@@ -968,7 +968,7 @@ namespace Domain.ControleAgricola
                 throw new Exception("Ordem não cancelada!");
             this.Situacao = "Em Aberto";
             this.DataCancelamento = new DateTime?();
-            this.MotivoCancelamento = (string)null;
+            this.MotivoCancelamento = null;
             this.TimeStamp = timeStamp;
         }
 
@@ -1041,7 +1041,7 @@ namespace Domain.ControleAgricola
                 MovimentacaoDeInsumosDTO.ItemDTO i1 = item;
                 OrdemDeServicoBO.InsumoBO insumoDaOrdem = this.Insumos.FirstOrDefault(i => i.IdItemDeEstoque == i1.IdItem);
                 if (insumoDaOrdem == null)
-                    throw new Exception(string.Format("O insumo {0} não consta na ordem de serviço!", (object)i1.IdItem));
+                    throw new Exception(string.Format("O insumo {0} não consta na ordem de serviço!", i1.IdItem));
                 if (item.Quantidade > insumoDaOrdem.SaldoARetirar + insumoDaOrdem.QuantidadeTotal * percentagem)
                     throw new Exception("A quantidade de " + item.NomeDoItem + " está acima do saldo da ordem!");
                 SaldoDeEstoqueBO saldoDoItem = source.Where(saldo =>
@@ -1069,7 +1069,7 @@ namespace Domain.ControleAgricola
                     Historico = ("APLICAÇÃO DE " + insumoDaOrdem.ItemDeEstoque.Nome.ToUpper() + " EM " + this.Cultura.Nome + " TALHÃO " + this.CodigosDosTalhoes).Truncate(150),
                     IdItem = item.IdItem,
                     IdLocal = item.IdLocal,
-                    IdLote = (int?)item.Lote?.Id,
+                    IdLote = item.Lote?.Id,
                     IdOrigem = this.Id,
                     IdPesagem = item.IdPesagem,
                     IdUnidadeDeMedida = insumoDaOrdem.ItemDeEstoque.IdUnidade,
@@ -1077,7 +1077,7 @@ namespace Domain.ControleAgricola
                     IdUsuario = this.repositorio.Usuarios.ConsultaUsuarioDaSessao().Id,
                     Multiplo = 1.0M,
                     Natureza = "SAIDA",
-                    NumeroDocumento = string.Format("OS {0}", (object)this.Id),
+                    NumeroDocumento = string.Format("OS {0}", this.Id),
                     NumeroDeVolumes = item.Quantidade,
                     Origem = "Ordem de serviço",
                     Quantidade = item.Quantidade,
@@ -1096,7 +1096,7 @@ namespace Domain.ControleAgricola
             decimal percentagem = this.repositorio.ParametrosDeSistema.ValorDeParametroAsDecimal("PERCENTAGEM_TOLERANCIA_RETIRADAS_ESTOQUE") / 100M;
             OrdemDeServicoBO.InsumoBO insumoDaOrdem = this.Insumos.FirstOrDefault(i => i.IdItemDeEstoque == retirada.IdItemDeEstoque);
             if (insumoDaOrdem == null)
-                throw new Exception(string.Format("O insumo {0} não consta na ordem de serviço!", (object)retirada.IdItemDeEstoque));
+                throw new Exception(string.Format("O insumo {0} não consta na ordem de serviço!", retirada.IdItemDeEstoque));
             if (retirada.Quantidade > insumoDaOrdem.SaldoARetirar + insumoDaOrdem.QuantidadeTotal * percentagem)
                 throw new Exception("A quantidade retirada está acima do saldo da ordem!");
             SaldoDeEstoqueBO saldoDeEstoqueBo = this.repositorio.SaldosDeEstoque.ConsultaSaldoAtual(retirada.IdLocalDeArmazenagem, retirada.IdItemDeEstoque, (int?)null);
@@ -1114,7 +1114,7 @@ namespace Domain.ControleAgricola
                 IdUsuario = this.repositorio.Usuarios.ConsultaUsuarioDaSessao().Id,
                 Multiplo = 1.0M,
                 Natureza = "SAIDA",
-                NumeroDocumento = string.Format("OS {0}", (object)this.Id),
+                NumeroDocumento = string.Format("OS {0}", this.Id),
                 NumeroDeVolumes = retirada.Quantidade,
                 Origem = "Ordem de serviço",
                 Quantidade = retirada.Quantidade,
@@ -1136,7 +1136,7 @@ namespace Domain.ControleAgricola
                 MovimentacaoDeInsumosDTO.ItemDTO i1 = item;
                 OrdemDeServicoBO.InsumoBO insumoDaOrdem = this.Insumos.FirstOrDefault(i => i.IdItemDeEstoque == i1.IdItem);
                 if (insumoDaOrdem == null)
-                    throw new Exception(string.Format("O insumo {0} não consta na ordem de serviço!", (object)i1.IdItem));
+                    throw new Exception(string.Format("O insumo {0} não consta na ordem de serviço!", i1.IdItem));
                 IEnumerable<MovimentoDeEstoqueBO> movimentos = lookup[item.IdItem];
                 Decimal num1 = movimentos.Sum(m => m.Natureza == "SAIDA" ? m.Quantidade : -m.Quantidade);
                 Decimal num2 = movimentos.Sum(m => m.Natureza == "SAIDA" ? m.Valor : -m.Valor);
@@ -1147,10 +1147,10 @@ namespace Domain.ControleAgricola
                     CustoMedio = Decimal.Round(num2 / num1, 4),
                     DataEHora = DateTime.Now,
                     DataReferencia = devolucao.Data,
-                    Historico = string.Format("DEVOLUÇÃO DE {0} CFME ORDEM DE SERVIÇO {1}", (object)insumoDaOrdem.ItemDeEstoque.Nome.ToUpper(), (object)this.Id),
+                    Historico = string.Format("DEVOLUÇÃO DE {0} CFME ORDEM DE SERVIÇO {1}", insumoDaOrdem.ItemDeEstoque.Nome.ToUpper(), this.Id),
                     IdItem = item.IdItem,
                     IdLocal = item.IdLocal,
-                    IdLote = (int?)item.Lote?.Id,
+                    IdLote = item.Lote?.Id,
                     IdOrigem = this.Id,
                     IdPesagem = item.IdPesagem,
                     IdUnidadeDeMedida = insumoDaOrdem.ItemDeEstoque.IdUnidade,
@@ -1189,7 +1189,7 @@ namespace Domain.ControleAgricola
                 CustoMedio = Decimal.Round(num2 / num1, 4),
                 DataEHora = DateTime.Now,
                 DataReferencia = devolucao.DataReferencia,
-                Historico = string.Format("DEVOLUÇÃO DE {0} CFME ORDEM DE SERVIÇO {1}", (object)insumoDaOrdem.ItemDeEstoque.Nome.ToUpper(), (object)this.Id),
+                Historico = string.Format("DEVOLUÇÃO DE {0} CFME ORDEM DE SERVIÇO {1}", insumoDaOrdem.ItemDeEstoque.Nome.ToUpper(), this.Id),
                 IdItem = devolucao.IdItemDeEstoque,
                 IdLocal = local.Id,
                 IdOrigem = this.Id,
@@ -1215,7 +1215,7 @@ namespace Domain.ControleAgricola
                 MovimentacaoDeInsumosDTO.ItemDTO i = item;
                 OrdemDeServicoBO.InsumoBO insumoDaOrdem = this.Insumos.FirstOrDefault(i1 => i1.IdItemDeEstoque == i.IdItem);
                 if (insumoDaOrdem == null)
-                    throw new Exception(string.Format("O insumo {0} não consta na ordem de serviço!", (object)i.IdItem));
+                    throw new Exception(string.Format("O insumo {0} não consta na ordem de serviço!", i.IdItem));
                 if (!movimentosPorChave.ContainsKey(new ValueTuple<int, int, int?>(i.IdLocal, i.IdItem, i.Lote?.Id)))
                     throw new Exception("Baixa de estoque de " + insumoDaOrdem.ItemDeEstoque.Nome + " não encontrada!");
                 MovimentoDeEstoqueBO movimentoDeEstoque = movimentosPorChave[new ValueTuple<int, int, int?>(i.IdLocal, i.IdItem, i.Lote?.Id)];
@@ -1226,10 +1226,10 @@ namespace Domain.ControleAgricola
                 lancamentoContabilBo1.IdOrigem = movimentoDeEstoque.Id;
                 lancamentoContabilBo1.Origem = "MovimentoDeEstoque";
                 lancamentoContabilBo1.DataReferencia = new DateTime?(retirada.Data);
-                lancamentoContabilBo1.Historico = string.Format("APLICAÇÃO DE {0:#,##0.####} {1} DE {2} EM {3} TALHÃO {4}", (object)i.Quantidade, (object)insumoDaOrdem.ItemDeEstoque.Unidade.Abreviatura, (object)i.NomeDoItem, (object)this.Cultura.Nome, (object)this.CodigosDosTalhoes).Truncate(150);
+                lancamentoContabilBo1.Historico = string.Format("APLICAÇÃO DE {0:#,##0.####} {1} DE {2} EM {3} TALHÃO {4}", i.Quantidade, insumoDaOrdem.ItemDeEstoque.Unidade.Abreviatura, i.NomeDoItem, this.Cultura.Nome, this.CodigosDosTalhoes).Truncate(150);
                 lancamentoContabilBo1.IdAnoAgricola = this.IdAnoAgricola;
                 lancamentoContabilBo1.IdEmpresa = movimentoDeEstoque.LocalDeArmazenagem.IdEmpresa;
-                lancamentoContabilBo1.NumeroDocumento = string.Format("OS {0}", (object)this.Id);
+                lancamentoContabilBo1.NumeroDocumento = string.Format("OS {0}", this.Id);
                 lancamentoContabilBo1.Valor = new Decimal?(movimentoDeEstoque.Valor);
                 lancamentoContabilBo1.Repositorio = this.repositorio;
                 LancamentoContabilBO lancamentoContabilBo2 = lancamentoContabilBo1;
@@ -1266,7 +1266,7 @@ namespace Domain.ControleAgricola
         {
             LocalDeArmazenagemBO local = this.repositorio.LocaisDeArmazenagem.ConsultaLocal(movimentoDeEstoque.IdLocal);
             if (local == null)
-                throw new Exception(string.Format("Local de armazenagem {0} não existe ou não permitido!", (object)movimentoDeEstoque.IdLocal));
+                throw new Exception(string.Format("Local de armazenagem {0} não existe ou não permitido!", movimentoDeEstoque.IdLocal));
             local.Repositorio = this.repositorio;
             int? nullable = movimentoDeEstoque.ItemDeEstoque.GrupoDeEstoque.IdCustoDespesa;
             if (!nullable.HasValue)
@@ -1275,10 +1275,10 @@ namespace Domain.ControleAgricola
             lancamentoContabilBo1.IdOrigem = movimentoDeEstoque.Id;
             lancamentoContabilBo1.Origem = "MovimentoDeEstoque";
             lancamentoContabilBo1.DataReferencia = new DateTime?(movimentoDeEstoque.DataReferencia);
-            lancamentoContabilBo1.Historico = string.Format("APLICAÇÃO DE {0:#,##0.####} {1} DE {2} EM {3} TALHÃO {4}", (object)movimentoDeEstoque.Quantidade, (object)movimentoDeEstoque.ItemDeEstoque.Unidade.Abreviatura, (object)movimentoDeEstoque.ItemDeEstoque.Nome, (object)this.Cultura.Nome, (object)this.CodigosDosTalhoes).Truncate(150);
+            lancamentoContabilBo1.Historico = string.Format("APLICAÇÃO DE {0:#,##0.####} {1} DE {2} EM {3} TALHÃO {4}", movimentoDeEstoque.Quantidade, movimentoDeEstoque.ItemDeEstoque.Unidade.Abreviatura, movimentoDeEstoque.ItemDeEstoque.Nome, this.Cultura.Nome, this.CodigosDosTalhoes).Truncate(150);
             lancamentoContabilBo1.IdAnoAgricola = this.IdAnoAgricola;
             lancamentoContabilBo1.IdEmpresa = local.IdEmpresa;
-            lancamentoContabilBo1.NumeroDocumento = string.Format("OS {0}", (object)this.Id);
+            lancamentoContabilBo1.NumeroDocumento = string.Format("OS {0}", this.Id);
             lancamentoContabilBo1.Valor = new Decimal?(movimentoDeEstoque.Valor);
             lancamentoContabilBo1.Repositorio = this.repositorio;
             LancamentoContabilBO lancamentoContabilBo2 = lancamentoContabilBo1;
@@ -1318,7 +1318,7 @@ namespace Domain.ControleAgricola
                 MovimentacaoDeInsumosDTO.ItemDTO i = item;
                 OrdemDeServicoBO.InsumoBO insumoDaOrdem = this.Insumos.FirstOrDefault(i1 => i1.IdItemDeEstoque == i.IdItem);
                 if (insumoDaOrdem == null)
-                    throw new Exception(string.Format("O insumo {0} não consta na ordem de serviço!", (object)i.IdItem));
+                    throw new Exception(string.Format("O insumo {0} não consta na ordem de serviço!", i.IdItem));
                 if (!movimentosPorItem.ContainsKey(new ValueTuple<int, int, int?>(i.IdLocal, i.IdItem, i.Lote?.Id)))
                     throw new Exception("Devolução de estoque de " + insumoDaOrdem.ItemDeEstoque.Nome + " não encontrada!");
                 MovimentoDeEstoqueBO movimentoDeEstoque = movimentosPorItem[new ValueTuple<int, int, int?>(i.IdLocal, i.IdItem, i.Lote?.Id)];
@@ -1329,10 +1329,10 @@ namespace Domain.ControleAgricola
                 lancamentoContabilBo1.IdOrigem = movimentoDeEstoque.Id;
                 lancamentoContabilBo1.Origem = "MovimentoDeEstoque";
                 lancamentoContabilBo1.DataReferencia = new DateTime?(devolucao.Data);
-                lancamentoContabilBo1.Historico = string.Format("DEVOLUÇÃO DE {0:#,##0.####} {1} DE {2} CFME ORDEM DE SERVIÇO {3}", (object)i.Quantidade, (object)i.AbreviaturaDaUnidade, (object)i.NomeDoItem, (object)this.Id);
+                lancamentoContabilBo1.Historico = string.Format("DEVOLUÇÃO DE {0:#,##0.####} {1} DE {2} CFME ORDEM DE SERVIÇO {3}", i.Quantidade, i.AbreviaturaDaUnidade, i.NomeDoItem, this.Id);
                 lancamentoContabilBo1.IdAnoAgricola = this.IdAnoAgricola;
                 lancamentoContabilBo1.IdEmpresa = movimentoDeEstoque.LocalDeArmazenagem.IdEmpresa;
-                lancamentoContabilBo1.NumeroDocumento = string.Format("OS {0}", (object)this.Id);
+                lancamentoContabilBo1.NumeroDocumento = string.Format("OS {0}", this.Id);
                 lancamentoContabilBo1.Valor = new Decimal?(movimentoDeEstoque.Valor);
                 lancamentoContabilBo1.Repositorio = this.repositorio;
                 LancamentoContabilBO lancamentoContabilBo2 = lancamentoContabilBo1;
@@ -1374,10 +1374,10 @@ namespace Domain.ControleAgricola
             lancamentoContabilBo1.IdOrigem = movimentoDeEstoque.Id;
             lancamentoContabilBo1.Origem = "MovimentoDeEstoque";
             lancamentoContabilBo1.DataReferencia = new DateTime?(movimentoDeEstoque.DataReferencia);
-            lancamentoContabilBo1.Historico = string.Format("DEVOLUÇÃO DE {0:#,##0.####} {1} DE {2} CFME ORDEM DE SERVIÇO {3}", (object)movimentoDeEstoque.Quantidade, (object)movimentoDeEstoque.ItemDeEstoque.Unidade.Abreviatura, (object)movimentoDeEstoque.ItemDeEstoque.Nome, (object)this.Id);
+            lancamentoContabilBo1.Historico = string.Format("DEVOLUÇÃO DE {0:#,##0.####} {1} DE {2} CFME ORDEM DE SERVIÇO {3}", movimentoDeEstoque.Quantidade, movimentoDeEstoque.ItemDeEstoque.Unidade.Abreviatura, movimentoDeEstoque.ItemDeEstoque.Nome, this.Id);
             lancamentoContabilBo1.IdAnoAgricola = this.IdAnoAgricola;
             lancamentoContabilBo1.IdEmpresa = movimentoDeEstoque.LocalDeArmazenagem.IdEmpresa;
-            lancamentoContabilBo1.NumeroDocumento = string.Format("OS {0}", (object)this.Id);
+            lancamentoContabilBo1.NumeroDocumento = string.Format("OS {0}", this.Id);
             lancamentoContabilBo1.Valor = new Decimal?(movimentoDeEstoque.Valor);
             lancamentoContabilBo1.Repositorio = this.repositorio;
             LancamentoContabilBO lancamentoContabilBo2 = lancamentoContabilBo1;
@@ -1825,7 +1825,7 @@ namespace Domain.ControleAgricola
                 }
                 set
                 {
-                    if ((int)this.sequencia == (int)value)
+                    if (this.sequencia == value)
                         return;
                     this.sequencia = value;
                     this.Changed(JrProperties.Sequencia);
@@ -1848,7 +1848,7 @@ namespace Domain.ControleAgricola
                         return this.itemDeEstoque;
                     this.itemDeEstoque = this.repositorio.ItensDeEstoque.Consulta(this.IdItemDeEstoque);
                     if (this.itemDeEstoque == null)
-                        throw new Exception(string.Format("Item de estoque {0} não encontrado!", (object)this.IdItemDeEstoque));
+                        throw new Exception(string.Format("Item de estoque {0} não encontrado!", this.IdItemDeEstoque));
                     this.itemDeEstoque.Repositorio = this.itemDeEstoque.Repositorio ?? this.repositorio;
                     return this.itemDeEstoque;
                 }
@@ -1989,7 +1989,7 @@ namespace Domain.ControleAgricola
                         return this.cadastroDoOperador;
                     this.cadastroDoOperador = this.Repositorio.Operadores.ConsultaOperador(this.idOperador);
                     if (this.cadastroDoOperador == null)
-                        throw new Exception(string.Format("OperadorEntity {0} não encontrado!", (object)this.idOperador));
+                        throw new Exception(string.Format("OperadorEntity {0} não encontrado!", this.idOperador));
                     this.cadastroDoOperador.Repositorio = this.Repositorio;
                     return this.cadastroDoOperador;
                 }
@@ -2135,7 +2135,7 @@ namespace Domain.ControleAgricola
                     this.idMaquina = value;
                     this.Changed(JrProperties.MaquinaDoApontamento);
                     this.Changed(JrProperties.IdMaquina);
-                    this.maquinaDoApontamento = (ItemDeImobilizadoBO)null;
+                    this.maquinaDoApontamento = null;
                 }
             }
 
@@ -2257,7 +2257,7 @@ namespace Domain.ControleAgricola
                     this.idCombustivel = value;
                     this.Changed(JrProperties.Combustivel);
                     this.Changed(JrProperties.IdCombustivel);
-                    this.combustivel = (ItemDeEstoqueBO)null;
+                    this.combustivel = null;
                 }
             }
 
@@ -2359,12 +2359,12 @@ namespace Domain.ControleAgricola
                         return this.maquinaDoApontamento;
                     int? nullable = this.idMaquina;
                     if (!nullable.HasValue)
-                        return (ItemDeImobilizadoBO)null;
+                        return null;
                     if (this.repositorio == null)
                         throw new Exception("Sem acesso ao repositório!");
                     this.maquinaDoApontamento = this.repositorio.ItensDoImobilizado.Consulta(this.idMaquina.Value);
                     if (this.maquinaDoApontamento == null)
-                        throw new Exception(string.Format("Máquina {0} não encontrada!", (object)this.idMaquina.Value));
+                        throw new Exception(string.Format("Máquina {0} não encontrada!", this.idMaquina.Value));
                     this.maquinaDoApontamento.Repositorio = this.maquinaDoApontamento.Repositorio ?? this.repositorio;
                     return this.maquinaDoApontamento;
                 }
@@ -2378,12 +2378,12 @@ namespace Domain.ControleAgricola
                         return this.combustivel;
                     int? nullable = this.idCombustivel;
                     if (!nullable.HasValue)
-                        return (ItemDeEstoqueBO)null;
+                        return null;
                     if (this.repositorio == null)
                         throw new Exception("Sem acesso ao repositório!");
                     this.combustivel = this.repositorio.ItensDeEstoque.Consulta(this.idCombustivel.Value);
                     if (this.combustivel == null)
-                        throw new Exception(string.Format("Combustível {0} não encontrado!", (object)this.idCombustivel.Value));
+                        throw new Exception(string.Format("Combustível {0} não encontrado!", this.idCombustivel.Value));
                     this.combustivel.Repositorio = this.combustivel.Repositorio ?? this.repositorio;
                     return this.combustivel;
                 }
@@ -2496,7 +2496,7 @@ namespace Domain.ControleAgricola
                         Multiplo = 1.0M,
                         Natureza = "SAIDA",
                         NumeroDeVolumes = 1.0M,
-                        NumeroDocumento = string.Format("OS {0}", (object) this.IdOrdemDeServico),
+                        NumeroDocumento = string.Format("OS {0}", this.IdOrdemDeServico),
                         Origem = "Apontamento de OS",
                         Repositorio = this.repositorio
                     };
@@ -2506,7 +2506,7 @@ namespace Domain.ControleAgricola
                 DateTime date = this.DataEHoraTermino.Value.Date;
                 obj1.DataReferencia = date;
                 obj1.QuantidadeMovimento = (decimal)this.QuantidadeDeCombustivel;
-                obj1.Historico = string.Format("ABASTECIMENTO DE {0} CFME OS {1}", (object)this.MaquinaDoApontamento.Descricao, (object)this.IdOrdemDeServico);
+                obj1.Historico = string.Format("ABASTECIMENTO DE {0} CFME OS {1}", this.MaquinaDoApontamento.Descricao, this.IdOrdemDeServico);
                 obj1.IdUsuario = this.UsuarioDaSessao.Id;
                 StringBuilder stringBuilder = new StringBuilder();
                 List<EventoBO> eventoBoList = new List<EventoBO>();
@@ -2536,12 +2536,12 @@ namespace Domain.ControleAgricola
                 LancamentoContabilBO lancamentoContabilBo2 = new LancamentoContabilBO();
                 DateTime date = this.DataEHoraTermino.Value.Date;
                 lancamentoContabilBo2.DataReferencia = new DateTime?(date);
-                lancamentoContabilBo2.Historico = string.Format("ABASTECIMENTO DE {0} CFME OS {1}", (object)this.MaquinaDoApontamento.Descricao, (object)this.IdOrdemDeServico);
+                lancamentoContabilBo2.Historico = string.Format("ABASTECIMENTO DE {0} CFME OS {1}", this.MaquinaDoApontamento.Descricao, this.IdOrdemDeServico);
                 lancamentoContabilBo2.Id = lancamentoContabilBo1 != null ? lancamentoContabilBo1.Id : 0;
                 lancamentoContabilBo2.IdAnoAgricola = ordemDeServico.IdAnoAgricola;
                 lancamentoContabilBo2.IdEmpresa = ordemDeServico.Lavouras.First().Lavoura.IdEmpresa;
                 lancamentoContabilBo2.IdOrigem = this.Id;
-                lancamentoContabilBo2.NumeroDocumento = string.Format("OS {0}", (object)this.IdOrdemDeServico);
+                lancamentoContabilBo2.NumeroDocumento = string.Format("OS {0}", this.IdOrdemDeServico);
                 lancamentoContabilBo2.Origem = "Apontamento de OS";
                 lancamentoContabilBo2.Repositorio = this.repositorio;
                 lancamentoContabilBo2.Valor = new Decimal?(valorDoCombustivel);
