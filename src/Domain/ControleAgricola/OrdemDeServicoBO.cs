@@ -674,8 +674,7 @@ namespace Domain.ControleAgricola
             {
                 if (this.ordemDeCompra != null)
                     return this.ordemDeCompra;
-                int? nullable = this.idOrdemDeCompra;
-                if (!nullable.HasValue)
+                if (!this.idOrdemDeCompra.HasValue)
                     return null;
                 this.ordemDeCompra = this.repositorio.OrdensDeCompras.Consulta(this.idOrdemDeCompra.Value);
                 if (this.ordemDeCompra != null)
@@ -989,12 +988,7 @@ namespace Domain.ControleAgricola
             }
             if (this.Apontamentos.All(a => !a.DataEHoraTermino.HasValue))
                 throw new Exception("A ordem não possui apontamento com informação da data de término!");
-            if (this.Apontamentos.All(a =>
-            {
-                Decimal? horasTrabalhadas = a.HorasTrabalhadas;
-                Decimal num = 0.0M;
-                return !horasTrabalhadas.HasValue || horasTrabalhadas.GetValueOrDefault() == num;
-            }))
+            if (this.Apontamentos.All(a => a.HorasTrabalhadas.GetValueOrDefault() == 0.0M))
                 throw new Exception("A ordem não possui apontamento com informação de horas trabalhadas!");
             this.Situacao = "Encerrada";
             if (encerramento.Medicao == null)
@@ -1038,10 +1032,9 @@ namespace Domain.ControleAgricola
             List<SaldoDeEstoqueBO> source = this.repositorio.SaldosDeEstoque.ListaSaldosDosLocaisEItens(idsLocais, this.IdsItensDeEstoque, DateTime.Today);
             foreach (MovimentacaoDeInsumosDTO.ItemDTO item in retirada.Itens)
             {
-                MovimentacaoDeInsumosDTO.ItemDTO i1 = item;
-                OrdemDeServicoBO.InsumoBO insumoDaOrdem = this.Insumos.FirstOrDefault(i => i.IdItemDeEstoque == i1.IdItem);
+                OrdemDeServicoBO.InsumoBO insumoDaOrdem = this.Insumos.FirstOrDefault(i => i.IdItemDeEstoque == item.IdItem);
                 if (insumoDaOrdem == null)
-                    throw new Exception(string.Format("O insumo {0} não consta na ordem de serviço!", i1.IdItem));
+                    throw new Exception(string.Format("O insumo {0} não consta na ordem de serviço!", item.IdItem));
                 if (item.Quantidade > insumoDaOrdem.SaldoARetirar + insumoDaOrdem.QuantidadeTotal * percentagem)
                     throw new Exception("A quantidade de " + item.NomeDoItem + " está acima do saldo da ordem!");
                 SaldoDeEstoqueBO saldoDoItem = source.Where(saldo =>
@@ -1133,10 +1126,9 @@ namespace Domain.ControleAgricola
             ILookup<int, MovimentoDeEstoqueBO> lookup = movimentosDaOrdem.ToLookup(m => m.IdItem);
             foreach (MovimentacaoDeInsumosDTO.ItemDTO item in devolucao.Itens)
             {
-                MovimentacaoDeInsumosDTO.ItemDTO i1 = item;
-                OrdemDeServicoBO.InsumoBO insumoDaOrdem = this.Insumos.FirstOrDefault(i => i.IdItemDeEstoque == i1.IdItem);
+                OrdemDeServicoBO.InsumoBO insumoDaOrdem = this.Insumos.FirstOrDefault(i => i.IdItemDeEstoque == item.IdItem);
                 if (insumoDaOrdem == null)
-                    throw new Exception(string.Format("O insumo {0} não consta na ordem de serviço!", i1.IdItem));
+                    throw new Exception(string.Format("O insumo {0} não consta na ordem de serviço!", item.IdItem));
                 IEnumerable<MovimentoDeEstoqueBO> movimentos = lookup[item.IdItem];
                 Decimal num1 = movimentos.Sum(m => m.Natureza == "SAIDA" ? m.Quantidade : -m.Quantidade);
                 Decimal num2 = movimentos.Sum(m => m.Natureza == "SAIDA" ? m.Valor : -m.Valor);
@@ -1210,17 +1202,15 @@ namespace Domain.ControleAgricola
         {
             List<LancamentoContabilBO> lancamentosContabeis = new List<LancamentoContabilBO>();
             Dictionary<ValueTuple<int, int, int?>, MovimentoDeEstoqueBO> movimentosPorChave = movimentosDeEstoque.ToDictionary(m => new ValueTuple<int, int, int?>(m.IdLocal, m.IdItem, m.IdLote));
-            foreach (MovimentacaoDeInsumosDTO.ItemDTO item in retirada.Itens)
+            foreach (MovimentacaoDeInsumosDTO.ItemDTO i in retirada.Itens)
             {
-                MovimentacaoDeInsumosDTO.ItemDTO i = item;
-                OrdemDeServicoBO.InsumoBO insumoDaOrdem = this.Insumos.FirstOrDefault(i1 => i1.IdItemDeEstoque == i.IdItem);
+                OrdemDeServicoBO.InsumoBO insumoDaOrdem = this.Insumos.FirstOrDefault(insumo => insumo.IdItemDeEstoque == i.IdItem);
                 if (insumoDaOrdem == null)
                     throw new Exception(string.Format("O insumo {0} não consta na ordem de serviço!", i.IdItem));
                 if (!movimentosPorChave.ContainsKey(new ValueTuple<int, int, int?>(i.IdLocal, i.IdItem, i.Lote?.Id)))
                     throw new Exception("Baixa de estoque de " + insumoDaOrdem.ItemDeEstoque.Nome + " não encontrada!");
                 MovimentoDeEstoqueBO movimentoDeEstoque = movimentosPorChave[new ValueTuple<int, int, int?>(i.IdLocal, i.IdItem, i.Lote?.Id)];
-                int? nullable = insumoDaOrdem.ItemDeEstoque.GrupoDeEstoque.IdCustoDespesa;
-                if (!nullable.HasValue)
+                if (!insumoDaOrdem.ItemDeEstoque.GrupoDeEstoque.IdCustoDespesa.HasValue)
                     throw new Exception("O insumo " + insumoDaOrdem.ItemDeEstoque.Nome + " não está vinculado a uma conta de custos de produção!");
                 LancamentoContabilBO lancamentoContabilBo1 = new LancamentoContabilBO();
                 lancamentoContabilBo1.IdOrigem = movimentoDeEstoque.Id;
@@ -1239,14 +1229,12 @@ namespace Domain.ControleAgricola
                 {
                     Decimal num = lavoura.Area / this.Area;
                     LancamentoContabilBO.Partida partida = new LancamentoContabilBO.Partida();
-                    nullable = insumoDaOrdem.ItemDeEstoque.GrupoDeEstoque.IdCustoDespesa;
-                    partida.IdContaContabil = nullable.Value;
+                    partida.IdContaContabil = insumoDaOrdem.ItemDeEstoque.GrupoDeEstoque.IdCustoDespesa.Value;
                     partida.IdCentroDeCustos = new int?(lavoura.Lavoura.IdCentroDeCusto);
                     partida.IdUnidadeDeNegocios = lavoura.Lavoura.CentroDeCusto.IdUnidade;
                     partida.Quantidade = Decimal.Round(movimentoDeEstoque.Quantidade * num, 2);
                     partida.ValorDebito = new Decimal?(Decimal.Round(movimentoDeEstoque.Valor * num, 2));
-                    LancamentoContabilBO.Partida p = partida;
-                    lancamentoContabilBo2.AdicionaPartida(p);
+                    lancamentoContabilBo2.AdicionaPartida(partida);
                 }
                 lancamentoContabilBo2.AjustaDebitos(lancamentoContabilBo2.Valor.Value);
                 LancamentoContabilBO.Partida p1 = new LancamentoContabilBO.Partida()
@@ -1268,8 +1256,7 @@ namespace Domain.ControleAgricola
             if (local == null)
                 throw new Exception(string.Format("Local de armazenagem {0} não existe ou não permitido!", movimentoDeEstoque.IdLocal));
             local.Repositorio = this.repositorio;
-            int? nullable = movimentoDeEstoque.ItemDeEstoque.GrupoDeEstoque.IdCustoDespesa;
-            if (!nullable.HasValue)
+            if (!movimentoDeEstoque.ItemDeEstoque.GrupoDeEstoque.IdCustoDespesa.HasValue)
                 throw new Exception("Conta de custos não parametrizada!");
             LancamentoContabilBO lancamentoContabilBo1 = new LancamentoContabilBO();
             lancamentoContabilBo1.IdOrigem = movimentoDeEstoque.Id;
@@ -1288,14 +1275,12 @@ namespace Domain.ControleAgricola
             {
                 Decimal num = lavoura.Area / this.Area;
                 LancamentoContabilBO.Partida partida = new LancamentoContabilBO.Partida();
-                nullable = movimentoDeEstoque.ItemDeEstoque.GrupoDeEstoque.IdCustoDespesa;
-                partida.IdContaContabil = nullable.Value;
+                partida.IdContaContabil = movimentoDeEstoque.ItemDeEstoque.GrupoDeEstoque.IdCustoDespesa.Value;
                 partida.IdCentroDeCustos = new int?(lavoura.Lavoura.IdCentroDeCusto);
                 partida.IdUnidadeDeNegocios = lavoura.Lavoura.CentroDeCusto.IdUnidade;
                 partida.Quantidade = Decimal.Round(movimentoDeEstoque.Quantidade * num, 2);
                 partida.ValorDebito = new Decimal?(Decimal.Round(movimentoDeEstoque.Valor * num, 2));
-                LancamentoContabilBO.Partida p = partida;
-                lancamentoContabilBo2.AdicionaPartida(p);
+                lancamentoContabilBo2.AdicionaPartida(partida);
             }
             lancamentoContabilBo2.AjustaDebitos(lancamentoContabilBo2.Valor.Value);
             LancamentoContabilBO.Partida p1 = new LancamentoContabilBO.Partida()
@@ -1313,17 +1298,15 @@ namespace Domain.ControleAgricola
         {
             List<LancamentoContabilBO> lancamentosContabeis = new List<LancamentoContabilBO>();
             Dictionary<ValueTuple<int, int, int?>, MovimentoDeEstoqueBO> movimentosPorItem = movimentosDeEstoque.ToDictionary(b => new ValueTuple<int, int, int?>(b.IdLocal, b.IdItem, b.IdLote));
-            foreach (MovimentacaoDeInsumosDTO.ItemDTO item in devolucao.Itens)
+            foreach (MovimentacaoDeInsumosDTO.ItemDTO i in devolucao.Itens)
             {
-                MovimentacaoDeInsumosDTO.ItemDTO i = item;
-                OrdemDeServicoBO.InsumoBO insumoDaOrdem = this.Insumos.FirstOrDefault(i1 => i1.IdItemDeEstoque == i.IdItem);
+                OrdemDeServicoBO.InsumoBO insumoDaOrdem = this.Insumos.FirstOrDefault(insumo => insumo.IdItemDeEstoque == i.IdItem);
                 if (insumoDaOrdem == null)
                     throw new Exception(string.Format("O insumo {0} não consta na ordem de serviço!", i.IdItem));
                 if (!movimentosPorItem.ContainsKey(new ValueTuple<int, int, int?>(i.IdLocal, i.IdItem, i.Lote?.Id)))
                     throw new Exception("Devolução de estoque de " + insumoDaOrdem.ItemDeEstoque.Nome + " não encontrada!");
                 MovimentoDeEstoqueBO movimentoDeEstoque = movimentosPorItem[new ValueTuple<int, int, int?>(i.IdLocal, i.IdItem, i.Lote?.Id)];
-                int? nullable = insumoDaOrdem.ItemDeEstoque.GrupoDeEstoque.IdCustoDespesa;
-                if (!nullable.HasValue)
+                if (!insumoDaOrdem.ItemDeEstoque.GrupoDeEstoque.IdCustoDespesa.HasValue)
                     throw new Exception("O insumo " + insumoDaOrdem.ItemDeEstoque.Nome + " não está vinculado a uma conta de custos de produção!");
                 LancamentoContabilBO lancamentoContabilBo1 = new LancamentoContabilBO();
                 lancamentoContabilBo1.IdOrigem = movimentoDeEstoque.Id;
@@ -1342,14 +1325,12 @@ namespace Domain.ControleAgricola
                 {
                     Decimal num = lavoura.Area / this.AreaTotal;
                     LancamentoContabilBO.Partida partida = new LancamentoContabilBO.Partida();
-                    nullable = insumoDaOrdem.ItemDeEstoque.GrupoDeEstoque.IdCustoDespesa;
-                    partida.IdContaContabil = nullable.Value;
+                    partida.IdContaContabil = insumoDaOrdem.ItemDeEstoque.GrupoDeEstoque.IdCustoDespesa.Value;
                     partida.IdCentroDeCustos = new int?(lavoura.Lavoura.IdCentroDeCusto);
                     partida.IdUnidadeDeNegocios = lavoura.Lavoura.CentroDeCusto.IdUnidade;
                     partida.Quantidade = Decimal.Round(movimentoDeEstoque.Quantidade * num, 2);
                     partida.ValorCredito = new Decimal?(Decimal.Round(movimentoDeEstoque.Valor * num, 2));
-                    LancamentoContabilBO.Partida p = partida;
-                    lancamentoContabilBo2.AdicionaPartida(p);
+                    lancamentoContabilBo2.AdicionaPartida(partida);
                 }
                 lancamentoContabilBo2.AjustaCreditos(lancamentoContabilBo2.Valor.Value);
                 LancamentoContabilBO.Partida p1 = new LancamentoContabilBO.Partida()
@@ -1367,8 +1348,7 @@ namespace Domain.ControleAgricola
 
         public LancamentoContabilBO ContabilizaDevolucaoDeEstoque(MovimentoDeEstoqueBO movimentoDeEstoque)
         {
-            int? nullable = movimentoDeEstoque.ItemDeEstoque.GrupoDeEstoque.IdCustoDespesa;
-            if (!nullable.HasValue)
+            if (!movimentoDeEstoque.ItemDeEstoque.GrupoDeEstoque.IdCustoDespesa.HasValue)
                 throw new Exception("O insumo não está vinculado a uma conta de custos de produção!");
             LancamentoContabilBO lancamentoContabilBo1 = new LancamentoContabilBO();
             lancamentoContabilBo1.IdOrigem = movimentoDeEstoque.Id;
@@ -1387,14 +1367,12 @@ namespace Domain.ControleAgricola
             {
                 Decimal num = lavoura.Area / this.AreaTotal;
                 LancamentoContabilBO.Partida partida = new LancamentoContabilBO.Partida();
-                nullable = movimentoDeEstoque.ItemDeEstoque.GrupoDeEstoque.IdCustoDespesa;
-                partida.IdContaContabil = nullable.Value;
+                partida.IdContaContabil = movimentoDeEstoque.ItemDeEstoque.GrupoDeEstoque.IdCustoDespesa.Value;
                 partida.IdCentroDeCustos = new int?(lavoura.Lavoura.IdCentroDeCusto);
                 partida.IdUnidadeDeNegocios = lavoura.Lavoura.CentroDeCusto.IdUnidade;
                 partida.Quantidade = Decimal.Round(movimentoDeEstoque.Quantidade * num, 2);
                 partida.ValorCredito = new Decimal?(Decimal.Round(movimentoDeEstoque.Valor * num, 2));
-                LancamentoContabilBO.Partida p = partida;
-                lancamentoContabilBo2.AdicionaPartida(p);
+                lancamentoContabilBo2.AdicionaPartida(partida);
             }
             lancamentoContabilBo2.AjustaCreditos(lancamentoContabilBo2.Valor.Value);
             LancamentoContabilBO.Partida p1 = new LancamentoContabilBO.Partida()
@@ -2357,8 +2335,7 @@ namespace Domain.ControleAgricola
                 {
                     if (this.maquinaDoApontamento != null)
                         return this.maquinaDoApontamento;
-                    int? nullable = this.idMaquina;
-                    if (!nullable.HasValue)
+                    if (!this.idMaquina.HasValue)
                         return null;
                     if (this.repositorio == null)
                         throw new Exception("Sem acesso ao repositório!");
@@ -2376,8 +2353,7 @@ namespace Domain.ControleAgricola
                 {
                     if (this.combustivel != null)
                         return this.combustivel;
-                    int? nullable = this.idCombustivel;
-                    if (!nullable.HasValue)
+                    if (!this.idCombustivel.HasValue)
                         return null;
                     if (this.repositorio == null)
                         throw new Exception("Sem acesso ao repositório!");
@@ -2454,9 +2430,7 @@ namespace Domain.ControleAgricola
             public void Valida()
             {
                 StringBuilder stringBuilder = new StringBuilder();
-                Decimal? combustivel = this.QuantidadeDeCombustivel;
-                Decimal num1 = 0.0M;
-                if (combustivel.GetValueOrDefault() > num1 & combustivel.HasValue && this.repositorio.ParametrosDeSistema.ValorDeParametroAsBool("HORIMETRO_OBRIGATORIO_ABASTECIMENTOS"))
+                if (this.QuantidadeDeCombustivel > 0.0M && this.repositorio.ParametrosDeSistema.ValorDeParametroAsBool("HORIMETRO_OBRIGATORIO_ABASTECIMENTOS"))
                 {
                     if (!this.HorimetroFinal.HasValue)
                     {
@@ -2503,8 +2477,7 @@ namespace Domain.ControleAgricola
                     fichaDeEstoque.Itens.Add(obj1);
                 }
                 obj1.DataEHora = DateTime.Now;
-                DateTime date = this.DataEHoraTermino.Value.Date;
-                obj1.DataReferencia = date;
+                obj1.DataReferencia = this.DataEHoraTermino.Value.Date;
                 obj1.QuantidadeMovimento = (decimal)this.QuantidadeDeCombustivel;
                 obj1.Historico = string.Format("ABASTECIMENTO DE {0} CFME OS {1}", this.MaquinaDoApontamento.Descricao, this.IdOrdemDeServico);
                 obj1.IdUsuario = this.UsuarioDaSessao.Id;
@@ -2527,15 +2500,13 @@ namespace Domain.ControleAgricola
 
             public LancamentoContabilBO ContabilizaConsumoDeCombustivel(decimal valorDoCombustivel)
             {
-                int? nullable = this.Combustivel.GrupoDeEstoque.IdCustoDespesa;
-                if (!nullable.HasValue)
+                if (!this.Combustivel.GrupoDeEstoque.IdCustoDespesa.HasValue)
                     throw new Exception("Conta de custos do grupo de estoque " + this.combustivel.GrupoDeEstoque.Nome + " não parametrizada!");
                 OrdemDeServicoBO ordemDeServico = this.repositorio.OrdensDeServicos.ConsultaOrdem(this.IdOrdemDeServico);
                 ordemDeServico.Repositorio = this.repositorio;
                 LancamentoContabilBO lancamentoContabilBo1 = this.repositorio.LancamentosContabeis.Consulta("Apontamento de OS", this.Id);
                 LancamentoContabilBO lancamentoContabilBo2 = new LancamentoContabilBO();
-                DateTime date = this.DataEHoraTermino.Value.Date;
-                lancamentoContabilBo2.DataReferencia = new DateTime?(date);
+                lancamentoContabilBo2.DataReferencia = new DateTime?(this.DataEHoraTermino.Value.Date);
                 lancamentoContabilBo2.Historico = string.Format("ABASTECIMENTO DE {0} CFME OS {1}", this.MaquinaDoApontamento.Descricao, this.IdOrdemDeServico);
                 lancamentoContabilBo2.Id = lancamentoContabilBo1 != null ? lancamentoContabilBo1.Id : 0;
                 lancamentoContabilBo2.IdAnoAgricola = ordemDeServico.IdAnoAgricola;
