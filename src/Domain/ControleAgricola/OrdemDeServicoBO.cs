@@ -832,8 +832,8 @@ namespace Domain.ControleAgricola
 
         public void Atualiza(OrdemDeServicoDTO ordemDTO, int idUsuario)
         {
-            List<OrdemDeServicoDTO.Lavoura> x1 = ordemDTO.Lavouras;
-            this.AreaTotal = x1 != null ? x1.Sum(l => l.Area) : 0.0M;
+            List<OrdemDeServicoDTO.Lavoura> lavourasDoDTO = ordemDTO.Lavouras;
+            this.AreaTotal = lavourasDoDTO != null ? lavourasDoDTO.Sum(l => l.Area) : 0.0M;
             this.CapacidadeDoTanque = ordemDTO.CapacidadeDoTanque;
             this.DataCancelamento = ordemDTO.DataCancelamento;
             this.DataDeEmissao = ordemDTO.DataDeEmissao;
@@ -924,20 +924,20 @@ namespace Domain.ControleAgricola
 
         public void ExcluiApontamentos(IEnumerable<int> idsApontamentos)
         {
-            List<OrdemDeServicoBO.ApontamentoBO> list = this.Apontamentos.Where(a => idsApontamentos.Contains(a.Id)).ToList();
-            if (list.Count != idsApontamentos.Count())
+            List<OrdemDeServicoBO.ApontamentoBO> apontamentos = this.Apontamentos.Where(a => idsApontamentos.Contains(a.Id)).ToList();
+            if (apontamentos.Count != idsApontamentos.Count())
                 throw new Exception("Apontamento(s) não econtrado(s)!");
-            foreach (OrdemDeServicoBO.ApontamentoBO apontamento in list)
+            foreach (OrdemDeServicoBO.ApontamentoBO apontamento in apontamentos)
                 this.Apontamentos.Remove(apontamento);
         }
 
         public void Cancela(CancelamentoDeOrdemDeServicoDTO cancelamento)
         {
             StringBuilder mensagens = new StringBuilder();
-            bool flag = cancelamento.Data > DateTime.MinValue;
-            if (!flag)
+            bool dataInformada = cancelamento.Data > DateTime.MinValue;
+            if (!dataInformada)
                 mensagens.AppendLine("Data não informada!");
-            if (flag && cancelamento.Data < this.DataDeEmissao)
+            if (dataInformada && cancelamento.Data < this.DataDeEmissao)
                 mensagens.AppendLine("Data de cancelamento inferior à data de emissão da OS!");
             if (cancelamento.Data > DateTime.Today)
                 mensagens.AppendLine("Data de cancelamento está no futuro!");
@@ -1029,7 +1029,7 @@ namespace Domain.ControleAgricola
                 throw new Exception("Data da retirada inferior à data de emissão da ordem de serviço!");
             decimal percentagem = this.repositorio.ParametrosDeSistema.ValorDeParametroAsDecimal("PERCENTAGEM_TOLERANCIA_RETIRADAS_ESTOQUE") / 100M;
             List<int> idsLocais = retirada.Itens.Select(i => i.IdLocal).Distinct().ToList();
-            List<SaldoDeEstoqueBO> source = this.repositorio.SaldosDeEstoque.ListaSaldosDosLocaisEItens(idsLocais, this.IdsItensDeEstoque, DateTime.Today);
+            List<SaldoDeEstoqueBO> saldos = this.repositorio.SaldosDeEstoque.ListaSaldosDosLocaisEItens(idsLocais, this.IdsItensDeEstoque, DateTime.Today);
             foreach (MovimentacaoDeInsumosDTO.ItemDTO item in retirada.Itens)
             {
                 OrdemDeServicoBO.InsumoBO insumoDaOrdem = this.Insumos.FirstOrDefault(i => i.IdItemDeEstoque == item.IdItem);
@@ -1037,7 +1037,7 @@ namespace Domain.ControleAgricola
                     throw new Exception(string.Format("O insumo {0} não consta na ordem de serviço!", item.IdItem));
                 if (item.Quantidade > insumoDaOrdem.SaldoARetirar + insumoDaOrdem.QuantidadeTotal * percentagem)
                     throw new Exception("A quantidade de " + item.NomeDoItem + " está acima do saldo da ordem!");
-                SaldoDeEstoqueBO saldoDoItem = source.Where(saldo =>
+                SaldoDeEstoqueBO saldoDoItem = saldos.Where(saldo =>
                 {
                     if (saldo.IdLocal == item.IdLocal && saldo.IdItem == item.IdItem)
                     {
@@ -1123,20 +1123,20 @@ namespace Domain.ControleAgricola
                 throw new Exception("Data da devolução inferior à data de emissão da ordem de serviço!");
             List<MovimentoDeEstoqueBO> movimentosDaOrdem = this.repositorio.MovimentosDeEstoque.ListaMovimentos("Ordem de serviço", this.Id);
             this.repositorio.Associa<MovimentoDeEstoqueBO>(movimentosDaOrdem);
-            ILookup<int, MovimentoDeEstoqueBO> lookup = movimentosDaOrdem.ToLookup(m => m.IdItem);
+            ILookup<int, MovimentoDeEstoqueBO> movimentosPorItem = movimentosDaOrdem.ToLookup(m => m.IdItem);
             foreach (MovimentacaoDeInsumosDTO.ItemDTO item in devolucao.Itens)
             {
                 OrdemDeServicoBO.InsumoBO insumoDaOrdem = this.Insumos.FirstOrDefault(i => i.IdItemDeEstoque == item.IdItem);
                 if (insumoDaOrdem == null)
                     throw new Exception(string.Format("O insumo {0} não consta na ordem de serviço!", item.IdItem));
-                IEnumerable<MovimentoDeEstoqueBO> movimentos = lookup[item.IdItem];
-                Decimal num1 = movimentos.Sum(m => m.Natureza == "SAIDA" ? m.Quantidade : -m.Quantidade);
-                Decimal num2 = movimentos.Sum(m => m.Natureza == "SAIDA" ? m.Valor : -m.Valor);
-                if (num1 <= 0.0M || item.Quantidade > num1)
+                IEnumerable<MovimentoDeEstoqueBO> movimentos = movimentosPorItem[item.IdItem];
+                Decimal quantidadeRetirada = movimentos.Sum(m => m.Natureza == "SAIDA" ? m.Quantidade : -m.Quantidade);
+                Decimal valorRetirado = movimentos.Sum(m => m.Natureza == "SAIDA" ? m.Valor : -m.Valor);
+                if (quantidadeRetirada <= 0.0M || item.Quantidade > quantidadeRetirada)
                     throw new Exception("Devolução do material " + item.NomeDoItem + " excede a quantidade retirada!");
                 MovimentoDeEstoqueBO movimentoDeEstoque = new MovimentoDeEstoqueBO()
                 {
-                    CustoMedio = Decimal.Round(num2 / num1, 4),
+                    CustoMedio = Decimal.Round(valorRetirado / quantidadeRetirada, 4),
                     DataEHora = DateTime.Now,
                     DataReferencia = devolucao.Data,
                     Historico = string.Format("DEVOLUÇÃO DE {0} CFME ORDEM DE SERVIÇO {1}", insumoDaOrdem.ItemDeEstoque.Nome.ToUpper(), this.Id),
@@ -1154,7 +1154,7 @@ namespace Domain.ControleAgricola
                     Origem = "Ordem de serviço",
                     Quantidade = item.Quantidade,
                     Repositorio = this.repositorio,
-                    Valor = Decimal.Round(item.Quantidade * (num2 / num1), 2)
+                    Valor = Decimal.Round(item.Quantidade * (valorRetirado / quantidadeRetirada), 2)
                 };
                 movimentosDeEstoque.Add(movimentoDeEstoque);
             }
@@ -1167,18 +1167,18 @@ namespace Domain.ControleAgricola
                 throw new Exception("Data da devolução inferior à data de emissão da ordem de serviço!");
             LocalDeArmazenagemBO local = this.repositorio.LocaisDeArmazenagem.ConsultaLocal(devolucao.IdLocalDeArmazenagem);
             local.Repositorio = this.repositorio;
-            ILookup<int, MovimentoDeEstoqueBO> lookup = this.repositorio.MovimentosDeEstoque.ListaMovimentos("Ordem de serviço", this.Id).ToLookup(m => m.IdItem);
+            ILookup<int, MovimentoDeEstoqueBO> movimentosPorItem = this.repositorio.MovimentosDeEstoque.ListaMovimentos("Ordem de serviço", this.Id).ToLookup(m => m.IdItem);
             OrdemDeServicoBO.InsumoBO insumoDaOrdem = this.Insumos.FirstOrDefault(i => i.IdItemDeEstoque == devolucao.IdItemDeEstoque);
             if (insumoDaOrdem == null)
                 throw new Exception("O insumo não consta na ordem de serviço!");
-            IEnumerable<MovimentoDeEstoqueBO> movimentos = lookup[devolucao.IdItemDeEstoque];
-            Decimal num1 = movimentos.Sum(m => m.Natureza == "SAIDA" ? m.Quantidade : -m.Quantidade);
-            Decimal num2 = movimentos.Sum(m => m.Natureza == "SAIDA" ? m.Valor : -m.Valor);
-            if (num1 <= 0.0M || devolucao.Quantidade > num1)
+            IEnumerable<MovimentoDeEstoqueBO> movimentos = movimentosPorItem[devolucao.IdItemDeEstoque];
+            Decimal quantidadeRetirada = movimentos.Sum(m => m.Natureza == "SAIDA" ? m.Quantidade : -m.Quantidade);
+            Decimal valorRetirado = movimentos.Sum(m => m.Natureza == "SAIDA" ? m.Valor : -m.Valor);
+            if (quantidadeRetirada <= 0.0M || devolucao.Quantidade > quantidadeRetirada)
                 throw new Exception("Devolução do material excede a quantidade retirada!");
             return new MovimentoDeEstoqueBO()
             {
-                CustoMedio = Decimal.Round(num2 / num1, 4),
+                CustoMedio = Decimal.Round(valorRetirado / quantidadeRetirada, 4),
                 DataEHora = DateTime.Now,
                 DataReferencia = devolucao.DataReferencia,
                 Historico = string.Format("DEVOLUÇÃO DE {0} CFME ORDEM DE SERVIÇO {1}", insumoDaOrdem.ItemDeEstoque.Nome.ToUpper(), this.Id),
@@ -1194,7 +1194,7 @@ namespace Domain.ControleAgricola
                 Origem = "Ordem de serviço",
                 Quantidade = devolucao.Quantidade,
                 Repositorio = this.repositorio,
-                Valor = Decimal.Round(devolucao.Quantidade * (num2 / num1), 2)
+                Valor = Decimal.Round(devolucao.Quantidade * (valorRetirado / quantidadeRetirada), 2)
             };
         }
 
@@ -1227,22 +1227,22 @@ namespace Domain.ControleAgricola
                     throw new Exception("Área total das lavouras igual a zero!");
                 foreach (OrdemDeServicoBO.LavouraAlvoBO lavoura in this.Lavouras)
                 {
-                    Decimal num = lavoura.Area / this.Area;
+                    Decimal participacao = lavoura.Area / this.Area;
                     LancamentoContabilBO.Partida partida = new LancamentoContabilBO.Partida();
                     partida.IdContaContabil = insumoDaOrdem.ItemDeEstoque.GrupoDeEstoque.IdCustoDespesa.Value;
                     partida.IdCentroDeCustos = new int?(lavoura.Lavoura.IdCentroDeCusto);
                     partida.IdUnidadeDeNegocios = lavoura.Lavoura.CentroDeCusto.IdUnidade;
-                    partida.Quantidade = Decimal.Round(movimentoDeEstoque.Quantidade * num, 2);
-                    partida.ValorDebito = new Decimal?(Decimal.Round(movimentoDeEstoque.Valor * num, 2));
+                    partida.Quantidade = Decimal.Round(movimentoDeEstoque.Quantidade * participacao, 2);
+                    partida.ValorDebito = new Decimal?(Decimal.Round(movimentoDeEstoque.Valor * participacao, 2));
                     lancamentoContabilBo2.AdicionaPartida(partida);
                 }
                 lancamentoContabilBo2.AjustaDebitos(lancamentoContabilBo2.Valor.Value);
-                LancamentoContabilBO.Partida p1 = new LancamentoContabilBO.Partida()
+                LancamentoContabilBO.Partida credito = new LancamentoContabilBO.Partida()
                 {
                     IdContaContabil = insumoDaOrdem.ItemDeEstoque.GrupoDeEstoque.IdContaContabil,
                     ValorCredito = new Decimal?(movimentoDeEstoque.Valor)
                 };
-                lancamentoContabilBo2.AdicionaPartida(p1);
+                lancamentoContabilBo2.AdicionaPartida(credito);
                 movimentoDeEstoque.PropertyChanged += new PropertyChangedEventHandler(lancamentoContabilBo2.OrigemChanged);
                 lancamentoContabilBo2.Valida();
                 lancamentosContabeis.Add(lancamentoContabilBo2);
@@ -1273,22 +1273,22 @@ namespace Domain.ControleAgricola
                 throw new Exception("Área total das lavouras igual a zero!");
             foreach (OrdemDeServicoBO.LavouraAlvoBO lavoura in this.Lavouras)
             {
-                Decimal num = lavoura.Area / this.Area;
+                Decimal participacao = lavoura.Area / this.Area;
                 LancamentoContabilBO.Partida partida = new LancamentoContabilBO.Partida();
                 partida.IdContaContabil = movimentoDeEstoque.ItemDeEstoque.GrupoDeEstoque.IdCustoDespesa.Value;
                 partida.IdCentroDeCustos = new int?(lavoura.Lavoura.IdCentroDeCusto);
                 partida.IdUnidadeDeNegocios = lavoura.Lavoura.CentroDeCusto.IdUnidade;
-                partida.Quantidade = Decimal.Round(movimentoDeEstoque.Quantidade * num, 2);
-                partida.ValorDebito = new Decimal?(Decimal.Round(movimentoDeEstoque.Valor * num, 2));
+                partida.Quantidade = Decimal.Round(movimentoDeEstoque.Quantidade * participacao, 2);
+                partida.ValorDebito = new Decimal?(Decimal.Round(movimentoDeEstoque.Valor * participacao, 2));
                 lancamentoContabilBo2.AdicionaPartida(partida);
             }
             lancamentoContabilBo2.AjustaDebitos(lancamentoContabilBo2.Valor.Value);
-            LancamentoContabilBO.Partida p1 = new LancamentoContabilBO.Partida()
+            LancamentoContabilBO.Partida credito = new LancamentoContabilBO.Partida()
             {
                 IdContaContabil = movimentoDeEstoque.ItemDeEstoque.GrupoDeEstoque.IdContaContabil,
                 ValorCredito = new Decimal?(movimentoDeEstoque.Valor)
             };
-            lancamentoContabilBo2.AdicionaPartida(p1);
+            lancamentoContabilBo2.AdicionaPartida(credito);
             movimentoDeEstoque.PropertyChanged += new PropertyChangedEventHandler(lancamentoContabilBo2.OrigemChanged);
             lancamentoContabilBo2.Valida();
             return lancamentoContabilBo2;
@@ -1323,22 +1323,22 @@ namespace Domain.ControleAgricola
                     throw new Exception("Área total das lavouras igual a zero!");
                 foreach (OrdemDeServicoBO.LavouraAlvoBO lavoura in this.Lavouras)
                 {
-                    Decimal num = lavoura.Area / this.AreaTotal;
+                    Decimal participacao = lavoura.Area / this.AreaTotal;
                     LancamentoContabilBO.Partida partida = new LancamentoContabilBO.Partida();
                     partida.IdContaContabil = insumoDaOrdem.ItemDeEstoque.GrupoDeEstoque.IdCustoDespesa.Value;
                     partida.IdCentroDeCustos = new int?(lavoura.Lavoura.IdCentroDeCusto);
                     partida.IdUnidadeDeNegocios = lavoura.Lavoura.CentroDeCusto.IdUnidade;
-                    partida.Quantidade = Decimal.Round(movimentoDeEstoque.Quantidade * num, 2);
-                    partida.ValorCredito = new Decimal?(Decimal.Round(movimentoDeEstoque.Valor * num, 2));
+                    partida.Quantidade = Decimal.Round(movimentoDeEstoque.Quantidade * participacao, 2);
+                    partida.ValorCredito = new Decimal?(Decimal.Round(movimentoDeEstoque.Valor * participacao, 2));
                     lancamentoContabilBo2.AdicionaPartida(partida);
                 }
                 lancamentoContabilBo2.AjustaCreditos(lancamentoContabilBo2.Valor.Value);
-                LancamentoContabilBO.Partida p1 = new LancamentoContabilBO.Partida()
+                LancamentoContabilBO.Partida debito = new LancamentoContabilBO.Partida()
                 {
                     IdContaContabil = insumoDaOrdem.ItemDeEstoque.GrupoDeEstoque.IdContaContabil,
                     ValorDebito = new Decimal?(movimentoDeEstoque.Valor)
                 };
-                lancamentoContabilBo2.AdicionaPartida(p1);
+                lancamentoContabilBo2.AdicionaPartida(debito);
                 movimentoDeEstoque.PropertyChanged += new PropertyChangedEventHandler(lancamentoContabilBo2.OrigemChanged);
                 lancamentoContabilBo2.Valida();
                 lancamentosContabeis.Add(lancamentoContabilBo2);
@@ -1365,22 +1365,22 @@ namespace Domain.ControleAgricola
                 throw new Exception("Área total das lavouras igual a zero!");
             foreach (OrdemDeServicoBO.LavouraAlvoBO lavoura in this.Lavouras)
             {
-                Decimal num = lavoura.Area / this.AreaTotal;
+                Decimal participacao = lavoura.Area / this.AreaTotal;
                 LancamentoContabilBO.Partida partida = new LancamentoContabilBO.Partida();
                 partida.IdContaContabil = movimentoDeEstoque.ItemDeEstoque.GrupoDeEstoque.IdCustoDespesa.Value;
                 partida.IdCentroDeCustos = new int?(lavoura.Lavoura.IdCentroDeCusto);
                 partida.IdUnidadeDeNegocios = lavoura.Lavoura.CentroDeCusto.IdUnidade;
-                partida.Quantidade = Decimal.Round(movimentoDeEstoque.Quantidade * num, 2);
-                partida.ValorCredito = new Decimal?(Decimal.Round(movimentoDeEstoque.Valor * num, 2));
+                partida.Quantidade = Decimal.Round(movimentoDeEstoque.Quantidade * participacao, 2);
+                partida.ValorCredito = new Decimal?(Decimal.Round(movimentoDeEstoque.Valor * participacao, 2));
                 lancamentoContabilBo2.AdicionaPartida(partida);
             }
             lancamentoContabilBo2.AjustaCreditos(lancamentoContabilBo2.Valor.Value);
-            LancamentoContabilBO.Partida p1 = new LancamentoContabilBO.Partida()
+            LancamentoContabilBO.Partida debito = new LancamentoContabilBO.Partida()
             {
                 IdContaContabil = movimentoDeEstoque.ItemDeEstoque.GrupoDeEstoque.IdContaContabil,
                 ValorDebito = new Decimal?(movimentoDeEstoque.Valor)
             };
-            lancamentoContabilBo2.AdicionaPartida(p1);
+            lancamentoContabilBo2.AdicionaPartida(debito);
             movimentoDeEstoque.PropertyChanged += new PropertyChangedEventHandler(lancamentoContabilBo2.OrigemChanged);
             lancamentoContabilBo2.Valida();
             return lancamentoContabilBo2;
@@ -1475,7 +1475,7 @@ namespace Domain.ControleAgricola
 
         private BalancoDeOrdemDeServicoDTO consultaBalanco()
         {
-            BalancoDeOrdemDeServicoDTO balancoDeOrdemDeServicoDtO = new BalancoDeOrdemDeServicoDTO()
+            BalancoDeOrdemDeServicoDTO balanco = new BalancoDeOrdemDeServicoDTO()
             {
                 IdOrdemDeServico = this.Id,
                 AreaTotal = this.AreaTotal,
@@ -1485,7 +1485,7 @@ namespace Domain.ControleAgricola
             };
             foreach (OrdemDeServicoBO.InsumoBO insumo in this.Insumos)
             {
-                BalancoDeOrdemDeServicoDTO.Item obj = new BalancoDeOrdemDeServicoDTO.Item()
+                BalancoDeOrdemDeServicoDTO.Item item = new BalancoDeOrdemDeServicoDTO.Item()
                 {
                     AbreviaturaDaUnidadeDeMedida = insumo.ItemDeEstoque.Unidade.Abreviatura,
                     IdItemDeEstoque = insumo.IdItemDeEstoque,
@@ -1494,10 +1494,10 @@ namespace Domain.ControleAgricola
                     QuantidadeRetirada = insumo.QuantidadeRetirada - insumo.QuantidadeDevolvida,
                     ValorTotal = insumo.ValorRetirado - insumo.ValorDevolvido
                 };
-                balancoDeOrdemDeServicoDtO.Itens.Add(obj);
+                balanco.Itens.Add(item);
             }
-            balancoDeOrdemDeServicoDtO.Movimentos = this.repositorio.MovimentosDeEstoque.ListaMovimentosDeOrdemDeServico(this.Id);
-            return balancoDeOrdemDeServicoDtO;
+            balanco.Movimentos = this.repositorio.MovimentosDeEstoque.ListaMovimentosDeOrdemDeServico(this.Id);
+            return balanco;
         }
 
         public void EntityChanged(object sender, PropertyChangedEventArgs e)
@@ -2458,10 +2458,10 @@ namespace Domain.ControleAgricola
 
             public List<EventoBO> BaixaEstoqueDeCombustivel(FichaDeEstoqueBO fichaDeEstoque)
             {
-                FichaDeEstoqueBO.Item obj1 = fichaDeEstoque.RecuperaItem("Apontamento de OS", this.Id);
-                if (obj1 == null)
+                FichaDeEstoqueBO.Item itemDaFicha = fichaDeEstoque.RecuperaItem("Apontamento de OS", this.Id);
+                if (itemDaFicha == null)
                 {
-                    obj1 = new FichaDeEstoqueBO.Item()
+                    itemDaFicha = new FichaDeEstoqueBO.Item()
                     {
                         IdItemDeEstoque = this.IdCombustivel.Value,
                         IdOrigem = this.Id,
@@ -2474,20 +2474,20 @@ namespace Domain.ControleAgricola
                         Origem = "Apontamento de OS",
                         Repositorio = this.repositorio
                     };
-                    fichaDeEstoque.Itens.Add(obj1);
+                    fichaDeEstoque.Itens.Add(itemDaFicha);
                 }
-                obj1.DataEHora = DateTime.Now;
-                obj1.DataReferencia = this.DataEHoraTermino.Value.Date;
-                obj1.QuantidadeMovimento = (decimal)this.QuantidadeDeCombustivel;
-                obj1.Historico = string.Format("ABASTECIMENTO DE {0} CFME OS {1}", this.MaquinaDoApontamento.Descricao, this.IdOrdemDeServico);
-                obj1.IdUsuario = this.UsuarioDaSessao.Id;
+                itemDaFicha.DataEHora = DateTime.Now;
+                itemDaFicha.DataReferencia = this.DataEHoraTermino.Value.Date;
+                itemDaFicha.QuantidadeMovimento = (decimal)this.QuantidadeDeCombustivel;
+                itemDaFicha.Historico = string.Format("ABASTECIMENTO DE {0} CFME OS {1}", this.MaquinaDoApontamento.Descricao, this.IdOrdemDeServico);
+                itemDaFicha.IdUsuario = this.UsuarioDaSessao.Id;
                 StringBuilder stringBuilder = new StringBuilder();
-                List<EventoBO> eventoBoList = new List<EventoBO>();
+                List<EventoBO> eventos = new List<EventoBO>();
                 try
                 {
-                    List<EventoBO> collection = fichaDeEstoque.Recalcula();
-                    if (collection.Any())
-                        eventoBoList.AddRange(collection);
+                    List<EventoBO> eventosRecalculados = fichaDeEstoque.Recalcula();
+                    if (eventosRecalculados.Any())
+                        eventos.AddRange(eventosRecalculados);
                 }
                 catch (Exception ex)
                 {
@@ -2495,7 +2495,7 @@ namespace Domain.ControleAgricola
                 }
                 if (stringBuilder.Length > 0)
                     throw new Exception(stringBuilder.ToString());
-                return eventoBoList;
+                return eventos;
             }
 
             public LancamentoContabilBO ContabilizaConsumoDeCombustivel(decimal valorDoCombustivel)
@@ -2517,24 +2517,24 @@ namespace Domain.ControleAgricola
                 lancamentoContabilBo2.Repositorio = this.repositorio;
                 lancamentoContabilBo2.Valor = new Decimal?(valorDoCombustivel);
                 LancamentoContabilBO lancamentoContabilBo3 = lancamentoContabilBo2;
-                LancamentoContabilBO.Partida partida1 = new LancamentoContabilBO.Partida()
+                LancamentoContabilBO.Partida credito = new LancamentoContabilBO.Partida()
                 {
                     IdContaContabil = this.Combustivel.GrupoDeEstoque.IdContaContabil,
                     ValorCredito = new Decimal?(valorDoCombustivel)
                 };
-                lancamentoContabilBo3.AdicionaPartida(partida1);
+                lancamentoContabilBo3.AdicionaPartida(credito);
                 foreach (OrdemDeServicoBO.LavouraAlvoBO lavoura in ordemDeServico.Lavouras)
                 {
-                    Decimal num = ordemDeServico.AreaTotal == 0.0M ? 1M : lavoura.Area / ordemDeServico.AreaTotal;
-                    LancamentoContabilBO.Partida partida2 = new LancamentoContabilBO.Partida()
+                    Decimal participacao = ordemDeServico.AreaTotal == 0.0M ? 1M : lavoura.Area / ordemDeServico.AreaTotal;
+                    LancamentoContabilBO.Partida debito = new LancamentoContabilBO.Partida()
                     {
                         IdCentroDeCustos = new int?(lavoura.Lavoura.IdCentroDeCusto),
                         IdUnidadeDeNegocios = lavoura.Lavoura.CentroDeCusto.IdUnidade,
                         IdContaContabil = this.combustivel.GrupoDeEstoque.IdCustoDespesa.Value,
-                        Quantidade = Decimal.Round(this.QuantidadeDeCombustivel.Value * num, 2),
-                        ValorDebito = new Decimal?(Decimal.Round(valorDoCombustivel * num, 2))
+                        Quantidade = Decimal.Round(this.QuantidadeDeCombustivel.Value * participacao, 2),
+                        ValorDebito = new Decimal?(Decimal.Round(valorDoCombustivel * participacao, 2))
                     };
-                    lancamentoContabilBo3.AdicionaPartida(partida2);
+                    lancamentoContabilBo3.AdicionaPartida(debito);
                 }
                 lancamentoContabilBo3.AjustaDebitos(valorDoCombustivel);
                 return lancamentoContabilBo3;
