@@ -1212,17 +1212,16 @@ namespace Domain.ControleAgricola
                 MovimentoDeEstoqueBO movimentoDeEstoque = movimentosPorChave[new ValueTuple<int, int, int?>(i.IdLocal, i.IdItem, i.Lote?.Id)];
                 if (!insumoDaOrdem.ItemDeEstoque.GrupoDeEstoque.IdCustoDespesa.HasValue)
                     throw new Exception("O insumo " + insumoDaOrdem.ItemDeEstoque.Nome + " não está vinculado a uma conta de custos de produção!");
-                LancamentoContabilBO lancamentoContabilBo1 = new LancamentoContabilBO();
-                lancamentoContabilBo1.IdOrigem = movimentoDeEstoque.Id;
-                lancamentoContabilBo1.Origem = "MovimentoDeEstoque";
-                lancamentoContabilBo1.DataReferencia = new DateTime?(retirada.Data);
-                lancamentoContabilBo1.Historico = string.Format("APLICAÇÃO DE {0:#,##0.####} {1} DE {2} EM {3} TALHÃO {4}", i.Quantidade, insumoDaOrdem.ItemDeEstoque.Unidade.Abreviatura, i.NomeDoItem, this.Cultura.Nome, this.CodigosDosTalhoes).Truncate(150);
-                lancamentoContabilBo1.IdAnoAgricola = this.IdAnoAgricola;
-                lancamentoContabilBo1.IdEmpresa = movimentoDeEstoque.LocalDeArmazenagem.IdEmpresa;
-                lancamentoContabilBo1.NumeroDocumento = string.Format("OS {0}", this.Id);
-                lancamentoContabilBo1.Valor = new Decimal?(movimentoDeEstoque.Valor);
-                lancamentoContabilBo1.Repositorio = this.repositorio;
-                LancamentoContabilBO lancamentoContabilBo2 = lancamentoContabilBo1;
+                LancamentoContabilBO lancamento = new LancamentoContabilBO();
+                lancamento.IdOrigem = movimentoDeEstoque.Id;
+                lancamento.Origem = "MovimentoDeEstoque";
+                lancamento.DataReferencia = new DateTime?(retirada.Data);
+                lancamento.Historico = string.Format("APLICAÇÃO DE {0:#,##0.####} {1} DE {2} EM {3} TALHÃO {4}", i.Quantidade, insumoDaOrdem.ItemDeEstoque.Unidade.Abreviatura, i.NomeDoItem, this.Cultura.Nome, this.CodigosDosTalhoes).Truncate(150);
+                lancamento.IdAnoAgricola = this.IdAnoAgricola;
+                lancamento.IdEmpresa = movimentoDeEstoque.LocalDeArmazenagem.IdEmpresa;
+                lancamento.NumeroDocumento = string.Format("OS {0}", this.Id);
+                lancamento.Valor = new Decimal?(movimentoDeEstoque.Valor);
+                lancamento.Repositorio = this.repositorio;
                 if (this.Area == 0.0M)
                     throw new Exception("Área total das lavouras igual a zero!");
                 foreach (OrdemDeServicoBO.LavouraAlvoBO lavoura in this.Lavouras)
@@ -1234,18 +1233,18 @@ namespace Domain.ControleAgricola
                     partida.IdUnidadeDeNegocios = lavoura.Lavoura.CentroDeCusto.IdUnidade;
                     partida.Quantidade = Decimal.Round(movimentoDeEstoque.Quantidade * participacao, 2);
                     partida.ValorDebito = new Decimal?(Decimal.Round(movimentoDeEstoque.Valor * participacao, 2));
-                    lancamentoContabilBo2.AdicionaPartida(partida);
+                    lancamento.AdicionaPartida(partida);
                 }
-                lancamentoContabilBo2.AjustaDebitos(lancamentoContabilBo2.Valor.Value);
+                lancamento.AjustaDebitos(lancamento.Valor.Value);
                 LancamentoContabilBO.Partida credito = new LancamentoContabilBO.Partida()
                 {
                     IdContaContabil = insumoDaOrdem.ItemDeEstoque.GrupoDeEstoque.IdContaContabil,
                     ValorCredito = new Decimal?(movimentoDeEstoque.Valor)
                 };
-                lancamentoContabilBo2.AdicionaPartida(credito);
-                movimentoDeEstoque.PropertyChanged += new PropertyChangedEventHandler(lancamentoContabilBo2.OrigemChanged);
-                lancamentoContabilBo2.Valida();
-                lancamentosContabeis.Add(lancamentoContabilBo2);
+                lancamento.AdicionaPartida(credito);
+                movimentoDeEstoque.PropertyChanged += new PropertyChangedEventHandler(lancamento.OrigemChanged);
+                lancamento.Valida();
+                lancamentosContabeis.Add(lancamento);
             }
             return lancamentosContabeis;
         }
@@ -1258,17 +1257,16 @@ namespace Domain.ControleAgricola
             local.Repositorio = this.repositorio;
             if (!movimentoDeEstoque.ItemDeEstoque.GrupoDeEstoque.IdCustoDespesa.HasValue)
                 throw new Exception("Conta de custos não parametrizada!");
-            LancamentoContabilBO lancamentoContabilBo1 = new LancamentoContabilBO();
-            lancamentoContabilBo1.IdOrigem = movimentoDeEstoque.Id;
-            lancamentoContabilBo1.Origem = "MovimentoDeEstoque";
-            lancamentoContabilBo1.DataReferencia = new DateTime?(movimentoDeEstoque.DataReferencia);
-            lancamentoContabilBo1.Historico = string.Format("APLICAÇÃO DE {0:#,##0.####} {1} DE {2} EM {3} TALHÃO {4}", movimentoDeEstoque.Quantidade, movimentoDeEstoque.ItemDeEstoque.Unidade.Abreviatura, movimentoDeEstoque.ItemDeEstoque.Nome, this.Cultura.Nome, this.CodigosDosTalhoes).Truncate(150);
-            lancamentoContabilBo1.IdAnoAgricola = this.IdAnoAgricola;
-            lancamentoContabilBo1.IdEmpresa = local.IdEmpresa;
-            lancamentoContabilBo1.NumeroDocumento = string.Format("OS {0}", this.Id);
-            lancamentoContabilBo1.Valor = new Decimal?(movimentoDeEstoque.Valor);
-            lancamentoContabilBo1.Repositorio = this.repositorio;
-            LancamentoContabilBO lancamentoContabilBo2 = lancamentoContabilBo1;
+            LancamentoContabilBO lancamento = new LancamentoContabilBO();
+            lancamento.IdOrigem = movimentoDeEstoque.Id;
+            lancamento.Origem = "MovimentoDeEstoque";
+            lancamento.DataReferencia = new DateTime?(movimentoDeEstoque.DataReferencia);
+            lancamento.Historico = string.Format("APLICAÇÃO DE {0:#,##0.####} {1} DE {2} EM {3} TALHÃO {4}", movimentoDeEstoque.Quantidade, movimentoDeEstoque.ItemDeEstoque.Unidade.Abreviatura, movimentoDeEstoque.ItemDeEstoque.Nome, this.Cultura.Nome, this.CodigosDosTalhoes).Truncate(150);
+            lancamento.IdAnoAgricola = this.IdAnoAgricola;
+            lancamento.IdEmpresa = local.IdEmpresa;
+            lancamento.NumeroDocumento = string.Format("OS {0}", this.Id);
+            lancamento.Valor = new Decimal?(movimentoDeEstoque.Valor);
+            lancamento.Repositorio = this.repositorio;
             if (this.Area == 0.0M)
                 throw new Exception("Área total das lavouras igual a zero!");
             foreach (OrdemDeServicoBO.LavouraAlvoBO lavoura in this.Lavouras)
@@ -1280,18 +1278,18 @@ namespace Domain.ControleAgricola
                 partida.IdUnidadeDeNegocios = lavoura.Lavoura.CentroDeCusto.IdUnidade;
                 partida.Quantidade = Decimal.Round(movimentoDeEstoque.Quantidade * participacao, 2);
                 partida.ValorDebito = new Decimal?(Decimal.Round(movimentoDeEstoque.Valor * participacao, 2));
-                lancamentoContabilBo2.AdicionaPartida(partida);
+                lancamento.AdicionaPartida(partida);
             }
-            lancamentoContabilBo2.AjustaDebitos(lancamentoContabilBo2.Valor.Value);
+            lancamento.AjustaDebitos(lancamento.Valor.Value);
             LancamentoContabilBO.Partida credito = new LancamentoContabilBO.Partida()
             {
                 IdContaContabil = movimentoDeEstoque.ItemDeEstoque.GrupoDeEstoque.IdContaContabil,
                 ValorCredito = new Decimal?(movimentoDeEstoque.Valor)
             };
-            lancamentoContabilBo2.AdicionaPartida(credito);
-            movimentoDeEstoque.PropertyChanged += new PropertyChangedEventHandler(lancamentoContabilBo2.OrigemChanged);
-            lancamentoContabilBo2.Valida();
-            return lancamentoContabilBo2;
+            lancamento.AdicionaPartida(credito);
+            movimentoDeEstoque.PropertyChanged += new PropertyChangedEventHandler(lancamento.OrigemChanged);
+            lancamento.Valida();
+            return lancamento;
         }
 
         public List<LancamentoContabilBO> ContabilizaDevolucaoDeEstoque(MovimentacaoDeInsumosDTO devolucao, IEnumerable<MovimentoDeEstoqueBO> movimentosDeEstoque)
@@ -1308,17 +1306,16 @@ namespace Domain.ControleAgricola
                 MovimentoDeEstoqueBO movimentoDeEstoque = movimentosPorItem[new ValueTuple<int, int, int?>(i.IdLocal, i.IdItem, i.Lote?.Id)];
                 if (!insumoDaOrdem.ItemDeEstoque.GrupoDeEstoque.IdCustoDespesa.HasValue)
                     throw new Exception("O insumo " + insumoDaOrdem.ItemDeEstoque.Nome + " não está vinculado a uma conta de custos de produção!");
-                LancamentoContabilBO lancamentoContabilBo1 = new LancamentoContabilBO();
-                lancamentoContabilBo1.IdOrigem = movimentoDeEstoque.Id;
-                lancamentoContabilBo1.Origem = "MovimentoDeEstoque";
-                lancamentoContabilBo1.DataReferencia = new DateTime?(devolucao.Data);
-                lancamentoContabilBo1.Historico = string.Format("DEVOLUÇÃO DE {0:#,##0.####} {1} DE {2} CFME ORDEM DE SERVIÇO {3}", i.Quantidade, i.AbreviaturaDaUnidade, i.NomeDoItem, this.Id);
-                lancamentoContabilBo1.IdAnoAgricola = this.IdAnoAgricola;
-                lancamentoContabilBo1.IdEmpresa = movimentoDeEstoque.LocalDeArmazenagem.IdEmpresa;
-                lancamentoContabilBo1.NumeroDocumento = string.Format("OS {0}", this.Id);
-                lancamentoContabilBo1.Valor = new Decimal?(movimentoDeEstoque.Valor);
-                lancamentoContabilBo1.Repositorio = this.repositorio;
-                LancamentoContabilBO lancamentoContabilBo2 = lancamentoContabilBo1;
+                LancamentoContabilBO lancamento = new LancamentoContabilBO();
+                lancamento.IdOrigem = movimentoDeEstoque.Id;
+                lancamento.Origem = "MovimentoDeEstoque";
+                lancamento.DataReferencia = new DateTime?(devolucao.Data);
+                lancamento.Historico = string.Format("DEVOLUÇÃO DE {0:#,##0.####} {1} DE {2} CFME ORDEM DE SERVIÇO {3}", i.Quantidade, i.AbreviaturaDaUnidade, i.NomeDoItem, this.Id);
+                lancamento.IdAnoAgricola = this.IdAnoAgricola;
+                lancamento.IdEmpresa = movimentoDeEstoque.LocalDeArmazenagem.IdEmpresa;
+                lancamento.NumeroDocumento = string.Format("OS {0}", this.Id);
+                lancamento.Valor = new Decimal?(movimentoDeEstoque.Valor);
+                lancamento.Repositorio = this.repositorio;
                 if (this.AreaTotal == 0.0M)
                     throw new Exception("Área total das lavouras igual a zero!");
                 foreach (OrdemDeServicoBO.LavouraAlvoBO lavoura in this.Lavouras)
@@ -1330,18 +1327,18 @@ namespace Domain.ControleAgricola
                     partida.IdUnidadeDeNegocios = lavoura.Lavoura.CentroDeCusto.IdUnidade;
                     partida.Quantidade = Decimal.Round(movimentoDeEstoque.Quantidade * participacao, 2);
                     partida.ValorCredito = new Decimal?(Decimal.Round(movimentoDeEstoque.Valor * participacao, 2));
-                    lancamentoContabilBo2.AdicionaPartida(partida);
+                    lancamento.AdicionaPartida(partida);
                 }
-                lancamentoContabilBo2.AjustaCreditos(lancamentoContabilBo2.Valor.Value);
+                lancamento.AjustaCreditos(lancamento.Valor.Value);
                 LancamentoContabilBO.Partida debito = new LancamentoContabilBO.Partida()
                 {
                     IdContaContabil = insumoDaOrdem.ItemDeEstoque.GrupoDeEstoque.IdContaContabil,
                     ValorDebito = new Decimal?(movimentoDeEstoque.Valor)
                 };
-                lancamentoContabilBo2.AdicionaPartida(debito);
-                movimentoDeEstoque.PropertyChanged += new PropertyChangedEventHandler(lancamentoContabilBo2.OrigemChanged);
-                lancamentoContabilBo2.Valida();
-                lancamentosContabeis.Add(lancamentoContabilBo2);
+                lancamento.AdicionaPartida(debito);
+                movimentoDeEstoque.PropertyChanged += new PropertyChangedEventHandler(lancamento.OrigemChanged);
+                lancamento.Valida();
+                lancamentosContabeis.Add(lancamento);
             }
             return lancamentosContabeis;
         }
@@ -1350,17 +1347,16 @@ namespace Domain.ControleAgricola
         {
             if (!movimentoDeEstoque.ItemDeEstoque.GrupoDeEstoque.IdCustoDespesa.HasValue)
                 throw new Exception("O insumo não está vinculado a uma conta de custos de produção!");
-            LancamentoContabilBO lancamentoContabilBo1 = new LancamentoContabilBO();
-            lancamentoContabilBo1.IdOrigem = movimentoDeEstoque.Id;
-            lancamentoContabilBo1.Origem = "MovimentoDeEstoque";
-            lancamentoContabilBo1.DataReferencia = new DateTime?(movimentoDeEstoque.DataReferencia);
-            lancamentoContabilBo1.Historico = string.Format("DEVOLUÇÃO DE {0:#,##0.####} {1} DE {2} CFME ORDEM DE SERVIÇO {3}", movimentoDeEstoque.Quantidade, movimentoDeEstoque.ItemDeEstoque.Unidade.Abreviatura, movimentoDeEstoque.ItemDeEstoque.Nome, this.Id);
-            lancamentoContabilBo1.IdAnoAgricola = this.IdAnoAgricola;
-            lancamentoContabilBo1.IdEmpresa = movimentoDeEstoque.LocalDeArmazenagem.IdEmpresa;
-            lancamentoContabilBo1.NumeroDocumento = string.Format("OS {0}", this.Id);
-            lancamentoContabilBo1.Valor = new Decimal?(movimentoDeEstoque.Valor);
-            lancamentoContabilBo1.Repositorio = this.repositorio;
-            LancamentoContabilBO lancamentoContabilBo2 = lancamentoContabilBo1;
+            LancamentoContabilBO lancamento = new LancamentoContabilBO();
+            lancamento.IdOrigem = movimentoDeEstoque.Id;
+            lancamento.Origem = "MovimentoDeEstoque";
+            lancamento.DataReferencia = new DateTime?(movimentoDeEstoque.DataReferencia);
+            lancamento.Historico = string.Format("DEVOLUÇÃO DE {0:#,##0.####} {1} DE {2} CFME ORDEM DE SERVIÇO {3}", movimentoDeEstoque.Quantidade, movimentoDeEstoque.ItemDeEstoque.Unidade.Abreviatura, movimentoDeEstoque.ItemDeEstoque.Nome, this.Id);
+            lancamento.IdAnoAgricola = this.IdAnoAgricola;
+            lancamento.IdEmpresa = movimentoDeEstoque.LocalDeArmazenagem.IdEmpresa;
+            lancamento.NumeroDocumento = string.Format("OS {0}", this.Id);
+            lancamento.Valor = new Decimal?(movimentoDeEstoque.Valor);
+            lancamento.Repositorio = this.repositorio;
             if (this.AreaTotal == 0.0M)
                 throw new Exception("Área total das lavouras igual a zero!");
             foreach (OrdemDeServicoBO.LavouraAlvoBO lavoura in this.Lavouras)
@@ -1372,18 +1368,18 @@ namespace Domain.ControleAgricola
                 partida.IdUnidadeDeNegocios = lavoura.Lavoura.CentroDeCusto.IdUnidade;
                 partida.Quantidade = Decimal.Round(movimentoDeEstoque.Quantidade * participacao, 2);
                 partida.ValorCredito = new Decimal?(Decimal.Round(movimentoDeEstoque.Valor * participacao, 2));
-                lancamentoContabilBo2.AdicionaPartida(partida);
+                lancamento.AdicionaPartida(partida);
             }
-            lancamentoContabilBo2.AjustaCreditos(lancamentoContabilBo2.Valor.Value);
+            lancamento.AjustaCreditos(lancamento.Valor.Value);
             LancamentoContabilBO.Partida debito = new LancamentoContabilBO.Partida()
             {
                 IdContaContabil = movimentoDeEstoque.ItemDeEstoque.GrupoDeEstoque.IdContaContabil,
                 ValorDebito = new Decimal?(movimentoDeEstoque.Valor)
             };
-            lancamentoContabilBo2.AdicionaPartida(debito);
-            movimentoDeEstoque.PropertyChanged += new PropertyChangedEventHandler(lancamentoContabilBo2.OrigemChanged);
-            lancamentoContabilBo2.Valida();
-            return lancamentoContabilBo2;
+            lancamento.AdicionaPartida(debito);
+            movimentoDeEstoque.PropertyChanged += new PropertyChangedEventHandler(lancamento.OrigemChanged);
+            lancamento.Valida();
+            return lancamento;
         }
 
         public LancamentoContabilBO ContabilizaPrestacaoDeServicosInterna()
@@ -2504,25 +2500,24 @@ namespace Domain.ControleAgricola
                     throw new Exception("Conta de custos do grupo de estoque " + this.combustivel.GrupoDeEstoque.Nome + " não parametrizada!");
                 OrdemDeServicoBO ordemDeServico = this.repositorio.OrdensDeServicos.ConsultaOrdem(this.IdOrdemDeServico);
                 ordemDeServico.Repositorio = this.repositorio;
-                LancamentoContabilBO lancamentoContabilBo1 = this.repositorio.LancamentosContabeis.Consulta("Apontamento de OS", this.Id);
-                LancamentoContabilBO lancamentoContabilBo2 = new LancamentoContabilBO();
-                lancamentoContabilBo2.DataReferencia = new DateTime?(this.DataEHoraTermino.Value.Date);
-                lancamentoContabilBo2.Historico = string.Format("ABASTECIMENTO DE {0} CFME OS {1}", this.MaquinaDoApontamento.Descricao, this.IdOrdemDeServico);
-                lancamentoContabilBo2.Id = lancamentoContabilBo1 != null ? lancamentoContabilBo1.Id : 0;
-                lancamentoContabilBo2.IdAnoAgricola = ordemDeServico.IdAnoAgricola;
-                lancamentoContabilBo2.IdEmpresa = ordemDeServico.Lavouras.First().Lavoura.IdEmpresa;
-                lancamentoContabilBo2.IdOrigem = this.Id;
-                lancamentoContabilBo2.NumeroDocumento = string.Format("OS {0}", this.IdOrdemDeServico);
-                lancamentoContabilBo2.Origem = "Apontamento de OS";
-                lancamentoContabilBo2.Repositorio = this.repositorio;
-                lancamentoContabilBo2.Valor = new Decimal?(valorDoCombustivel);
-                LancamentoContabilBO lancamentoContabilBo3 = lancamentoContabilBo2;
+                LancamentoContabilBO lancamentoExistente = this.repositorio.LancamentosContabeis.Consulta("Apontamento de OS", this.Id);
+                LancamentoContabilBO lancamento = new LancamentoContabilBO();
+                lancamento.DataReferencia = new DateTime?(this.DataEHoraTermino.Value.Date);
+                lancamento.Historico = string.Format("ABASTECIMENTO DE {0} CFME OS {1}", this.MaquinaDoApontamento.Descricao, this.IdOrdemDeServico);
+                lancamento.Id = lancamentoExistente != null ? lancamentoExistente.Id : 0;
+                lancamento.IdAnoAgricola = ordemDeServico.IdAnoAgricola;
+                lancamento.IdEmpresa = ordemDeServico.Lavouras.First().Lavoura.IdEmpresa;
+                lancamento.IdOrigem = this.Id;
+                lancamento.NumeroDocumento = string.Format("OS {0}", this.IdOrdemDeServico);
+                lancamento.Origem = "Apontamento de OS";
+                lancamento.Repositorio = this.repositorio;
+                lancamento.Valor = new Decimal?(valorDoCombustivel);
                 LancamentoContabilBO.Partida credito = new LancamentoContabilBO.Partida()
                 {
                     IdContaContabil = this.Combustivel.GrupoDeEstoque.IdContaContabil,
                     ValorCredito = new Decimal?(valorDoCombustivel)
                 };
-                lancamentoContabilBo3.AdicionaPartida(credito);
+                lancamento.AdicionaPartida(credito);
                 foreach (OrdemDeServicoBO.LavouraAlvoBO lavoura in ordemDeServico.Lavouras)
                 {
                     Decimal participacao = ordemDeServico.AreaTotal == 0.0M ? 1M : lavoura.Area / ordemDeServico.AreaTotal;
@@ -2534,10 +2529,10 @@ namespace Domain.ControleAgricola
                         Quantidade = Decimal.Round(this.QuantidadeDeCombustivel.Value * participacao, 2),
                         ValorDebito = new Decimal?(Decimal.Round(valorDoCombustivel * participacao, 2))
                     };
-                    lancamentoContabilBo3.AdicionaPartida(debito);
+                    lancamento.AdicionaPartida(debito);
                 }
-                lancamentoContabilBo3.AjustaDebitos(valorDoCombustivel);
-                return lancamentoContabilBo3;
+                lancamento.AjustaDebitos(valorDoCombustivel);
+                return lancamento;
             }
 
             public void OrdemChanged(object sender, PropertyChangedEventArgs e)
