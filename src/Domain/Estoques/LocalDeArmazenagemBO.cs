@@ -51,9 +51,7 @@ namespace Domain.Estoques
       get => this.idUnidadeDeNegocio;
       set
       {
-        int? idUnidadeDeNegocio = this.idUnidadeDeNegocio;
-        int? nullable = value;
-        if ((idUnidadeDeNegocio.GetValueOrDefault() == nullable.GetValueOrDefault() ? (idUnidadeDeNegocio.HasValue == nullable.HasValue ? 1 : 0) : 0) != 0)
+        if (this.idUnidadeDeNegocio == value)
           return;
         this.idUnidadeDeNegocio = value;
         this.ln(jr.IdUnidadeDeNegocio);
@@ -158,9 +156,7 @@ namespace Domain.Estoques
       get => this.codigoNuntec;
       set
       {
-        int? codigoNuntec = this.codigoNuntec;
-        int? nullable = value;
-        if ((codigoNuntec.GetValueOrDefault() == nullable.GetValueOrDefault() ? (codigoNuntec.HasValue == nullable.HasValue ? 1 : 0) : 0) != 0)
+        if (this.codigoNuntec == value)
           return;
         this.codigoNuntec = value;
         this.ln(jr.CodigoNuntec);

@@ -134,9 +134,7 @@ namespace Domain.Estoques
             get => this.dataEHoraDaEntrada;
             set
             {
-                DateTime? dataEHoraDaEntrada = this.dataEHoraDaEntrada;
-                DateTime? nullable = value;
-                if ((dataEHoraDaEntrada.HasValue == nullable.HasValue ? (dataEHoraDaEntrada.HasValue ? (dataEHoraDaEntrada.GetValueOrDefault() == nullable.GetValueOrDefault() ? 1 : 0) : 1) : 0) != 0)
+                if (this.dataEHoraDaEntrada == value)
                     return;
                 this.dataEHoraDaEntrada = value;
                 this.ln(jr.DataEHoraDaEntrada);
@@ -148,9 +146,7 @@ namespace Domain.Estoques
             get => this.dataEHoraDaSaida;
             set
             {
-                DateTime? dataEHoraDaSaida = this.dataEHoraDaSaida;
-                DateTime? nullable = value;
-                if ((dataEHoraDaSaida.HasValue == nullable.HasValue ? (dataEHoraDaSaida.HasValue ? (dataEHoraDaSaida.GetValueOrDefault() == nullable.GetValueOrDefault() ? 1 : 0) : 1) : 0) != 0)
+                if (this.dataEHoraDaSaida == value)
                     return;
                 this.dataEHoraDaSaida = value;
                 this.ln(jr.DataEHoraDaSaida);
@@ -162,9 +158,7 @@ namespace Domain.Estoques
             get => this.pesoNaEntrada;
             set
             {
-                int? pesoNaEntrada = this.pesoNaEntrada;
-                int? nullable = value;
-                if ((pesoNaEntrada.GetValueOrDefault() == nullable.GetValueOrDefault() ? (pesoNaEntrada.HasValue == nullable.HasValue ? 1 : 0) : 0) != 0)
+                if (this.pesoNaEntrada == value)
                     return;
                 this.pesoNaEntrada = value;
                 this.ln(jr.PesoBruto);
@@ -178,9 +172,7 @@ namespace Domain.Estoques
             get => this.pesoNaSaida;
             set
             {
-                int? pesoNaSaida = this.pesoNaSaida;
-                int? nullable = value;
-                if ((pesoNaSaida.GetValueOrDefault() == nullable.GetValueOrDefault() ? (pesoNaSaida.HasValue == nullable.HasValue ? 1 : 0) : 0) != 0)
+                if (this.pesoNaSaida == value)
                     return;
                 this.pesoNaSaida = value;
                 this.ln(jr.PesoBruto);
@@ -194,9 +186,7 @@ namespace Domain.Estoques
             get => this.pesoLiquido;
             set
             {
-                int? pesoLiquido = this.pesoLiquido;
-                int? nullable = value;
-                if ((pesoLiquido.GetValueOrDefault() == nullable.GetValueOrDefault() ? (pesoLiquido.HasValue == nullable.HasValue ? 1 : 0) : 0) != 0)
+                if (this.pesoLiquido == value)
                     return;
                 this.pesoLiquido = value;
                 this.ln(jr.PesoLiquido);
@@ -207,9 +197,7 @@ namespace Domain.Estoques
             get => this.dataEHoraDaEmissaoDoTicket;
             set
             {
-                DateTime? dataEHoraDaEmissaoDoTicket = this.dataEHoraDaEmissaoDoTicket;
-                DateTime? nullable = value;
-                if ((dataEHoraDaEmissaoDoTicket.HasValue == nullable.HasValue ? (dataEHoraDaEmissaoDoTicket.HasValue ? (dataEHoraDaEmissaoDoTicket.GetValueOrDefault() == nullable.GetValueOrDefault() ? 1 : 0) : 1) : 0) != 0)
+                if (this.dataEHoraDaEmissaoDoTicket == value)
                     return;
                 this.dataEHoraDaEmissaoDoTicket = value;
                 this.ln(jr.Descricao);
@@ -223,9 +211,7 @@ namespace Domain.Estoques
             get => this.dataEHoraDoCancelamento;
             set
             {
-                DateTime? dataEHoraDoCancelamento = this.dataEHoraDoCancelamento;
-                DateTime? nullable = value;
-                if ((dataEHoraDoCancelamento.HasValue == nullable.HasValue ? (dataEHoraDoCancelamento.HasValue ? (dataEHoraDoCancelamento.GetValueOrDefault() == nullable.GetValueOrDefault() ? 1 : 0) : 1) : 0) != 0)
+                if (this.dataEHoraDoCancelamento == value)
                     return;
                 this.dataEHoraDoCancelamento = value;
                 this.ln(jr.IsCancelada);
@@ -238,9 +224,7 @@ namespace Domain.Estoques
             get => this.idItemDeEstoque;
             set
             {
-                int? idItemDeEstoque = this.idItemDeEstoque;
-                int? nullable = value;
-                if ((idItemDeEstoque.GetValueOrDefault() == nullable.GetValueOrDefault() ? (idItemDeEstoque.HasValue == nullable.HasValue ? 1 : 0) : 0) != 0)
+                if (this.idItemDeEstoque == value)
                     return;
                 this.idItemDeEstoque = value;
                 this.ln(jr.IdItemDeEstoque);
@@ -252,9 +236,7 @@ namespace Domain.Estoques
             get => this.idLavoura;
             set
             {
-                int? idLavoura = this.idLavoura;
-                int? nullable = value;
-                if ((idLavoura.GetValueOrDefault() == nullable.GetValueOrDefault() ? (idLavoura.HasValue == nullable.HasValue ? 1 : 0) : 0) != 0)
+                if (this.idLavoura == value)
                     return;
                 this.idLavoura = value;
                 this.ln(jr.IdLavoura);
