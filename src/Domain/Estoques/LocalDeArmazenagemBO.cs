@@ -128,7 +128,7 @@ namespace Domain.Estoques
         this.inscricaoEstadual = value;
         this.ln(jr.InscricaoEstadualBO);
         this.ln(jr.InscricaoEstadual);
-        this.inscricaoEstadualBO = (InscricaoEstadualBO) null;
+        this.inscricaoEstadualBO = null;
       }
     }
 
@@ -140,12 +140,12 @@ namespace Domain.Estoques
         if (estadualBo1 != null)
           return estadualBo1;
         if (string.IsNullOrEmpty(this.inscricaoEstadual))
-          return (InscricaoEstadualBO) null;
+          return null;
         if (this.repositorio == null)
           throw new Exception("Falha ao acessar o repositório de inscrições estaduais!");
         InscricaoEstadualBO estadualBo2 = this.repositorio.InscricoesEstaduais.Consulta(this.inscricaoEstadual);
         if (estadualBo2 == null)
-          return (InscricaoEstadualBO) null;
+          return null;
         estadualBo2.Repositorio = this.repositorio;
         return this.inscricaoEstadualBO = estadualBo2;
       }
@@ -168,7 +168,7 @@ namespace Domain.Estoques
       get => this.idsUsuariosAutorizados;
       set
       {
-        if (object.Equals((object) this.idsUsuariosAutorizados, (object) value))
+        if (object.Equals(this.idsUsuariosAutorizados, value))
           return;
         this.idsUsuariosAutorizados = value;
         this.ln(jr.IdsUsuariosAutorizados);

@@ -43,7 +43,7 @@ namespace Domain.Estoques
             get => this.timeStamp;
             set
             {
-                if (object.Equals((object)this.timeStamp, (object)value))
+                if (object.Equals(this.timeStamp, value))
                     return;
                 this.timeStamp = value;
                 this.ln(jr.TimeStamp);
