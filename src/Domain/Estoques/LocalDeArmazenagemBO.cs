@@ -136,18 +136,18 @@ namespace Domain.Estoques
     {
       get
       {
-        InscricaoEstadualBO estadualBo1 = this.inscricaoEstadualBO;
-        if (estadualBo1 != null)
-          return estadualBo1;
+        InscricaoEstadualBO inscricaoCarregada = this.inscricaoEstadualBO;
+        if (inscricaoCarregada != null)
+          return inscricaoCarregada;
         if (string.IsNullOrEmpty(this.inscricaoEstadual))
           return null;
         if (this.repositorio == null)
           throw new Exception("Falha ao acessar o repositório de inscrições estaduais!");
-        InscricaoEstadualBO estadualBo2 = this.repositorio.InscricoesEstaduais.Consulta(this.inscricaoEstadual);
-        if (estadualBo2 == null)
+        InscricaoEstadualBO inscricaoConsultada = this.repositorio.InscricoesEstaduais.Consulta(this.inscricaoEstadual);
+        if (inscricaoConsultada == null)
           return null;
-        estadualBo2.Repositorio = this.repositorio;
-        return this.inscricaoEstadualBO = estadualBo2;
+        inscricaoConsultada.Repositorio = this.repositorio;
+        return this.inscricaoEstadualBO = inscricaoConsultada;
       }
     }
 
