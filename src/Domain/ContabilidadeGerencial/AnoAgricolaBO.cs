@@ -23,12 +23,11 @@ namespace Domain.ContabilidadeGerencial
 			}
 			set
 			{
-				AnoAgricolaBO anoAgricolaBO = this;
 
 				if (this.anoInicial != value)
 				{
 					this.anoInicial = value;
-					anoAgricolaBO.ln(jr.AnoInicial);
+					this.ln(jr.AnoInicial);
 				}
 
 			}
@@ -42,12 +41,11 @@ namespace Domain.ContabilidadeGerencial
 			}
 			set
 			{
-				AnoAgricolaBO anoAgricolaBO = this;
 
 				if (this.anoFinal != value)
 				{
 					this.anoFinal = value;
-					anoAgricolaBO.ln(jr.AnoFinal);
+					this.ln(jr.AnoFinal);
 				}
 
 			}
@@ -61,12 +59,11 @@ namespace Domain.ContabilidadeGerencial
 			}
 			set
 			{
-				AnoAgricolaBO anoAgricolaBO = this;
 
 				if (this.ativo != value)
 				{
 					this.ativo = value;
-					anoAgricolaBO.ln(jr.Ativo);
+					this.ln(jr.Ativo);
 				}
 
 			}
@@ -80,12 +77,11 @@ namespace Domain.ContabilidadeGerencial
 			}
 			set
 			{
-				AnoAgricolaBO anoAgricolaBO = this;
 
 				if (!string.Equals(this.anoFormatado, value, StringComparison.Ordinal))
 				{
 					this.anoFormatado = value;
-					anoAgricolaBO.ln(jr.AnoFormatado);
+					this.ln(jr.AnoFormatado);
 				}
 
 			}
@@ -99,12 +95,11 @@ namespace Domain.ContabilidadeGerencial
 			}
 			set
 			{
-				AnoAgricolaBO anoAgricolaBO = this;
 
 				if (!DateTime.Equals(this.dataInicial, value))
 				{
 					this.dataInicial = value;
-					anoAgricolaBO.ln(jr.DataInicial);
+					this.ln(jr.DataInicial);
 				}
 
 			}
@@ -118,12 +113,11 @@ namespace Domain.ContabilidadeGerencial
 			}
 			set
 			{
-				AnoAgricolaBO anoAgricolaBO = this;
 
 				if (!DateTime.Equals(this.dataFinal, value))
 				{
 					this.dataFinal = value;
-					anoAgricolaBO.ln(jr.DataFinal);
+					this.ln(jr.DataFinal);
 				}
 
 			}

@@ -20,12 +20,11 @@ namespace Domain.ContabilidadeGerencial
 			}
 			set
 			{
-				ApropriacaoDoBudgetBO apropriacaoDoBudgetBO = this;
 
 				if (!string.Equals(this.origem, value, StringComparison.Ordinal))
 				{
 					this.origem = value;
-					apropriacaoDoBudgetBO.ln(jr.Origem);
+					this.ln(jr.Origem);
 				}
 
 			}
@@ -39,12 +38,11 @@ namespace Domain.ContabilidadeGerencial
 			}
 			set
 			{
-				ApropriacaoDoBudgetBO apropriacaoDoBudgetBO = this;
 
 				if (this.idOrigem != value)
 				{
 					this.idOrigem = value;
-					apropriacaoDoBudgetBO.ln(jr.IdOrigem);
+					this.ln(jr.IdOrigem);
 				}
 
 			}
@@ -58,12 +56,11 @@ namespace Domain.ContabilidadeGerencial
 			}
 			set
 			{
-				ApropriacaoDoBudgetBO apropriacaoDoBudgetBO = this;
 
 				if (!string.Equals(this.descricao, value, StringComparison.Ordinal))
 				{
 					this.descricao = value;
-					apropriacaoDoBudgetBO.ln(jr.Descricao);
+					this.ln(jr.Descricao);
 				}
 
 			}
@@ -77,12 +74,11 @@ namespace Domain.ContabilidadeGerencial
 			}
 			set
 			{
-				ApropriacaoDoBudgetBO apropriacaoDoBudgetBO = this;
 
 				if (!decimal.Equals(this.valor, value))
 				{
 					this.valor = value;
-					apropriacaoDoBudgetBO.ln(jr.Valor);
+					this.ln(jr.Valor);
 				}
 
 			}
@@ -148,12 +144,11 @@ namespace Domain.ContabilidadeGerencial
 				}
 				set
 				{
-					Item item = this;
 
 					if (this.idApropriacao != value)
 					{
 						this.idApropriacao = value;
-						item.ln(jr.IdApropriacao);
+						this.ln(jr.IdApropriacao);
 					}
 
 				}
@@ -167,12 +162,11 @@ namespace Domain.ContabilidadeGerencial
 				}
 				set
 				{
-					Item item = this;
 
 					if (this.idConta != value)
 					{
 						this.idConta = value;
-						item.ln(jr.IdConta);
+						this.ln(jr.IdConta);
 					}
 
 				}
@@ -186,12 +180,11 @@ namespace Domain.ContabilidadeGerencial
 				}
 				set
 				{
-					Item item = this;
 
 					if (!decimal.Equals(this.percentagem, value))
 					{
 						this.percentagem = value;
-						item.ln(jr.Percentagem);
+						this.ln(jr.Percentagem);
 					}
 
 				}
@@ -205,12 +198,11 @@ namespace Domain.ContabilidadeGerencial
 				}
 				set
 				{
-					Item item = this;
 
 					if (!decimal.Equals(this.valor, value))
 					{
 						this.valor = value;
-						item.ln(jr.Valor);
+						this.ln(jr.Valor);
 					}
 
 				}

@@ -29,11 +29,10 @@ namespace Domain.Estoques
             get => data;
             set
             {
-                QuebraTecnicaBO quebraTecnicaBO = this;
                 if (DateTime.Equals(data, value))
                     return;
                 data = value;
-                quebraTecnicaBO.ln(jr.Data);
+                this.ln(jr.Data);
             }
         }
 
@@ -42,12 +41,11 @@ namespace Domain.Estoques
             get => this.idItemDeEstoque;
             set
             {
-                QuebraTecnicaBO quebraTecnicaBO = this;
                 if (this.idItemDeEstoque == value)
                     return;
                 this.idItemDeEstoque = value;
-                quebraTecnicaBO.ln(jr.ItemDeEstoque);
-                quebraTecnicaBO.ln(jr.IdItemDeEstoque);
+                this.ln(jr.ItemDeEstoque);
+                this.ln(jr.IdItemDeEstoque);
                 this.itemDeEstoque = (ItemDeEstoqueBO)null;
             }
         }
@@ -57,12 +55,11 @@ namespace Domain.Estoques
             get => this.idLocalDeArmazenagem;
             set
             {
-                QuebraTecnicaBO quebraTecnicaBO = this;
                 if (this.idLocalDeArmazenagem == value)
                     return;
                 this.idLocalDeArmazenagem = value;
-                quebraTecnicaBO.ln(jr.LocalDeArmazenagem);
-                quebraTecnicaBO.ln(jr.IdLocalDeArmazenagem);
+                this.ln(jr.LocalDeArmazenagem);
+                this.ln(jr.IdLocalDeArmazenagem);
                 this.localDeArmazenagem = (LocalDeArmazenagemBO)null;
             }
         }
@@ -72,12 +69,11 @@ namespace Domain.Estoques
             get => this.idLote;
             set
             {
-                QuebraTecnicaBO quebraTecnicaBO = this;
                 if (Nullable.Equals<int>(this.idLote, value))
                     return;
                 this.idLote = value;
-                quebraTecnicaBO.ln(jr.Lote);
-                quebraTecnicaBO.ln(jr.IdLote);
+                this.ln(jr.Lote);
+                this.ln(jr.IdLote);
                 this.lote = (LoteDeEstoqueBO)null;
             }
         }
@@ -87,11 +83,10 @@ namespace Domain.Estoques
             get => percentagem;
             set
             {
-                QuebraTecnicaBO quebraTecnicaBO = this;
                 if (decimal.Equals(percentagem, value))
                     return;
                 percentagem = value;
-                quebraTecnicaBO.ln(jr.Percentagem);
+                this.ln(jr.Percentagem);
             }
         }
 
@@ -100,11 +95,10 @@ namespace Domain.Estoques
             get => quantidade;
             set
             {
-                QuebraTecnicaBO quebraTecnicaBO = this;
                 if (decimal.Equals(quantidade, value))
                     return;
                 quantidade = value;
-                quebraTecnicaBO.ln(jr.Quantidade);
+                this.ln(jr.Quantidade);
             }
         }
 
