@@ -46,7 +46,7 @@ namespace Domain.Estoques
                 this.idItemDeEstoque = value;
                 this.ln(jr.ItemDeEstoque);
                 this.ln(jr.IdItemDeEstoque);
-                this.itemDeEstoque = (ItemDeEstoqueBO)null;
+                this.itemDeEstoque = null;
             }
         }
 
@@ -60,7 +60,7 @@ namespace Domain.Estoques
                 this.idLocalDeArmazenagem = value;
                 this.ln(jr.LocalDeArmazenagem);
                 this.ln(jr.IdLocalDeArmazenagem);
-                this.localDeArmazenagem = (LocalDeArmazenagemBO)null;
+                this.localDeArmazenagem = null;
             }
         }
 
@@ -69,12 +69,12 @@ namespace Domain.Estoques
             get => this.idLote;
             set
             {
-                if (Nullable.Equals<int>(this.idLote, value))
+                if (Nullable.Equals(this.idLote, value))
                     return;
                 this.idLote = value;
                 this.ln(jr.Lote);
                 this.ln(jr.IdLote);
-                this.lote = (LoteDeEstoqueBO)null;
+                this.lote = null;
             }
         }
 
@@ -141,7 +141,7 @@ namespace Domain.Estoques
                     return loteDeEstoqueBo;
                 int? nullable = this.idLote;
                 if (!nullable.HasValue)
-                    return (LoteDeEstoqueBO)null;
+                    return null;
                 this.lote = this.repositorio.LotesDeEstoque.ConsultaLote(this.idLote.Value);
                 this.lote.Repositorio = this.lote.Repositorio ?? this.repositorio;
                 return this.lote;
