@@ -139,8 +139,7 @@ namespace Domain.Estoques
                 LoteDeEstoqueBO loteDeEstoqueBo = this.lote;
                 if (loteDeEstoqueBo != null)
                     return loteDeEstoqueBo;
-                int? nullable = this.idLote;
-                if (!nullable.HasValue)
+                if (!this.idLote.HasValue)
                     return null;
                 this.lote = this.repositorio.LotesDeEstoque.ConsultaLote(this.idLote.Value);
                 this.lote.Repositorio = this.lote.Repositorio ?? this.repositorio;
@@ -184,8 +183,7 @@ namespace Domain.Estoques
             movimentoDeEstoqueBo.Multiplo = Decimal.One;
             movimentoDeEstoqueBo.Natureza = "SAIDA";
             movimentoDeEstoqueBo.NumeroDeVolumes = this.Quantidade;
-            int? id = this.Lote?.Id;
-            movimentoDeEstoqueBo.IdLote = id;
+            movimentoDeEstoqueBo.IdLote = this.Lote?.Id;
             movimentoDeEstoqueBo.Origem = "Quebra técnica";
             movimentoDeEstoqueBo.Quantidade = this.Quantidade;
             movimentoDeEstoqueBo.Repositorio = this.repositorio;
