@@ -168,7 +168,7 @@ namespace Domain.ContabilidadeGerencial
 		public void Valida()
 		{
 			StringBuilder stringBuilder = new StringBuilder();
-			string str = repositorio.ParametrosDeSistema.ValorDeParametro("FORMATO_ANO");
+			string formatoAno = repositorio.ParametrosDeSistema.ValorDeParametro("FORMATO_ANO");
 
 			if (this.AnoInicial == 0)
 			{
@@ -180,12 +180,12 @@ namespace Domain.ContabilidadeGerencial
 				stringBuilder.AppendLine("O ano deve possuir 4 dígitos!");
 			}
 
-			if (string.Equals(str, "aaaa/aaaa", StringComparison.Ordinal) && this.AnoFinal == 0)
+			if (string.Equals(formatoAno, "aaaa/aaaa", StringComparison.Ordinal) && this.AnoFinal == 0)
 			{
 				stringBuilder.AppendLine("Ano final não informado!");
 			}
 
-			if (string.Equals(str, "aaaa/aaaa", StringComparison.Ordinal) && (this.AnoFinal < 1000 || this.AnoFinal > 9999))
+			if (string.Equals(formatoAno, "aaaa/aaaa", StringComparison.Ordinal) && (this.AnoFinal < 1000 || this.AnoFinal > 9999))
 			{
 				stringBuilder.AppendLine("O ano final deve possuir 4 dígitos!");
 			}
@@ -248,17 +248,17 @@ namespace Domain.ContabilidadeGerencial
 				}
 				else
 				{
-					decimal valorDebito1 = movimento.ValorDebito - movimento.ValorCredito;
+					decimal valorDebito = movimento.ValorDebito - movimento.ValorCredito;
 
-					if (valorDebito1 != new Decimal(0))
+					if (valorDebito != new Decimal(0))
 					{
 						var partida = new LancamentoContabilDTO.Partida()
 						{
 							IdContaContabil = movimento.IdConta,
 							CodigoReduzidoDaContaContabil = new int?(movimento.CodigoReduzidoDaConta),
 							NomeDaContaContabil = string.Format("{0} - {1}", movimento.CodigoReduzidoDaConta, movimento.NomeDaConta),
-							ValorDebito = valorDebito1 < new Decimal(0) ? new Decimal?(-valorDebito1) : new Decimal?(),
-							ValorCredito = valorDebito1 > new Decimal(0) ? new Decimal?(valorDebito1) : new Decimal?()
+							ValorDebito = valorDebito < new Decimal(0) ? new Decimal?(-valorDebito) : new Decimal?(),
+							ValorCredito = valorDebito > new Decimal(0) ? new Decimal?(valorDebito) : new Decimal?()
 						};
 						
 						lancamentoContabilDTO.Partidas.Add(partida);
