@@ -266,17 +266,11 @@ namespace Domain.ContabilidadeGerencial
 				}
 			}
 
-			Decimal? nullable1 = ((IEnumerable<LancamentoContabilDTO.Partida>)lancamentoContabilDTO.Debitos).Sum<LancamentoContabilDTO.Partida>((Func<LancamentoContabilDTO.Partida, Decimal?>)(c => c.ValorDebito));
-			Decimal? nullable2 = ((IEnumerable<LancamentoContabilDTO.Partida>)lancamentoContabilDTO.Creditos).Sum<LancamentoContabilDTO.Partida>((Func<LancamentoContabilDTO.Partida, Decimal?>)(c => c.ValorCredito));
-			LancamentoContabilDTO lancamentoContabilDTO1 = lancamentoContabilDTO;
-			Decimal? nullable3 = nullable1;
-			Decimal? nullable4 = nullable2;
-			Decimal? nullable5 = nullable3.GetValueOrDefault() > nullable4.GetValueOrDefault() & nullable3.HasValue & nullable4.HasValue ? nullable1 : nullable2;
-			lancamentoContabilDTO1.Valor = nullable5;
-			nullable4 = nullable1;
-			nullable3 = nullable2;
+			Decimal? totalDebitos = lancamentoContabilDTO.Debitos.Sum(c => c.ValorDebito);
+			Decimal? totalCreditos = lancamentoContabilDTO.Creditos.Sum(c => c.ValorCredito);
+			lancamentoContabilDTO.Valor = totalDebitos > totalCreditos ? totalDebitos : totalCreditos;
 
-			if (nullable4.GetValueOrDefault() < nullable3.GetValueOrDefault() & nullable4.HasValue & nullable3.HasValue)
+			if (totalDebitos < totalCreditos)
 			{
 				var partida = new LancamentoContabilDTO.Partida()
 				{
@@ -285,29 +279,13 @@ namespace Domain.ContabilidadeGerencial
 					NomeDaContaContabil = string.Format("{0} - {1}", contaDeLucrosEPrejuizos.CodigoReduzido, contaDeLucrosEPrejuizos.Nome)
 				};
 
-				nullable3 = nullable2;
-				nullable4 = nullable1;
-				Decimal? nullable6;
-
-				if (!(nullable3.HasValue & nullable4.HasValue))
-				{
-					nullable6 = new Decimal?();
-				}
-				else
-				{
-					nullable6 = new Decimal?(nullable3.GetValueOrDefault() - nullable4.GetValueOrDefault());
-				}
-
-				partida.ValorDebito = nullable6;
+				partida.ValorDebito = totalCreditos - totalDebitos;
 				
 				lancamentoContabilDTO.Partidas.Add(partida);
 			}
 			else
 			{
-				nullable4 = nullable1;
-				nullable3 = nullable2;
-
-				if (nullable4.GetValueOrDefault() > nullable3.GetValueOrDefault() & nullable4.HasValue & nullable3.HasValue)
+				if (totalDebitos > totalCreditos)
 				{
 					var partida = new LancamentoContabilDTO.Partida()
 					{
@@ -316,21 +294,7 @@ namespace Domain.ContabilidadeGerencial
 						NomeDaContaContabil = string.Format("{0} - {1}", contaDeLucrosEPrejuizos.CodigoReduzido, contaDeLucrosEPrejuizos.Nome)
 					};
 
-					nullable3 = nullable1;
-					nullable4 = nullable2;
-
-					Decimal? nullable6;
-
-					if (!(nullable3.HasValue & nullable4.HasValue))
-					{
-						nullable6 = new Decimal?();
-					}
-					else
-					{
-						nullable6 = new Decimal?(nullable3.GetValueOrDefault() - nullable4.GetValueOrDefault());
-					}
-
-					partida.ValorCredito = nullable6;
+					partida.ValorCredito = totalDebitos - totalCreditos;
 					
 					lancamentoContabilDTO.Partidas.Add(partida);
 				}
