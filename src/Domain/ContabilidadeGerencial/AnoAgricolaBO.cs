@@ -142,9 +142,7 @@ namespace Domain.ContabilidadeGerencial
 			if (this.AnoInicial > 1900)
 			{
 				this.DataInicial = new DateTime(this.AnoInicial, this.MesInicial, 1);
-				DateTime dataInicial = this.DataInicial;
-				dataInicial = dataInicial.AddYears(1);
-				this.DataFinal = dataInicial.AddDays(-1);
+				this.DataFinal = this.DataInicial.AddYears(1).AddDays(-1);
 			}
 
 		}
@@ -159,9 +157,7 @@ namespace Domain.ContabilidadeGerencial
 			if (this.AnoInicial > 1900)
 			{
 				this.DataInicial = new DateTime(this.AnoInicial, mesInicial, 1);
-				DateTime dataInicial = this.DataInicial;
-				dataInicial = dataInicial.AddYears(1);
-				this.DataFinal = dataInicial.AddDays(-1);
+				this.DataFinal = this.DataInicial.AddYears(1).AddDays(-1);
 			}
 		}
 
