@@ -114,7 +114,7 @@ namespace Domain.ContabilidadeGerencial
 			this.IdOrigem = apropriacaoDTO.IdOrigem;
 			this.Origem = apropriacaoDTO.Origem;
 			this.Valor = apropriacaoDTO.Valor;
-			var dictionary = this.Itens.ToDictionary<Item, int>((Func<Item, int>)(i => i.IdConta));
+			var dictionary = this.Itens.ToDictionary(i => i.IdConta);
 			this.Itens.Clear();
 
 			foreach (ApropriacaoDoBudgetDTO.Item dtoItens in apropriacaoDTO.Itens)
