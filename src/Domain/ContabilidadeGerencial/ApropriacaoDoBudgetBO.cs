@@ -114,16 +114,16 @@ namespace Domain.ContabilidadeGerencial
 			this.IdOrigem = apropriacaoDTO.IdOrigem;
 			this.Origem = apropriacaoDTO.Origem;
 			this.Valor = apropriacaoDTO.Valor;
-			var dictionary = this.Itens.ToDictionary(i => i.IdConta);
+			var itensPorConta = this.Itens.ToDictionary(i => i.IdConta);
 			this.Itens.Clear();
 
-			foreach (ApropriacaoDoBudgetDTO.Item dtoItens in apropriacaoDTO.Itens)
+			foreach (ApropriacaoDoBudgetDTO.Item itemDTO in apropriacaoDTO.Itens)
 			{
-				Item item = dictionary.ContainsKey(dtoItens.IdConta) ? dictionary[dtoItens.IdConta] : new Item();
-				item.Valor = dtoItens.Valor;
-				item.IdApropriacao = dtoItens.IdApropriacao;
-				item.IdConta = dtoItens.IdConta;
-				item.Percentagem = dtoItens.Percentagem;
+				Item item = itensPorConta.ContainsKey(itemDTO.IdConta) ? itensPorConta[itemDTO.IdConta] : new Item();
+				item.Valor = itemDTO.Valor;
+				item.IdApropriacao = itemDTO.IdApropriacao;
+				item.IdConta = itemDTO.IdConta;
+				item.Percentagem = itemDTO.Percentagem;
 				this.IncluiItem(item);
 			}
 
