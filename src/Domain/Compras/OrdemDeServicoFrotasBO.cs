@@ -424,7 +424,7 @@ namespace Domain.Compras
             get
             {
                 return Orcamentos == null || !Orcamentos.Any() ? 
-                    0 : Orcamentos.Max((Func<Orcamento, int>)(o => o.Sequencia));
+                    0 : Orcamentos.Max(o => o.Sequencia);
             }
         }
 
@@ -627,9 +627,9 @@ namespace Domain.Compras
             builder.CarregaRetencoes();
 
             nota.ValorTotalDosProdutos = 
-                nota.Itens.Sum((Func<NotaFiscalDeCompraBO.Item, decimal>)(i => i.Valor));
+                nota.Itens.Sum(i => i.Valor);
             nota.ValorLiquido = 
-                nota.Itens.Sum((Func<NotaFiscalDeCompraBO.Item, decimal>)(i => i.ValorLiquido));
+                nota.Itens.Sum(i => i.ValorLiquido);
             var anoAgricola = repositorio.AnosAgricolas.ConsultaAno(nota.DataDeEntrada);
             if (anoAgricola == null) throw new Exception(string.Format("Ano {0} não cadastrado!", nota.DataDeEntrada.Year));
             nota.IdAnoAgricola = anoAgricola.Id;
@@ -907,9 +907,9 @@ namespace Domain.Compras
                 compra.ValorAtualEmMoedaCorrente += itemDaCompraDeServicos.ValorDaCompra;
             }
 
-            compra.ValorBruto = compra.Itens.Sum((Func<OrdemDeCompraBO.ItemBO, decimal>)(i => i.ValorBruto));
-            compra.ValorAtualEmMoedaCorrente = compra.Itens.Sum((Func<OrdemDeCompraBO.ItemBO, decimal>)(i => i.ValorDaCompra));
-            compra.ValorLiquidoEmMoedaCorrente = compra.Itens.Sum((Func<OrdemDeCompraBO.ItemBO, decimal>)(i => i.ValorDaCompra));
+            compra.ValorBruto = compra.Itens.Sum(i => i.ValorBruto);
+            compra.ValorAtualEmMoedaCorrente = compra.Itens.Sum(i => i.ValorDaCompra);
+            compra.ValorLiquidoEmMoedaCorrente = compra.Itens.Sum(i => i.ValorDaCompra);
             
             var numeroDaParcela = 1;
             foreach (var prazo in prazosDePagamento)
@@ -923,7 +923,7 @@ namespace Domain.Compras
                 compra.AdicionaParcela(parcela);
             }
 
-            var totalDasParcelas = compra.Parcelas.Sum((Func<OrdemDeCompraBO.Parcela, decimal>)(p => p.Valor));
+            var totalDasParcelas = compra.Parcelas.Sum(p => p.Valor);
             var diferenca = compra.Total - totalDasParcelas;
             if (diferenca != 0) compra.Parcelas.First().Valor += diferenca;
             
