@@ -840,7 +840,7 @@ namespace Domain.Compras
                 PrazoDeEntrega = PlacaOuIdentificacao,
                 QuantidadeDeItens = 1,
                 Repositorio = repositorio,
-                Situacao = 1,
+                Situacao = (int)Constants.Enumeration.SituacaoDeOrdemDeCompra.Aprovada,
                 TipoDeOrdem = "Compra",
                 Titulo = NomeCentroDeCusto
             };
