@@ -13,237 +13,237 @@ namespace Domain.ContabilidadeGerencial
         [DataContract(Namespace = "http://www.zensanor.com.br/dalsanor/", IsReference = true)]
         public class Endereco : BasicBO
         {
-            private int fsj;
+            private int idEmpresa;
             public int IdEmpresa
             {
                 get
                 {
-                    return fsj;
+                    return idEmpresa;
                 }
 
                 set
                 {
                     var _this = this;
-                    if (fsj == value)
+                    if (idEmpresa == value)
                         return;
-                    fsj = value;
+                    idEmpresa = value;
                     _this.ln(jr.IdEmpresa);
                 }
             }
-            private string fsk;
+            private string logradouro;
             public string Logradouro
             {
                 get
                 {
-                    return fsk;
+                    return logradouro;
                 }
 
                 set
                 {
                     var _this = this;
-                    if (string.Equals(fsk, value, StringComparison.Ordinal))
+                    if (string.Equals(logradouro, value, StringComparison.Ordinal))
                         return;
-                    fsk = value;
+                    logradouro = value;
                     _this.ln(jr.EnderecoCompleto);
                     _this.ln(jr.EnderecoComMunicipioEEstado);
                     _this.ln(jr.EnderecoComMunicipioEstadoECep);
                     _this.ln(jr.Logradouro);
                 }
             }
-            private string fsl;
+            private string numero;
             public string Numero
             {
                 get
                 {
-                    return fsl;
+                    return numero;
                 }
 
                 set
                 {
                     var _this = this;
-                    if (string.Equals(fsl, value, StringComparison.Ordinal))
+                    if (string.Equals(numero, value, StringComparison.Ordinal))
                         return;
-                    fsl = value;
+                    numero = value;
                     _this.ln(jr.EnderecoCompleto);
                     _this.ln(jr.EnderecoComMunicipioEEstado);
                     _this.ln(jr.EnderecoComMunicipioEstadoECep);
                     _this.ln(jr.Numero);
                 }
             }
-            private string fsm;
+            private string complemento;
             public string Complemento
             {
                 get
                 {
-                    return fsm;
+                    return complemento;
                 }
 
                 set
                 {
                     var _this = this;
-                    if (string.Equals(fsm, value, StringComparison.Ordinal))
+                    if (string.Equals(complemento, value, StringComparison.Ordinal))
                         return;
-                    fsm = value;
+                    complemento = value;
                     _this.ln(jr.EnderecoCompleto);
                     _this.ln(jr.EnderecoComMunicipioEEstado);
                     _this.ln(jr.EnderecoComMunicipioEstadoECep);
                     _this.ln(jr.Complemento);
                 }
             }
-            private string fsn;
+            private string bairro;
             public string Bairro
             {
                 get
                 {
-                    return fsn;
+                    return bairro;
                 }
 
                 set
                 {
                     var _this = this;
-                    if (string.Equals(fsn, value, StringComparison.Ordinal))
+                    if (string.Equals(bairro, value, StringComparison.Ordinal))
                         return;
-                    fsn = value;
+                    bairro = value;
                     _this.ln(jr.EnderecoCompleto);
                     _this.ln(jr.EnderecoComMunicipioEEstado);
                     _this.ln(jr.EnderecoComMunicipioEstadoECep);
                     _this.ln(jr.Bairro);
                 }
             }
-            private string fso;
+            private string cep;
             public string Cep
             {
                 get
                 {
-                    return fso;
+                    return cep;
                 }
 
                 set
                 {
                     var _this = this;
-                    if (string.Equals(fso, value, StringComparison.Ordinal))
+                    if (string.Equals(cep, value, StringComparison.Ordinal))
                         return;
-                    fso = value;
+                    cep = value;
                     _this.ln(jr.EnderecoComMunicipioEstadoECep);
                     _this.ln(jr.Cep);
                 }
             }
-            private bool fsp;
+            private bool isCorrespondencia;
             public bool IsCorrespondencia
             {
                 get
                 {
-                    return fsp;
+                    return isCorrespondencia;
                 }
 
                 set
                 {
                     var _this = this;
-                    if (fsp == value)
+                    if (isCorrespondencia == value)
                         return;
-                    fsp = value;
+                    isCorrespondencia = value;
                     _this.ln(jr.IsCorrespondencia);
                 }
             }
-            private bool fsq;
+            private bool isEntrega;
             public bool IsEntrega
             {
                 get
                 {
-                    return fsq;
+                    return isEntrega;
                 }
 
                 set
                 {
                     var _this = this;
-                    if (fsq == value)
+                    if (isEntrega == value)
                         return;
-                    fsq = value;
+                    isEntrega = value;
                     _this.ln(jr.IsEntrega);
                 }
             }
-            private bool fsr;
+            private bool isCobranca;
             public bool IsCobranca
             {
                 get
                 {
-                    return fsr;
+                    return isCobranca;
                 }
 
                 set
                 {
                     var _this = this;
-                    if (fsr == value)
+                    if (isCobranca == value)
                         return;
-                    fsr = value;
+                    isCobranca = value;
                     _this.ln(jr.IsCobranca);
                 }
             }
-            private bool fss;
+            private bool isFaturamento;
             public bool IsFaturamento
             {
                 get
                 {
-                    return fss;
+                    return isFaturamento;
                 }
 
                 set
                 {
                     var _this = this;
-                    if (fss == value)
+                    if (isFaturamento == value)
                         return;
-                    fss = value;
+                    isFaturamento = value;
                     _this.ln(jr.IsFaturamento);
                 }
             }
-            private bool fst;
+            private bool isSede;
             public bool IsSede
             {
                 get
                 {
-                    return fst;
+                    return isSede;
                 }
 
                 set
                 {
                     var _this = this;
-                    if (fst == value)
+                    if (isSede == value)
                         return;
-                    fst = value;
+                    isSede = value;
                     _this.ln(jr.IsSede);
                 }
             }
-            private string fsu;
+            private string inscricaoEstadual;
             public string InscricaoEstadual
             {
                 get
                 {
-                    return fsu;
+                    return inscricaoEstadual;
                 }
 
                 set
                 {
                     var _this = this;
-                    if (string.Equals(fsu, value, StringComparison.Ordinal))
+                    if (string.Equals(inscricaoEstadual, value, StringComparison.Ordinal))
                         return;
-                    fsu = value;
+                    inscricaoEstadual = value;
                     _this.ln(jr.InscricaoEstadual);
                 }
             }
-            private string fsv;
+            private string roteiro;
             public string Roteiro
             {
                 get
                 {
-                    return fsv;
+                    return roteiro;
                 }
 
                 set
                 {
                     var _this = this;
-                    if (string.Equals(fsv, value, StringComparison.Ordinal))
+                    if (string.Equals(roteiro, value, StringComparison.Ordinal))
                         return;
-                    fsv = value;
+                    roteiro = value;
                     _this.ln(jr.Roteiro);
                 }
             }

@@ -18,38 +18,38 @@ namespace Domain.ContabilidadeGerencial
         {
         }
 
-        private string frg;
+        private string nome;
         public string Nome
         {
             get
             {
-                return frg;
+                return nome;
             }
 
             set
             {
                 var _this = this;
-                if (string.Equals(frg, value, StringComparison.Ordinal))
+                if (string.Equals(nome, value, StringComparison.Ordinal))
                     return;
-                frg = value;
+                nome = value;
                 _this.ln(jr.AsEmpresaDTO);
                 _this.ln(jr.Nome);
             }
         }
-        private string frh;
+        private string natureza;
         public string Natureza
         {
             get
             {
-                return frh;
+                return natureza;
             }
 
             set
             {
                 var _this = this;
-                if (string.Equals(frh, value, StringComparison.Ordinal))
+                if (string.Equals(natureza, value, StringComparison.Ordinal))
                     return;
-                frh = value;
+                natureza = value;
                 _this.ln(jr.IsJuridica);
                 _this.ln(jr.AsEmpresaDTO);
                 _this.ln(jr.IsFisica);
@@ -59,20 +59,20 @@ namespace Domain.ContabilidadeGerencial
         }
         public bool IsJuridica { get { return Natureza == "JURIDICA"; } }
         public bool IsFisica { get { return Natureza == "FISICA"; } }
-        private string fri;
+        private string cnpjCpf;
         public string CnpjCpf
         {
             get
             {
-                return fri;
+                return cnpjCpf;
             }
 
             set
             {
                 var _this = this;
-                if (string.Equals(fri, value, StringComparison.Ordinal))
+                if (string.Equals(cnpjCpf, value, StringComparison.Ordinal))
                     return;
-                fri = value;
+                cnpjCpf = value;
                 _this.ln(jr.CnpjCpfSemFormatacao);
                 _this.ln(jr.CnpjCpfComRotulo);
                 _this.ln(jr.AsEmpresaDTO);
@@ -81,110 +81,110 @@ namespace Domain.ContabilidadeGerencial
         }
         public string CnpjCpfSemFormatacao { get { return CnpjCpf?.Replace(".", "").Replace("/", "").Replace("-", ""); } }
         public string CnpjCpfComRotulo { get { return string.IsNullOrEmpty(CnpjCpf) ? string.Empty : ((IsFisica ? "CPF" : "CNPJ") + " " + CnpjCpf); } }
-        private string frj;
+        private string cpfProdutorRural;
         public string CpfProdutorRural
         {
             get
             {
-                return frj;
+                return cpfProdutorRural;
             }
 
             set
             {
                 var _this = this;
-                if (string.Equals(frj, value, StringComparison.Ordinal))
+                if (string.Equals(cpfProdutorRural, value, StringComparison.Ordinal))
                     return;
-                frj = value;
+                cpfProdutorRural = value;
                 _this.ln(jr.AsEmpresaDTO);
                 _this.ln(jr.CpfProdutorRural);
             }
         }
-        private bool frk;
+        private bool ativa;
         public bool Ativa
         {
             get
             {
-                return frk;
+                return ativa;
             }
 
             set
             {
                 var _this = this;
-                if (frk == value)
+                if (ativa == value)
                     return;
-                frk = value;
+                ativa = value;
                 _this.ln(jr.AsEmpresaDTO);
                 _this.ln(jr.Ativa);
             }
         }
-        private string frl;
+        private string razaoSocial;
         public string RazaoSocial
         {
             get
             {
-                return frl;
+                return razaoSocial;
             }
 
             set
             {
                 var _this = this;
-                if (string.Equals(frl, value, StringComparison.Ordinal))
+                if (string.Equals(razaoSocial, value, StringComparison.Ordinal))
                     return;
-                frl = value;
+                razaoSocial = value;
                 _this.ln(jr.AsEmpresaDTO);
                 _this.ln(jr.RazaoSocial);
             }
         }
-        private byte[] frm;
+        private byte[] logotipo;
         public byte[] Logotipo
         {
             get
             {
-                return frm;
+                return logotipo;
             }
 
             set
             {
                 var _this = this;
-                if (object.Equals(frm, value))
+                if (object.Equals(logotipo, value))
                     return;
-                frm = value;
+                logotipo = value;
                 _this.ln(jr.AsEmpresaDTO);
                 _this.ln(jr.Logotipo);
             }
         }
-        private string frn;
+        private string serieNFServicos;
         public string SerieNFServicos
         {
             get
             {
-                return frn;
+                return serieNFServicos;
             }
 
             set
             {
                 var _this = this;
-                if (string.Equals(frn, value, StringComparison.Ordinal))
+                if (string.Equals(serieNFServicos, value, StringComparison.Ordinal))
                     return;
-                frn = value;
+                serieNFServicos = value;
                 _this.ln(jr.AsEmpresaDTO);
                 _this.ln(jr.SerieNFServicos);
             }
         }
-        private string fro;
+        private string municipioNFSe;
         public string MunicipioNFSe
         {
             get
             {
-                return fro;
+                return municipioNFSe;
             }
 
             set
             {
                 var _this = this;
-                if (string.Equals(fro, value, StringComparison.Ordinal))
+                if (string.Equals(municipioNFSe, value, StringComparison.Ordinal))
                     return;
-                fro = value;
+                municipioNFSe = value;
                 _this.ln(jr.AsEmpresaDTO);
                 _this.ln(jr.PlataformaNFSe);
                 _this.ln(jr.MunicipioNFSe);
@@ -197,364 +197,364 @@ namespace Domain.ContabilidadeGerencial
                 return string.IsNullOrWhiteSpace(MunicipioNFSe) ? null : MunicipioNFSeVO.Municipio(MunicipioNFSe)?.Plataforma;
             }
         }
-        private string frp;
+        private string optanteSimplesNacional;
         public string OptanteSimplesNacional
         {
             get
             {
-                return frp;
+                return optanteSimplesNacional;
             }
 
             set
             {
                 var _this = this;
-                if (string.Equals(frp, value, StringComparison.Ordinal))
+                if (string.Equals(optanteSimplesNacional, value, StringComparison.Ordinal))
                     return;
-                frp = value;
+                optanteSimplesNacional = value;
                 _this.ln(jr.AsEmpresaDTO);
                 _this.ln(jr.OptanteSimplesNacional);
             }
         }
-        private int? frq;
+        private int? naturezaTributacaoMunicipal;
         public int? NaturezaTributacaoMunicipal
         {
             get
             {
-                return frq;
+                return naturezaTributacaoMunicipal;
             }
 
             set
             {
                 var _this = this;
-                if (Object.Equals(frq, value))
+                if (Object.Equals(naturezaTributacaoMunicipal, value))
                     return;
-                frq = value;
+                naturezaTributacaoMunicipal = value;
                 _this.ln(jr.AsEmpresaDTO);
                 _this.ln(jr.NaturezaTributacaoMunicipal);
             }
         }
-        private int? frr;
+        private int? idRegimeTributacaoMunicipal;
         public int? IdRegimeTributacaoMunicipal
         {
             get
             {
-                return frr;
+                return idRegimeTributacaoMunicipal;
             }
 
             set
             {
                 var _this = this;
-                if (Object.Equals(frr, value))
+                if (Object.Equals(idRegimeTributacaoMunicipal, value))
                     return;
-                frr = value;
+                idRegimeTributacaoMunicipal = value;
                 _this.ln(jr.AsEmpresaDTO);
                 _this.ln(jr.IdRegimeTributacaoMunicipal);
             }
         }
-        private string frs;
+        private string incentivadorCultural;
         public string IncentivadorCultural
         {
             get
             {
-                return frs;
+                return incentivadorCultural;
             }
 
             set
             {
                 var _this = this;
-                if (string.Equals(frs, value, StringComparison.Ordinal))
+                if (string.Equals(incentivadorCultural, value, StringComparison.Ordinal))
                     return;
-                frs = value;
+                incentivadorCultural = value;
                 _this.ln(jr.AsEmpresaDTO);
                 _this.ln(jr.IncentivadorCultural);
             }
         }
-        private string frt;
+        private string numeroCertificadoNFSe;
         public string NumeroCertificadoNFSe
         {
             get
             {
-                return frt;
+                return numeroCertificadoNFSe;
             }
 
             set
             {
                 var _this = this;
-                if (string.Equals(frt, value, StringComparison.Ordinal))
+                if (string.Equals(numeroCertificadoNFSe, value, StringComparison.Ordinal))
                     return;
-                frt = value;
+                numeroCertificadoNFSe = value;
                 _this.ln(jr.AsEmpresaDTO);
                 _this.ln(jr.NumeroCertificadoNFSe);
             }
         }
-        private string fru;
+        private string atividadePrincipal;
         public string AtividadePrincipal
         {
             get
             {
-                return fru;
+                return atividadePrincipal;
             }
 
             set
             {
                 var _this = this;
-                if (string.Equals(fru, value, StringComparison.Ordinal))
+                if (string.Equals(atividadePrincipal, value, StringComparison.Ordinal))
                     return;
-                fru = value;
+                atividadePrincipal = value;
                 _this.ln(jr.AsEmpresaDTO);
                 _this.ln(jr.AtividadePrincipal);
             }
         }
-        private string frv;
+        private string telefone;
         public string Telefone
         {
             get
             {
-                return frv;
+                return telefone;
             }
 
             set
             {
                 var _this = this;
-                if (string.Equals(frv, value, StringComparison.Ordinal))
+                if (string.Equals(telefone, value, StringComparison.Ordinal))
                     return;
-                frv = value;
+                telefone = value;
                 _this.ln(jr.AsEmpresaDTO);
                 _this.ln(jr.Telefone);
             }
         }
-        private string frw;
+        private string email;
         public string Email
         {
             get
             {
-                return frw;
+                return email;
             }
 
             set
             {
                 var _this = this;
-                if (string.Equals(frw, value, StringComparison.Ordinal))
+                if (string.Equals(email, value, StringComparison.Ordinal))
                     return;
-                frw = value;
+                email = value;
                 _this.ln(jr.AsEmpresaDTO);
                 _this.ln(jr.Email);
             }
         }
-        private string frx;
+        private string nomeCertificadoNFe;
         public string NomeCertificadoNFe
         {
             get
             {
-                return frx;
+                return nomeCertificadoNFe;
             }
 
             set
             {
                 var _this = this;
-                if (string.Equals(frx, value, StringComparison.Ordinal))
+                if (string.Equals(nomeCertificadoNFe, value, StringComparison.Ordinal))
                     return;
-                frx = value;
+                nomeCertificadoNFe = value;
                 _this.ln(jr.AsEmpresaDTO);
                 _this.ln(jr.NomeCertificadoNFe);
             }
         }
-        private int fry;
+        private int codigoRegimeTributario;
         public int CodigoRegimeTributario
         {
             get
             {
-                return fry;
+                return codigoRegimeTributario;
             }
 
             set
             {
                 var _this = this;
-                if (fry == value)
+                if (codigoRegimeTributario == value)
                     return;
-                fry = value;
+                codigoRegimeTributario = value;
                 _this.ln(jr.AsEmpresaDTO);
                 _this.ln(jr.CodigoRegimeTributario);
             }
         }
-        private bool frz;
+        private bool controlarComprasPorEmpenho;
         public bool ControlarComprasPorEmpenho
         {
             get
             {
-                return frz;
+                return controlarComprasPorEmpenho;
             }
 
             set
             {
                 var _this = this;
-                if (frz == value)
+                if (controlarComprasPorEmpenho == value)
                     return;
-                frz = value;
+                controlarComprasPorEmpenho = value;
                 _this.ln(jr.AsEmpresaDTO);
                 _this.ln(jr.ControlarComprasPorEmpenho);
             }
         }
-        private int? fsa;
+        private int? idEmpresaPrincipal;
         public int? IdEmpresaPrincipal
         {
             get
             {
-                return fsa;
+                return idEmpresaPrincipal;
             }
 
             set
             {
                 var _this = this;
-                if (Object.Equals(fsa, value))
+                if (Object.Equals(idEmpresaPrincipal, value))
                     return;
-                fsa = value;
+                idEmpresaPrincipal = value;
                 _this.ln(jr.AsEmpresaDTO);
                 _this.ln(jr.IdEmpresaPrincipal);
             }
         }
-        private string fsb;
+        private string urlWebServiceNFSe;
         public string UrlWebServiceNFSe
         {
             get
             {
-                return fsb;
+                return urlWebServiceNFSe;
             }
 
             set
             {
                 var _this = this;
-                if (string.Equals(fsb, value, StringComparison.Ordinal))
+                if (string.Equals(urlWebServiceNFSe, value, StringComparison.Ordinal))
                     return;
-                fsb = value;
+                urlWebServiceNFSe = value;
                 _this.ln(jr.AsEmpresaDTO);
                 _this.ln(jr.UrlWebServiceNFSe);
             }
         }
-        private string fsc;
+        private string urlWebServiceHomologacaoNFSe;
         public string UrlWebServiceHomologacaoNFSe
         {
             get
             {
-                return fsc;
+                return urlWebServiceHomologacaoNFSe;
             }
 
             set
             {
                 var _this = this;
-                if (string.Equals(fsc, value, StringComparison.Ordinal))
+                if (string.Equals(urlWebServiceHomologacaoNFSe, value, StringComparison.Ordinal))
                     return;
-                fsc = value;
+                urlWebServiceHomologacaoNFSe = value;
                 _this.ln(jr.AsEmpresaDTO);
                 _this.ln(jr.UrlWebServiceHomologacaoNFSe);
             }
         }
-        private bool fsd;
+        private bool isAmbienteDeProducaoNFSe;
         public bool IsAmbienteDeProducaoNFSe
         {
             get
             {
-                return fsd;
+                return isAmbienteDeProducaoNFSe;
             }
 
             set
             {
                 var _this = this;
-                if (fsd == value)
+                if (isAmbienteDeProducaoNFSe == value)
                     return;
-                fsd = value;
+                isAmbienteDeProducaoNFSe = value;
                 _this.ln(jr.AsEmpresaDTO);
                 _this.ln(jr.IsAmbienteDeProducaoNFSe);
             }
         }
-        private string fse;
+        private string senhaWebServiceNFSe;
         public string SenhaWebServiceNFSe
         {
             get
             {
-                return fse;
+                return senhaWebServiceNFSe;
             }
 
             set
             {
                 var _this = this;
-                if (string.Equals(fse, value, StringComparison.Ordinal))
+                if (string.Equals(senhaWebServiceNFSe, value, StringComparison.Ordinal))
                     return;
-                fse = value;
+                senhaWebServiceNFSe = value;
                 _this.ln(jr.AsEmpresaDTO);
                 _this.ln(jr.SenhaWebServiceNFSe);
             }
         }
-        private bool fsf;
+        private bool isPossuiIncentivoFiscalMunicipio;
         public bool IsPossuiIncentivoFiscalMunicipio
         {
             get
             {
-                return fsf;
+                return isPossuiIncentivoFiscalMunicipio;
             }
 
             set
             {
                 var _this = this;
-                if (fsf == value)
+                if (isPossuiIncentivoFiscalMunicipio == value)
                     return;
-                fsf = value;
+                isPossuiIncentivoFiscalMunicipio = value;
                 _this.ln(jr.AsEmpresaDTO);
                 _this.ln(jr.IsPossuiIncentivoFiscalMunicipio);
             }
         }
         public List<int> IdsUsuariosAutorizados { get; } = new List<int>();
         public List<Endereco> Enderecos { get; } = new List<Endereco>();
-        private string fsg;
+        private string numeroCertificadoCTe;
         public string NumeroCertificadoCTe
         {
             get
             {
-                return fsg;
+                return numeroCertificadoCTe;
             }
 
             set
             {
                 var _this = this;
-                if (string.Equals(fsg, value, StringComparison.Ordinal))
+                if (string.Equals(numeroCertificadoCTe, value, StringComparison.Ordinal))
                     return;
-                fsg = value;
+                numeroCertificadoCTe = value;
                 _this.ln(jr.AsEmpresaDTO);
                 _this.ln(jr.NumeroCertificadoCTe);
             }
         }
-        private string fsh;
+        private string rntrc;
         public string Rntrc
         {
             get
             {
-                return fsh;
+                return rntrc;
             }
 
             set
             {
                 var _this = this;
-                if (string.Equals(fsh, value, StringComparison.Ordinal))
+                if (string.Equals(rntrc, value, StringComparison.Ordinal))
                     return;
-                fsh = value;
+                rntrc = value;
                 _this.ln(jr.AsEmpresaDTO);
                 _this.ln(jr.Rntrc);
             }
         }
-        private string fsi;
+        private string numeroGGN;
         public string NumeroGGN
         {
             get
             {
-                return fsi;
+                return numeroGGN;
             }
 
             set
             {
                 var _this = this;
-                if (string.Equals(fsi, value, StringComparison.Ordinal))
+                if (string.Equals(numeroGGN, value, StringComparison.Ordinal))
                     return;
-                fsi = value;
+                numeroGGN = value;
                 _this.ln(jr.AsEmpresaDTO);
                 _this.ln(jr.NumeroGGN);
             }
