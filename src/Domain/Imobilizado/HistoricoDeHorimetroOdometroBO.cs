@@ -6,24 +6,24 @@ namespace Domain.Imobilizado
 {
     public class HistoricoDeHorimetroOdometroBO : BasicBO
     {
-        private ItemDeImobilizado cvo;
+        private ItemDeImobilizado item;
 
 
-        private List<Leitura> cvp;
+        private List<Leitura> leituras;
 
 
         public ItemDeImobilizado Item
         {
             get
             {
-                return cvo;
+                return item;
             }
             set
             {
                 HistoricoDeHorimetroOdometroBO _this = this;
-                if (Object.Equals(cvo, value))
+                if (Object.Equals(item, value))
                     return;
-                cvo = value;
+                item = value;
                 _this.OnPropertyChanged(HistoricoDeHorimetroOdometroBOChangesProperty.Item);
             }
         }
@@ -32,14 +32,14 @@ namespace Domain.Imobilizado
         {
             get
             {
-                return cvp;
+                return leituras;
             }
             set
             {
                 HistoricoDeHorimetroOdometroBO _this = this;
-                if (Object.Equals(cvp, value))
+                if (Object.Equals(leituras, value))
                     return;
-                cvp = value;
+                leituras = value;
                 _this.OnPropertyChanged(HistoricoDeHorimetroOdometroBOChangesProperty.Leituras);
             }
         }
@@ -79,32 +79,32 @@ namespace Domain.Imobilizado
             private DateTime dataDeReferencia;
 
 
-            private Int32 cvq;
+            private Int32 idItemDeImobilizado;
 
 
-            private String cvr;
+            private String origem;
 
 
-            private Int32 cvs;
+            private Int32 idOrigem;
 
 
-            private String cvt;
+            private String detalhes;
 
 
-            private Decimal cvu;
+            private Decimal valor;
 
             public Int32 IdItemDeImobilizado
             {
                 get
                 {
-                    return cvq;
+                    return idItemDeImobilizado;
                 }
                 set
                 {
                     Leitura _this = this;
-                    if (cvq == value)
+                    if (idItemDeImobilizado == value)
                         return;
-                    cvq = value;
+                    idItemDeImobilizado = value;
                     _this.OnPropertyChanged(HistoricoDeHorimetroOdometroBOChangesProperty.IdItemDeImobilizado);
                 }
             }
@@ -115,14 +115,14 @@ namespace Domain.Imobilizado
             {
                 get
                 {
-                    return cvr;
+                    return origem;
                 }
                 set
                 {
                     Leitura _this = this;
-                    if (String.Equals(cvr, value, StringComparison.Ordinal))
+                    if (String.Equals(origem, value, StringComparison.Ordinal))
                         return;
-                    cvr = value;
+                    origem = value;
                     _this.OnPropertyChanged(HistoricoDeHorimetroOdometroBOChangesProperty.Origem);
                 }
             }
@@ -131,14 +131,14 @@ namespace Domain.Imobilizado
             {
                 get
                 {
-                    return cvs;
+                    return idOrigem;
                 }
                 set
                 {
                     Leitura _this = this;
-                    if (cvs == value)
+                    if (idOrigem == value)
                         return;
-                    cvs = value;
+                    idOrigem = value;
                     _this.OnPropertyChanged(HistoricoDeHorimetroOdometroBOChangesProperty.IdOrigem);
                 }
             }
@@ -147,14 +147,14 @@ namespace Domain.Imobilizado
             {
                 get
                 {
-                    return cvt;
+                    return detalhes;
                 }
                 set
                 {
                     Leitura _this = this;
-                    if (String.Equals(cvt, value, StringComparison.Ordinal))
+                    if (String.Equals(detalhes, value, StringComparison.Ordinal))
                         return;
-                    cvt = value;
+                    detalhes = value;
                     _this.OnPropertyChanged(HistoricoDeHorimetroOdometroBOChangesProperty.Detalhes);
                 }
             }
@@ -163,14 +163,14 @@ namespace Domain.Imobilizado
             {
                 get
                 {
-                    return cvu;
+                    return valor;
                 }
                 set
                 {
                     Leitura _this = this;
-                    if (Decimal.Equals(cvu, value))
+                    if (Decimal.Equals(valor, value))
                         return;
-                    cvu = value;
+                    valor = value;
                     _this.OnPropertyChanged(HistoricoDeHorimetroOdometroBOChangesProperty.Valor);
                 }
             }           

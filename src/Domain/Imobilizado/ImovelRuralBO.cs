@@ -19,50 +19,50 @@ namespace Domain.Imobilizado
         private Domain.Vendas.InscricaoEstadualBO inscricaoEstadual;
 
 
-        private String cwc;
+        private String matricula;
 
 
-        private String cwd;
+        private String nirf;
 
 
-        private String cwe;
+        private String caepf;
 
 
-        private Boolean cwf;
+        private Boolean isImovelPrincipalDaInscricao;
 
 
-        private Boolean cwg;
+        private Boolean isHabilitadoParaLancamentos;
 
 
-        private String cwh;
+        private String nome;
 
 
-        private String cwi;
+        private String endereco;
 
 
-        private String cwj;
+        private String numero;
 
 
-        private String cwk;
+        private String complemento;
 
 
-        private String cwl;
+        private String bairro;
 
 
-        private String cwm;
+        private String cep;
 
         public String Matricula
         {
             get
             {
-                return cwc;
+                return matricula;
             }
             set
             {
                 ImovelRuralBO _this = this;
-                if (String.Equals(cwc, value, StringComparison.Ordinal))
+                if (String.Equals(matricula, value, StringComparison.Ordinal))
                     return;
-                cwc = value;
+                matricula = value;
                 _this.OnPropertyChanged(ImovelRuralBOChangesProperty.Matricula);
             }
         }
@@ -71,14 +71,14 @@ namespace Domain.Imobilizado
         {
             get
             {
-                return cwd;
+                return nirf;
             }
             set
             {
                 ImovelRuralBO _this = this;
-                if (String.Equals(cwd, value, StringComparison.Ordinal))
+                if (String.Equals(nirf, value, StringComparison.Ordinal))
                     return;
-                cwd = value;
+                nirf = value;
                 _this.OnPropertyChanged(ImovelRuralBOChangesProperty.Nirf);
             }
         }
@@ -87,14 +87,14 @@ namespace Domain.Imobilizado
         {
             get
             {
-                return cwe;
+                return caepf;
             }
             set
             {
                 ImovelRuralBO _this = this;
-                if (String.Equals(cwe, value, StringComparison.Ordinal))
+                if (String.Equals(caepf, value, StringComparison.Ordinal))
                     return;
-                cwe = value;
+                caepf = value;
                 _this.OnPropertyChanged(ImovelRuralBOChangesProperty.Caepf);
             }
         }
@@ -121,14 +121,14 @@ namespace Domain.Imobilizado
         {
             get
             {
-                return cwf;
+                return isImovelPrincipalDaInscricao;
             }
             set
             {
                 ImovelRuralBO _this = this;
-                if (cwf == value)
+                if (isImovelPrincipalDaInscricao == value)
                     return;
-                cwf = value;
+                isImovelPrincipalDaInscricao = value;
                 _this.OnPropertyChanged(ImovelRuralBOChangesProperty.IsImovelPrincipalDaInscricao);
             }
         }
@@ -137,14 +137,14 @@ namespace Domain.Imobilizado
         {
             get
             {
-                return cwg;
+                return isHabilitadoParaLancamentos;
             }
             set
             {
                 ImovelRuralBO _this = this;
-                if (cwg == value)
+                if (isHabilitadoParaLancamentos == value)
                     return;
-                cwg = value;
+                isHabilitadoParaLancamentos = value;
                 _this.OnPropertyChanged(ImovelRuralBOChangesProperty.IsHabilitadoParaLancamentos);
             }
         }
@@ -153,14 +153,14 @@ namespace Domain.Imobilizado
         {
             get
             {
-                return cwh;
+                return nome;
             }
             set
             {
                 ImovelRuralBO _this = this;
-                if (String.Equals(cwh, value, StringComparison.Ordinal))
+                if (String.Equals(nome, value, StringComparison.Ordinal))
                     return;
-                cwh = value;
+                nome = value;
                 _this.OnPropertyChanged(ImovelRuralBOChangesProperty.Nome);
             }
         }
@@ -169,14 +169,14 @@ namespace Domain.Imobilizado
         {
             get
             {
-                return cwi;
+                return endereco;
             }
             set
             {
                 ImovelRuralBO _this = this;
-                if (String.Equals(cwi, value, StringComparison.Ordinal))
+                if (String.Equals(endereco, value, StringComparison.Ordinal))
                     return;
-                cwi = value;
+                endereco = value;
                 _this.OnPropertyChanged(ImovelRuralBOChangesProperty.Endereco);
             }
         }
@@ -185,14 +185,14 @@ namespace Domain.Imobilizado
         {
             get
             {
-                return cwj;
+                return numero;
             }
             set
             {
                 ImovelRuralBO _this = this;
-                if (String.Equals(cwj, value, StringComparison.Ordinal))
+                if (String.Equals(numero, value, StringComparison.Ordinal))
                     return;
-                cwj = value;
+                numero = value;
                 _this.OnPropertyChanged(ImovelRuralBOChangesProperty.Numero);
             }
         }
@@ -201,14 +201,14 @@ namespace Domain.Imobilizado
         {
             get
             {
-                return cwk;
+                return complemento;
             }
             set
             {
                 ImovelRuralBO _this = this;
-                if (String.Equals(cwk, value, StringComparison.Ordinal))
+                if (String.Equals(complemento, value, StringComparison.Ordinal))
                     return;
-                cwk = value;
+                complemento = value;
                 _this.OnPropertyChanged(ImovelRuralBOChangesProperty.Complemento);
             }
         }
@@ -217,14 +217,14 @@ namespace Domain.Imobilizado
         {
             get
             {
-                return cwl;
+                return bairro;
             }
             set
             {
                 ImovelRuralBO _this = this;
-                if (String.Equals(cwl, value, StringComparison.Ordinal))
+                if (String.Equals(bairro, value, StringComparison.Ordinal))
                     return;
-                cwl = value;
+                bairro = value;
                 _this.OnPropertyChanged(ImovelRuralBOChangesProperty.Bairro);
             }
         }
@@ -251,14 +251,14 @@ namespace Domain.Imobilizado
         {
             get
             {
-                return cwm;
+                return cep;
             }
             set
             {
                 ImovelRuralBO _this = this;
-                if (String.Equals(cwm, value, StringComparison.Ordinal))
+                if (String.Equals(cep, value, StringComparison.Ordinal))
                     return;
-                cwm = value;
+                cep = value;
                 _this.OnPropertyChanged(ImovelRuralBOChangesProperty.Cep);
             }
         }
@@ -413,38 +413,38 @@ namespace Domain.Imobilizado
             private Domain.ContabilidadeGerencial.EmpresaBO empresa;
 
 
-            private Int32 cwn;
+            private Int32 idImovel;
 
 
-            private Int32 cwo;
+            private Int32 codigoDoTipo;
 
 
-            private String cwp;
+            private String nome;
 
 
-            private String cwq;
+            private String natureza;
 
 
-            private String cwr;
+            private String cnpj;
 
 
-            private String cws;
+            private String cpf;
 
 
-            private Decimal cwt;
+            private Decimal percentagemDeParticipacao;
 
             public Int32 IdImovel
             {
                 get
                 {
-                    return cwn;
+                    return idImovel;
                 }
                 set
                 {
                     Contraparte _this = this;
-                    if (cwn == value)
+                    if (idImovel == value)
                         return;
-                    cwn = value;
+                    idImovel = value;
                     _this.OnPropertyChanged(ImovelRuralBOChangesProperty.IdImovel);
                 }
             }
@@ -453,14 +453,14 @@ namespace Domain.Imobilizado
             {
                 get
                 {
-                    return cwo;
+                    return codigoDoTipo;
                 }
                 set
                 {
                     Contraparte _this = this;
-                    if (cwo == value)
+                    if (codigoDoTipo == value)
                         return;
-                    cwo = value;
+                    codigoDoTipo = value;
                     _this.OnPropertyChanged(ImovelRuralBOChangesProperty.CodigoDoTipo);
                 }
             }
@@ -487,14 +487,14 @@ namespace Domain.Imobilizado
             {
                 get
                 {
-                    return cwp;
+                    return nome;
                 }
                 set
                 {
                     Contraparte _this = this;
-                    if (String.Equals(cwp, value, StringComparison.Ordinal))
+                    if (String.Equals(nome, value, StringComparison.Ordinal))
                         return;
-                    cwp = value;
+                    nome = value;
                     _this.OnPropertyChanged(ImovelRuralBOChangesProperty.Nome);
                 }
             }
@@ -503,14 +503,14 @@ namespace Domain.Imobilizado
             {
                 get
                 {
-                    return cwq;
+                    return natureza;
                 }
                 set
                 {
                     Contraparte _this = this;
-                    if (String.Equals(cwq, value, StringComparison.Ordinal))
+                    if (String.Equals(natureza, value, StringComparison.Ordinal))
                         return;
-                    cwq = value;
+                    natureza = value;
                     _this.OnPropertyChanged(ImovelRuralBOChangesProperty.Natureza);
                 }
             }
@@ -519,14 +519,14 @@ namespace Domain.Imobilizado
             {
                 get
                 {
-                    return cwr;
+                    return cnpj;
                 }
                 set
                 {
                     Contraparte _this = this;
-                    if (String.Equals(cwr, value, StringComparison.Ordinal))
+                    if (String.Equals(cnpj, value, StringComparison.Ordinal))
                         return;
-                    cwr = value;
+                    cnpj = value;
                     _this.OnPropertyChanged(ImovelRuralBOChangesProperty.Cnpj);
                 }
             }
@@ -535,14 +535,14 @@ namespace Domain.Imobilizado
             {
                 get
                 {
-                    return cws;
+                    return cpf;
                 }
                 set
                 {
                     Contraparte _this = this;
-                    if (String.Equals(cws, value, StringComparison.Ordinal))
+                    if (String.Equals(cpf, value, StringComparison.Ordinal))
                         return;
-                    cws = value;
+                    cpf = value;
                     _this.OnPropertyChanged(ImovelRuralBOChangesProperty.Cpf);
                 }
             }
@@ -551,14 +551,14 @@ namespace Domain.Imobilizado
             {
                 get
                 {
-                    return cwt;
+                    return percentagemDeParticipacao;
                 }
                 set
                 {
                     Contraparte _this = this;
-                    if (Decimal.Equals(cwt, value))
+                    if (Decimal.Equals(percentagemDeParticipacao, value))
                         return;
-                    cwt = value;
+                    percentagemDeParticipacao = value;
                     _this.OnPropertyChanged(ImovelRuralBOChangesProperty.PercentagemDeParticipacao);
                 }
             }
@@ -602,32 +602,32 @@ namespace Domain.Imobilizado
             private Domain.ContabilidadeGerencial.EmpresaBO empresa;
 
 
-            private Int32 cwu;
+            private Int32 idImovel;
 
 
-            private DateTime cwv;
+            private DateTime dataInicial;
 
 
-            private Nullable<DateTime> cww;
+            private Nullable<DateTime> dataFinal;
 
 
-            private Int32 cwx;
+            private Int32 codigoDoTipoDeExploracao;
 
 
-            private Decimal cwy;
+            private Decimal percentagemDeParticipacao;
 
             public Int32 IdImovel
             {
                 get
                 {
-                    return cwu;
+                    return idImovel;
                 }
                 set
                 {
                     Exploracao _this = this;
-                    if (cwu == value)
+                    if (idImovel == value)
                         return;
-                    cwu = value;
+                    idImovel = value;
                     _this.OnPropertyChanged(ImovelRuralBOChangesProperty.IdImovel);
                 }
             }
@@ -654,14 +654,14 @@ namespace Domain.Imobilizado
             {
                 get
                 {
-                    return cwv;
+                    return dataInicial;
                 }
                 set
                 {
                     Exploracao _this = this;
-                    if (DateTime.Equals(cwv, value))
+                    if (DateTime.Equals(dataInicial, value))
                         return;
-                    cwv = value;
+                    dataInicial = value;
                     _this.OnPropertyChanged(ImovelRuralBOChangesProperty.DataInicial);
                 }
             }
@@ -670,14 +670,14 @@ namespace Domain.Imobilizado
             {
                 get
                 {
-                    return cww;
+                    return dataFinal;
                 }
                 set
                 {
                     Exploracao _this = this;
-                    if (Nullable.Equals(cww, value))
+                    if (Nullable.Equals(dataFinal, value))
                         return;
-                    cww = value;
+                    dataFinal = value;
                     _this.OnPropertyChanged(ImovelRuralBOChangesProperty.DataFinal);
                 }
             }
@@ -686,14 +686,14 @@ namespace Domain.Imobilizado
             {
                 get
                 {
-                    return cwx;
+                    return codigoDoTipoDeExploracao;
                 }
                 set
                 {
                     Exploracao _this = this;
-                    if (cwx == value)
+                    if (codigoDoTipoDeExploracao == value)
                         return;
-                    cwx = value;
+                    codigoDoTipoDeExploracao = value;
                     _this.OnPropertyChanged(ImovelRuralBOChangesProperty.IsCondominio);
                     _this.OnPropertyChanged(ImovelRuralBOChangesProperty.IsParceria);
                     _this.OnPropertyChanged(ImovelRuralBOChangesProperty.CodigoDoTipoDeExploracao);
@@ -703,14 +703,14 @@ namespace Domain.Imobilizado
             {
                 get
                 {
-                    return cwy;
+                    return percentagemDeParticipacao;
                 }
                 set
                 {
                     Exploracao _this = this;
-                    if (Decimal.Equals(cwy, value))
+                    if (Decimal.Equals(percentagemDeParticipacao, value))
                         return;
-                    cwy = value;
+                    percentagemDeParticipacao = value;
                     _this.OnPropertyChanged(ImovelRuralBOChangesProperty.PercentagemDeParticipacao);
                 }
             }
