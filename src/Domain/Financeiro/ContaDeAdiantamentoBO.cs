@@ -107,8 +107,7 @@ namespace Domain.Financeiro
                 {
                     return this.fornecedor;
                 }
-                int? num = this.idTitular;
-                if (!num.HasValue)
+                if (!this.idTitular.HasValue)
                 {
                     throw new Exception("Fornecedor não determinado!");
                 }

@@ -453,8 +453,7 @@ namespace Domain.Financeiro
                 {
                     return this.contaDebitoTributo;
                 }
-                int? num = this.idContaDebitoTributo;
-                if (!num.HasValue)
+                if (!this.idContaDebitoTributo.HasValue)
                 {
                     return null;
                 }
@@ -476,8 +475,7 @@ namespace Domain.Financeiro
                 {
                     return this.contaCreditoTributo;
                 }
-                int? num = this.idContaCreditoTributo;
-                if (!num.HasValue)
+                if (!this.idContaCreditoTributo.HasValue)
                 {
                     return null;
                 }
