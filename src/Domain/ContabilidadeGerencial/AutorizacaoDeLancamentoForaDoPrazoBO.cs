@@ -222,7 +222,7 @@ namespace Domain.ContabilidadeGerencial
 		{
 			if (this.DataEHoraDoCancelamento.HasValue)
 			{
-				throw new Exception(string.Format("A autorização {0} já está cancelada!", (object)this.Id));
+				throw new Exception(string.Format("A autorização {0} já está cancelada!", this.Id));
 			}
 
 			this.DataEHoraDoCancelamento = new DateTime?(DateTime.Now);

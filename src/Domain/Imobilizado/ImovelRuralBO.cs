@@ -271,7 +271,7 @@ namespace Domain.Imobilizado
                     return municipio;
                 municipio = this.repositorio.Municipios.ConsultaMunicipio(this.idMunicipio);
                 if (municipio == null)
-                    throw new Exception(String.Format("Município {0} não encontrado!", (object)this.idMunicipio));
+                    throw new Exception(String.Format("Município {0} não encontrado!", this.idMunicipio));
                 municipio.Repositorio = municipio.Repositorio ?? this.repositorio;
                 return municipio;
             }
@@ -287,7 +287,7 @@ namespace Domain.Imobilizado
                     return (Domain.Vendas.InscricaoEstadualBO)null;
                 inscricaoEstadual = this.repositorio.InscricoesEstaduais.Consulta(this.idInscricaoEstadual.Value);
                 if (inscricaoEstadual == (Domain.Vendas.InscricaoEstadualBO)null)
-                    throw new Exception(String.Format("Inscrição estadual {0} não encontrada!", (object)idInscricaoEstadual));
+                    throw new Exception(String.Format("Inscrição estadual {0} não encontrada!", idInscricaoEstadual));
                 inscricaoEstadual.Repositorio = this.repositorio;
                 return inscricaoEstadual;
             }
