@@ -7,7 +7,7 @@ using static Constants.VO.SituacaoDeAprovacaoVO;
 namespace Domain.Administracao {
     public class AprovacaoBO : BasicBO {
         int idUsuarioSolicitante;
-        UsuarioBO usuarioSoliciante; //cache
+        UsuarioBO usuarioSolicitante; //cache
         private int idEmpresa;
         private DateTime dataDaSolicitacao;
         private int codigoDaOperacao;
@@ -41,7 +41,7 @@ namespace Domain.Administracao {
                 idUsuarioSolicitante = value;
                 ln(Att.UsuarioSolicitante);
                 ln(Att.IdUsuarioSolicitante);
-                usuarioSoliciante = null;
+                usuarioSolicitante = null;
             }
         }
 
@@ -163,15 +163,15 @@ namespace Domain.Administracao {
 
         public UsuarioBO UsuarioSolicitante {
             get {
-                if (null != usuarioSoliciante) {
-                    return usuarioSoliciante;
+                if (null != usuarioSolicitante) {
+                    return usuarioSolicitante;
                 }
-                usuarioSoliciante = repositorio.Usuarios.Consulta(idUsuarioSolicitante);
-                if (null == usuarioSoliciante) {
+                usuarioSolicitante = repositorio.Usuarios.Consulta(idUsuarioSolicitante);
+                if (null == usuarioSolicitante) {
                     throw new Exception(string.Format("Usuário {0} não encontrado!", idUsuarioSolicitante));
                 }
-                usuarioSoliciante.Repositorio = usuarioSoliciante.Repositorio ?? repositorio;
-                return usuarioSoliciante;
+                usuarioSolicitante.Repositorio = usuarioSolicitante.Repositorio ?? repositorio;
+                return usuarioSolicitante;
             }
         }
 

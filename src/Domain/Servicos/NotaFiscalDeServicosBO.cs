@@ -81,7 +81,7 @@ namespace Domain.Servicos
 
         private Decimal valorImpostosRetidos;
 
-        private Decimal valorTotalliquido;
+        private Decimal valorTotalLiquido;
 
         private DateTime? dataDoCancelamento;
 
@@ -413,11 +413,11 @@ namespace Domain.Servicos
 
         public Decimal ValorTotalLiquido
         {
-            get => valorTotalliquido;
+            get => valorTotalLiquido;
             set
             {
-                if (valorTotalliquido == value) return;
-                valorTotalliquido = value;
+                if (valorTotalLiquido == value) return;
+                valorTotalLiquido = value;
                 Changed(nameof(ValorTotalLiquido));
             }
         }

@@ -10,7 +10,7 @@ namespace Domain.Vendas
     public class InscricaoEstadualBO : BasicBO
     {
         private int? idEndereco;
-        private int? idContabista;
+        private int? idContabilista;
 
         private EnderecoDeEmpresaBO endereco;
         private ContabilistaBO contabilista;
@@ -212,14 +212,14 @@ namespace Domain.Vendas
 
         public int? IdContabilista
         {
-            get => idContabista;
+            get => idContabilista;
 
             set
             {
                 if (IdContabilista == value)
                     return;
 
-                idContabista = value;
+                idContabilista = value;
                 contabilista = null;
                 notify(InscricaoEstadualProps.IdContabilista);
             }
@@ -384,12 +384,12 @@ namespace Domain.Vendas
                 if (contabilista != null)
                     return contabilista;
 
-                if (idContabista == null)
+                if (idContabilista == null)
                     return null;
 
-                contabilista = repositorio.Contabilistas.ConsultaContabilista(idContabista.Value);
+                contabilista = repositorio.Contabilistas.ConsultaContabilista(idContabilista.Value);
                 if (contabilista == null)
-                    throw new Exception($"Contabilista {idContabista} não cadastrado!");
+                    throw new Exception($"Contabilista {idContabilista} não cadastrado!");
 
                 contabilista.Repositorio = repositorio;
                 return contabilista;
