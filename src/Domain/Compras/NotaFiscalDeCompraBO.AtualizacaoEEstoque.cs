@@ -299,7 +299,7 @@ namespace Domain.Compras
                 return repositorio.ParametrosDeSistema.ValorDeParametroAsBool("PERMITIR_VINCULACAO_DE_OC_PELA_RAIZ_DO_CNPJ");
             }
 
-            bool isHorimetroOrigatorio()
+            bool isHorimetroObrigatorio()
             {
                 return repositorio.ParametrosDeSistema.ValorDeParametroAsBool("HORIMETRO_OBRIGATORIO_MANUTENCOES");
             }
@@ -328,7 +328,7 @@ namespace Domain.Compras
                 }                    
             }
 
-            if (ManutencoesDeAtivoFixo.Any() && isHorimetroOrigatorio())
+            if (ManutencoesDeAtivoFixo.Any() && isHorimetroObrigatorio())
             {
                 List<NotaFiscalDeCompraBO.Item> manutencoesDeAtivoFixo = ManutencoesDeAtivoFixo;
 

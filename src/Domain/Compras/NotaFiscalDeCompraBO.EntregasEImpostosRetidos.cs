@@ -36,11 +36,11 @@ namespace Domain.Compras
                 {
                     throw new Exception("Fornecedor para provisionamento do tributo " + retencao.NomeDoImposto + " não informado!");
                 }
-                var dataReferentia = retencao.NomeDoImposto == "ISS" || !DataDeVencimento.HasValue ? DataDeEmissao : DataDeVencimento.Value;
+                var dataDeReferencia = retencao.NomeDoImposto == "ISS" || !DataDeVencimento.HasValue ? DataDeEmissao : DataDeVencimento.Value;
 
                 var dia = parametro.DiaDeVencimento;
-                var mes = dataReferentia.Month < 12 ? dataReferentia.Month + 1 : 1;
-                var ano = dataReferentia.Month < 12 ? dataReferentia.Year : dataReferentia.Year + 1;
+                var mes = dataDeReferencia.Month < 12 ? dataDeReferencia.Month + 1 : 1;
+                var ano = dataDeReferencia.Month < 12 ? dataDeReferencia.Year : dataDeReferencia.Year + 1;
                 var vencimento = MyDate.GetNewDate(dia, mes, ano);
                 for (var hely = new MyDate(); !hely.IsDiaUtil(vencimento); vencimento = vencimento.AddDays(-1)) ;
                 var conta = new ContaAPagar();
@@ -184,10 +184,10 @@ namespace Domain.Compras
                 {
                     throw new Exception("Item de estoque não informado para " + i.Especificacoes);
                 }
-                var abrUnidade = i.IdUnidade != null ? repositorio.UnidadesDeMedida.ConsultaUnidade((int)i.IdUnidade) : null;
+                var unidadeMedida = i.IdUnidade != null ? repositorio.UnidadesDeMedida.ConsultaUnidade((int)i.IdUnidade) : null;
                 var textoQtde = i.Quantidade == 0 ? string.Empty : i.Quantidade.ToString("#,###.####");
-                var abrUnidade2 = i.Quantidade == 0 || abrUnidade == null ? string.Empty : abrUnidade.Abreviatura;
-                var historicoItem = textoQtde + " " + abrUnidade2 + " DE " + i.Especificacoes;
+                var abrUnidade = i.Quantidade == 0 || unidadeMedida == null ? string.Empty : unidadeMedida.Abreviatura;
+                var historicoItem = textoQtde + " " + abrUnidade + " DE " + i.Especificacoes;
                 historicoItem = historicoItem.Trim().ToUpper().Replace("\n", " ");
                 var valorIcms = i.ValorIcms == 0 || !IsConsiderarIcmsARecuperar || !i.GeraCreditoIcms ? 0 : i.ValorIcms;
                 var valorIpi = i.ValorIpi == 0 || !IsConsiderarIpiARecuperar || !i.GeraCreditoIpi ? 0 : i.ValorIpi;
