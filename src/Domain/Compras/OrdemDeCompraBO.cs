@@ -860,16 +860,16 @@ namespace Domain.Compras
 
         public bool IsAguardandoAprovacao
         {
-            get { return Situacao == 0; }
+            get { return Situacao == (int)SituacaoDeOrdemDeCompra.AguardandoAprovacao; }
         }
 
         public bool IsAprovada
         {
-            get { return Situacao == 1; }
+            get { return Situacao == (int)SituacaoDeOrdemDeCompra.Aprovada; }
         }
         public bool IsCancelada
         {
-            get { return Situacao == 4; }
+            get { return Situacao == (int)SituacaoDeOrdemDeCompra.Cancelada; }
         }
 
         public string DescricaoDaSituacao
@@ -1013,8 +1013,8 @@ namespace Domain.Compras
             QuantidadeDeItens = ordemDTO.Itens.Count;
             RoteiroDeEntrega = ordemDTO.Roteiro;
             Situacao = ordemDTO.Aprovar
-                ? 1
-                : (ordemDTO.IdOrdem == 0 ? 0 : Situacao);
+                ? (int)SituacaoDeOrdemDeCompra.Aprovada
+                : (ordemDTO.IdOrdem == 0 ? (int)SituacaoDeOrdemDeCompra.AguardandoAprovacao : Situacao);
             Tag1 = ordemDTO.Tag1;
             TipoDeOrdem = ordemDTO.TipoDeOrdem;
             Titulo = ordemDTO.Titulo;
@@ -1217,7 +1217,7 @@ namespace Domain.Compras
 
             if (!IsAprovacaoPorAlcada || !IsRequerDuplaAlcada || IsJaPossuiPrimeiraAprovacao)
             {
-                Situacao = 1;
+                Situacao = (int)SituacaoDeOrdemDeCompra.Aprovada;
             }
             
             var origem = new OrdemDeCompraAprovada
@@ -1312,7 +1312,7 @@ namespace Domain.Compras
                 item.RemoveOrigens(item.Origens);
             }
 
-            Situacao = 4;
+            Situacao = (int)SituacaoDeOrdemDeCompra.Cancelada;
         }
         public void ValidaEmpenho()
         {
