@@ -107,8 +107,7 @@ namespace Domain.Vendas
             get
             {
                 if (!Itens.Any()) return decimal.Zero;
-                var total = Itens.Sum(i => i.ValorTotal ?? decimal.Zero);
-                return total;
+                return Itens.Sum(i => i.ValorTotal ?? decimal.Zero);
             }
         }
 
@@ -120,8 +119,7 @@ namespace Domain.Vendas
             get
             {
                 if (!Itens.Any()) return decimal.Zero;
-                var total = Itens.Sum(i => i.PesoBruto);
-                return total;
+                return Itens.Sum(i => i.PesoBruto);
             }
         }
 
@@ -133,8 +131,7 @@ namespace Domain.Vendas
             get
             {
                 if (!Itens.Any()) return decimal.Zero;
-                var total = Itens.Sum(i => i.PesoLiquido);
-                return total;
+                return Itens.Sum(i => i.PesoLiquido);
             }
         }
 
