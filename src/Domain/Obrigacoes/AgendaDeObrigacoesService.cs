@@ -33,18 +33,18 @@ namespace Domain.Obrigacoes
 
             PeriodoDTO CalculaPeriodoDeAbrangencia()
             {
-                PeriodoDTO p;
-                PeriodoDTO s;
-                PeriodoDTO t;
-                PeriodoDTO u;
-                PeriodoDTO v;
-                PeriodoDTO g;
-                PeriodoDTO h;
-                PeriodoDTO i;
-                PeriodoDTO l;
-                PeriodoDTO m;
-                PeriodoDTO n;
-                PeriodoDTO o;
+                PeriodoDTO primeiroSemestre;
+                PeriodoDTO segundoSemestre;
+                PeriodoDTO primeiroTrimestre;
+                PeriodoDTO segundoTrimestre;
+                PeriodoDTO terceiroTrimestre;
+                PeriodoDTO quartoTrimestre;
+                PeriodoDTO primeiroBimestre;
+                PeriodoDTO segundoBimestre;
+                PeriodoDTO terceiroBimestre;
+                PeriodoDTO quartoBimestre;
+                PeriodoDTO quintoBimestre;
+                PeriodoDTO sextoBimestre;
                 switch (obrigacao.Periodicidade)
                 {
                     case "Anual":
@@ -53,90 +53,90 @@ namespace Domain.Obrigacoes
                         new DateTime(obrigacaoAgendada.DataAgendada.Year, 12, 31));
 
                     case "Semestral":
-                        p = new PeriodoDTO(
+                        primeiroSemestre = new PeriodoDTO(
                         new DateTime(obrigacaoAgendada.DataAgendada.Year, 1, 1), new DateTime(obrigacaoAgendada.DataAgendada.Year, 6, 30));
 
-                        s = new PeriodoDTO(
+                        segundoSemestre = new PeriodoDTO(
                         new DateTime(obrigacaoAgendada.DataAgendada.Year, 7, 1), new DateTime(obrigacaoAgendada.DataAgendada.Year, 12, 31));
 
-                        if (!p.Contains(obrigacaoAgendada.DataAgendada))
+                        if (!primeiroSemestre.Contains(obrigacaoAgendada.DataAgendada))
                         {
-                            return s;
+                            return segundoSemestre;
                         }
                         break;
 
                     case "Trimestral":
-                        t = new PeriodoDTO(
+                        primeiroTrimestre = new PeriodoDTO(
                         new DateTime(obrigacaoAgendada.DataAgendada.Year, 1, 1), new DateTime(obrigacaoAgendada.DataAgendada.Year, 3, 31));
 
-                        u = new PeriodoDTO(
+                        segundoTrimestre = new PeriodoDTO(
                         new DateTime(obrigacaoAgendada.DataAgendada.Year, 4, 1), new DateTime(obrigacaoAgendada.DataAgendada.Year, 6, 30));
 
-                        v = new PeriodoDTO(
+                        terceiroTrimestre = new PeriodoDTO(
                         new DateTime(obrigacaoAgendada.DataAgendada.Year, 7, 1), new DateTime(obrigacaoAgendada.DataAgendada.Year, 9, 30));
 
-                        g = new PeriodoDTO(
+                        quartoTrimestre = new PeriodoDTO(
                         new DateTime(obrigacaoAgendada.DataAgendada.Year, 10, 1), new DateTime(obrigacaoAgendada.DataAgendada.Year, 12, 31));
 
-                        if (t.Contains(obrigacaoAgendada.DataAgendada))
+                        if (primeiroTrimestre.Contains(obrigacaoAgendada.DataAgendada))
                         {
-                            return t;
+                            return primeiroTrimestre;
                         }
-                        else if (u.Contains(obrigacaoAgendada.DataAgendada))
+                        else if (segundoTrimestre.Contains(obrigacaoAgendada.DataAgendada))
                         {
-                            return u;
+                            return segundoTrimestre;
                         }
-                        else if (v.Contains(obrigacaoAgendada.DataAgendada))
+                        else if (terceiroTrimestre.Contains(obrigacaoAgendada.DataAgendada))
                         {
-                            return v;
+                            return terceiroTrimestre;
                         }
                         else
                         {
-                            return g;
+                            return quartoTrimestre;
                         }
 
                     case "Bimestral":
-                        h = new PeriodoDTO(
+                        primeiroBimestre = new PeriodoDTO(
                         new DateTime(obrigacaoAgendada.DataAgendada.Year, 1, 1), MyDate.UltimoDiaDoMes(2, obrigacaoAgendada.DataAgendada.Year));
 
-                        i = new PeriodoDTO(
+                        segundoBimestre = new PeriodoDTO(
                              new DateTime(obrigacaoAgendada.DataAgendada.Year, 3, 1), new DateTime(obrigacaoAgendada.DataAgendada.Year, 4, 30));
 
-                        l = new PeriodoDTO(
+                        terceiroBimestre = new PeriodoDTO(
                              new DateTime(obrigacaoAgendada.DataAgendada.Year, 5, 1), new DateTime(obrigacaoAgendada.DataAgendada.Year, 6, 30));
 
-                        m = new PeriodoDTO(
+                        quartoBimestre = new PeriodoDTO(
                              new DateTime(obrigacaoAgendada.DataAgendada.Year, 7, 1), new DateTime(obrigacaoAgendada.DataAgendada.Year, 8, 31));
 
-                        n = new PeriodoDTO(
+                        quintoBimestre = new PeriodoDTO(
                              new DateTime(obrigacaoAgendada.DataAgendada.Year, 9, 1), new DateTime(obrigacaoAgendada.DataAgendada.Year, 10, 31));
 
-                        o = new PeriodoDTO(
+                        sextoBimestre = new PeriodoDTO(
                              new DateTime(obrigacaoAgendada.DataAgendada.Year, 11, 1), new DateTime(obrigacaoAgendada.DataAgendada.Year, 12, 31));
 
-                        if (h.Contains(obrigacaoAgendada.DataAgendada))
+                        if (primeiroBimestre.Contains(obrigacaoAgendada.DataAgendada))
                         {
-                            return h;
+                            return primeiroBimestre;
                         }
-                        else if (i.Contains(obrigacaoAgendada.DataAgendada))
+                        else if (segundoBimestre.Contains(obrigacaoAgendada.DataAgendada))
                         {
-                            return i;
+                            return segundoBimestre;
                         }
-                        else if (l.Contains(obrigacaoAgendada.DataAgendada))
+                        else if (terceiroBimestre.Contains(obrigacaoAgendada.DataAgendada))
                         {
-                            return l;
+                            return terceiroBimestre;
                         }
-                        else if (m.Contains(obrigacaoAgendada.DataAgendada))
+                        else if (quartoBimestre.Contains(obrigacaoAgendada.DataAgendada))
                         {
-                            return m;
+                            return quartoBimestre;
                         }
-                        else if (n.Contains(obrigacaoAgendada.DataAgendada))
+                        else if (quintoBimestre.Contains(obrigacaoAgendada.DataAgendada))
                         {
-                            return n;
+                            return quintoBimestre;
                         }
                         else
                         {
-                            return o;
+                            return sextoBimestre;
                         }
 
                     default:
@@ -144,7 +144,7 @@ namespace Domain.Obrigacoes
                         new DateTime(obrigacaoAgendada.DataAgendada.Year, obrigacaoAgendada.DataAgendada.Month, 1), MyDate.UltimoDiaDoMes(obrigacaoAgendada.DataAgendada.Month, obrigacaoAgendada.DataAgendada.Year));
                 }
 
-                return p;
+                return primeiroSemestre;
             }
 
             if (obrigacao == null)
