@@ -235,16 +235,16 @@ namespace Domain.Compras
 
 			foreach (var item in vendasReferenciadas)
 			{
-				Partida credito = new Partida
+				Partida debito = new Partida
 				{
 					IdContaContabil = conta.Id,
 					IdUnidadeDeNegocios = item.CodificacaoDoCredito.IdUnidadeDeNegocio,
 					Repositorio = base.repositorio
 				};
 
-				credito.ValorDebito = Math.Round(item.ValorLiquido / valorTotalDasDevolucoes * ValorLiquido, 2);
+				debito.ValorDebito = Math.Round(item.ValorLiquido / valorTotalDasDevolucoes * ValorLiquido, 2);
 
-				debitos.Add(credito);
+				debitos.Add(debito);
 			}
 
 			var diferenca = ValorLiquido - debitos.Sum(p => p.ValorDebito);
@@ -252,8 +252,8 @@ namespace Domain.Compras
 			if (diferenca != 0)
 			{
 				//  ajusta o primeiro crédito devido a arredondamentos
-				var nf = debitos.First();
-				nf.ValorDebito += diferenca;
+				var primeiroDebito = debitos.First();
+				primeiroDebito.ValorDebito += diferenca;
 			}
 
 			return debitos;
@@ -268,14 +268,14 @@ namespace Domain.Compras
 				throw new Exception("Conta contábil transitória para compras com cupom fiscal e posterior emissão de nota fiscal ainda não definida!");
 			}
 
-            Partida credito = new Partida
+            Partida debito = new Partida
             {
                 IdContaContabil = conta.Id,
                 IdClienteFornecedor = IdFornecedor,
                 ValorDebito = this.ValorLiquido
             };
 
-            return credito;
+            return debito;
 		}
 
 		private Partida ContabilizaFornecedor()
