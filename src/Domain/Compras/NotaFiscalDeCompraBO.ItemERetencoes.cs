@@ -20,184 +20,184 @@ namespace Domain.Compras
     {
         public partial class Item : BasicBO, IEqualityComparer<Item>
         {
-            private string gvo, gvp, gwc;
-            private decimal gvq, gvr, gvs, gvt, gvu, gvv, gvw, gvx, gvy, gvz, gwa, gwb;
+            private string cstPis, cstCofins, codigoDoProduto;
+            private decimal valorBcIcms, valorBcIcmsSt, valorBcPis, valorBcPisSt, valorBcCofins, valorBcCofinsSt, aliquotaIcms, aliquotaIcmsSt, aliquotaPis, aliquotaPisSt, aliquotaCofins, aliquotaCofinsSt;
             public string CstPis
             {
-                get => gvo;
+                get => cstPis;
                 set
                 {
-                    if (string.Equals(gvo, value, StringComparison.Ordinal))
+                    if (string.Equals(cstPis, value, StringComparison.Ordinal))
                         return;
-                    gvo = value;
+                    cstPis = value;
                     OnPropertyChanged(nameof(CstPis));
                 }
             }
 
             public string CstCofins
             {
-                get => gvp;
+                get => cstCofins;
                 set
                 {
-                    if (string.Equals(gvp, value, StringComparison.Ordinal))
+                    if (string.Equals(cstCofins, value, StringComparison.Ordinal))
                         return;
-                    gvp = value;
+                    cstCofins = value;
                     OnPropertyChanged(nameof(CstCofins));
                 }
             }
 
             public decimal ValorBcIcms
             {
-                get => gvq;
+                get => valorBcIcms;
                 set
                 {
-                    if (decimal.Equals(gvq, value))
+                    if (decimal.Equals(valorBcIcms, value))
                         return;
-                    gvq = value;
+                    valorBcIcms = value;
                     OnPropertyChanged(nameof(ValorBcIcms));
                 }
             }
 
             public decimal ValorBcIcmsSt
             {
-                get => gvr;
+                get => valorBcIcmsSt;
                 set
                 {
-                    if (decimal.Equals(gvr, value))
+                    if (decimal.Equals(valorBcIcmsSt, value))
                         return;
-                    gvr = value;
+                    valorBcIcmsSt = value;
                     OnPropertyChanged(nameof(ValorBcIcmsSt));
                 }
             }
 
             public decimal ValorBcPis
             {
-                get => gvs;
+                get => valorBcPis;
                 set
                 {
-                    if (decimal.Equals(gvs, value))
+                    if (decimal.Equals(valorBcPis, value))
                         return;
-                    gvs = value;
+                    valorBcPis = value;
                     OnPropertyChanged(nameof(ValorBcPis));
                 }
             }
 
             public decimal ValorBcPisSt
             {
-                get => gvt;
+                get => valorBcPisSt;
                 set
                 {
-                    if (decimal.Equals(gvt, value))
+                    if (decimal.Equals(valorBcPisSt, value))
                         return;
-                    gvt = value;
+                    valorBcPisSt = value;
                     OnPropertyChanged(nameof(ValorBcPisSt));
                 }
             }
 
             public decimal ValorBcCofins
             {
-                get => gvu;
+                get => valorBcCofins;
                 set
                 {
-                    if (decimal.Equals(gvu, value))
+                    if (decimal.Equals(valorBcCofins, value))
                         return;
-                    gvu = value;
+                    valorBcCofins = value;
                     OnPropertyChanged(nameof(ValorBcCofins));
                 }
             }
 
             public decimal ValorBcCofinsSt
             {
-                get => gvv;
+                get => valorBcCofinsSt;
                 set
                 {
-                    if (decimal.Equals(gvv, value))
+                    if (decimal.Equals(valorBcCofinsSt, value))
                         return;
-                    gvv = value;
+                    valorBcCofinsSt = value;
                     OnPropertyChanged(nameof(ValorBcCofinsSt));
                 }
             }
 
             public decimal AliquotaIcms
             {
-                get => gvw;
+                get => aliquotaIcms;
                 set
                 {
-                    if (decimal.Equals(gvw, value))
+                    if (decimal.Equals(aliquotaIcms, value))
                         return;
-                    gvw = value;
+                    aliquotaIcms = value;
                     OnPropertyChanged(nameof(AliquotaIcms));
                 }
             }
 
             public decimal AliquotaIcmsSt
             {
-                get => gvx;
+                get => aliquotaIcmsSt;
                 set
                 {
-                    if (decimal.Equals(gvx, value))
+                    if (decimal.Equals(aliquotaIcmsSt, value))
                         return;
-                    gvx = value;
+                    aliquotaIcmsSt = value;
                     OnPropertyChanged(nameof(AliquotaIcmsSt));
                 }
             }
 
             public decimal AliquotaPis
             {
-                get => gvy;
+                get => aliquotaPis;
                 set
                 {
-                    if (decimal.Equals(gvy, value))
+                    if (decimal.Equals(aliquotaPis, value))
                         return;
-                    gvy = value;
+                    aliquotaPis = value;
                     OnPropertyChanged(nameof(AliquotaPis));
                 }
             }
 
             public decimal AliquotaPisSt
             {
-                get => gvz;
+                get => aliquotaPisSt;
                 set
                 {
-                    if (decimal.Equals(gvz, value))
+                    if (decimal.Equals(aliquotaPisSt, value))
                         return;
-                    gvz = value;
+                    aliquotaPisSt = value;
                     OnPropertyChanged(nameof(AliquotaPisSt));
                 }
             }
 
             public decimal AliquotaCofins
             {
-                get => gwa;
+                get => aliquotaCofins;
                 set
                 {
-                    if (decimal.Equals(gwa, value))
+                    if (decimal.Equals(aliquotaCofins, value))
                         return;
-                    gwa = value;
+                    aliquotaCofins = value;
                     OnPropertyChanged(nameof(AliquotaCofins));
                 }
             }
 
             public decimal AliquotaCofinsSt
             {
-                get => gwb;
+                get => aliquotaCofinsSt;
                 set
                 {
-                    if (decimal.Equals(gwb, value))
+                    if (decimal.Equals(aliquotaCofinsSt, value))
                         return;
-                    gwb = value;
+                    aliquotaCofinsSt = value;
                     OnPropertyChanged(nameof(AliquotaCofinsSt));
                 }
             }
 
             public string CodigoDoProduto
             {
-                get => gwc;
+                get => codigoDoProduto;
                 set
                 {
-                    if (string.Equals(gwc, value, StringComparison.Ordinal))
+                    if (string.Equals(codigoDoProduto, value, StringComparison.Ordinal))
                         return;
-                    gwc = value;
+                    codigoDoProduto = value;
                     OnPropertyChanged(nameof(CodigoDoProduto));
                 }
             }
