@@ -11,7 +11,7 @@ namespace Domain.Frota
 
     public class AbastecimentoDeCombustivelBO : BasicBO
     {
-        private int? idItemDeImobobilizado;
+        private int? idItemDeImobilizado;
         private int idLocalDeArmazenagem;
         private int idItemDeEstoque;
 
@@ -82,7 +82,7 @@ namespace Domain.Frota
 
         public int? IdItemDeImobilizado
         {
-            get => this.idItemDeImobobilizado;
+            get => this.idItemDeImobilizado;
             set
             {
                 if (this.IdItemDeImobilizado == value)
@@ -90,7 +90,7 @@ namespace Domain.Frota
                     return;
                 }
 
-                this.idItemDeImobobilizado = value;
+                this.idItemDeImobilizado = value;
                 this.itemDeImobilizado = null;
                 this.ln("IdItemDeImobilizado");
             }
@@ -257,7 +257,7 @@ namespace Domain.Frota
                 }
 
                 // sem o Id do item no imobilizado
-                if (!this.idItemDeImobobilizado.HasValue)
+                if (!this.idItemDeImobilizado.HasValue)
                 {
                     throw new Exception("Abastecimento sem informação do item de imobilizado!");
                 }
@@ -269,7 +269,7 @@ namespace Domain.Frota
                 }
 
                 // faz a consulta
-                this.itemDeImobilizado = this.repositorio.ItensDoImobilizado.Consulta(this.idItemDeImobobilizado.Value);
+                this.itemDeImobilizado = this.repositorio.ItensDoImobilizado.Consulta(this.idItemDeImobilizado.Value);
                 
                 // não encontrado
                 if (this.itemDeImobilizado == null)
