@@ -260,7 +260,7 @@ namespace Domain.Racoes
             {
                 var saldoAtual = repositorio.SaldosDeEstoque.ConsultaSaldoAtual(localDeArmazenagem.Id, itemEntregue.IdItemDeEstoque);
                 var saldoNoDiaDaEntrega = repositorio.SaldosDeEstoque.ConsultaSaldo(localDeArmazenagem.Id, itemEntregue.IdItemDeEstoque, null, this.DataDeEntrega.Value);
-                var ent = new MovimentoDeEstoqueBO
+                var saida = new MovimentoDeEstoqueBO
                 {
                     IdItem = itemEntregue.IdItemDeEstoque,
                     IdLocal = localDeArmazenagem.Id,
@@ -283,9 +283,9 @@ namespace Domain.Racoes
                     Multiplo = itemEntregue.ItemDeEstoque.Unidade.Multiplo,
                     Repositorio = repositorio
                 };
-                repositorio.SaldosDeEstoque.Valida(ent);
-                movimentos.Add(ent);
-                var ent2 = new MovimentoDeEstoqueBO
+                repositorio.SaldosDeEstoque.Valida(saida);
+                movimentos.Add(saida);
+                var entrada = new MovimentoDeEstoqueBO
                 {
                     IdItem = itemEntregue.IdItemDeEstoque,
                     IdLocal = this.Granja.IdLocalDeArmazenagem.Value,
@@ -297,7 +297,7 @@ namespace Domain.Racoes
                     Quantidade = itemEntregue.Quantidade,
                     NumeroDeVolumes = 1,
                     CustoMedio = saldoAtual.CustoMedio,
-                    Valor = ent.Valor,
+                    Valor = saida.Valor,
                     Historico = $"Entrega de {itemEntregue.Quantidade} Kg de {itemEntregue.ItemDeEstoque.Nome} em {this.DataDeEntrega.Value:dd/MM/yyyy}",
                     Origem = "OrdemDeCarregamentoDeRacao",
                     IdOrigem = this.Id,
@@ -306,7 +306,7 @@ namespace Domain.Racoes
                     Multiplo = itemEntregue.ItemDeEstoque.Unidade.Multiplo,
                     Repositorio = repositorio
                 };
-                movimentos.Add(ent2);
+                movimentos.Add(entrada);
             }
             return movimentos;
         }
@@ -338,25 +338,25 @@ namespace Domain.Racoes
                 IdOrigem = this.Id,
                 Repositorio = repositorio
             };
-            foreach (var ent in movimentosDeSaida)
+            foreach (var saida in movimentosDeSaida)
             {
                 var partida = new LancamentoContabilBO.Partida
                 {
                     IdLancamento = lancamento.Id,
-                    IdContaContabil = ent.ItemDeEstoque.GrupoDeEstoque.IdContaContabil,
-                    ValorCredito = ent.Valor,
-                    Quantidade = ent.Quantidade
+                    IdContaContabil = saida.ItemDeEstoque.GrupoDeEstoque.IdContaContabil,
+                    ValorCredito = saida.Valor,
+                    Quantidade = saida.Quantidade
                 };
                 lancamento.AdicionaPartida(partida);
             }
-            foreach (var sai in movimentosDeEntrada)
+            foreach (var entrada in movimentosDeEntrada)
             {
                 var partida = new LancamentoContabilBO.Partida
                 {
                     IdLancamento = lancamento.Id,
                     IdContaContabil = contaContabilDeRacoes.Id,
-                    ValorDebito = sai.Valor,
-                    Quantidade = sai.Quantidade
+                    ValorDebito = entrada.Valor,
+                    Quantidade = entrada.Quantidade
                 };
                 lancamento.AdicionaPartida(partida);
             }
