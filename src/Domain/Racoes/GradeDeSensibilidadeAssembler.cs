@@ -18,25 +18,25 @@ namespace Domain.Racoes
         NumeroDaVersao = 1,
         Sensibilidades = new List<GradeDeSensibilidadeDTO.SensibilidadeDTO>()
       };
-      foreach(var categoria1 in categorias)
+      foreach(var categoriaAnterior in categorias)
       {
-        foreach (var categoria2 in categorias)
+        foreach (var categoriaSeguinte in categorias)
         {
-          var sensbilidade = new GradeDeSensibilidadeDTO.SensibilidadeDTO
+          var sensibilidade = new GradeDeSensibilidadeDTO.SensibilidadeDTO
           {
             CategoriaAnterior = new GradeDeSensibilidadeDTO.CategoriaDTO
             {
-              Id = categoria1.Id,
-              Nome = categoria1.Nome,
+              Id = categoriaAnterior.Id,
+              Nome = categoriaAnterior.Nome,
             },
             CategoriaSeguinte = new GradeDeSensibilidadeDTO.CategoriaDTO
             {
-              Id = categoria2.Id,
-              Nome = categoria2.Nome,
+              Id = categoriaSeguinte.Id,
+              Nome = categoriaSeguinte.Nome,
             },
             IsExigeLimpezaDeLinha = true
           };
-          grade.Sensibilidades.Add(sensbilidade);
+          grade.Sensibilidades.Add(sensibilidade);
         }
       }
       return grade;
@@ -44,7 +44,7 @@ namespace Domain.Racoes
 
     public GradeDeSensibilidadeDTO Assemble(List<CategoriaDeRacaoBO> categorias, GradeDeSensibilidadeBO gradeOriginal, string nomeDoUsuario)
     {
-      var sesibilidadesOriginais = gradeOriginal.Sensibilidades.ToDictionary(s => new Tuple<string, string>(s.CategoriaAnterior.Nome, s.CategoriaSeguinte.Nome));
+      var sensibilidadesOriginais = gradeOriginal.Sensibilidades.ToDictionary(s => new Tuple<string, string>(s.CategoriaAnterior.Nome, s.CategoriaSeguinte.Nome));
       GradeDeSensibilidadeDTO grade = new GradeDeSensibilidadeDTO()
       {
         IsAtiva = true,
@@ -53,26 +53,26 @@ namespace Domain.Racoes
         NumeroDaVersao = gradeOriginal.NumeroDaVersao + 1,
         Sensibilidades = new List<GradeDeSensibilidadeDTO.SensibilidadeDTO>()
       };
-      foreach (var categoria1 in categorias)
+      foreach (var categoriaAnterior in categorias)
       {
-        foreach (var categoria2 in categorias)
+        foreach (var categoriaSeguinte in categorias)
         {
-          var sensibilidadeOriginal = sesibilidadesOriginais.ContainsKey(new Tuple<string, string>(categoria1.Nome, categoria2.Nome)) ? sesibilidadesOriginais[new Tuple<string, string>(categoria1.Nome, categoria2.Nome)] : null;
-          var sensbilidade = new GradeDeSensibilidadeDTO.SensibilidadeDTO
+          var sensibilidadeOriginal = sensibilidadesOriginais.ContainsKey(new Tuple<string, string>(categoriaAnterior.Nome, categoriaSeguinte.Nome)) ? sensibilidadesOriginais[new Tuple<string, string>(categoriaAnterior.Nome, categoriaSeguinte.Nome)] : null;
+          var sensibilidade = new GradeDeSensibilidadeDTO.SensibilidadeDTO
           {
             CategoriaAnterior = new GradeDeSensibilidadeDTO.CategoriaDTO
             {
-              Id = categoria1.Id,
-              Nome = categoria1.Nome
+              Id = categoriaAnterior.Id,
+              Nome = categoriaAnterior.Nome
             },
             CategoriaSeguinte = new GradeDeSensibilidadeDTO.CategoriaDTO
             {
-              Id = categoria2.Id,
-              Nome = categoria2.Nome,
+              Id = categoriaSeguinte.Id,
+              Nome = categoriaSeguinte.Nome,
             },
             IsExigeLimpezaDeLinha = sensibilidadeOriginal?.IsExigeLimpezaDeLinha ?? false
           };
-          grade.Sensibilidades.Add(sensbilidade);
+          grade.Sensibilidades.Add(sensibilidade);
         }
       }
       return grade;
