@@ -227,11 +227,11 @@ namespace Domain.Pecuaria
 
             if (!itenstransferencia.Any()) return null;
 
-            var getransferencias = itenstransferencia.ToLookup(i => i.IdLocalDeDestino.Value);
+            var itensPorLocalDeDestino = itenstransferencia.ToLookup(i => i.IdLocalDeDestino.Value);
 
             var transferencias = new List<TransferenciaDeAnimaisBO>();
 
-            foreach (var gh in getransferencias)
+            foreach (var itensDoLocal in itensPorLocalDeDestino)
             {
                 var transf = new TransferenciaDeAnimaisBO
                 {
@@ -252,7 +252,7 @@ namespace Domain.Pecuaria
                     UnidadeDoPreco = "Cabeça"
                 };
 
-                foreach (var item in gh)
+                foreach (var item in itensDoLocal)
                 {
                     var i = new MovimentoDeRebanhoBO.Item
                     {
@@ -267,7 +267,7 @@ namespace Domain.Pecuaria
                 transf.MovimentoDeDestino = new MovimentoDeRebanhoBO
                 {
                     Data = DataRealizacao,
-                    IdLocal = gh.Key,
+                    IdLocal = itensDoLocal.Key,
                     IdPesagemVacinacao = Id,
                     IdTipoDeMovimento = TipoDeMovimentoDeRebanhoVO.EntradaPorTransferencia.Id,
                     NumeroDocumento = String.Format("Pesagem/vacinação {0}", Id),
@@ -275,7 +275,7 @@ namespace Domain.Pecuaria
                     UnidadeDoPreco = "Cabeça"
                 };
                 
-                foreach (var item in gh)
+                foreach (var item in itensDoLocal)
                 {
                     var i = new MovimentoDeRebanhoBO.Item
                     {
