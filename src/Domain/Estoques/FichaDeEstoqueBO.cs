@@ -767,7 +767,7 @@ namespace Domain.Estoques
                 }
                 if (item.Id > 0 && item.ValorMovimento != item.ValorOriginalMovimento)
                 {
-                    var valorIEstoqueAlterado = new ValorDeSaidaDeEstoqueAlterado
+                    var valorDeSaidaDeEstoqueAlterado = new ValorDeSaidaDeEstoqueAlterado
                     {
                         IdMovimento = item.Id,
                         IdOrigem = item.IdOrigem,
@@ -780,7 +780,7 @@ namespace Domain.Estoques
                     EventoBO evento = new EventoBO
                     {
                         Classe = nameof(ValorDeSaidaDeEstoqueAlterado),
-                        Dados = JsonConvert.SerializeObject(valorIEstoqueAlterado),
+                        Dados = JsonConvert.SerializeObject(valorDeSaidaDeEstoqueAlterado),
                         DataEHoraDaCriacao = DateTime.Now,
                         IdOrigem = item.Id,
                         IdUsuario = usuario.Id,

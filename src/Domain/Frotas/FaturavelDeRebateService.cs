@@ -33,14 +33,14 @@ namespace Domain.Frotas
             foreach (var contaAPagar in contasAPagar.Where(t => t.ValorPrincipal > 0))
             {
                 var integracoesDaContaAPagar = integracoesPorIdDaContaAPagar[contaAPagar.Id];
-                var integracoeseDeNotaFiscalDeFornecedor = integracoesDaContaAPagar as IntegracaoDeNotaFiscalDeFornecedor[] ?? integracoesDaContaAPagar.ToArray();
-                if (!integracoeseDeNotaFiscalDeFornecedor.Any())
+                var integracoesDeNotaFiscalDeFornecedor = integracoesDaContaAPagar as IntegracaoDeNotaFiscalDeFornecedor[] ?? integracoesDaContaAPagar.ToArray();
+                if (!integracoesDeNotaFiscalDeFornecedor.Any())
                     continue;
                 var idsNotasFiscaisDeCompraDaConta=contaAPagar.IntegracoesDeNotasFiscais.Select(i=>i.IdNotaFiscal).Distinct().ToList();
                 var jaFaturado = repositorio.Faturaveis.ListaFaturaveisDasOrigens("Rebate sobre nota fiscal", idsNotasFiscaisDeCompraDaConta).Where(f => f.Descricao.Contains("parcela "+contaAPagar.NumeroParcela)).Any();
                 if (jaFaturado)
                     continue;
-                foreach (var integracao in integracoeseDeNotaFiscalDeFornecedor)
+                foreach (var integracao in integracoesDeNotaFiscalDeFornecedor)
                 {
                     if (!notasDeCompra.ContainsKey(integracao.IdNotaFiscal))
                         continue;
