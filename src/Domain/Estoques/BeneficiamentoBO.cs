@@ -800,8 +800,7 @@ namespace Domain.Estoques
             /// </summary>
             public void BeneficiamentoChanged(object sender, PropertyChangedEventArgs e)
             {
-                string propertu = e.PropertyName;
-                switch (propertu)
+                switch (e.PropertyName)
                 {
                     case NomesDePropriedades.Id:
                         this.IdBeneficiamento = (sender as BeneficiamentoBO).Id;
