@@ -292,7 +292,7 @@ namespace Domain.Estoques
                 this.IdItemDeEstoque, this.Lote?.Id, this.DataReferencia);
             var custoMedio = (saldo == null) ? 0 : saldo.CustoMedio;
             var idUsuario = this.repositorio.Usuarios.ConsultaUsuarioDaSessao().Id;
-            var movimento1 = new MovimentoDeEstoqueBO
+            var movimentoDeSaida = new MovimentoDeEstoqueBO
             {
                 CustoMedio = custoMedio,
                 DataEHora = DateTime.Now,
@@ -313,10 +313,10 @@ namespace Domain.Estoques
                 Quantidade = this.Quantidade,
                 Valor = (saldo != null && this.Quantidade == saldo.Quantidade) ? saldo.Valor : decimal.Round(this.Quantidade * custoMedio, 2)
             };
-            var movimento2 = new MovimentoDeEstoqueBO
+            var movimentoDeEntrada = new MovimentoDeEstoqueBO
             {
-                CustoMedio = movimento1.CustoMedio,
-                DataEHora = movimento1.DataEHora,
+                CustoMedio = movimentoDeSaida.CustoMedio,
+                DataEHora = movimentoDeSaida.DataEHora,
                 DataReferencia = this.DataReferencia,
                 Historico = "TRANSFERÊNCIA DE " + this.LocalDeOrigem.Nome,
                 IdItem = this.IdItemDeEstoque,
@@ -332,10 +332,10 @@ namespace Domain.Estoques
                 IdLote = this.Lote?.Id,
                 Origem = "Transferência",
                 Quantidade = this.Quantidade,
-                Valor = movimento1.Valor
+                Valor = movimentoDeSaida.Valor
             };
             return new List<MovimentoDeEstoqueBO>
-            { movimento1, movimento2 };
+            { movimentoDeSaida, movimentoDeEntrada };
         }
 
         public List<EventoBO> TransfereEstoque(List<FichaDeEstoqueBO> fichasDeEstoque)
