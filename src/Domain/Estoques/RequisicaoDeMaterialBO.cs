@@ -464,7 +464,7 @@ namespace Domain.Estoques
             this.RemoveItens();
             foreach (var item in requisicaoDTO.Itens)
             {
-                var item2 = new Item
+                var novoItem = new Item
                 {
                     Destino = item.Destino,
                     Especialidade = item.Especialidade,
@@ -478,19 +478,19 @@ namespace Domain.Estoques
                     LeituraHorimetro = item.LeituraHorimetro,
                     Quantidade = item.Quantidade
                 };
-                this.AdicionaItem(item2);
+                this.AdicionaItem(novoItem);
             }
 
             this.RemoveOrdens();
             foreach (var ordem in requisicaoDTO.Ordens)
             {
-                var ordem2 = new Ordem
+                var novaOrdem = new Ordem
                 {
                     Id = ordem.Id,
                     IdOrdemDeServico = ordem.IdOrdemDeServico,
                     IdRequisicaoDeMaterial = ordem.IdRequisicaoDeMaterial
                 };
-                this.AdicionaOrdem(ordem2);
+                this.AdicionaOrdem(novaOrdem);
             }
 
         }
@@ -542,7 +542,7 @@ namespace Domain.Estoques
             var result = new List<MovimentoDeEstoqueBO>();
             var usuario = repositorio.Usuarios.ConsultaUsuarioDaSessao();
 
-            foreach (var movimentoDTO in ((RetiradaDeMaterialDTO)devolucaoDTO).Movimentos.Where(m => m.Quantidade != 0))
+            foreach (var movimentoDTO in devolucaoDTO.Movimentos.Where(m => m.Quantidade != 0))
             {
                 var item = repositorio.ItensDeEstoque.Consulta(movimentoDTO.IdItem);
                 if (item == null) throw new Exception("Item de estoque " + movimentoDTO.NomeDoItem + " não encontrado!");
@@ -557,7 +557,7 @@ namespace Domain.Estoques
                 {
                     CustoMedio = decimal.Round(custo, 4),
                     DataEHora = DateTime.Now,
-                    DataReferencia = ((RetiradaDeMaterialDTO)devolucaoDTO).Data,
+                    DataReferencia = devolucaoDTO.Data,
                     Historico = $"DEVOLUÇÃO CFME REQUISIÇÃO NR. {this.Id}",
                     IdItem = movimentoDTO.IdItem,
                     IdLocal = this.IdLocalDeArmazenagem,
@@ -649,7 +649,7 @@ namespace Domain.Estoques
         {
             var result = new List<LancamentoContabilBO>();
             var movimentos = entradasEmEstoque.ToDictionary(m => new Chave<int, int?>(m.IdItem, m.IdLote));
-            foreach (var movimento in ((RetiradaDeMaterialDTO)devolucao).Movimentos.Where(m => m.Quantidade != 0))
+            foreach (var movimento in devolucao.Movimentos.Where(m => m.Quantidade != 0))
             {
                 if (!movimentos.ContainsKey(new Chave<int, int?>(movimento.IdItem, movimento.Lote?.Id))) throw new Exception("Movimento de estoque de " + movimento.NomeDoItem + " não encontrado!");
                 var movimentoDeEstoque = movimentos[new Chave<int, int?>(movimento.IdItem, movimento.Lote?.Id)];
@@ -660,7 +660,7 @@ namespace Domain.Estoques
                 {
                     IdOrigem = movimentoDeEstoque.Id,
                     Origem = "MovimentoDeEstoque",
-                    DataReferencia = ((RetiradaDeMaterialDTO)devolucao).Data,
+                    DataReferencia = devolucao.Data,
                     Historico = $"DEVOLUÇÃO DE {movimento.Quantidade:#,##0.####} {movimento.NomeDaUnidade} DE {movimento.NomeDoItem} CFME REQUISIÇÃO NR. {this.Id}",
                     IdAnoAgricola = IdAnoAgricola,
                     IdEmpresa = this.LocalDeArmazenagem.IdEmpresa,
