@@ -323,10 +323,10 @@ namespace Domain.Estoques
         {
             var fichaDeEstoque = fichasDeEstoque.First();
 
-            var eventosAtualizacao1 = this.baixaEstoqueDeMateriaPrima(fichaDeEstoque);
-            var eventosAtualizacao2 = this.geraEstoquesDeProdutos(fichaDeEstoque, fichasDeEstoque);
+            var eventosDaMateriaPrima = this.baixaEstoqueDeMateriaPrima(fichaDeEstoque);
+            var eventosDosProdutos = this.geraEstoquesDeProdutos(fichaDeEstoque, fichasDeEstoque);
 
-            return eventosAtualizacao1.Union(eventosAtualizacao2).ToList();
+            return eventosDaMateriaPrima.Union(eventosDosProdutos).ToList();
         }
 
         public LancamentoContabilBO Contabiliza()
@@ -353,13 +353,13 @@ namespace Domain.Estoques
 
             foreach (var produto in Produtos)
             {
-                var partida2 = new LancamentoContabilBO.Partida()
+                var partidaDoProduto = new LancamentoContabilBO.Partida()
                 {
                     IdContaContabil = produto.ItemDeEstoque.GrupoDeEstoque.IdContaContabil,
                     ValorDebito = produto.Valor
                 };
 
-                lancamentoContabil.AdicionaPartida(partida2);
+                lancamentoContabil.AdicionaPartida(partidaDoProduto);
             }
 
             lancamentoContabil.Valida();

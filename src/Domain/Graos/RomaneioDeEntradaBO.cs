@@ -616,19 +616,19 @@ namespace Domain.Graos
                 Repositorio = repositorio
             };
 
-            Partida partida = new Partida()
+            Partida partidaDeCredito = new Partida()
             {
                 IdContaContabil = (int)Lavoura.Cultura.IdContaCulturasEmFormacao,
                 ValorCredito = movimentoDeEstoque.Valor
             };
-            lancamento.AdicionaPartida(partida);
+            lancamento.AdicionaPartida(partidaDeCredito);
 
-            Partida partida2 = new Partida()
+            Partida partidaDeDebito = new Partida()
             {
                 IdContaContabil = ItemDeEstoque.GrupoDeEstoque.IdContaContabil,
                 ValorDebito = movimentoDeEstoque.Valor
             };
-            lancamento.AdicionaPartida(partida2);
+            lancamento.AdicionaPartida(partidaDeDebito);
 
             lancamento.Valida();
 

@@ -397,22 +397,22 @@ namespace Domain.Racoes
                 IdOrigem = this.Id,
                 Repositorio = repositorio
             };
-            var partida1 = new LancamentoContabilBO.Partida
+            var partidaDeDebito = new LancamentoContabilBO.Partida
             {
                 IdContaContabil = contaContabilDeCMV.Id,
                 IdUnidadeDeNegocios = unidadeDeNegocioDaFabrica.Id,
                 ValorDebito = cmv,
                 Quantidade = volume
             };
-            lancamento.AdicionaPartida(partida1);
-            var partida2 = new LancamentoContabilBO.Partida
+            lancamento.AdicionaPartida(partidaDeDebito);
+            var partidaDeCredito = new LancamentoContabilBO.Partida
             {
                 IdContaContabil = contaContabilReceita.Id,
                 IdUnidadeDeNegocios = unidadeDeNegocioDaFabrica.Id,
                 ValorCredito = cmv,
                 Quantidade = volume
             };
-            lancamento.AdicionaPartida(partida2);
+            lancamento.AdicionaPartida(partidaDeCredito);
             lancamento.Valida();
             return lancamento;
         }
