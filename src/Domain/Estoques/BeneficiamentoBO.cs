@@ -269,9 +269,9 @@ namespace Domain.Estoques
             this.PropertyChanged += new PropertyChangedEventHandler(produto.BeneficiamentoChanged);
         }
 
-        public void AdicionaProdutos(IEnumerable<BeneficiamentoBO.ProdutoBO> produtosaAdicionar)
+        public void AdicionaProdutos(IEnumerable<BeneficiamentoBO.ProdutoBO> produtosAAdicionar)
         {
-            foreach (var produto in produtosaAdicionar)
+            foreach (var produto in produtosAAdicionar)
             {
                 this.AdicionaProduto(produto);
             }
