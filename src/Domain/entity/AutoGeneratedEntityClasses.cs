@@ -417,9 +417,7 @@ namespace Domain.entity
 				{
 					return;
 				}
-				int? num = idUnidade;
-				int? num2 = value;
-				if (!(num.GetValueOrDefault() == num2.GetValueOrDefault() && num.HasValue == num2.HasValue))
+				if (idUnidade != value)
 				{
 					idUnidade = value;
 					ajr(jr.IdUnidade);
