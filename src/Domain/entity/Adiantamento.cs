@@ -12,7 +12,7 @@ namespace Domain.entity
 
         private DateTime data;
 
-        private Int32 idDespesa;
+        private Int32 id;
 
         private byte[] timeStamp;
 
@@ -84,13 +84,13 @@ namespace Domain.entity
         {
             get
             {
-                return this.idDespesa;
+                return this.id;
             }
 
             set
             {
-                if (this.idDespesa == value) return;
-                this.idDespesa = value;
+                if (this.id == value) return;
+                this.id = value;
                 this.OnPropertyChanged(Names.Id);
             }
         }
