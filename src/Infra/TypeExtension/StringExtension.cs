@@ -63,8 +63,7 @@ namespace Infra.TypeExtension
 		/// <summary>Inteiro do texto; aceita sinal e espaços, senão usa só os dígitos ("12345-678" vira 12345678); 0 quando não há número.</summary>
 		public static int ToInt(this string texto)
 		{
-			var numero = texto.ToNulableInt();
-			return numero ?? 0;
+			return texto.ToNulableInt() ?? 0;
 		}
 
 		/// <summary>Como <see cref="ToInt"/>, mas null quando o texto não tem número.</summary>
