@@ -251,7 +251,7 @@ namespace Domain.Compras
 
 			if (diferenca != 0)
 			{
-				//  ajusta o primeiro crédito devido a arredondamentos
+				//  ajusta o primeiro débito devido a arredondamentos
 				var primeiroDebito = debitos.First();
 				primeiroDebito.ValorDebito += diferenca;
 			}

@@ -401,10 +401,10 @@ namespace Domain.Financeiro
                     return 0;
                 }
 
-                int num = this.CodigoAgencia.IndexOf("-", StringComparison.Ordinal);
-                if (num > 0)
+                int posicaoDoHifen = this.CodigoAgencia.IndexOf("-", StringComparison.Ordinal);
+                if (posicaoDoHifen > 0)
                 {
-                    return this.CodigoAgencia.Left(num).ToInt();
+                    return this.CodigoAgencia.Left(posicaoDoHifen).ToInt();
                 }
 
                 return this.CodigoAgencia.ToInt();
@@ -420,15 +420,15 @@ namespace Domain.Financeiro
                     return " ";
                 }
 
-                int num = this.CodigoAgencia.IndexOf("-", StringComparison.Ordinal);
-                if (num <= 0)
+                int posicaoDoHifen = this.CodigoAgencia.IndexOf("-", StringComparison.Ordinal);
+                if (posicaoDoHifen <= 0)
                 {
                     return " ";
                 }
 
                 try
                 {
-                    return this.CodigoAgencia.Substring(num + 1, 1);
+                    return this.CodigoAgencia.Substring(posicaoDoHifen + 1, 1);
                 }
                 catch (Exception)
                 {
@@ -446,10 +446,10 @@ namespace Domain.Financeiro
                     return 0;
                 }
 
-                int num = this.Numero.IndexOf("-", StringComparison.Ordinal);
-                if (num > 0)
+                int posicaoDoHifen = this.Numero.IndexOf("-", StringComparison.Ordinal);
+                if (posicaoDoHifen > 0)
                 {
-                    return this.Numero.Left(num).ToInt();
+                    return this.Numero.Left(posicaoDoHifen).ToInt();
                 }
 
                 return this.Numero.ToInt();
@@ -465,15 +465,15 @@ namespace Domain.Financeiro
                     return " ";
                 }
 
-                int num = this.Numero.IndexOf("-", StringComparison.Ordinal);
-                if (num <= 0)
+                int posicaoDoHifen = this.Numero.IndexOf("-", StringComparison.Ordinal);
+                if (posicaoDoHifen <= 0)
                 {
                     return " ";
                 }
 
                 try
                 {
-                    return this.Numero.Substring(num + 1, 1);
+                    return this.Numero.Substring(posicaoDoHifen + 1, 1);
                 }
                 catch (Exception)
                 {

@@ -111,7 +111,7 @@ namespace Domain.Imobilizado
                 if (Nullable.Equals(idInscricaoEstadual, value))
                     return;
                 idInscricaoEstadual = value;
-                inscricaoEstadual = (Domain.Vendas.InscricaoEstadualBO)null;
+                inscricaoEstadual = null;
                 _this.OnPropertyChanged(ImovelRuralBOChangesProperty.InscricaoEstadual);
                 _this.OnPropertyChanged(ImovelRuralBOChangesProperty.IdInscricaoEstadual);
             }
@@ -241,7 +241,7 @@ namespace Domain.Imobilizado
                 if (idMunicipio == value)
                     return;
                 idMunicipio = value;
-                municipio = (Domain.Financeiro.MunicipioBO)null;
+                municipio = null;
                 _this.OnPropertyChanged(ImovelRuralBOChangesProperty.Municipio);
                 _this.OnPropertyChanged(ImovelRuralBOChangesProperty.IdMunicipio);
             }
@@ -281,12 +281,12 @@ namespace Domain.Imobilizado
         {
             get
             {
-                if (inscricaoEstadual != (Domain.Vendas.InscricaoEstadualBO)null)
+                if (inscricaoEstadual != null)
                     return inscricaoEstadual;
                 if (!this.idInscricaoEstadual.HasValue)
-                    return (Domain.Vendas.InscricaoEstadualBO)null;
+                    return null;
                 inscricaoEstadual = this.repositorio.InscricoesEstaduais.Consulta(this.idInscricaoEstadual.Value);
-                if (inscricaoEstadual == (Domain.Vendas.InscricaoEstadualBO)null)
+                if (inscricaoEstadual == null)
                     throw new Exception(String.Format("Inscrição estadual {0} não encontrada!", idInscricaoEstadual));
                 inscricaoEstadual.Repositorio = this.repositorio;
                 return inscricaoEstadual;
@@ -477,7 +477,7 @@ namespace Domain.Imobilizado
                     if (Nullable.Equals(idEmpresa, value))
                         return;
                     idEmpresa = value;
-                    empresa = (Domain.ContabilidadeGerencial.EmpresaBO)null;
+                    empresa = null;
                     _this.OnPropertyChanged(ImovelRuralBOChangesProperty.Empresa);
                     _this.OnPropertyChanged(ImovelRuralBOChangesProperty.IdEmpresa);
                 }
@@ -583,7 +583,7 @@ namespace Domain.Imobilizado
                     if (empresa != null)
                         return empresa;
                     if (!this.idEmpresa.HasValue)
-                        return (Domain.ContabilidadeGerencial.EmpresaBO)null;
+                        return null;
                     empresa = this.repositorio.Empresas.ConsultaEmpresa(idEmpresa.Value);
                     if (empresa.Repositorio == null)
                         empresa.Repositorio = this.repositorio;
@@ -644,7 +644,7 @@ namespace Domain.Imobilizado
                     if (idEmpresa == value)
                         return;
                     idEmpresa = value;
-                    empresa = (Domain.ContabilidadeGerencial.EmpresaBO)null;
+                    empresa = null;
                     _this.OnPropertyChanged(ImovelRuralBOChangesProperty.Empresa);
                     _this.OnPropertyChanged(ImovelRuralBOChangesProperty.IdEmpresa);
                 }
