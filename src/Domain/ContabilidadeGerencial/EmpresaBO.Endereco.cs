@@ -23,11 +23,10 @@ namespace Domain.ContabilidadeGerencial
 
                 set
                 {
-                    var _this = this;
                     if (idEmpresa == value)
                         return;
                     idEmpresa = value;
-                    _this.ln(jr.IdEmpresa);
+                    this.ln(jr.IdEmpresa);
                 }
             }
             private string logradouro;
@@ -40,14 +39,13 @@ namespace Domain.ContabilidadeGerencial
 
                 set
                 {
-                    var _this = this;
                     if (string.Equals(logradouro, value, StringComparison.Ordinal))
                         return;
                     logradouro = value;
-                    _this.ln(jr.EnderecoCompleto);
-                    _this.ln(jr.EnderecoComMunicipioEEstado);
-                    _this.ln(jr.EnderecoComMunicipioEstadoECep);
-                    _this.ln(jr.Logradouro);
+                    this.ln(jr.EnderecoCompleto);
+                    this.ln(jr.EnderecoComMunicipioEEstado);
+                    this.ln(jr.EnderecoComMunicipioEstadoECep);
+                    this.ln(jr.Logradouro);
                 }
             }
             private string numero;
@@ -60,14 +58,13 @@ namespace Domain.ContabilidadeGerencial
 
                 set
                 {
-                    var _this = this;
                     if (string.Equals(numero, value, StringComparison.Ordinal))
                         return;
                     numero = value;
-                    _this.ln(jr.EnderecoCompleto);
-                    _this.ln(jr.EnderecoComMunicipioEEstado);
-                    _this.ln(jr.EnderecoComMunicipioEstadoECep);
-                    _this.ln(jr.Numero);
+                    this.ln(jr.EnderecoCompleto);
+                    this.ln(jr.EnderecoComMunicipioEEstado);
+                    this.ln(jr.EnderecoComMunicipioEstadoECep);
+                    this.ln(jr.Numero);
                 }
             }
             private string complemento;
@@ -80,14 +77,13 @@ namespace Domain.ContabilidadeGerencial
 
                 set
                 {
-                    var _this = this;
                     if (string.Equals(complemento, value, StringComparison.Ordinal))
                         return;
                     complemento = value;
-                    _this.ln(jr.EnderecoCompleto);
-                    _this.ln(jr.EnderecoComMunicipioEEstado);
-                    _this.ln(jr.EnderecoComMunicipioEstadoECep);
-                    _this.ln(jr.Complemento);
+                    this.ln(jr.EnderecoCompleto);
+                    this.ln(jr.EnderecoComMunicipioEEstado);
+                    this.ln(jr.EnderecoComMunicipioEstadoECep);
+                    this.ln(jr.Complemento);
                 }
             }
             private string bairro;
@@ -100,14 +96,13 @@ namespace Domain.ContabilidadeGerencial
 
                 set
                 {
-                    var _this = this;
                     if (string.Equals(bairro, value, StringComparison.Ordinal))
                         return;
                     bairro = value;
-                    _this.ln(jr.EnderecoCompleto);
-                    _this.ln(jr.EnderecoComMunicipioEEstado);
-                    _this.ln(jr.EnderecoComMunicipioEstadoECep);
-                    _this.ln(jr.Bairro);
+                    this.ln(jr.EnderecoCompleto);
+                    this.ln(jr.EnderecoComMunicipioEEstado);
+                    this.ln(jr.EnderecoComMunicipioEstadoECep);
+                    this.ln(jr.Bairro);
                 }
             }
             private string cep;
@@ -120,12 +115,11 @@ namespace Domain.ContabilidadeGerencial
 
                 set
                 {
-                    var _this = this;
                     if (string.Equals(cep, value, StringComparison.Ordinal))
                         return;
                     cep = value;
-                    _this.ln(jr.EnderecoComMunicipioEstadoECep);
-                    _this.ln(jr.Cep);
+                    this.ln(jr.EnderecoComMunicipioEstadoECep);
+                    this.ln(jr.Cep);
                 }
             }
             private bool isCorrespondencia;
@@ -138,11 +132,10 @@ namespace Domain.ContabilidadeGerencial
 
                 set
                 {
-                    var _this = this;
                     if (isCorrespondencia == value)
                         return;
                     isCorrespondencia = value;
-                    _this.ln(jr.IsCorrespondencia);
+                    this.ln(jr.IsCorrespondencia);
                 }
             }
             private bool isEntrega;
@@ -155,11 +148,10 @@ namespace Domain.ContabilidadeGerencial
 
                 set
                 {
-                    var _this = this;
                     if (isEntrega == value)
                         return;
                     isEntrega = value;
-                    _this.ln(jr.IsEntrega);
+                    this.ln(jr.IsEntrega);
                 }
             }
             private bool isCobranca;
@@ -172,11 +164,10 @@ namespace Domain.ContabilidadeGerencial
 
                 set
                 {
-                    var _this = this;
                     if (isCobranca == value)
                         return;
                     isCobranca = value;
-                    _this.ln(jr.IsCobranca);
+                    this.ln(jr.IsCobranca);
                 }
             }
             private bool isFaturamento;
@@ -189,11 +180,10 @@ namespace Domain.ContabilidadeGerencial
 
                 set
                 {
-                    var _this = this;
                     if (isFaturamento == value)
                         return;
                     isFaturamento = value;
-                    _this.ln(jr.IsFaturamento);
+                    this.ln(jr.IsFaturamento);
                 }
             }
             private bool isSede;
@@ -206,11 +196,10 @@ namespace Domain.ContabilidadeGerencial
 
                 set
                 {
-                    var _this = this;
                     if (isSede == value)
                         return;
                     isSede = value;
-                    _this.ln(jr.IsSede);
+                    this.ln(jr.IsSede);
                 }
             }
             private string inscricaoEstadual;
@@ -223,11 +212,10 @@ namespace Domain.ContabilidadeGerencial
 
                 set
                 {
-                    var _this = this;
                     if (string.Equals(inscricaoEstadual, value, StringComparison.Ordinal))
                         return;
                     inscricaoEstadual = value;
-                    _this.ln(jr.InscricaoEstadual);
+                    this.ln(jr.InscricaoEstadual);
                 }
             }
             private string roteiro;
@@ -240,11 +228,10 @@ namespace Domain.ContabilidadeGerencial
 
                 set
                 {
-                    var _this = this;
                     if (string.Equals(roteiro, value, StringComparison.Ordinal))
                         return;
                     roteiro = value;
-                    _this.ln(jr.Roteiro);
+                    this.ln(jr.Roteiro);
                 }
             }
             private int idMunicipio;
@@ -257,14 +244,13 @@ namespace Domain.ContabilidadeGerencial
 
                 set
                 {
-                    var _this = this;
                     if (idMunicipio == value)
                         return;
                     idMunicipio = value;
-                    _this.ln(jr.Municipio);
-                    _this.ln(jr.EnderecoComMunicipioEEstado);
-                    _this.ln(jr.EnderecoComMunicipioEstadoECep);
-                    _this.ln(jr.IdMunicipio);
+                    this.ln(jr.Municipio);
+                    this.ln(jr.EnderecoComMunicipioEEstado);
+                    this.ln(jr.EnderecoComMunicipioEstadoECep);
+                    this.ln(jr.IdMunicipio);
                     municipio = null;
                 }
             }
@@ -300,14 +286,13 @@ namespace Domain.ContabilidadeGerencial
 
             public void EmpresaChanged(object sender, PropertyChangedEventArgs e)
             {
-                var _this = this;
                 switch (e.PropertyName)
                 {
                     case "Id":
-                        _this.IdEmpresa = (sender as EmpresaBO).Id;
+                        this.IdEmpresa = (sender as EmpresaBO).Id;
                         break;
                     case "Repositorio":
-                        _this.repositorio = (sender as EmpresaBO).Repositorio;
+                        this.repositorio = (sender as EmpresaBO).Repositorio;
                         break;
                 }
             }

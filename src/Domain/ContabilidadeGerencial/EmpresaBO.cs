@@ -28,12 +28,11 @@ namespace Domain.ContabilidadeGerencial
 
             set
             {
-                var _this = this;
                 if (string.Equals(nome, value, StringComparison.Ordinal))
                     return;
                 nome = value;
-                _this.ln(jr.AsEmpresaDTO);
-                _this.ln(jr.Nome);
+                this.ln(jr.AsEmpresaDTO);
+                this.ln(jr.Nome);
             }
         }
         private string natureza;
@@ -46,15 +45,14 @@ namespace Domain.ContabilidadeGerencial
 
             set
             {
-                var _this = this;
                 if (string.Equals(natureza, value, StringComparison.Ordinal))
                     return;
                 natureza = value;
-                _this.ln(jr.IsJuridica);
-                _this.ln(jr.AsEmpresaDTO);
-                _this.ln(jr.IsFisica);
-                _this.ln(jr.CnpjCpfComRotulo);
-                _this.ln(jr.Natureza);
+                this.ln(jr.IsJuridica);
+                this.ln(jr.AsEmpresaDTO);
+                this.ln(jr.IsFisica);
+                this.ln(jr.CnpjCpfComRotulo);
+                this.ln(jr.Natureza);
             }
         }
         public bool IsJuridica { get { return Natureza == "JURIDICA"; } }
@@ -69,14 +67,13 @@ namespace Domain.ContabilidadeGerencial
 
             set
             {
-                var _this = this;
                 if (string.Equals(cnpjCpf, value, StringComparison.Ordinal))
                     return;
                 cnpjCpf = value;
-                _this.ln(jr.CnpjCpfSemFormatacao);
-                _this.ln(jr.CnpjCpfComRotulo);
-                _this.ln(jr.AsEmpresaDTO);
-                _this.ln(jr.CnpjCpf);
+                this.ln(jr.CnpjCpfSemFormatacao);
+                this.ln(jr.CnpjCpfComRotulo);
+                this.ln(jr.AsEmpresaDTO);
+                this.ln(jr.CnpjCpf);
             }
         }
         public string CnpjCpfSemFormatacao { get { return CnpjCpf?.Replace(".", "").Replace("/", "").Replace("-", ""); } }
@@ -91,12 +88,11 @@ namespace Domain.ContabilidadeGerencial
 
             set
             {
-                var _this = this;
                 if (string.Equals(cpfProdutorRural, value, StringComparison.Ordinal))
                     return;
                 cpfProdutorRural = value;
-                _this.ln(jr.AsEmpresaDTO);
-                _this.ln(jr.CpfProdutorRural);
+                this.ln(jr.AsEmpresaDTO);
+                this.ln(jr.CpfProdutorRural);
             }
         }
         private bool ativa;
@@ -109,12 +105,11 @@ namespace Domain.ContabilidadeGerencial
 
             set
             {
-                var _this = this;
                 if (ativa == value)
                     return;
                 ativa = value;
-                _this.ln(jr.AsEmpresaDTO);
-                _this.ln(jr.Ativa);
+                this.ln(jr.AsEmpresaDTO);
+                this.ln(jr.Ativa);
             }
         }
         private string razaoSocial;
@@ -127,12 +122,11 @@ namespace Domain.ContabilidadeGerencial
 
             set
             {
-                var _this = this;
                 if (string.Equals(razaoSocial, value, StringComparison.Ordinal))
                     return;
                 razaoSocial = value;
-                _this.ln(jr.AsEmpresaDTO);
-                _this.ln(jr.RazaoSocial);
+                this.ln(jr.AsEmpresaDTO);
+                this.ln(jr.RazaoSocial);
             }
         }
         private byte[] logotipo;
@@ -145,12 +139,11 @@ namespace Domain.ContabilidadeGerencial
 
             set
             {
-                var _this = this;
                 if (object.Equals(logotipo, value))
                     return;
                 logotipo = value;
-                _this.ln(jr.AsEmpresaDTO);
-                _this.ln(jr.Logotipo);
+                this.ln(jr.AsEmpresaDTO);
+                this.ln(jr.Logotipo);
             }
         }
         private string serieNFServicos;
@@ -163,12 +156,11 @@ namespace Domain.ContabilidadeGerencial
 
             set
             {
-                var _this = this;
                 if (string.Equals(serieNFServicos, value, StringComparison.Ordinal))
                     return;
                 serieNFServicos = value;
-                _this.ln(jr.AsEmpresaDTO);
-                _this.ln(jr.SerieNFServicos);
+                this.ln(jr.AsEmpresaDTO);
+                this.ln(jr.SerieNFServicos);
             }
         }
         private string municipioNFSe;
@@ -181,13 +173,12 @@ namespace Domain.ContabilidadeGerencial
 
             set
             {
-                var _this = this;
                 if (string.Equals(municipioNFSe, value, StringComparison.Ordinal))
                     return;
                 municipioNFSe = value;
-                _this.ln(jr.AsEmpresaDTO);
-                _this.ln(jr.PlataformaNFSe);
-                _this.ln(jr.MunicipioNFSe);
+                this.ln(jr.AsEmpresaDTO);
+                this.ln(jr.PlataformaNFSe);
+                this.ln(jr.MunicipioNFSe);
             }
         }
         public PlataformaNFSeVO PlataformaNFSe
@@ -207,12 +198,11 @@ namespace Domain.ContabilidadeGerencial
 
             set
             {
-                var _this = this;
                 if (string.Equals(optanteSimplesNacional, value, StringComparison.Ordinal))
                     return;
                 optanteSimplesNacional = value;
-                _this.ln(jr.AsEmpresaDTO);
-                _this.ln(jr.OptanteSimplesNacional);
+                this.ln(jr.AsEmpresaDTO);
+                this.ln(jr.OptanteSimplesNacional);
             }
         }
         private int? naturezaTributacaoMunicipal;
@@ -225,12 +215,11 @@ namespace Domain.ContabilidadeGerencial
 
             set
             {
-                var _this = this;
                 if (Object.Equals(naturezaTributacaoMunicipal, value))
                     return;
                 naturezaTributacaoMunicipal = value;
-                _this.ln(jr.AsEmpresaDTO);
-                _this.ln(jr.NaturezaTributacaoMunicipal);
+                this.ln(jr.AsEmpresaDTO);
+                this.ln(jr.NaturezaTributacaoMunicipal);
             }
         }
         private int? idRegimeTributacaoMunicipal;
@@ -243,12 +232,11 @@ namespace Domain.ContabilidadeGerencial
 
             set
             {
-                var _this = this;
                 if (Object.Equals(idRegimeTributacaoMunicipal, value))
                     return;
                 idRegimeTributacaoMunicipal = value;
-                _this.ln(jr.AsEmpresaDTO);
-                _this.ln(jr.IdRegimeTributacaoMunicipal);
+                this.ln(jr.AsEmpresaDTO);
+                this.ln(jr.IdRegimeTributacaoMunicipal);
             }
         }
         private string incentivadorCultural;
@@ -261,12 +249,11 @@ namespace Domain.ContabilidadeGerencial
 
             set
             {
-                var _this = this;
                 if (string.Equals(incentivadorCultural, value, StringComparison.Ordinal))
                     return;
                 incentivadorCultural = value;
-                _this.ln(jr.AsEmpresaDTO);
-                _this.ln(jr.IncentivadorCultural);
+                this.ln(jr.AsEmpresaDTO);
+                this.ln(jr.IncentivadorCultural);
             }
         }
         private string numeroCertificadoNFSe;
@@ -279,12 +266,11 @@ namespace Domain.ContabilidadeGerencial
 
             set
             {
-                var _this = this;
                 if (string.Equals(numeroCertificadoNFSe, value, StringComparison.Ordinal))
                     return;
                 numeroCertificadoNFSe = value;
-                _this.ln(jr.AsEmpresaDTO);
-                _this.ln(jr.NumeroCertificadoNFSe);
+                this.ln(jr.AsEmpresaDTO);
+                this.ln(jr.NumeroCertificadoNFSe);
             }
         }
         private string atividadePrincipal;
@@ -297,12 +283,11 @@ namespace Domain.ContabilidadeGerencial
 
             set
             {
-                var _this = this;
                 if (string.Equals(atividadePrincipal, value, StringComparison.Ordinal))
                     return;
                 atividadePrincipal = value;
-                _this.ln(jr.AsEmpresaDTO);
-                _this.ln(jr.AtividadePrincipal);
+                this.ln(jr.AsEmpresaDTO);
+                this.ln(jr.AtividadePrincipal);
             }
         }
         private string telefone;
@@ -315,12 +300,11 @@ namespace Domain.ContabilidadeGerencial
 
             set
             {
-                var _this = this;
                 if (string.Equals(telefone, value, StringComparison.Ordinal))
                     return;
                 telefone = value;
-                _this.ln(jr.AsEmpresaDTO);
-                _this.ln(jr.Telefone);
+                this.ln(jr.AsEmpresaDTO);
+                this.ln(jr.Telefone);
             }
         }
         private string email;
@@ -333,12 +317,11 @@ namespace Domain.ContabilidadeGerencial
 
             set
             {
-                var _this = this;
                 if (string.Equals(email, value, StringComparison.Ordinal))
                     return;
                 email = value;
-                _this.ln(jr.AsEmpresaDTO);
-                _this.ln(jr.Email);
+                this.ln(jr.AsEmpresaDTO);
+                this.ln(jr.Email);
             }
         }
         private string nomeCertificadoNFe;
@@ -351,12 +334,11 @@ namespace Domain.ContabilidadeGerencial
 
             set
             {
-                var _this = this;
                 if (string.Equals(nomeCertificadoNFe, value, StringComparison.Ordinal))
                     return;
                 nomeCertificadoNFe = value;
-                _this.ln(jr.AsEmpresaDTO);
-                _this.ln(jr.NomeCertificadoNFe);
+                this.ln(jr.AsEmpresaDTO);
+                this.ln(jr.NomeCertificadoNFe);
             }
         }
         private int codigoRegimeTributario;
@@ -369,12 +351,11 @@ namespace Domain.ContabilidadeGerencial
 
             set
             {
-                var _this = this;
                 if (codigoRegimeTributario == value)
                     return;
                 codigoRegimeTributario = value;
-                _this.ln(jr.AsEmpresaDTO);
-                _this.ln(jr.CodigoRegimeTributario);
+                this.ln(jr.AsEmpresaDTO);
+                this.ln(jr.CodigoRegimeTributario);
             }
         }
         private bool controlarComprasPorEmpenho;
@@ -387,12 +368,11 @@ namespace Domain.ContabilidadeGerencial
 
             set
             {
-                var _this = this;
                 if (controlarComprasPorEmpenho == value)
                     return;
                 controlarComprasPorEmpenho = value;
-                _this.ln(jr.AsEmpresaDTO);
-                _this.ln(jr.ControlarComprasPorEmpenho);
+                this.ln(jr.AsEmpresaDTO);
+                this.ln(jr.ControlarComprasPorEmpenho);
             }
         }
         private int? idEmpresaPrincipal;
@@ -405,12 +385,11 @@ namespace Domain.ContabilidadeGerencial
 
             set
             {
-                var _this = this;
                 if (Object.Equals(idEmpresaPrincipal, value))
                     return;
                 idEmpresaPrincipal = value;
-                _this.ln(jr.AsEmpresaDTO);
-                _this.ln(jr.IdEmpresaPrincipal);
+                this.ln(jr.AsEmpresaDTO);
+                this.ln(jr.IdEmpresaPrincipal);
             }
         }
         private string urlWebServiceNFSe;
@@ -423,12 +402,11 @@ namespace Domain.ContabilidadeGerencial
 
             set
             {
-                var _this = this;
                 if (string.Equals(urlWebServiceNFSe, value, StringComparison.Ordinal))
                     return;
                 urlWebServiceNFSe = value;
-                _this.ln(jr.AsEmpresaDTO);
-                _this.ln(jr.UrlWebServiceNFSe);
+                this.ln(jr.AsEmpresaDTO);
+                this.ln(jr.UrlWebServiceNFSe);
             }
         }
         private string urlWebServiceHomologacaoNFSe;
@@ -441,12 +419,11 @@ namespace Domain.ContabilidadeGerencial
 
             set
             {
-                var _this = this;
                 if (string.Equals(urlWebServiceHomologacaoNFSe, value, StringComparison.Ordinal))
                     return;
                 urlWebServiceHomologacaoNFSe = value;
-                _this.ln(jr.AsEmpresaDTO);
-                _this.ln(jr.UrlWebServiceHomologacaoNFSe);
+                this.ln(jr.AsEmpresaDTO);
+                this.ln(jr.UrlWebServiceHomologacaoNFSe);
             }
         }
         private bool isAmbienteDeProducaoNFSe;
@@ -459,12 +436,11 @@ namespace Domain.ContabilidadeGerencial
 
             set
             {
-                var _this = this;
                 if (isAmbienteDeProducaoNFSe == value)
                     return;
                 isAmbienteDeProducaoNFSe = value;
-                _this.ln(jr.AsEmpresaDTO);
-                _this.ln(jr.IsAmbienteDeProducaoNFSe);
+                this.ln(jr.AsEmpresaDTO);
+                this.ln(jr.IsAmbienteDeProducaoNFSe);
             }
         }
         private string senhaWebServiceNFSe;
@@ -477,12 +453,11 @@ namespace Domain.ContabilidadeGerencial
 
             set
             {
-                var _this = this;
                 if (string.Equals(senhaWebServiceNFSe, value, StringComparison.Ordinal))
                     return;
                 senhaWebServiceNFSe = value;
-                _this.ln(jr.AsEmpresaDTO);
-                _this.ln(jr.SenhaWebServiceNFSe);
+                this.ln(jr.AsEmpresaDTO);
+                this.ln(jr.SenhaWebServiceNFSe);
             }
         }
         private bool isPossuiIncentivoFiscalMunicipio;
@@ -495,12 +470,11 @@ namespace Domain.ContabilidadeGerencial
 
             set
             {
-                var _this = this;
                 if (isPossuiIncentivoFiscalMunicipio == value)
                     return;
                 isPossuiIncentivoFiscalMunicipio = value;
-                _this.ln(jr.AsEmpresaDTO);
-                _this.ln(jr.IsPossuiIncentivoFiscalMunicipio);
+                this.ln(jr.AsEmpresaDTO);
+                this.ln(jr.IsPossuiIncentivoFiscalMunicipio);
             }
         }
         public List<int> IdsUsuariosAutorizados { get; } = new List<int>();
@@ -515,12 +489,11 @@ namespace Domain.ContabilidadeGerencial
 
             set
             {
-                var _this = this;
                 if (string.Equals(numeroCertificadoCTe, value, StringComparison.Ordinal))
                     return;
                 numeroCertificadoCTe = value;
-                _this.ln(jr.AsEmpresaDTO);
-                _this.ln(jr.NumeroCertificadoCTe);
+                this.ln(jr.AsEmpresaDTO);
+                this.ln(jr.NumeroCertificadoCTe);
             }
         }
         private string rntrc;
@@ -533,12 +506,11 @@ namespace Domain.ContabilidadeGerencial
 
             set
             {
-                var _this = this;
                 if (string.Equals(rntrc, value, StringComparison.Ordinal))
                     return;
                 rntrc = value;
-                _this.ln(jr.AsEmpresaDTO);
-                _this.ln(jr.Rntrc);
+                this.ln(jr.AsEmpresaDTO);
+                this.ln(jr.Rntrc);
             }
         }
         private string numeroGGN;
@@ -551,12 +523,11 @@ namespace Domain.ContabilidadeGerencial
 
             set
             {
-                var _this = this;
                 if (string.Equals(numeroGGN, value, StringComparison.Ordinal))
                     return;
                 numeroGGN = value;
-                _this.ln(jr.AsEmpresaDTO);
-                _this.ln(jr.NumeroGGN);
+                this.ln(jr.AsEmpresaDTO);
+                this.ln(jr.NumeroGGN);
             }
         }
 

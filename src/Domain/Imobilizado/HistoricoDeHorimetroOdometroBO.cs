@@ -20,11 +20,10 @@ namespace Domain.Imobilizado
             }
             set
             {
-                HistoricoDeHorimetroOdometroBO _this = this;
                 if (Object.Equals(item, value))
                     return;
                 item = value;
-                _this.OnPropertyChanged(HistoricoDeHorimetroOdometroBOChangesProperty.Item);
+                this.OnPropertyChanged(HistoricoDeHorimetroOdometroBOChangesProperty.Item);
             }
         }
 
@@ -36,11 +35,10 @@ namespace Domain.Imobilizado
             }
             set
             {
-                HistoricoDeHorimetroOdometroBO _this = this;
                 if (Object.Equals(leituras, value))
                     return;
                 leituras = value;
-                _this.OnPropertyChanged(HistoricoDeHorimetroOdometroBOChangesProperty.Leituras);
+                this.OnPropertyChanged(HistoricoDeHorimetroOdometroBOChangesProperty.Leituras);
             }
         }
 
@@ -101,15 +99,14 @@ namespace Domain.Imobilizado
                 }
                 set
                 {
-                    Leitura _this = this;
                     if (idItemDeImobilizado == value)
                         return;
                     idItemDeImobilizado = value;
-                    _this.OnPropertyChanged(HistoricoDeHorimetroOdometroBOChangesProperty.IdItemDeImobilizado);
+                    this.OnPropertyChanged(HistoricoDeHorimetroOdometroBOChangesProperty.IdItemDeImobilizado);
                 }
             }
 
-            public DateTime DataDeReferencia { get { return dataDeReferencia; } set { var _this = this; if (DateTime.Equals(dataDeReferencia, value)) return; dataDeReferencia = DateTime.SpecifyKind(value, DateTimeKind.Utc); _this.OnPropertyChanged(HistoricoDeHorimetroOdometroBOChangesProperty.DataDeReferencia); } }
+            public DateTime DataDeReferencia { get { return dataDeReferencia; } set { var _this = this; if (DateTime.Equals(dataDeReferencia, value)) return; dataDeReferencia = DateTime.SpecifyKind(value, DateTimeKind.Utc); this.OnPropertyChanged(HistoricoDeHorimetroOdometroBOChangesProperty.DataDeReferencia); } }
 
             public String Origem
             {
@@ -119,11 +116,10 @@ namespace Domain.Imobilizado
                 }
                 set
                 {
-                    Leitura _this = this;
                     if (String.Equals(origem, value, StringComparison.Ordinal))
                         return;
                     origem = value;
-                    _this.OnPropertyChanged(HistoricoDeHorimetroOdometroBOChangesProperty.Origem);
+                    this.OnPropertyChanged(HistoricoDeHorimetroOdometroBOChangesProperty.Origem);
                 }
             }
 
@@ -135,11 +131,10 @@ namespace Domain.Imobilizado
                 }
                 set
                 {
-                    Leitura _this = this;
                     if (idOrigem == value)
                         return;
                     idOrigem = value;
-                    _this.OnPropertyChanged(HistoricoDeHorimetroOdometroBOChangesProperty.IdOrigem);
+                    this.OnPropertyChanged(HistoricoDeHorimetroOdometroBOChangesProperty.IdOrigem);
                 }
             }
 
@@ -151,11 +146,10 @@ namespace Domain.Imobilizado
                 }
                 set
                 {
-                    Leitura _this = this;
                     if (String.Equals(detalhes, value, StringComparison.Ordinal))
                         return;
                     detalhes = value;
-                    _this.OnPropertyChanged(HistoricoDeHorimetroOdometroBOChangesProperty.Detalhes);
+                    this.OnPropertyChanged(HistoricoDeHorimetroOdometroBOChangesProperty.Detalhes);
                 }
             }
 
@@ -167,11 +161,10 @@ namespace Domain.Imobilizado
                 }
                 set
                 {
-                    Leitura _this = this;
                     if (Decimal.Equals(valor, value))
                         return;
                     valor = value;
-                    _this.OnPropertyChanged(HistoricoDeHorimetroOdometroBOChangesProperty.Valor);
+                    this.OnPropertyChanged(HistoricoDeHorimetroOdometroBOChangesProperty.Valor);
                 }
             }           
         }

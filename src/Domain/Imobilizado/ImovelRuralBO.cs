@@ -59,11 +59,10 @@ namespace Domain.Imobilizado
             }
             set
             {
-                ImovelRuralBO _this = this;
                 if (String.Equals(matricula, value, StringComparison.Ordinal))
                     return;
                 matricula = value;
-                _this.OnPropertyChanged(ImovelRuralBOChangesProperty.Matricula);
+                this.OnPropertyChanged(ImovelRuralBOChangesProperty.Matricula);
             }
         }
 
@@ -75,11 +74,10 @@ namespace Domain.Imobilizado
             }
             set
             {
-                ImovelRuralBO _this = this;
                 if (String.Equals(nirf, value, StringComparison.Ordinal))
                     return;
                 nirf = value;
-                _this.OnPropertyChanged(ImovelRuralBOChangesProperty.Nirf);
+                this.OnPropertyChanged(ImovelRuralBOChangesProperty.Nirf);
             }
         }
 
@@ -91,11 +89,10 @@ namespace Domain.Imobilizado
             }
             set
             {
-                ImovelRuralBO _this = this;
                 if (String.Equals(caepf, value, StringComparison.Ordinal))
                     return;
                 caepf = value;
-                _this.OnPropertyChanged(ImovelRuralBOChangesProperty.Caepf);
+                this.OnPropertyChanged(ImovelRuralBOChangesProperty.Caepf);
             }
         }
 
@@ -107,13 +104,12 @@ namespace Domain.Imobilizado
             }
             set
             {
-                ImovelRuralBO _this = this;
                 if (Nullable.Equals(idInscricaoEstadual, value))
                     return;
                 idInscricaoEstadual = value;
                 inscricaoEstadual = null;
-                _this.OnPropertyChanged(ImovelRuralBOChangesProperty.InscricaoEstadual);
-                _this.OnPropertyChanged(ImovelRuralBOChangesProperty.IdInscricaoEstadual);
+                this.OnPropertyChanged(ImovelRuralBOChangesProperty.InscricaoEstadual);
+                this.OnPropertyChanged(ImovelRuralBOChangesProperty.IdInscricaoEstadual);
             }
         }
 
@@ -125,11 +121,10 @@ namespace Domain.Imobilizado
             }
             set
             {
-                ImovelRuralBO _this = this;
                 if (isImovelPrincipalDaInscricao == value)
                     return;
                 isImovelPrincipalDaInscricao = value;
-                _this.OnPropertyChanged(ImovelRuralBOChangesProperty.IsImovelPrincipalDaInscricao);
+                this.OnPropertyChanged(ImovelRuralBOChangesProperty.IsImovelPrincipalDaInscricao);
             }
         }
 
@@ -141,11 +136,10 @@ namespace Domain.Imobilizado
             }
             set
             {
-                ImovelRuralBO _this = this;
                 if (isHabilitadoParaLancamentos == value)
                     return;
                 isHabilitadoParaLancamentos = value;
-                _this.OnPropertyChanged(ImovelRuralBOChangesProperty.IsHabilitadoParaLancamentos);
+                this.OnPropertyChanged(ImovelRuralBOChangesProperty.IsHabilitadoParaLancamentos);
             }
         }
 
@@ -157,11 +151,10 @@ namespace Domain.Imobilizado
             }
             set
             {
-                ImovelRuralBO _this = this;
                 if (String.Equals(nome, value, StringComparison.Ordinal))
                     return;
                 nome = value;
-                _this.OnPropertyChanged(ImovelRuralBOChangesProperty.Nome);
+                this.OnPropertyChanged(ImovelRuralBOChangesProperty.Nome);
             }
         }
 
@@ -173,11 +166,10 @@ namespace Domain.Imobilizado
             }
             set
             {
-                ImovelRuralBO _this = this;
                 if (String.Equals(endereco, value, StringComparison.Ordinal))
                     return;
                 endereco = value;
-                _this.OnPropertyChanged(ImovelRuralBOChangesProperty.Endereco);
+                this.OnPropertyChanged(ImovelRuralBOChangesProperty.Endereco);
             }
         }
 
@@ -189,11 +181,10 @@ namespace Domain.Imobilizado
             }
             set
             {
-                ImovelRuralBO _this = this;
                 if (String.Equals(numero, value, StringComparison.Ordinal))
                     return;
                 numero = value;
-                _this.OnPropertyChanged(ImovelRuralBOChangesProperty.Numero);
+                this.OnPropertyChanged(ImovelRuralBOChangesProperty.Numero);
             }
         }
 
@@ -205,11 +196,10 @@ namespace Domain.Imobilizado
             }
             set
             {
-                ImovelRuralBO _this = this;
                 if (String.Equals(complemento, value, StringComparison.Ordinal))
                     return;
                 complemento = value;
-                _this.OnPropertyChanged(ImovelRuralBOChangesProperty.Complemento);
+                this.OnPropertyChanged(ImovelRuralBOChangesProperty.Complemento);
             }
         }
 
@@ -221,11 +211,10 @@ namespace Domain.Imobilizado
             }
             set
             {
-                ImovelRuralBO _this = this;
                 if (String.Equals(bairro, value, StringComparison.Ordinal))
                     return;
                 bairro = value;
-                _this.OnPropertyChanged(ImovelRuralBOChangesProperty.Bairro);
+                this.OnPropertyChanged(ImovelRuralBOChangesProperty.Bairro);
             }
         }
 
@@ -237,13 +226,12 @@ namespace Domain.Imobilizado
             }
             set
             {
-                ImovelRuralBO _this = this;
                 if (idMunicipio == value)
                     return;
                 idMunicipio = value;
                 municipio = null;
-                _this.OnPropertyChanged(ImovelRuralBOChangesProperty.Municipio);
-                _this.OnPropertyChanged(ImovelRuralBOChangesProperty.IdMunicipio);
+                this.OnPropertyChanged(ImovelRuralBOChangesProperty.Municipio);
+                this.OnPropertyChanged(ImovelRuralBOChangesProperty.IdMunicipio);
             }
         }
 
@@ -255,11 +243,10 @@ namespace Domain.Imobilizado
             }
             set
             {
-                ImovelRuralBO _this = this;
                 if (String.Equals(cep, value, StringComparison.Ordinal))
                     return;
                 cep = value;
-                _this.OnPropertyChanged(ImovelRuralBOChangesProperty.Cep);
+                this.OnPropertyChanged(ImovelRuralBOChangesProperty.Cep);
             }
         }
 
@@ -441,11 +428,10 @@ namespace Domain.Imobilizado
                 }
                 set
                 {
-                    Contraparte _this = this;
                     if (idImovel == value)
                         return;
                     idImovel = value;
-                    _this.OnPropertyChanged(ImovelRuralBOChangesProperty.IdImovel);
+                    this.OnPropertyChanged(ImovelRuralBOChangesProperty.IdImovel);
                 }
             }
 
@@ -457,11 +443,10 @@ namespace Domain.Imobilizado
                 }
                 set
                 {
-                    Contraparte _this = this;
                     if (codigoDoTipo == value)
                         return;
                     codigoDoTipo = value;
-                    _this.OnPropertyChanged(ImovelRuralBOChangesProperty.CodigoDoTipo);
+                    this.OnPropertyChanged(ImovelRuralBOChangesProperty.CodigoDoTipo);
                 }
             }
 
@@ -473,13 +458,12 @@ namespace Domain.Imobilizado
                 }
                 set
                 {
-                    Contraparte _this = this;
                     if (Nullable.Equals(idEmpresa, value))
                         return;
                     idEmpresa = value;
                     empresa = null;
-                    _this.OnPropertyChanged(ImovelRuralBOChangesProperty.Empresa);
-                    _this.OnPropertyChanged(ImovelRuralBOChangesProperty.IdEmpresa);
+                    this.OnPropertyChanged(ImovelRuralBOChangesProperty.Empresa);
+                    this.OnPropertyChanged(ImovelRuralBOChangesProperty.IdEmpresa);
                 }
             }
 
@@ -491,11 +475,10 @@ namespace Domain.Imobilizado
                 }
                 set
                 {
-                    Contraparte _this = this;
                     if (String.Equals(nome, value, StringComparison.Ordinal))
                         return;
                     nome = value;
-                    _this.OnPropertyChanged(ImovelRuralBOChangesProperty.Nome);
+                    this.OnPropertyChanged(ImovelRuralBOChangesProperty.Nome);
                 }
             }
 
@@ -507,11 +490,10 @@ namespace Domain.Imobilizado
                 }
                 set
                 {
-                    Contraparte _this = this;
                     if (String.Equals(natureza, value, StringComparison.Ordinal))
                         return;
                     natureza = value;
-                    _this.OnPropertyChanged(ImovelRuralBOChangesProperty.Natureza);
+                    this.OnPropertyChanged(ImovelRuralBOChangesProperty.Natureza);
                 }
             }
 
@@ -523,11 +505,10 @@ namespace Domain.Imobilizado
                 }
                 set
                 {
-                    Contraparte _this = this;
                     if (String.Equals(cnpj, value, StringComparison.Ordinal))
                         return;
                     cnpj = value;
-                    _this.OnPropertyChanged(ImovelRuralBOChangesProperty.Cnpj);
+                    this.OnPropertyChanged(ImovelRuralBOChangesProperty.Cnpj);
                 }
             }
 
@@ -539,11 +520,10 @@ namespace Domain.Imobilizado
                 }
                 set
                 {
-                    Contraparte _this = this;
                     if (String.Equals(cpf, value, StringComparison.Ordinal))
                         return;
                     cpf = value;
-                    _this.OnPropertyChanged(ImovelRuralBOChangesProperty.Cpf);
+                    this.OnPropertyChanged(ImovelRuralBOChangesProperty.Cpf);
                 }
             }
 
@@ -555,11 +535,10 @@ namespace Domain.Imobilizado
                 }
                 set
                 {
-                    Contraparte _this = this;
                     if (Decimal.Equals(percentagemDeParticipacao, value))
                         return;
                     percentagemDeParticipacao = value;
-                    _this.OnPropertyChanged(ImovelRuralBOChangesProperty.PercentagemDeParticipacao);
+                    this.OnPropertyChanged(ImovelRuralBOChangesProperty.PercentagemDeParticipacao);
                 }
             }
 
@@ -624,11 +603,10 @@ namespace Domain.Imobilizado
                 }
                 set
                 {
-                    Exploracao _this = this;
                     if (idImovel == value)
                         return;
                     idImovel = value;
-                    _this.OnPropertyChanged(ImovelRuralBOChangesProperty.IdImovel);
+                    this.OnPropertyChanged(ImovelRuralBOChangesProperty.IdImovel);
                 }
             }
 
@@ -640,13 +618,12 @@ namespace Domain.Imobilizado
                 }
                 set
                 {
-                    Exploracao _this = this;
                     if (idEmpresa == value)
                         return;
                     idEmpresa = value;
                     empresa = null;
-                    _this.OnPropertyChanged(ImovelRuralBOChangesProperty.Empresa);
-                    _this.OnPropertyChanged(ImovelRuralBOChangesProperty.IdEmpresa);
+                    this.OnPropertyChanged(ImovelRuralBOChangesProperty.Empresa);
+                    this.OnPropertyChanged(ImovelRuralBOChangesProperty.IdEmpresa);
                 }
             }
 
@@ -658,11 +635,10 @@ namespace Domain.Imobilizado
                 }
                 set
                 {
-                    Exploracao _this = this;
                     if (DateTime.Equals(dataInicial, value))
                         return;
                     dataInicial = value;
-                    _this.OnPropertyChanged(ImovelRuralBOChangesProperty.DataInicial);
+                    this.OnPropertyChanged(ImovelRuralBOChangesProperty.DataInicial);
                 }
             }
 
@@ -674,11 +650,10 @@ namespace Domain.Imobilizado
                 }
                 set
                 {
-                    Exploracao _this = this;
                     if (Nullable.Equals(dataFinal, value))
                         return;
                     dataFinal = value;
-                    _this.OnPropertyChanged(ImovelRuralBOChangesProperty.DataFinal);
+                    this.OnPropertyChanged(ImovelRuralBOChangesProperty.DataFinal);
                 }
             }
 
@@ -690,13 +665,12 @@ namespace Domain.Imobilizado
                 }
                 set
                 {
-                    Exploracao _this = this;
                     if (codigoDoTipoDeExploracao == value)
                         return;
                     codigoDoTipoDeExploracao = value;
-                    _this.OnPropertyChanged(ImovelRuralBOChangesProperty.IsCondominio);
-                    _this.OnPropertyChanged(ImovelRuralBOChangesProperty.IsParceria);
-                    _this.OnPropertyChanged(ImovelRuralBOChangesProperty.CodigoDoTipoDeExploracao);
+                    this.OnPropertyChanged(ImovelRuralBOChangesProperty.IsCondominio);
+                    this.OnPropertyChanged(ImovelRuralBOChangesProperty.IsParceria);
+                    this.OnPropertyChanged(ImovelRuralBOChangesProperty.CodigoDoTipoDeExploracao);
                 }
             }
             public Decimal PercentagemDeParticipacao
@@ -707,11 +681,10 @@ namespace Domain.Imobilizado
                 }
                 set
                 {
-                    Exploracao _this = this;
                     if (Decimal.Equals(percentagemDeParticipacao, value))
                         return;
                     percentagemDeParticipacao = value;
-                    _this.OnPropertyChanged(ImovelRuralBOChangesProperty.PercentagemDeParticipacao);
+                    this.OnPropertyChanged(ImovelRuralBOChangesProperty.PercentagemDeParticipacao);
                 }
             }
 
