@@ -42,13 +42,13 @@ namespace Domain.Vendas
             }
             public MovimentoDeEstoqueBO MovimentoDeEstoque
             {
-                get { return ind; }
+                get { return movimentoDeEstoque; }
                 set
                 {
                     var self = this;
-                    if (Object.Equals(this.ind, value))
+                    if (Object.Equals(this.movimentoDeEstoque, value))
                         return;
-                    this.ind = value;
+                    this.movimentoDeEstoque = value;
                     self.OnPropertyChanged(TNotaFiscalDeSaida.MovimentoDeEstoque);
                 }
             }

@@ -14,11 +14,11 @@ namespace Domain.Vendas
             [XmlIgnore]
             public int? IdRomaneio
             {
-                get { return iia; }
+                get { return idRomaneio; }
                 set
                 {
-                    if (iia == value) return;
-                    iia = value;
+                    if (idRomaneio == value) return;
+                    idRomaneio = value;
                     NotifyPropertyChanged(REFIdRomaneio);
                 }
             }
@@ -26,11 +26,11 @@ namespace Domain.Vendas
             [XmlIgnore]
             public int? CfopSaida
             {
-                get { return iib; }
+                get { return cfopSaida; }
                 set
                 {
-                    if (iib == value) return;
-                    iib = value;
+                    if (cfopSaida == value) return;
+                    cfopSaida = value;
                     NotifyPropertyChanged(REFCfopSaida);
                 }
             }
@@ -38,11 +38,11 @@ namespace Domain.Vendas
             [XmlIgnore]
             public string Especificacoes
             {
-                get { return iic; }
+                get { return especificacoes; }
                 set
                 {
-                    if (iic == value) return;
-                    iic = value;
+                    if (especificacoes == value) return;
+                    especificacoes = value;
                     NotifyPropertyChanged(REFEspecificacoes);
                 }
             }
@@ -50,11 +50,11 @@ namespace Domain.Vendas
             [XmlIgnore]
             public string InformacoesAdicionais
             {
-                get { return iid; }
+                get { return informacoesAdicionais; }
                 set
                 {
-                    if (iid == value) return;
-                    iid = value;
+                    if (informacoesAdicionais == value) return;
+                    informacoesAdicionais = value;
                     NotifyPropertyChanged(REFInformacoesAdicionais);
                 }
             }
@@ -62,11 +62,11 @@ namespace Domain.Vendas
             [XmlIgnore]
             public decimal Quantidade
             {
-                get { return iie; }
+                get { return quantidade; }
                 set
                 {
-                    if (iie == value) return;
-                    iie = value;
+                    if (quantidade == value) return;
+                    quantidade = value;
                     NotifyPropertyChanged(REFPesoEmKg);
                     NotifyPropertyChanged(REFQuantidade);
                 }
@@ -75,11 +75,11 @@ namespace Domain.Vendas
             [XmlIgnore]
             public decimal ValorUnitario
             {
-                get { return iif; }
+                get { return valorUnitario; }
                 set
                 {
-                    if (iif == value) return;
-                    iif = value;
+                    if (valorUnitario == value) return;
+                    valorUnitario = value;
                     NotifyPropertyChanged(REFValorUnitario);
                 }
             }
@@ -87,11 +87,11 @@ namespace Domain.Vendas
             [XmlIgnore]
             public decimal ValorTotal
             {
-                get { return iig; }
+                get { return valorTotal; }
                 set
                 {
-                    if (iig == value) return;
-                    iig = value;
+                    if (valorTotal == value) return;
+                    valorTotal = value;
                     NotifyPropertyChanged(REFValorTotal);
                 }
             }
@@ -99,11 +99,11 @@ namespace Domain.Vendas
             [XmlIgnore]
             public decimal ValorDesconto
             {
-                get { return iih; }
+                get { return valorDesconto; }
                 set
                 {
-                    if (iih == value) return;
-                    iih = value;
+                    if (valorDesconto == value) return;
+                    valorDesconto = value;
                     NotifyPropertyChanged(REFValorDesconto);
                 }
             }
@@ -111,11 +111,11 @@ namespace Domain.Vendas
             [XmlIgnore]
             public decimal ValorIcms
             {
-                get { return iii; }
+                get { return valorIcms; }
                 set
                 {
-                    if (iii == value) return;
-                    iii = value;
+                    if (valorIcms == value) return;
+                    valorIcms = value;
                     NotifyPropertyChanged(REFValorIcms);
                 }
             }
@@ -123,11 +123,11 @@ namespace Domain.Vendas
             [XmlIgnore]
             public decimal ValorIcmsSt
             {
-                get { return iij; }
+                get { return valorIcmsSt; }
                 set
                 {
-                    if (iij == value) return;
-                    iij = value;
+                    if (valorIcmsSt == value) return;
+                    valorIcmsSt = value;
                     NotifyPropertyChanged(REFValorIcmsSt);
                 }
             }
@@ -135,11 +135,11 @@ namespace Domain.Vendas
             [XmlIgnore]
             public decimal ValorIcmsUfDestino
             {
-                get { return iik; }
+                get { return valorIcmsUfDestino; }
                 set
                 {
-                    if (iik == value) return;
-                    iik = value;
+                    if (valorIcmsUfDestino == value) return;
+                    valorIcmsUfDestino = value;
                     NotifyPropertyChanged(REFValorIcmsUfDestino);
                 }
             }
@@ -147,11 +147,11 @@ namespace Domain.Vendas
             [XmlIgnore]
             public decimal ValorIcmsDesonerado
             {
-                get { return iil; }
+                get { return valorIcmsDesonerado; }
                 set
                 {
-                    if (iil == value) return;
-                    iil = value;
+                    if (valorIcmsDesonerado == value) return;
+                    valorIcmsDesonerado = value;
                     NotifyPropertyChanged(REFValorIcmsDesonerado);
                 }
             }
@@ -159,11 +159,11 @@ namespace Domain.Vendas
             [XmlIgnore]
             public decimal ValorIpi
             {
-                get { return iim; }
+                get { return valorIpi; }
                 set
                 {
-                    if (iim == value) return;
-                    iim = value;
+                    if (valorIpi == value) return;
+                    valorIpi = value;
                     NotifyPropertyChanged(REFValorIpi);
                 }
             }
@@ -171,11 +171,11 @@ namespace Domain.Vendas
             [XmlIgnore]
             public decimal ValorPis
             {
-                get { return iin; }
+                get { return valorPis; }
                 set
                 {
-                    if (iin == value) return;
-                    iin = value;
+                    if (valorPis == value) return;
+                    valorPis = value;
                     NotifyPropertyChanged(REFValorPis);
                 }
             }
@@ -183,11 +183,11 @@ namespace Domain.Vendas
             [XmlIgnore]
             public decimal ValorPisSt
             {
-                get { return iio; }
+                get { return valorPisSt; }
                 set
                 {
-                    if (iio == value) return;
-                    iio = value;
+                    if (valorPisSt == value) return;
+                    valorPisSt = value;
                     NotifyPropertyChanged(REFValorPisSt);
                 }
             }
@@ -195,11 +195,11 @@ namespace Domain.Vendas
             [XmlIgnore]
             public decimal ValorCofins
             {
-                get { return iip; }
+                get { return valorCofins; }
                 set
                 {
-                    if (iip == value) return;
-                    iip = value;
+                    if (valorCofins == value) return;
+                    valorCofins = value;
                     NotifyPropertyChanged(REFValorCofins);
                 }
             }
@@ -207,11 +207,11 @@ namespace Domain.Vendas
             [XmlIgnore]
             public decimal ValorCofinsSt
             {
-                get { return iiq; }
+                get { return valorCofinsSt; }
                 set
                 {
-                    if (iiq == value) return;
-                    iiq = value;
+                    if (valorCofinsSt == value) return;
+                    valorCofinsSt = value;
                     NotifyPropertyChanged(REFValorCofinsSt);
                 }
             }
@@ -219,11 +219,11 @@ namespace Domain.Vendas
             [XmlIgnore]
             public decimal ValorFrete
             {
-                get { return iir; }
+                get { return valorFrete; }
                 set
                 {
-                    if (iir == value) return;
-                    iir = value;
+                    if (valorFrete == value) return;
+                    valorFrete = value;
                     NotifyPropertyChanged(REFValorFrete);
                 }
             }
@@ -231,11 +231,11 @@ namespace Domain.Vendas
             [XmlIgnore]
             public decimal ValorSeguro
             {
-                get { return iis; }
+                get { return valorSeguro; }
                 set
                 {
-                    if (iis == value) return;
-                    iis = value;
+                    if (valorSeguro == value) return;
+                    valorSeguro = value;
                     NotifyPropertyChanged(REFValorSeguro);
                 }
             }
@@ -243,11 +243,11 @@ namespace Domain.Vendas
             [XmlIgnore]
             public decimal ValorOutrasDespesas
             {
-                get { return iit; }
+                get { return valorOutrasDespesas; }
                 set
                 {
-                    if (iit == value) return;
-                    iit = value;
+                    if (valorOutrasDespesas == value) return;
+                    valorOutrasDespesas = value;
                     NotifyPropertyChanged(REFValorOutrasDespesas);
                 }
             }
@@ -255,11 +255,11 @@ namespace Domain.Vendas
             [XmlIgnore]
             public decimal ValorAcrescimosEDescontos
             {
-                get { return iiu; }
+                get { return valorAcrescimosEDescontos; }
                 set
                 {
-                    if (iiu == value) return;
-                    iiu = value;
+                    if (valorAcrescimosEDescontos == value) return;
+                    valorAcrescimosEDescontos = value;
                     NotifyPropertyChanged(REFValorAcrescimosEDescontos);
                 }
             }
@@ -267,11 +267,11 @@ namespace Domain.Vendas
             [XmlIgnore]
             public decimal ValorLiquido
             {
-                get { return iiv; }
+                get { return valorLiquido; }
                 set
                 {
-                    if (iiv == value) return;
-                    iiv = value;
+                    if (valorLiquido == value) return;
+                    valorLiquido = value;
                     NotifyPropertyChanged(REFValorLiquido);
                 }
             }
@@ -279,11 +279,11 @@ namespace Domain.Vendas
             [XmlIgnore]
             public int? IdContratoDeServicos
             {
-                get { return iiw; }
+                get { return idContratoDeServicos; }
                 set
                 {
-                    if (iiw == value) return;
-                    iiw = value;
+                    if (idContratoDeServicos == value) return;
+                    idContratoDeServicos = value;
                     NotifyPropertyChanged(REFIdContratoDeServicos);
                 }
             }
@@ -291,11 +291,11 @@ namespace Domain.Vendas
             [XmlIgnore]
             public string CstIcms
             {
-                get { return iix; }
+                get { return cstIcms; }
                 set
                 {
-                    if (iix == value) return;
-                    iix = value;
+                    if (cstIcms == value) return;
+                    cstIcms = value;
                     NotifyPropertyChanged(REFCstIcms);
                 }
             }
@@ -303,11 +303,11 @@ namespace Domain.Vendas
             [XmlIgnore]
             public string CstPis
             {
-                get { return iiy; }
+                get { return cstPis; }
                 set
                 {
-                    if (iiy == value) return;
-                    iiy = value;
+                    if (cstPis == value) return;
+                    cstPis = value;
                     NotifyPropertyChanged(REFCstPis);
                 }
             }
@@ -315,11 +315,11 @@ namespace Domain.Vendas
             [XmlIgnore]
             public string CstCofins
             {
-                get { return iiz; }
+                get { return cstCofins; }
                 set
                 {
-                    if (iiz == value) return;
-                    iiz = value;
+                    if (cstCofins == value) return;
+                    cstCofins = value;
                     NotifyPropertyChanged(REFCstCofins);
                 }
             }
@@ -327,11 +327,11 @@ namespace Domain.Vendas
             [XmlIgnore]
             public string Csosn
             {
-                get { return ija; }
+                get { return csosn; }
                 set
                 {
-                    if (ija == value) return;
-                    ija = value;
+                    if (csosn == value) return;
+                    csosn = value;
                     NotifyPropertyChanged(REFCsosn);
                 }
             }
@@ -339,11 +339,11 @@ namespace Domain.Vendas
             [XmlIgnore]
             public string ModalidadeBcIcms
             {
-                get { return ijb; }
+                get { return modalidadeBcIcms; }
                 set
                 {
-                    if (ijb == value) return;
-                    ijb = value;
+                    if (modalidadeBcIcms == value) return;
+                    modalidadeBcIcms = value;
                     NotifyPropertyChanged(REFModalidadeBcIcms);
                 }
             }
@@ -351,11 +351,11 @@ namespace Domain.Vendas
             [XmlIgnore]
             public string ModalidadeBcIcmsSt
             {
-                get { return ijc; }
+                get { return modalidadeBcIcmsSt; }
                 set
                 {
-                    if (ijc == value) return;
-                    ijc = value;
+                    if (modalidadeBcIcmsSt == value) return;
+                    modalidadeBcIcmsSt = value;
                     NotifyPropertyChanged(REFModalidadeBcIcmsSt);
                 }
             }
@@ -363,11 +363,11 @@ namespace Domain.Vendas
             [XmlIgnore]
             public decimal ValorBcIcms
             {
-                get { return ijd; }
+                get { return valorBcIcms; }
                 set
                 {
-                    if (ijd == value) return;
-                    ijd = value;
+                    if (valorBcIcms == value) return;
+                    valorBcIcms = value;
                     NotifyPropertyChanged(REFValorBcIcms);
                 }
             }
@@ -375,11 +375,11 @@ namespace Domain.Vendas
             [XmlIgnore]
             public decimal ValorBcIcmsSt
             {
-                get { return ije; }
+                get { return valorBcIcmsSt; }
                 set
                 {
-                    if (ije == value) return;
-                    ije = value;
+                    if (valorBcIcmsSt == value) return;
+                    valorBcIcmsSt = value;
                     NotifyPropertyChanged(REFValorBcIcmsSt);
                 }
             }
@@ -387,11 +387,11 @@ namespace Domain.Vendas
             [XmlIgnore]
             public decimal ValorBcIcmsUfDestino
             {
-                get { return ijf; }
+                get { return valorBcIcmsUfDestino; }
                 set
                 {
-                    if (ijf == value) return;
-                    ijf = value;
+                    if (valorBcIcmsUfDestino == value) return;
+                    valorBcIcmsUfDestino = value;
                     NotifyPropertyChanged(REFValorBcIcmsUfDestino);
                 }
             }
@@ -399,11 +399,11 @@ namespace Domain.Vendas
             [XmlIgnore]
             public decimal ValorBcIcmsDesonerado
             {
-                get { return ijg; }
+                get { return valorBcIcmsDesonerado; }
                 set
                 {
-                    if (ijg == value) return;
-                    ijg = value;
+                    if (valorBcIcmsDesonerado == value) return;
+                    valorBcIcmsDesonerado = value;
                     NotifyPropertyChanged(REFValorBcIcmsDesonerado);
                 }
             }
@@ -411,11 +411,11 @@ namespace Domain.Vendas
             [XmlIgnore]
             public decimal ValorBcPis
             {
-                get { return ijh; }
+                get { return valorBcPis; }
                 set
                 {
-                    if (ijh == value) return;
-                    ijh = value;
+                    if (valorBcPis == value) return;
+                    valorBcPis = value;
                     NotifyPropertyChanged(REFValorBcPis);
                 }
             }
@@ -423,11 +423,11 @@ namespace Domain.Vendas
             [XmlIgnore]
             public decimal ValorBcPisSt
             {
-                get { return iji; }
+                get { return valorBcPisSt; }
                 set
                 {
-                    if (iji == value) return;
-                    iji = value;
+                    if (valorBcPisSt == value) return;
+                    valorBcPisSt = value;
                     NotifyPropertyChanged(REFValorBcPisSt);
                 }
             }
@@ -435,11 +435,11 @@ namespace Domain.Vendas
             [XmlIgnore]
             public decimal ValorBcCofins
             {
-                get { return ijj; }
+                get { return valorBcCofins; }
                 set
                 {
-                    if (ijj == value) return;
-                    ijj = value;
+                    if (valorBcCofins == value) return;
+                    valorBcCofins = value;
                     NotifyPropertyChanged(REFValorBcCofins);
                 }
             }
@@ -447,11 +447,11 @@ namespace Domain.Vendas
             [XmlIgnore]
             public decimal ValorBcCofinsSt
             {
-                get { return ijk; }
+                get { return valorBcCofinsSt; }
                 set
                 {
-                    if (ijk == value) return;
-                    ijk = value;
+                    if (valorBcCofinsSt == value) return;
+                    valorBcCofinsSt = value;
                     NotifyPropertyChanged(REFValorBcCofinsSt);
                 }
             }
@@ -459,11 +459,11 @@ namespace Domain.Vendas
             [XmlIgnore]
             public decimal AliquotaIcms
             {
-                get { return ijl; }
+                get { return aliquotaIcms; }
                 set
                 {
-                    if (ijl == value) return;
-                    ijl = value;
+                    if (aliquotaIcms == value) return;
+                    aliquotaIcms = value;
                     NotifyPropertyChanged(REFAliquotaIcms);
                 }
             }
@@ -471,11 +471,11 @@ namespace Domain.Vendas
             [XmlIgnore]
             public decimal AliquotaIcmsSt
             {
-                get { return ijm; }
+                get { return aliquotaIcmsSt; }
                 set
                 {
-                    if (ijm == value) return;
-                    ijm = value;
+                    if (aliquotaIcmsSt == value) return;
+                    aliquotaIcmsSt = value;
                     NotifyPropertyChanged(REFAliquotaIcmsSt);
                 }
             }
@@ -483,11 +483,11 @@ namespace Domain.Vendas
             [XmlIgnore]
             public decimal AliquotaIcmsUfDestino
             {
-                get { return ijn; }
+                get { return aliquotaIcmsUfDestino; }
                 set
                 {
-                    if (ijn == value) return;
-                    ijn = value;
+                    if (aliquotaIcmsUfDestino == value) return;
+                    aliquotaIcmsUfDestino = value;
                     NotifyPropertyChanged(REFAliquotaIcmsUfDestino);
                 }
             }
@@ -495,11 +495,11 @@ namespace Domain.Vendas
             [XmlIgnore]
             public decimal AliquotaIcmsInterestadual
             {
-                get { return ijo; }
+                get { return aliquotaIcmsInterestadual; }
                 set
                 {
-                    if (ijo == value) return;
-                    ijo = value;
+                    if (aliquotaIcmsInterestadual == value) return;
+                    aliquotaIcmsInterestadual = value;
                     NotifyPropertyChanged(REFAliquotaIcmsInterestadual);
                 }
             }
@@ -507,11 +507,11 @@ namespace Domain.Vendas
             [XmlIgnore]
             public decimal AliquotaIcmsDesonerado
             {
-                get { return ijp; }
+                get { return aliquotaIcmsDesonerado; }
                 set
                 {
-                    if (ijp == value) return;
-                    ijp = value;
+                    if (aliquotaIcmsDesonerado == value) return;
+                    aliquotaIcmsDesonerado = value;
                     NotifyPropertyChanged(REFAliquotaIcmsDesonerado);
                 }
             }
@@ -519,11 +519,11 @@ namespace Domain.Vendas
             [XmlIgnore]
             public decimal AliquotaPis
             {
-                get { return ijq; }
+                get { return aliquotaPis; }
                 set
                 {
-                    if (ijq == value) return;
-                    ijq = value;
+                    if (aliquotaPis == value) return;
+                    aliquotaPis = value;
                     NotifyPropertyChanged(REFAliquotaPis);
                 }
             }
@@ -531,11 +531,11 @@ namespace Domain.Vendas
             [XmlIgnore]
             public decimal AliquotaPisSt
             {
-                get { return ijr; }
+                get { return aliquotaPisSt; }
                 set
                 {
-                    if (ijr == value) return;
-                    ijr = value;
+                    if (aliquotaPisSt == value) return;
+                    aliquotaPisSt = value;
                     NotifyPropertyChanged(REFAliquotaPisSt);
                 }
             }
@@ -543,11 +543,11 @@ namespace Domain.Vendas
             [XmlIgnore]
             public decimal AliquotaCofins
             {
-                get { return ijs; }
+                get { return aliquotaCofins; }
                 set
                 {
-                    if (ijs == value) return;
-                    ijs = value;
+                    if (aliquotaCofins == value) return;
+                    aliquotaCofins = value;
                     NotifyPropertyChanged(REFAliquotaCofins);
                 }
             }
@@ -555,11 +555,11 @@ namespace Domain.Vendas
             [XmlIgnore]
             public decimal AliquotaCofinsSt
             {
-                get { return ijt; }
+                get { return aliquotaCofinsSt; }
                 set
                 {
-                    if (ijt == value) return;
-                    ijt = value;
+                    if (aliquotaCofinsSt == value) return;
+                    aliquotaCofinsSt = value;
                     NotifyPropertyChanged(REFAliquotaCofinsSt);
                 }
             }
@@ -567,11 +567,11 @@ namespace Domain.Vendas
             [XmlIgnore]
             public string MotivoDesoneracaoIcms
             {
-                get { return iju; }
+                get { return motivoDesoneracaoIcms; }
                 set
                 {
-                    if (iju == value) return;
-                    iju = value;
+                    if (motivoDesoneracaoIcms == value) return;
+                    motivoDesoneracaoIcms = value;
                     NotifyPropertyChanged(REFMotivoDesoneracaoIcms);
                 }
             }
@@ -579,11 +579,11 @@ namespace Domain.Vendas
             [XmlIgnore]
             public decimal PercDiferimentoIcms
             {
-                get { return ijv; }
+                get { return percDiferimentoIcms; }
                 set
                 {
-                    if (ijv == value) return;
-                    ijv = value;
+                    if (percDiferimentoIcms == value) return;
+                    percDiferimentoIcms = value;
                     NotifyPropertyChanged(REFPercDiferimentoIcms);
                 }
             }
@@ -591,11 +591,11 @@ namespace Domain.Vendas
             [XmlIgnore]
             public string CodigoBeneficioFiscalUF
             {
-                get { return ijw; }
+                get { return codigoBeneficioFiscalUF; }
                 set
                 {
-                    if (ijw == value) return;
-                    ijw = value;
+                    if (codigoBeneficioFiscalUF == value) return;
+                    codigoBeneficioFiscalUF = value;
                     NotifyPropertyChanged(REFCodigoBeneficioFiscalUF);
                 }
             }
@@ -605,12 +605,12 @@ namespace Domain.Vendas
             {
                 get
                 {
-                    return ijx;
+                    return idImovelRural;
                 }
                 set
                 {
-                    if (ijx == value) return;
-                    ijx = value;
+                    if (idImovelRural == value) return;
+                    idImovelRural = value;
                     NotifyPropertyChanged(REFIdImovelRural);
                 }
             }
@@ -618,11 +618,11 @@ namespace Domain.Vendas
             [XmlIgnore]
             public bool IsIsentoDeRetencoes
             {
-                get { return ijy; }
+                get { return isIsentoDeRetencoes; }
                 set
                 {
-                    if (ijy == value) return;
-                    ijy = value;
+                    if (isIsentoDeRetencoes == value) return;
+                    isIsentoDeRetencoes = value;
                     NotifyPropertyChanged(REFIsIsentoDeRetencoes);
                 }
             }
@@ -630,11 +630,11 @@ namespace Domain.Vendas
             [XmlIgnore]
             public decimal PercReducaoBcIcms
             {
-                get { return ijz; }
+                get { return percReducaoBcIcms; }
                 set
                 {
-                    if (ijz == value) return;
-                    ijz = value;
+                    if (percReducaoBcIcms == value) return;
+                    percReducaoBcIcms = value;
                     NotifyPropertyChanged(REFPercReducaoBcIcms);
                 }
             }
@@ -642,11 +642,11 @@ namespace Domain.Vendas
             [XmlIgnore]
             public string CEnqIpi
             {
-                get { return ika; }
+                get { return cEnqIpi; }
                 set
                 {
-                    if (ika == value) return;
-                    ika = value;
+                    if (cEnqIpi == value) return;
+                    cEnqIpi = value;
                     NotifyPropertyChanged(REFCEnqIpi);
                 }
             }
@@ -654,11 +654,11 @@ namespace Domain.Vendas
             [XmlIgnore]
             public string CstIpi
             {
-                get { return ikb; }
+                get { return cstIpi; }
                 set
                 {
-                    if (ikb == value) return;
-                    ikb = value;
+                    if (cstIpi == value) return;
+                    cstIpi = value;
                     NotifyPropertyChanged(REFCstIpi);
                 }
             }
@@ -666,11 +666,11 @@ namespace Domain.Vendas
             [XmlIgnore]
             public decimal AliquotaIpi
             {
-                get { return ikc; }
+                get { return aliquotaIpi; }
                 set
                 {
-                    if (ikc == value) return;
-                    ikc = value;
+                    if (aliquotaIpi == value) return;
+                    aliquotaIpi = value;
                     NotifyPropertyChanged(REFAliquotaIpi);
                 }
             }
@@ -678,11 +678,11 @@ namespace Domain.Vendas
             [XmlIgnore]
             public CodificacaoContabilBO CodificacaoDoDebito
             {
-                get { return ikd; }
+                get { return codificacaoDoDebito; }
                 set
                 {
-                    if (object.Equals(ikd, value)) return;
-                    ikd = value;
+                    if (object.Equals(codificacaoDoDebito, value)) return;
+                    codificacaoDoDebito = value;
                     NotifyPropertyChanged(REFCodificacaoDoDebito);
                 }
             }
@@ -690,11 +690,11 @@ namespace Domain.Vendas
             [XmlIgnore]
             public CodificacaoContabilBO CodificacaoDoCredito
             {
-                get { return ike; }
+                get { return codificacaoDoCredito; }
                 set
                 {
-                    if (object.Equals(ike, value)) return;
-                    ike = value;
+                    if (object.Equals(codificacaoDoCredito, value)) return;
+                    codificacaoDoCredito = value;
                     NotifyPropertyChanged(REFCodificacaoDoCredito);
                 }
             }
@@ -703,11 +703,11 @@ namespace Domain.Vendas
             [XmlIgnore]
             public int? IdCstIS
             {
-                get { return ikf; }
+                get { return idCstIS; }
                 set
                 {
-                    if (ikf == value) return;
-                    ikf = value;
+                    if (idCstIS == value) return;
+                    idCstIS = value;
                     NotifyPropertyChanged(REFIdCstIS);
                 }
             }
@@ -715,11 +715,11 @@ namespace Domain.Vendas
             [XmlIgnore]
             public int? IdClassTribIS
             {
-                get { return ikg; }
+                get { return idClassTribIS; }
                 set
                 {
-                    if (ikg == value) return;
-                    ikg = value;
+                    if (idClassTribIS == value) return;
+                    idClassTribIS = value;
                     NotifyPropertyChanged(REFIdClassTribIS);
                 }
             }
@@ -727,11 +727,11 @@ namespace Domain.Vendas
             [XmlIgnore]
             public decimal? ValorBcIs
             {
-                get { return ikh; }
+                get { return valorBcIs; }
                 set
                 {
-                    if (ikh == value) return;
-                    ikh = value;
+                    if (valorBcIs == value) return;
+                    valorBcIs = value;
                     NotifyPropertyChanged(REFValorBcIs);
                 }
             }
@@ -739,11 +739,11 @@ namespace Domain.Vendas
             [XmlIgnore]
             public decimal? AliquotaIs
             {
-                get { return iki; }
+                get { return aliquotaIs; }
                 set
                 {
-                    if (iki == value) return;
-                    iki = value;
+                    if (aliquotaIs == value) return;
+                    aliquotaIs = value;
                     NotifyPropertyChanged(REFAliquotaIs);
                 }
             }
@@ -751,11 +751,11 @@ namespace Domain.Vendas
             [XmlIgnore]
             public decimal? AliquotaIsEspecifica
             {
-                get { return ikj; }
+                get { return aliquotaIsEspecifica; }
                 set
                 {
-                    if (ikj == value) return;
-                    ikj = value;
+                    if (aliquotaIsEspecifica == value) return;
+                    aliquotaIsEspecifica = value;
                     NotifyPropertyChanged(REFAliquotaIsEspecifica);
                 }
             }
@@ -763,11 +763,11 @@ namespace Domain.Vendas
             [XmlIgnore]
             public string UTribIs
             {
-                get { return ikk; }
+                get { return uTribIs; }
                 set
                 {
-                    if (ikk == value) return;
-                    ikk = value;
+                    if (uTribIs == value) return;
+                    uTribIs = value;
                     NotifyPropertyChanged(REFUTribIs);
                 }
             }
@@ -775,11 +775,11 @@ namespace Domain.Vendas
             [XmlIgnore]
             public decimal? QuantidadeTributavelIs
             {
-                get { return ikl; }
+                get { return quantidadeTributavelIs; }
                 set
                 {
-                    if (ikl == value) return;
-                    ikl = value;
+                    if (quantidadeTributavelIs == value) return;
+                    quantidadeTributavelIs = value;
                     NotifyPropertyChanged(REFQuantidadeTributavelIs);
                 }
             }
@@ -787,11 +787,11 @@ namespace Domain.Vendas
             [XmlIgnore]
             public decimal? ValorIs
             {
-                get { return ikm; }
+                get { return valorIs; }
                 set
                 {
-                    if (ikm == value) return;
-                    ikm = value;
+                    if (valorIs == value) return;
+                    valorIs = value;
                     NotifyPropertyChanged(REFValorIs);
                 }
             }
@@ -799,11 +799,11 @@ namespace Domain.Vendas
             [XmlIgnore]
             public int? IdCstIBSCBS
             {
-                get { return ikn; }
+                get { return idCstIBSCBS; }
                 set
                 {
-                    if (ikn == value) return;
-                    ikn = value;
+                    if (idCstIBSCBS == value) return;
+                    idCstIBSCBS = value;
                     NotifyPropertyChanged(REFIdCstIBSCBS);
                 }
             }
@@ -811,11 +811,11 @@ namespace Domain.Vendas
             [XmlIgnore]
             public int? IdClassTribIBSCBS
             {
-                get { return iko; }
+                get { return idClassTribIBSCBS; }
                 set
                 {
-                    if (iko == value) return;
-                    iko = value;
+                    if (idClassTribIBSCBS == value) return;
+                    idClassTribIBSCBS = value;
                     NotifyPropertyChanged(REFIdClassTribIBSCBS);
                 }
             }
@@ -823,11 +823,11 @@ namespace Domain.Vendas
             [XmlIgnore]
             public decimal? ValorBcIbsCbs
             {
-                get { return ikp; }
+                get { return valorBcIbsCbs; }
                 set
                 {
-                    if (ikp == value) return;
-                    ikp = value;
+                    if (valorBcIbsCbs == value) return;
+                    valorBcIbsCbs = value;
                     NotifyPropertyChanged(REFValorBcIbsCbs);
                 }
             }
@@ -835,11 +835,11 @@ namespace Domain.Vendas
             [XmlIgnore]
             public decimal? AliquotaIbsUf
             {
-                get { return ikq; }
+                get { return aliquotaIbsUf; }
                 set
                 {
-                    if (ikq == value) return;
-                    ikq = value;
+                    if (aliquotaIbsUf == value) return;
+                    aliquotaIbsUf = value;
                     NotifyPropertyChanged(REFAliquotaIbsUf);
                 }
             }
@@ -847,11 +847,11 @@ namespace Domain.Vendas
             [XmlIgnore]
             public decimal? PercDiferimentoIbsUf
             {
-                get { return ikr; }
+                get { return percDiferimentoIbsUf; }
                 set
                 {
-                    if (ikr == value) return;
-                    ikr = value;
+                    if (percDiferimentoIbsUf == value) return;
+                    percDiferimentoIbsUf = value;
                     NotifyPropertyChanged(REFPercDiferimentoIbsUf);
                 }
             }
@@ -859,11 +859,11 @@ namespace Domain.Vendas
             [XmlIgnore]
             public decimal? ValorDiferimentoIbsUf
             {
-                get { return iks; }
+                get { return valorDiferimentoIbsUf; }
                 set
                 {
-                    if (iks == value) return;
-                    iks = value;
+                    if (valorDiferimentoIbsUf == value) return;
+                    valorDiferimentoIbsUf = value;
                     NotifyPropertyChanged(REFValorDiferimentoIbsUf);
                 }
             }
@@ -871,11 +871,11 @@ namespace Domain.Vendas
             [XmlIgnore]
             public decimal? ValorDevolucaoTributoIbsUf
             {
-                get { return ikt; }
+                get { return valorDevolucaoTributoIbsUf; }
                 set
                 {
-                    if (ikt == value) return;
-                    ikt = value;
+                    if (valorDevolucaoTributoIbsUf == value) return;
+                    valorDevolucaoTributoIbsUf = value;
                     NotifyPropertyChanged(REFValorDevolucaoTributoIbsUf);
                 }
             }
