@@ -38,9 +38,7 @@ namespace Domain.Financeiro
             return this.builder.ToString();
         }
 
-        private int decimalParaInteiro(decimal valor) => (int)(decimal.Round(valor * 100m, 0));
-
-        private long decimalParaLong(decimal valor) => (long)(decimal.Round(valor * 100m, 0));
+        private long decimalParaInteiro(decimal valor) => (long)(decimal.Round(valor * 100m, 0));
 
         private void serializaCabecalhoDeArquivo()
         {
@@ -127,8 +125,8 @@ namespace Domain.Financeiro
                 l += d.SegmentoA.NumeroDoDocumentoDoPagador.PadRight(20);
                 l += d.SegmentoA.DataDePagamento.ToString("ddMMyyyy");
                 l += d.SegmentoA.TipoDeMoeda;
-                l += decimalParaLong(d.SegmentoA.QuantidadeDeMoeda).ToString("000000000000000");
-                l += decimalParaLong(d.SegmentoA.ValorDoPagamento).ToString("000000000000000");
+                l += decimalParaInteiro(d.SegmentoA.QuantidadeDeMoeda).ToString("000000000000000");
+                l += decimalParaInteiro(d.SegmentoA.ValorDoPagamento).ToString("000000000000000");
                 l += new string(' ', 20); //NS
                 l += new string('0', 8); //Vencimento
                 l += new string('0', 15); //ValorNominal
@@ -158,11 +156,11 @@ namespace Domain.Financeiro
                 l += d.SegmentoB.Cep.ToString("00000000");
                 l += d.SegmentoB.SiglaDoEstado;
                 l += d.SegmentoB.DataDeVencimento.ToString("ddMMyyyy");
-                l += decimalParaLong(d.SegmentoB.ValorDoDocumento).ToString("000000000000000");
-                l += decimalParaLong(d.SegmentoB.ValorDoAbatimento).ToString("000000000000000");
-                l += decimalParaLong(d.SegmentoB.ValorDoDesconto).ToString("000000000000000");
-                l += decimalParaLong(d.SegmentoB.ValorDaMora).ToString("000000000000000");
-                l += decimalParaLong(d.SegmentoB.ValorDaMulta).ToString("000000000000000");
+                l += decimalParaInteiro(d.SegmentoB.ValorDoDocumento).ToString("000000000000000");
+                l += decimalParaInteiro(d.SegmentoB.ValorDoAbatimento).ToString("000000000000000");
+                l += decimalParaInteiro(d.SegmentoB.ValorDoDesconto).ToString("000000000000000");
+                l += decimalParaInteiro(d.SegmentoB.ValorDaMora).ToString("000000000000000");
+                l += decimalParaInteiro(d.SegmentoB.ValorDaMulta).ToString("000000000000000");
                 l += d.SegmentoB.CodigoDoDocumentoDoFavorecido.PadRight(15);
                 l += d.SegmentoA.AvisoAoFavorecido.ToString("0");
                 l += new string('0', 6); //Ocorrencias
@@ -176,7 +174,7 @@ namespace Domain.Financeiro
             l += lote.Rodape.TipoDeRegistro.ToString("0");
             l += new string(' ', 9);
             l += lote.Rodape.QuantidadeDeRegistros.ToString("000000");
-            l += decimalParaLong(lote.Rodape.ValorDosPagamentos).ToString("000000000000000000");
+            l += decimalParaInteiro(lote.Rodape.ValorDosPagamentos).ToString("000000000000000000");
             l += new string('0', 18); //ValoresNaoPagos
             l += new string('0', 6); //QuantidadeDeSIPD
             l += new string(' ', 165); //NS
@@ -231,11 +229,11 @@ namespace Domain.Financeiro
                 l += t.CodigoDeBarras;
                 l += t.NomeDoFavorecido.Truncate(30).PadRight(30);
                 l += t.DataDeVencimento.ToString("ddMMyyyy");
-                l += decimalParaLong(t.ValorNominalDoTitulo).ToString("000000000000000");
-                l += decimalParaLong(t.ValorDosDescontos).ToString("000000000000000");
-                l += decimalParaLong(t.ValorDosAcrescimos).ToString("000000000000000");
+                l += decimalParaInteiro(t.ValorNominalDoTitulo).ToString("000000000000000");
+                l += decimalParaInteiro(t.ValorDosDescontos).ToString("000000000000000");
+                l += decimalParaInteiro(t.ValorDosAcrescimos).ToString("000000000000000");
                 l += t.DataDePagamento.ToString("ddMMyyyy");
-                l += decimalParaLong(t.ValorDoPagamento).ToString("000000000000000");
+                l += decimalParaInteiro(t.ValorDoPagamento).ToString("000000000000000");
                 l += new string('0', 15);//QuantidadeDeMoeda
                 l += t.SeuNumero.PadRight(20);
                 l += new string(' ', 20); //NS
@@ -252,7 +250,7 @@ namespace Domain.Financeiro
             l += lote.Rodape.TipoDeRegistro.ToString("0");
             l += new string(' ', 9);
             l += lote.Rodape.QuantidadeDeRegistros.ToString("000000");
-            l += decimalParaLong(lote.Rodape.ValorDosPagamentos).ToString("000000000000000000");
+            l += decimalParaInteiro(lote.Rodape.ValorDosPagamentos).ToString("000000000000000000");
             l += new string('0', 18); //ValoresNaoPagos
             l += new string('0', 6); //QuantidadeDeSIPD
             l += new string(' ', 165); //NS

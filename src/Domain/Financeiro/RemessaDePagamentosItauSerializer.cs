@@ -117,7 +117,7 @@ namespace Domain.Financeiro
                 linha += new string(' ', 8);
                 linha += new string(' ', 2);
                 linha += new string('0', 5);
-                linha += decimalParaLong(deposito.SegmentoA.ValorDoPagamento).ToString("000000000000000");
+                linha += decimalParaInteiro(deposito.SegmentoA.ValorDoPagamento).ToString("000000000000000");
                 linha += new string(' ', 15);
                 linha += new string(' ', 5);
                 linha += new string('0', 8);
@@ -140,7 +140,7 @@ namespace Domain.Financeiro
             linha += lote.Rodape.TipoDeRegistro.ToString("0");
             linha += new string(' ', 9);
             linha += lote.Rodape.QuantidadeDeRegistros.ToString("000000");
-            linha += decimalParaLong(lote.Rodape.ValorDosPagamentos).ToString("000000000000000000");
+            linha += decimalParaInteiro(lote.Rodape.ValorDosPagamentos).ToString("000000000000000000");
             linha += new string('0', 18);
             linha += new string(' ', 171);
             linha += new string(' ', 10);
@@ -201,7 +201,7 @@ namespace Domain.Financeiro
                 linha += new string(' ', 8);
                 linha += transferencia.SegmentoA.TipoDeTransferencia;
                 linha += new string('0', 5);
-                linha += decimalParaLong(transferencia.SegmentoA.ValorDoPagamento).ToString("000000000000000");
+                linha += decimalParaInteiro(transferencia.SegmentoA.ValorDoPagamento).ToString("000000000000000");
                 linha += new string(' ', 15);
                 linha += new string(' ', 5);
                 linha += new string('0', 8);
@@ -242,7 +242,7 @@ namespace Domain.Financeiro
             linha += remessa.LoteDePixComChave.Rodape.TipoDeRegistro.ToString("0");
             linha += new string(' ', 9);
             linha += remessa.LoteDePixComChave.Rodape.QuantidadeDeRegistros.ToString("000000");
-            linha += decimalParaLong(remessa.LoteDePixComChave.Rodape.ValorDosPagamentos).ToString("000000000000000000");
+            linha += decimalParaInteiro(remessa.LoteDePixComChave.Rodape.ValorDosPagamentos).ToString("000000000000000000");
             linha += new string('0', 18);
             linha += new string(' ', 171);
             linha += new string(' ', 10);
@@ -309,7 +309,7 @@ namespace Domain.Financeiro
                 linha += new string(' ', 8);
                 linha += transferencia.SegmentoA.TipoDeTransferencia;
                 linha += new string('0', 5);
-                linha += decimalParaLong(transferencia.SegmentoA.ValorDoPagamento).ToString("000000000000000");
+                linha += decimalParaInteiro(transferencia.SegmentoA.ValorDoPagamento).ToString("000000000000000");
                 linha += new string(' ', 15);
                 linha += new string(' ', 5);
                 linha += new string('0', 8);
@@ -332,7 +332,7 @@ namespace Domain.Financeiro
             linha += remessa.LoteDePixSemChave.Rodape.TipoDeRegistro.ToString("0");
             linha += new string(' ', 9);
             linha += remessa.LoteDePixSemChave.Rodape.QuantidadeDeRegistros.ToString("000000");
-            linha += decimalParaLong(remessa.LoteDePixSemChave.Rodape.ValorDosPagamentos).ToString("000000000000000000");
+            linha += decimalParaInteiro(remessa.LoteDePixSemChave.Rodape.ValorDosPagamentos).ToString("000000000000000000");
             linha += new string('0', 18);
             linha += new string(' ', 171);
             linha += new string(' ', 10);
@@ -388,11 +388,11 @@ namespace Domain.Financeiro
                     linha += tituloEmCobranca.CodigoDeBarras;
                     linha += tituloEmCobranca.NomeDoFavorecido.Truncate(30).PadRight(30);
                     linha += tituloEmCobranca.DataDeVencimento.ToString("ddMMyyyy");
-                    linha += decimalParaLong(tituloEmCobranca.ValorNominalDoTitulo).ToString("000000000000000");
-                    linha += decimalParaLong(tituloEmCobranca.ValorDosDescontos).ToString("000000000000000");
-                    linha += decimalParaLong(tituloEmCobranca.ValorDosAcrescimos).ToString("000000000000000");
+                    linha += decimalParaInteiro(tituloEmCobranca.ValorNominalDoTitulo).ToString("000000000000000");
+                    linha += decimalParaInteiro(tituloEmCobranca.ValorDosDescontos).ToString("000000000000000");
+                    linha += decimalParaInteiro(tituloEmCobranca.ValorDosAcrescimos).ToString("000000000000000");
                     linha += tituloEmCobranca.DataDePagamento.ToString("ddMMyyyy");
-                    linha += decimalParaLong(tituloEmCobranca.ValorDoPagamento).ToString("000000000000000");
+                    linha += decimalParaInteiro(tituloEmCobranca.ValorDoPagamento).ToString("000000000000000");
                     linha += new string('0', 15); // quantidade de moeda
                     linha += tituloEmCobranca.SeuNumero.PadRight(20);
                     linha += new string(' ', 13);
@@ -429,7 +429,7 @@ namespace Domain.Financeiro
                 linha += loteDeTitulos.Rodape.TipoDeRegistro.ToString("0");
                 linha += new string(' ', 9);
                 linha += loteDeTitulos.Rodape.QuantidadeDeRegistros.ToString("000000");
-                linha += decimalParaLong(loteDeTitulos.Rodape.ValorDosPagamentos).ToString("000000000000000000");
+                linha += decimalParaInteiro(loteDeTitulos.Rodape.ValorDosPagamentos).ToString("000000000000000000");
                 linha += new string('0', 18); // quantidade de moedas
                 linha += new string(' ', 171);
                 linha += new string('0', 10);
@@ -452,12 +452,7 @@ namespace Domain.Financeiro
             builder.AppendLine(linha);
         }
         
-        private int decimalParaInteiro(decimal valor)
-        {
-            return (int) decimal.Round(valor * 100);
-        }
-
-        private long decimalParaLong(decimal valor)
+        private long decimalParaInteiro(decimal valor)
         {
             return (long) decimal.Round(valor * 100);
         }
