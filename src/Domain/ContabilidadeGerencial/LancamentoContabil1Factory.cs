@@ -775,12 +775,7 @@ namespace Domain.ContabilidadeGerencial
                 }
             }
 
-            decimal? diferencaDebitos = lancamento.Valor - lancamento.Partidas.Sum(p => p.ValorDebito);
-            LancamentoContabilBO.Partida ultimoDebito = lancamento.Partidas.LastOrDefault();
-            if (diferencaDebitos != 0 && ultimoDebito != null)
-            {
-                ultimoDebito.ValorDebito = ultimoDebito.ValorDebito + diferencaDebitos;
-            }
+            if (lancamento.Debitos.Any()) lancamento.AjustaDebitos(lancamento.Valor.Value);
 
             LancamentoContabilBO.Partida debitoPrincipal = provisaoABaixar.Partidas.Where(partida => partida.ValorDebito != null).FirstOrDefault();
             if (debitoPrincipal == null)
@@ -923,12 +918,7 @@ namespace Domain.ContabilidadeGerencial
                         }
                     }
 
-                    decimal? diferencaDebitos = lancamento.Valor - lancamento.Partidas.Sum(p => p.ValorDebito);
-                    LancamentoContabilBO.Partida ultimoDebito = lancamento.Partidas.LastOrDefault();
-                    if (diferencaDebitos != 0 && ultimoDebito != null)
-                    {
-                        ultimoDebito.ValorDebito = ultimoDebito.ValorDebito + diferencaDebitos;
-                    }
+                    if (lancamento.Debitos.Any()) lancamento.AjustaDebitos(lancamento.Valor.Value);
 
                     var debitoPrincipalProvisao = provisao.Partidas.Where(partida => partida.ValorDebito != null).FirstOrDefault();
                     if (debitoPrincipalProvisao == null)
