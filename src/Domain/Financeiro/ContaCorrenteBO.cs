@@ -599,8 +599,7 @@ namespace Domain.Financeiro
         private DateTime avancaUmMesNoDiaDeVencimento(DateTime data)
         {
             var proximoMes = new DateTime(data.Year, data.Month, 1).AddMonths(1);
-            var ultDia = MyDate.UltimoDiaDoMes(proximoMes.Month, proximoMes.Year).Day;
-            return new DateTime(proximoMes.Year, proximoMes.Month, Math.Min(this.DiaDeVencimento.Value, ultDia));
+            return MyDate.GetNewDate(this.DiaDeVencimento.Value, proximoMes.Month, proximoMes.Year);
         }
 
         private MovimentacaoFinanceiraBO criaMovimentacaoDeImplantacaoDeSaldo(ImplantacaoDeSaldoEmContaCorrenteDTO implantacaoDeSaldo, int idAnoAgricola)
