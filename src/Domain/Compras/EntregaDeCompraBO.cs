@@ -15,9 +15,9 @@ namespace Domain.Compras
 			{
 				if (idItemDeOrdemDeCompra == value) return;
 				idItemDeOrdemDeCompra = value;
+				itemDeOrdemDeCompra = null;
 				RaisePropertyChanged(Properties.ItemDeOrdemDeCompra);
 				RaisePropertyChanged(Properties.IdItemDeOrdemDeCompra);
-				itemDeOrdemDeCompra = null;
 			}
 		}
 
