@@ -110,11 +110,10 @@ namespace Domain.Compras
                     return;
 
                 idFornecedor = value;
+                fornecedor = null;
 
                 ln("Fornecedor");
                 ln("IdFornecedor");
-
-                fornecedor = null;
             }
         }
 
@@ -130,10 +129,10 @@ namespace Domain.Compras
                     return;
 
                 this.idEmpresa = value;
+                this.empresa = null;
 
                 ln("Empresa");
                 ln("IdEmpresa");
-                this.empresa = null;
             }
         }
 
@@ -149,10 +148,10 @@ namespace Domain.Compras
                     return;
 
                 this.idInscricaoEstadual = value;
+                inscricaoEstadual = null;
 
                 ln("InscricaoEstadual");
                 ln("IdInscricaoEstadual");
-                inscricaoEstadual = null;
             }
         }
 
@@ -168,10 +167,9 @@ namespace Domain.Compras
                     return;
 
                 idNotaDeDebito = value;
+                this.notaDeDebito = null;
 
                 ln("IdNotaDeDebito");
-
-                this.notaDeDebito = null;
             }
         }
 
@@ -187,10 +185,9 @@ namespace Domain.Compras
                     return;
 
                 this.idUnidadeDeNegocio = value;
+                this.unidadeDeNegocio = null;
 
                 ln("IdUnidadeDeNegocio");
-
-                this.unidadeDeNegocio = null;
             }
         }
 
@@ -203,12 +200,11 @@ namespace Domain.Compras
                     return;
 
                 this.idPesagem = value;
+                this.pesagem = null;
 
                 //propriedades relacionadas
                 ln("Pesagem");
                 ln("IdPesagem");
-
-                this.pesagem = null;
             }
         }
 
@@ -224,12 +220,11 @@ namespace Domain.Compras
                     return;
 
                 this.idAnoAgricola = value;
+                this.anoAgricola = null;
 
                 //propriedades relacionadas
                 ln("AnoAgricola");
                 ln("IdAnoAgricola");
-
-                this.anoAgricola = null;
             }
         }
 
@@ -652,10 +647,9 @@ namespace Domain.Compras
                     return;
 
                 idRemetente = value;
+                this.remetente = null;
                 ln("Remetente");
                 ln("IdRemetente");
-
-                this.remetente = null;
             }
         }
 
