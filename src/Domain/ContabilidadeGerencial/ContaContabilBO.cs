@@ -223,11 +223,10 @@ namespace Domain.ContabilidadeGerencial
                 if (idContaIrpf == value) return;
 
                 idContaIrpf = value;
+                contaIRPF = null;
 
                 FirePropertyChanged(nameof(ContaIrpf));
                 FirePropertyChanged(nameof(IdContaIRPF));
-
-                contaIRPF = null;
             }
         }
         [DataMember]
