@@ -48,9 +48,9 @@ namespace Domain.ControleAgricola
                     if (this.idItemDeEstoque != value)
                     {
                         this.idItemDeEstoque = value;
+                        this.itemDeEstoque = null;
                         this.PropertieHasChanged(FichaDeAplicacaoDeInsumosProperties.ItemDeEstoque);
                         this.PropertieHasChanged(FichaDeAplicacaoDeInsumosProperties.IdItemDeEstoque);
-                        this.itemDeEstoque = null;
                     }
                 }
             }
@@ -67,9 +67,9 @@ namespace Domain.ControleAgricola
                     if (this.idLavoura != value)
                     {
                         this.idLavoura = value;
+                        this.lavoura = null;
                         this.PropertieHasChanged(FichaDeAplicacaoDeInsumosProperties.Lavoura);
                         this.PropertieHasChanged(FichaDeAplicacaoDeInsumosProperties.IdLavoura);
-                        this.lavoura = null;
                     }
                 }
             }
