@@ -178,9 +178,9 @@ namespace Domain.Estoques
       {
         if (Nullable.Equals(idUsuarioBloqueador, value)) return;
         idUsuarioBloqueador = value;
+        usuarioBloqueador = null;
         ln(jr.UsuarioBloqueador);
         ln(jr.IdUsuarioBloqueador);
-        usuarioBloqueador = null;
       }
     }
 
