@@ -58,9 +58,9 @@ namespace Domain.Financeiro
         if (this.idEstado!=value)
         {
           this.idEstado = value;
+          this.estado = null;
           this.OnPropertyChanged(CamposMunicipio.Estado);
           this.OnPropertyChanged(CamposMunicipio.IdEstado);
-          this.estado = null;
         }
       }
     }
