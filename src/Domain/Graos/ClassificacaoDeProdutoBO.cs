@@ -196,7 +196,7 @@ namespace Domain.Graos
             {
                 Item item;
                 if (!existentes.TryGetValue(itemDTO.Id, out item))
-                    item = new Item();
+                    item = new Item { Id = itemDTO.Id };
                 else
                     existentes.Remove(itemDTO.Id);
                 item.IdClassificacao = classificacaoDTO.Id;
