@@ -26,9 +26,9 @@ namespace Domain.Graos
             {
                 if (idAnoAgricola == value) return;
                 idAnoAgricola = value;
+                anoAgricola = null;
                 OnPropertyChanged(() => AnoAgricola);
                 OnPropertyChanged(() => IdAnoAgricola);
-                anoAgricola = null;
             }
         }
 
