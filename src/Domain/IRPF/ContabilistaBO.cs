@@ -274,9 +274,9 @@ namespace Domain.IRPF
                 }
 
                 idMunicipio = value;
+                municipio = null;
                 OnPropertyChanged(JsonResources.Municipio);
                 OnPropertyChanged(JsonResources.IdMunicipio);
-                municipio = null;
             }
         }
 
