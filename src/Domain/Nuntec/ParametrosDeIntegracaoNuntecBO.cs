@@ -87,10 +87,10 @@ namespace Domain.Nuntec
                 ParametrosDeIntegracaoNuntecBO bo = this;
                 if (idContaContabilConsumo == value) { return; }
                 idContaContabilConsumo = value;
+                contaContabilConsumo = null;
                 bo.OnPropertyChanged(jr.ContaContabilConsumo);
                 bo.OnPropertyChanged(jr.CentroDeCustosConsumo);
                 bo.OnPropertyChanged(jr.IdContaContabilConsumo);
-                contaContabilConsumo = null;
             }
         }
         public int? IdCentroDeCustosConsumo
@@ -101,9 +101,9 @@ namespace Domain.Nuntec
                 ParametrosDeIntegracaoNuntecBO bo = this;
                 if (idCentroDeCustosConsumo == value) { return; }
                 idCentroDeCustosConsumo = value;
+                centroDeCustosConsumo = null;
                 bo.OnPropertyChanged(jr.CentroDeCustosConsumo);
                 bo.OnPropertyChanged(jr.IdCentroDeCustosConsumo);
-                centroDeCustosConsumo = null;
             }
         }
         public DateTime? DataEHoraDoUltimoAbastecimento
