@@ -320,7 +320,7 @@ namespace Domain.Servicos
 			foreach (var item in reciboDTO.Itens)
 			{
 				
-				var i = itensExistentes.ContainsKey(item.Id)?itensExistentes[item.Id]:new Item();
+				var i = itensExistentes.ContainsKey(item.Id)?itensExistentes[item.Id]:new Item { Id = item.Id };
 				i.Descricao = item.Descricao;
 				i.IdContaCredito = item.IdContaCredito;
 				i.IdContrato = item.IdContrato;
