@@ -112,7 +112,7 @@ namespace Domain.Vendas
             var contrato = repositorio.ContratosDeVendaDeGraos.Consulta(idContrato.Value);
             verificaSeHaNotasJaFaturadas();
 
-            if(!notas.Any(n => n.IsRelacionadaAContratoDeVenda(idContrato.Value)))
+            if(!notas.All(n => n.IsRelacionadaAContratoDeVenda(idContrato.Value)))
                 throw new Exception($"Nota não vinculada ao contrato {contrato.Numero}!");
 
             var fatura = criaFatura();
