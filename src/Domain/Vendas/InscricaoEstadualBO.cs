@@ -86,9 +86,9 @@ namespace Domain.Vendas
                     return;
 
                 idEndereco = value;
+                endereco = null;
                 notify(InscricaoEstadualProps.Endereco);
                 notify(InscricaoEstadualProps.IdEndereco);
-                endereco = null;
             }
         }
 
