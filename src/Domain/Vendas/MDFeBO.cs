@@ -116,9 +116,9 @@ namespace Domain.Vendas
             {
                 if (idInscricaoEstadual == value) return;
                 idInscricaoEstadual = value;
+                inscricaoEstadual = null;
                 OnPropertyChanged(nameof(InscricaoEstadual));
                 OnPropertyChanged(nameof(IdInscricaoEstadual));
-                inscricaoEstadual = null;
             }
         }
 
