@@ -36,6 +36,9 @@ namespace Domain.Tests.C2
 			classificacao.Atualiza(dto);
 			classificacao.Id = 4;
 			Assert.Equal((4, 3), (existente.IdClassificacao, novo.IdClassificacao));
+
+			classificacao.Atualiza(new ClassificacaoDeProdutoDTO { Id = 4, Itens = new List<ClassificacaoDeProdutoDTO.Item> { new ClassificacaoDeProdutoDTO.Item { Id = 12 } } });
+			Assert.Equal(12, Assert.Single(classificacao.Itens).Id);
 		}
 	}
 }

@@ -160,9 +160,10 @@ namespace Domain.Tests.C3
 		}
 
 		[Theory]
-		[InlineData(8, "Nota não vinculada ao contrato C7!")]
-		[InlineData(7, "O preço do contrato não foi fixado!")]
-		public void C3_10_recusa_nota_de_outro_contrato_e_preco_a_fixar(int idContratoDaNota, string erro)
+		[InlineData(8, "Nota não vinculada ao contrato C7!", false)]
+		[InlineData(8, "Nota não vinculada ao contrato C7!", true)]
+		[InlineData(7, "O preço do contrato não foi fixado!", false)]
+		public void C3_10_recusa_nota_de_outro_contrato_e_preco_a_fixar(int idContratoDaNota, string erro, bool comNotaDoContrato)
 		{
 			var repo = Repo();
 			var contrato = Contrato();
@@ -170,7 +171,8 @@ namespace Domain.Tests.C3
 			repo.Com(r => r.ContratosDeVendaDeGraos).Setup(c => c.Consulta(7)).Returns(contrato);
 			var nota = Nota(repo, 3, 1m, 5m);
 			nota.Itens[0].IdContratoDeVendaDeGraos = idContratoDaNota;
-			Assert.Equal(erro, Assert.Throws<Exception>(() => new FaturaFactory(repo.Object).CriaFaturaDeNotasFiscaisDeSaida(new[] { nota }, 7)).Message);
+			var notas = comNotaDoContrato ? new[] { Nota(repo, 2, 1m, 5m), nota } : new[] { nota };
+			Assert.Equal(erro, Assert.Throws<Exception>(() => new FaturaFactory(repo.Object).CriaFaturaDeNotasFiscaisDeSaida(notas, 7)).Message);
 		}
 
 		[Fact]

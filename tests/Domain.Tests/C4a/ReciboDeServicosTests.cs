@@ -75,6 +75,9 @@ namespace Domain.Tests.C4a
 			Assert.All(recibo.Itens, i => Assert.Equal(55, i.IdRecibo));
 			recibo.RemoveItem(mantido);
 			Assert.Equal(100m, recibo.ValorTotalBruto);
+
+			recibo.Atualiza(new ReciboDeServicosDTO { Itens = new List<ReciboDeServicosDTO.Item> { new ReciboDeServicosDTO.Item { Id = 77, Valor = 5 } } });
+			Assert.Equal(77, Assert.Single(recibo.Itens).Id);
 		}
 
 		[Fact]
