@@ -113,6 +113,25 @@ namespace Domain.Tests.C1
 		}
 
 		[Fact]
+		public void C1_12_ouvinte_le_o_item_e_a_lavoura_novos()
+		{
+			var repo = Repos.Novo();
+			repo.Setup(r => r.ItensDeEstoque.Consulta(It.IsAny<int>())).Returns((int id) => new ItemDeEstoqueBO { Id = id });
+			repo.Setup(r => r.Lavouras.Consulta(It.IsAny<int>())).Returns((int id) => new LavouraBO { Id = id });
+			var aplicacao = new Aplicacao { Repositorio = repo.Object, IdItemDeEstoque = 1, IdLavoura = 1 };
+			Assert.Equal((1, 1), (aplicacao.ItemDeEstoque.Id, aplicacao.Lavoura.Id));
+			var lidos = new List<string>();
+			aplicacao.PropertyChanged += (s, e) =>
+			{
+				if (e.PropertyName == "ItemDeEstoque") lidos.Add("item " + aplicacao.ItemDeEstoque.Id);
+				if (e.PropertyName == "Lavoura") lidos.Add("lavoura " + aplicacao.Lavoura.Id);
+			};
+			aplicacao.IdItemDeEstoque = 2;
+			aplicacao.IdLavoura = 2;
+			Assert.Equal(new[] { "item 2", "lavoura 2" }, lidos);
+		}
+
+		[Fact]
 		public void C1_13_BaixaEstoques_lanca_saidas_ao_custo_medio_e_valoriza_as_aplicacoes()
 		{
 			var repo = RepoFicha();

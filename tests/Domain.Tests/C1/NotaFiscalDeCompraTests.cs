@@ -193,6 +193,19 @@ namespace Domain.Tests.C1
 		}
 
 		[Fact]
+		public void C1_65_ouvinte_le_o_item_da_ordem_novo()
+		{
+			var repo = Repos.Novo();
+			repo.Setup(r => r.OrdensDeCompras.ConsultaOrdemPeloIdDoItem(It.IsAny<int>())).Returns((int id) => { var ordem = new OrdemDeCompraBO(); ordem.AdicionaItem(new OrdemDeCompraBO.ItemBO { Id = id }); return ordem; });
+			var entrega = new EntregaDeCompraBO { Repositorio = repo.Object, IdItemDeOrdemDeCompra = 1 };
+			Assert.Equal(1, entrega.ItemDeOrdemDeCompra.Id);
+			var lidos = new List<int>();
+			entrega.PropertyChanged += (s, e) => { if (e.PropertyName == "ItemDeOrdemDeCompra") lidos.Add(entrega.ItemDeOrdemDeCompra.Id); };
+			entrega.IdItemDeOrdemDeCompra = 2;
+			Assert.Equal(new[] { 2 }, lidos);
+		}
+
+		[Fact]
 		public void C1_66_dispensa_de_contas_a_pagar_por_lancamento_contabil_ou_transferencia()
 		{
 			var repo = Repo();
@@ -278,6 +291,29 @@ namespace Domain.Tests.C1
 			Assert.Equal(910m, nota.ValorReembolsavel);
 			nota.IdTipoDeEntrada = TipoDeEntradaVO.DevolucaoDeVenda.Id;
 			Assert.True(nota.IsDevolucaoDeVenda && nota.IsDeveGerarDispensaAutomaticaDeContasAPagar);
+		}
+
+		[Fact]
+		public void C1_70_ouvinte_le_os_relacionados_novos()
+		{
+			var repo = Repos.Novo();
+			repo.Setup(r => r.ClientesFornecedores.Consulta(It.IsAny<int>())).Returns((int id) => new ClienteFornecedorBO { Id = id });
+			repo.Setup(r => r.Empresas.ConsultaEmpresa(It.IsAny<int>())).Returns((int id) => new EmpresaBO { Id = id });
+			repo.Setup(r => r.InscricoesEstaduais.Consulta(It.IsAny<int>())).Returns((int id) => new Domain.Vendas.InscricaoEstadualBO { Id = id });
+			repo.Setup(r => r.NotasDeDebito.ConsultaNota(It.IsAny<int>())).Returns((int id) => new Domain.Servicos.NotaDeDebitoBO { Id = id });
+			repo.Setup(r => r.UnidadesDeNegocio.ConsultaUnidade(It.IsAny<int>())).Returns((int id) => new UnidadeDeNegocioBO { Id = id });
+			repo.Setup(r => r.Pesagens.ConsultaPesagem(It.IsAny<int>())).Returns((int id) => new PesagemBO { Id = id });
+			repo.Setup(r => r.AnosAgricolas.ConsultaAno(It.IsAny<int>())).Returns((int id) => new AnoAgricolaBO { Id = id });
+			var nota = new Nota { Repositorio = repo.Object, IdFornecedor = 1, IdEmpresa = 1, IdInscricaoEstadual = 1, IdNotaDeDebito = 1, IdUnidadeDeNegocio = 1, IdPesagem = 1, IdAnoAgricola = 1, IdRemetente = 1 };
+			var le = new Dictionary<string, Func<int>> {
+				["Fornecedor"] = () => nota.Fornecedor.Id, ["Empresa"] = () => nota.Empresa.Id, ["InscricaoEstadual"] = () => nota.InscricaoEstadual.Id, ["IdNotaDeDebito"] = () => nota.NotaDeDebito.Id,
+				["IdUnidadeDeNegocio"] = () => nota.UnidadeDeNegocio.Id, ["Pesagem"] = () => nota.Pesagem.Id, ["AnoAgricola"] = () => nota.AnoAgricola.Id, ["Remetente"] = () => nota.Remetente.Id };
+			Assert.All(le.Values, id => Assert.Equal(1, id()));
+			var lidos = new List<string>();
+			nota.PropertyChanged += (s, e) => { if (le.ContainsKey(e.PropertyName)) lidos.Add(e.PropertyName + " " + le[e.PropertyName]()); };
+			nota.IdFornecedor = 2; nota.IdEmpresa = 2; nota.IdInscricaoEstadual = 2; nota.IdNotaDeDebito = 2;
+			nota.IdUnidadeDeNegocio = 2; nota.IdPesagem = 2; nota.IdAnoAgricola = 2; nota.IdRemetente = 2;
+			Assert.Equal(le.Keys.Select(k => k + " 2"), lidos);
 		}
 	}
 }
