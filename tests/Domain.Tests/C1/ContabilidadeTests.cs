@@ -152,6 +152,19 @@ namespace Domain.Tests.C1
 			Assert.Empty(mae.ContasSubordinadas);
 		}
 
+		[Fact]
+		public void C1_20_ouvinte_le_a_conta_irpf_nova()
+		{
+			var repo = Repos.Novo();
+			repo.Setup(r => r.ContasIRPF.ConsultaConta(It.IsAny<int>())).Returns((int id) => new ContaIRPFBO { Id = id });
+			var conta = new ContaContabilBO { Repositorio = repo.Object, IdContaIRPF = 1 };
+			Assert.Equal(1, conta.ContaIrpf.Id);
+			var lidas = new List<int>();
+			conta.PropertyChanged += (s, e) => { if (e.PropertyName == "ContaIrpf") lidas.Add(conta.ContaIrpf.Id); };
+			conta.IdContaIRPF = 2;
+			Assert.Equal(new[] { 2 }, lidas);
+		}
+
 		[Theory]
 		[InlineData("DESPESAS", null, false, true, true, "JUROS, IR, DEPRECIAÇÕES")]
 		[InlineData("CUSTOS", null, true, false, true, "CUSTOS")]

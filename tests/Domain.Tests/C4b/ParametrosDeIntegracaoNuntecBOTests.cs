@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using DataTransfer.DTO;
 using Domain.ContabilidadeGerencial;
 using Domain.interfaces;
@@ -33,6 +34,25 @@ namespace Domain.Tests.C4b
 			dto = parametros.GeraDTO();
 			Assert.Null(dto.ContaContabilConsumo);
 			Assert.Null(dto.CentroDeCustosConsumo);
+		}
+
+		[Fact]
+		public void C4_64_ouvinte_le_a_conta_e_o_centro_novos()
+		{
+			var repo = new Mock<IRepositorio>();
+			repo.Em(r => r.ContasContabeis).Setup(c => c.ConsultaConta(It.IsAny<int>())).Returns((int id) => new ContaContabilBO { Id = id });
+			repo.Em(r => r.CentrosDeCustos).Setup(c => c.Consulta(It.IsAny<int>())).Returns((int id) => new CentroDeCustoBO { Id = id });
+			var parametros = new ParametrosDeIntegracaoNuntecBO { Repositorio = repo.Object, IdContaContabilConsumo = 1, IdCentroDeCustosConsumo = 3 };
+			Assert.Equal((1, 3), (parametros.ContaContabilConsumo.Id, parametros.CentroDeCustosConsumo.Id));
+			var lidos = new List<int>();
+			parametros.PropertyChanged += (s, e) =>
+			{
+				if (e.PropertyName == "ContaContabilConsumo") lidos.Add(parametros.ContaContabilConsumo.Id);
+				if (e.PropertyName == "CentroDeCustosConsumo") lidos.Add(parametros.CentroDeCustosConsumo.Id);
+			};
+			parametros.IdContaContabilConsumo = 2;
+			parametros.IdCentroDeCustosConsumo = 4;
+			Assert.Equal(new[] { 2, 3, 4 }, lidos);
 		}
 	}
 }

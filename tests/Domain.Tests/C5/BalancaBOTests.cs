@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using DataTransfer.DTO;
 using Domain.Estoques;
+using Moq;
 using Xunit;
 
 namespace Domain.Tests.C5
@@ -33,6 +34,19 @@ namespace Domain.Tests.C5
 			balanca.Id = 9;
 			Assert.Equal(8, removido.IdBalanca);
 			Assert.Equal(9, Assert.Single(balanca.UsuariosAutorizados).IdBalanca);
+		}
+
+		[Fact]
+		public void C5_16_ouvinte_le_o_usuario_bloqueador_novo()
+		{
+			var repo = Fakes.Repo();
+			repo.Sub(r => r.Usuarios).Setup(u => u.Consulta(It.IsAny<int>())).Returns((int id) => new Domain.Administracao.UsuarioBO { Id = id });
+			var balanca = new BalancaBO { Repositorio = repo.Object, IdUsuarioBloqueador = 1 };
+			Assert.Equal(1, balanca.UsuarioBloqueador.Id);
+			var lidos = new List<int>();
+			balanca.PropertyChanged += (s, e) => { if (e.PropertyName == "UsuarioBloqueador") lidos.Add(balanca.UsuarioBloqueador.Id); };
+			balanca.IdUsuarioBloqueador = 2;
+			Assert.Equal(new[] { 2 }, lidos);
 		}
 	}
 }

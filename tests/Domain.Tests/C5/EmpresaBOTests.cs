@@ -62,6 +62,19 @@ namespace Domain.Tests.C5
 		}
 
 		[Fact]
+		public void C5_13_ouvinte_le_o_estado_novo()
+		{
+			var repo = Fakes.Repo();
+			repo.Sub(r => r.UnidadesDaFederacao).Setup(u => u.ConsultaUnidade(It.IsAny<int>())).Returns((int id) => new UnidadeDaFederacaoBO { Id = id });
+			var municipio = new MunicipioBO { Repositorio = repo.Object, IdEstado = 1 };
+			Assert.Equal(1, municipio.Estado.Id);
+			var lidos = new List<int>();
+			municipio.PropertyChanged += (s, e) => { if (e.PropertyName == "Estado") lidos.Add(municipio.Estado.Id); };
+			municipio.IdEstado = 2;
+			Assert.Equal(new[] { 2 }, lidos);
+		}
+
+		[Fact]
 		public void C5_14_CriaPermissao_so_para_usuario_ainda_nao_autorizado()
 		{
 			var empresa = new EmpresaBO { Id = 3 };

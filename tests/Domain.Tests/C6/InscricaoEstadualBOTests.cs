@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using DataTransfer.DTO;
 using Domain.Financeiro;
 using Domain.Vendas;
@@ -32,6 +33,19 @@ namespace Domain.Tests.C6
 			inscricao.Atualiza(dto);
 			Assert.Null(inscricao.DataEHoraContingencia);
 			Assert.Null(inscricao.IdEndereco);
+		}
+
+		[Fact]
+		public void C6_50_ouvinte_le_o_endereco_novo()
+		{
+			var repo = Fakes.Repo();
+			repo.Setup(r => r.EnderecosDeEmpresas.ConsultaEndereco(It.IsAny<int>())).Returns((int id) => new Domain.ContabilidadeGerencial.EnderecoDeEmpresaBO { Id = id });
+			var inscricao = new InscricaoEstadualBO { IdEndereco = 1 }.Com(repo);
+			Assert.Equal(1, inscricao.Endereco.Id);
+			var lidos = new List<int>();
+			inscricao.PropertyChanged += (s, e) => { if (e.PropertyName == "Endereco") lidos.Add(inscricao.Endereco.Id); };
+			inscricao.IdEndereco = 2;
+			Assert.Equal(new[] { 2 }, lidos);
 		}
 	}
 }

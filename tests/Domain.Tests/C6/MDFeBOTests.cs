@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using DataTransfer.DTO;
 using Domain.Vendas;
+using Moq;
 using Xunit;
 using D = DataTransfer.DTO.MDFeDTO;
 
@@ -47,6 +48,19 @@ namespace Domain.Tests.C6
 			mdfe.RemoveNotaFiscal(nota);
 			Assert.Null(mdfe.InfoProdutoPredominante);
 			Assert.Empty(mdfe.NotasFiscais);
+		}
+
+		[Fact]
+		public void C6_28_ouvinte_le_a_inscricao_nova()
+		{
+			var repo = Fakes.Repo();
+			repo.Setup(r => r.InscricoesEstaduais.Consulta(It.IsAny<int>())).Returns((int id) => new InscricaoEstadualBO { Id = id });
+			var mdfe = new MDFeBO { IdInscricaoEstadual = 1 }.Com(repo);
+			Assert.Equal(1, mdfe.InscricaoEstadual.Id);
+			var lidas = new List<int>();
+			mdfe.PropertyChanged += (s, e) => { if (e.PropertyName == "InscricaoEstadual") lidas.Add(mdfe.InscricaoEstadual.Id); };
+			mdfe.IdInscricaoEstadual = 2;
+			Assert.Equal(new[] { 2 }, lidas);
 		}
 
 		[Fact]
